@@ -1,0 +1,11 @@
+namespace DataLayer.Portable.Catalog
+{
+	public enum BuildingLevelType
+	{
+		Undefined = 0,
+		Basement = 1,
+		Ground = 2,
+		Floor = 3,
+		Exterior = 11
+	}
+}

@@ -1,0 +1,9 @@
+namespace DataLayer.Portable.Catalog
+{
+	public enum CompositeProductType
+	{
+		Undefined = 0,
+		Commercial = 1,
+		Fictive = 2
+	}
+}

@@ -1,0 +1,12 @@
+namespace DataLayer.Portable.Catalog
+{
+	public enum ExternalProgramType
+	{
+		Undefined = 0,
+		Droid = 1,
+		Touch = 2,
+		Web = 3,
+		SocialMedia = 4,
+        ChargingStationFlow = 5
+    }
+}

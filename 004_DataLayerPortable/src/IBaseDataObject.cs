@@ -1,0 +1,7 @@
+namespace DataLayer.Portable
+{
+	public interface IBaseDataObject : IGuidBasedObject
+	{
+		int Id { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DataLayer.Portable
+{
+	public interface IGuidBasedObject
+	{
+		Guid Guid { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using DataLayer.Portable.Installation;
+
+namespace DataLayer.Portable.Infrastructure
+{
+	public class DocumentOption
+	{
+		public DocumentType DocumentType { get; set; }
+	}
+}

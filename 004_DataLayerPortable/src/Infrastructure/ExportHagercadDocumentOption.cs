@@ -1,0 +1,8 @@
+using DataLayer.Portable.Installation;
+
+namespace DataLayer.Portable.Infrastructure
+{
+	public class ExportHagercadDocumentOption : DocumentOption
+	{
+	}
+}

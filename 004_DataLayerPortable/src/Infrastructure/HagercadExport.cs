@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DataLayer.Portable.Infrastructure
+{
+	public class HagercadExport
+	{
+		public IEnumerable<HagercadExportWiringAccessoriesMaterial> WiringAccessoriesMaterials { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+namespace DataLayer.Portable.Installation
+{
+    /// <summary>
+    /// Whether the layout is shown in 2D or 3D.
+    /// </summary>
+    public enum LayoutViewDimensionType
+    {
+        Undefined,
+        TwoD,
+        ThreeD
+    }
+}

@@ -1,0 +1,65 @@
+using DataLayer.Portable.Catalog;
+using DataLayer.Portable.Installation;
+using SQLite;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DataLayer.Storage.Infrastructure;
+
+namespace DataLayer.Storage.Catalog
+{
+    /// <summary>
+    /// Holds external program links sorted by Order, filtered per device class on request.
+    /// </summary>
+    public class ExternalProgramRepository : IExternalProgramRepository
+    {
+        private IEnumerable<IExternalProgram> _programs = new List<IExternalProgram>();
+
+        public Task<IEnumerable<IExternalProgram>> GetAllAsync()
+        {
+            return Task.FromResult<IEnumerable<IExternalProgram>>(_programs);
+        }
+
+        public Task<IExternalProgram> FindByIdAsync(int id)
+        {
+            return Task.FromResult(_programs.FirstOrDefault(program => program.IdExternalProgram == id));
+        }
+
+        public async Task InitializeAsync(SQLiteAsyncConnection connection)
+        {
+            // Sorting here lets every later filter keep Order without sorting again.
+            List<ExternalProgram> result = (await connection.Table<ExternalProgram>().OrderBy(program => program.Order).ToListAsync());
+
+            _programs = result;
+        }
+
+        /// <summary>
+        /// Social media groups are always excluded here; a tablet also drops phone links, and every
+        /// other platform value drops tablet links.
+        /// </summary>
+        public async Task<IEnumerable<IExternalProgram>> GetFilteredProgramsAsync(ApplicationPlatform applicationPlatform)
+        {
+            var programs = await GetAllAsync();
+
+            // Any platform that is not Tablet takes the phone branch.
+            IEnumerable<IExternalProgram> filteredPrograms = (applicationPlatform == ApplicationPlatform.Tablet) ?
+                programs.Where(program => program.Type != ExternalProgramType.LinkSmartphone && program.Type != ExternalProgramType.SocialMediaGroup) :
+                programs.Where(program => program.Type != ExternalProgramType.LinkTablet && program.Type != ExternalProgramType.SocialMediaGroup);
+
+            return filteredPrograms;
+        }
+
+        /// <summary>
+        /// Returns only social media groups, still in Order.
+        /// </summary>
+        public async Task<IEnumerable<IExternalProgram>> GetFilteredSocialMediaGroupsAsync()
+        {
+            var programs = await GetAllAsync();
+
+            IEnumerable<IExternalProgram> filteredSocialMediaGroups = programs.Where(program => program.Type == ExternalProgramType.SocialMediaGroup);
+
+            return filteredSocialMediaGroups;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using MvvmCross.ViewModels;
+
+namespace RenroFen.Hints
+{
+    public class CreateNewAlbumPresentationHint : MvxPresentationHint
+    {
+        public bool IsFromCreatingAlbum { get; set; }
+
+        public MvxViewModel ViewModel { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RenroFen.Models.Events
+{
+    public class EntryFocusedEventArgs : EventArgs
+    {
+        public bool IsEntryFocused { get; set; }
+    }
+}

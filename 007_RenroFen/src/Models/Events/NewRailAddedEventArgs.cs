@@ -1,0 +1,9 @@
+using System;
+
+namespace RenroFen.Models.Events
+{
+    public class NewRailAddedEventArgs : EventArgs
+    {
+        public DistributionRailModel NewRail { get; set; }
+    }
+}

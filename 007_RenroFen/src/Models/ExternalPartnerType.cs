@@ -1,0 +1,25 @@
+namespace RenroFen.Models
+{
+    /// <summary>
+    /// External electrical suppliers which are integrated in the project
+    /// </summary>
+    public enum ExternalPartnerType
+    {
+        Undefined,
+        Agilo,
+        Algorel,
+        Comafranc,
+        Partelec,
+        Dravanor,
+        Siele,
+        Socoda,
+        Sonepar,
+        Yesss,
+        Elbridge,
+        Elektroskandia,
+        Ahlsell,
+        Onninen,
+        Solar,
+        BrarorenRadar
+    }
+}

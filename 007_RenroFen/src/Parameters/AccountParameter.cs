@@ -1,0 +1,12 @@
+using RenroFen.Utils;
+
+namespace RenroFen.Parameters
+{
+    /// <summary>
+    /// Parameter naming which page the account screen opens on.
+    /// </summary>
+    public class AccountParameter
+    {
+        public MyAccountSelectedPageType PreselectedPageType { get; set; }
+    }
+}

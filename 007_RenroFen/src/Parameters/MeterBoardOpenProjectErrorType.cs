@@ -1,0 +1,14 @@
+namespace RenroFen.Parameters
+{
+    /// <summary>
+    /// Reasons opening a meter board project can fail.
+    /// </summary>
+    public enum MeterBoardOpenProjectErrorType
+    {
+        Undefined,
+        NoConnection,
+        ProjectNotFound,
+        ProjectNotCompatible,
+        ProjectNotSupported
+    }
+}

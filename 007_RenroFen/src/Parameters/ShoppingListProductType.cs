@@ -1,0 +1,17 @@
+namespace RenroFen.Parameters
+{
+    /// <summary>
+    /// Origin of a shopping list entry. Undefined marks an unset value.
+    /// </summary>
+    public enum ShoppingListProductType
+    {
+        Undefined,
+        Inventory,
+        Meterboard,
+        DistributionBoard,
+        ManuallyAdded,
+        ZPlan,
+        BrarorenReady,
+        Flow
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace RenroFen.Parameters
+{
+    /// <summary>
+    /// Parameter holding the images to zoom.
+    /// </summary>
+    public class ZoomImageParameter
+    {
+        public List<string> Images { get; set; }
+    }
+}

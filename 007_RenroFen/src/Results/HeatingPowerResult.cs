@@ -1,0 +1,10 @@
+namespace RenroFen.Results
+{
+	/// <summary>
+	/// Carries the heating power level the user picked.
+	/// </summary>
+	public class HeatingPowerResult
+	{
+		public int PowerLevel { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace RenroFen.Services
+{
+    /// <summary>
+    /// Ends the application on the current platform.
+    /// </summary>
+    public interface ICloseApplication
+    {
+        void CloseApplication();
+    }
+}

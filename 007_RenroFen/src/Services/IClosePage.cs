@@ -1,0 +1,10 @@
+namespace RenroFen.Services
+{
+    /// <summary>
+    /// Closes the current page.
+    /// </summary>
+    public interface IClosePage
+    {
+        void ClosePage();
+    }
+}

@@ -1,0 +1,11 @@
+namespace RenroFen.ViewModels.Catalog
+{
+    public enum CatalogDownloadState
+    {
+        Undefined,
+        DownloadAvailable,
+        Error,
+        Info,
+        WaitingForWifi
+    }
+}

@@ -1,0 +1,18 @@
+using DataLayer.Portable.Catalog;
+using DataLayer.Portable.Installation;
+using MvvmCross.ViewModels;
+
+namespace RenroFen.ViewModels.Items
+{
+    /// <summary>
+    /// Breaker row in product lists; adds nothing to ProductItemViewModel and exists as a distinct
+    /// type.
+    /// </summary>
+    public class BreakerItemViewModel : ProductItemViewModel
+    {
+
+        public BreakerItemViewModel() : base()
+        {
+        }
+    }
+}

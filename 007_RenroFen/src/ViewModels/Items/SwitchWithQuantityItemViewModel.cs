@@ -1,0 +1,13 @@
+namespace RenroFen.ViewModels.Items
+{
+    /// <summary>
+    /// This class represents the switches with quantity which are included within the radio buttons.
+    /// </summary>
+    public class SwitchWithQuantityItemViewModel : GenericRadioWithQuantityItemViewModel
+    {
+        /// <summary>
+        /// This plain auto-property raises no PropertyChanged when it changes.
+        /// </summary>
+        public int IdWiringAccsessoriesItem { get; set; }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using DataLayer.Portable.Installation;
+using Message.Portable.Resources;
+using Xamarin.Forms;
+
+namespace RenroFen.Forms.Converters
+{
+    /// <summary>
+    /// Joins translated names of a list of document types with " , ", for example "Diagram ,
+    /// Layout".
+    /// </summary>
+    public class DocumentTypeToStringConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // The value must be a List<DocumentType>; any other value, including null, makes res
+            // null and the Count check throws.
+            var res = value as List<DocumentType>;
+            string value2 = string.Empty;
+
+            if (res.Count == 1)
+            {
+                value2 = TranslateDocumentType(res.FirstOrDefault());
+            }
+            else
+            {
+                foreach (var doc in res)
+                {
+                    if (string.IsNullOrEmpty(value2))
+                    {
+                        value2 = TranslateDocumentType(doc);
+                    }
+                    else
+                    {
+                        value2 = value2 + " , " + TranslateDocumentType(doc);
+                    }
+                }
+            }
+
+            return value2;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value;
+        }
+
+        /// <summary>
+        /// Types without a resource string fall back to their enum name, which is not translated.
+        /// </summary>
+        private string TranslateDocumentType(DocumentType documentType)
+        {
+            switch (documentType)
+            {
+                case DocumentType.Document: return AppResources.ProjectPropertiesDocumentLabel;
+                case DocumentType.Diagram: return AppResources.ProjectPropertiesDocumentDiagram;
+                case DocumentType.Layout: return AppResources.ProjectPropertiesDocumentLayout;
+                case DocumentType.BillOfMaterials: return AppResources.ProjectPropertiesDocumentBillOfMaterials;
+                case DocumentType.ExtendedBillOfMaterials: return AppResources.ProjectPropertiesDocumentBillOfMaterialsWithPrices;
+                case DocumentType.Inventory: return AppResources.ProjectPropertiesDocumentInventory;
+                case DocumentType.MarkingSheet: return AppResources.ProjectPropertiesDocumentMarkingSheet;
+                case DocumentType.OverviewPdf: return AppResources.ProjectPropertiesDocumentOverviewPdf;
+                // The enum name is used as shown, without translation.
+                default: return documentType.ToString();
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Globalization;
+using FluentValidation;
+using RenroFen.ViewModels.Projects.DistributionBoard;
+using Xamarin.Forms;
+
+namespace RenroFen.Forms.Converters
+{
+    /// <summary>
+    /// Maps FluentValidation severity to the screen validation state.
+    /// </summary>
+    public class SeverityToValidationStateConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value is Severity severity)
+            {
+                switch (severity)
+                {
+                    case Severity.Warning:
+                        return ValidationState.Warning;
+                    // Info is shown as Error state, and Error or any other severity as None.
+                    case Severity.Info:
+                        return ValidationState.Error;
+                    default:
+                        return ValidationState.None;
+                }
+            }
+
+            return ValidationState.None;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using RenroFen.ViewModels.Projects;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RenroFen.Forms.Pages.Projects
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProjectPicturesPage : BasePage<ProjectPicturesViewModel>
+    {
+    }
+}

@@ -1,0 +1,85 @@
+using RenroFen.ViewModels.Projects;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using RenroFen.ViewModels.Projects.ProductList;
+using Xamarin.Essentials;
+using RenroFen.Forms.Enums;
+using RenroFen.Forms.MarkupExtensions;
+using RenroFen.Enums.Projects;
+using RenroFen.Entity;
+
+namespace RenroFen.Forms.Pages.Projects {
+	/// <summary>
+	/// Project product list page.
+	/// </summary>
+	[XamlCompilation (XamlCompilationOptions.Compile)]
+	public partial class ProjectProductListPage : BasePage<ProjectProductListViewModel> {
+		/// <summary>
+		/// Initializes a new instance of the
+		/// <see cref="T:RenroFen.Forms.Pages.Projects.ProjectProductListPage"/> class.
+		/// </summary>
+		public ProjectProductListPage () {
+			InitializeComponent ();
+		}
+
+		/// <summary>
+		/// Creates the template with the tool inventory heading, the button that
+		/// starts the inventory and a divider line.
+		/// </summary>
+		DataTemplate CreateToolInventoryTemplate () {
+			// The factory runs once per realized cell, so each cell gets its own label, button and
+			// divider.
+			return new DataTemplate (() => {
+				var layout = new StackLayout ();
+
+				var titleLabel = new Label {
+					Margin = new Thickness (16, 16, 16, 0),
+					FontSize = 24,
+					FontAttributes = FontAttributes.Bold,
+					TextColor = (Color)FindResource ("DarkBlueColor")
+				};
+				titleLabel.SetBinding (Label.TextProperty, Translate ("ProjectToolInventory"));
+				layout.Children.Add (titleLabel);
+
+				var inventoryButton = new Button {
+					Style = (Style)FindResource ("WhiteOrangeButtonStyle"),
+					Margin = new Thickness (16)
+				};
+				inventoryButton.SetBinding (Button.TextProperty, Translate ("ProjectProductListScreenStartInventory"));
+				// The template's own BindingContext is the list item, so the command is bound
+				// through mainGrid, whose BindingContext is the page's view model.
+				inventoryButton.SetBinding (Button.CommandProperty, new Binding ("BindingContext.GoToInventoryCommand", source: mainGrid));
+				layout.Children.Add (inventoryButton);
+
+				var divider = new BoxView {
+					Margin = new Thickness (16, 0, 16, 0),
+					HeightRequest = 1,
+					BackgroundColor = (Color)FindResource ("SmokeGreyColor")
+				};
+				layout.Children.Add (divider);
+
+				return layout;
+			});
+		}
+
+		/// <summary>
+		/// Gets a binding to the translated text for the given key.
+		/// </summary>
+		static BindingBase Translate (string key) {
+			// ProvideValue is called with a null service provider, so the extension must not rely
+			// on one.
+			return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue (null);
+		}
+
+		/// <summary>
+		/// Looks up a resource on the page first and then in the application.
+		/// </summary>
+		object FindResource (string key) {
+			if (Resources != null && Resources.TryGetValue (key, out var value))
+				return value;
+			// Falls back to application resources; the indexer throws if the key is missing there
+			// too.
+			return Application.Current.Resources[key];
+		}
+	}
+}

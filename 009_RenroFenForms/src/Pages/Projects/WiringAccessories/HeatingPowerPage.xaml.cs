@@ -1,0 +1,18 @@
+using RenroFen.ViewModels.Projects.WiringAccessories;
+using Xamarin.Forms.Xaml;
+
+namespace RenroFen.Forms.Pages.Projects.WiringAccessories
+{
+    [XamlFilePath("Pages/Projects/WiringAccessories/HeatingPowerPage.xaml")]
+    public partial class HeatingPowerPage : BasePage<HeatingPowerViewModel>
+    {
+        /// <summary>
+        /// The view model type comes from the BasePage type argument; the markup does not set a
+        /// binding context, so bindings rely on BasePage supplying it.
+        /// </summary>
+        public HeatingPowerPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
