@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 namespace RenroFen.Forms.ResourceDictionaries
 {
     [XamlFilePath("ResourceDictionaries/GlobalResourceDictionary.xaml")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GlobalResourceDictionary : ResourceDictionary
     {
         internal object LoadShoppingListItemWithChildrenTemplate()
@@ -205,13 +204,6 @@ namespace RenroFen.Forms.ResourceDictionaries
             foreach (var setter in setters)
                 trigger.Setters.Add(setter);
             return trigger;
-        }
-
-        private static object ProvideImage(string imageName)
-        {
-            // Passing a null service provider assumes ImageExtension does not need one to resolve
-            // the name.
-            return ((IMarkupExtension)new ImageExtension { ImageName = imageName }).ProvideValue(null);
         }
 
         /// <summary>

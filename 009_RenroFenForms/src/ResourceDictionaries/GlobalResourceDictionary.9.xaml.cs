@@ -7,13 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.ResourceDictionaries
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class GlobalResourceDictionary : ResourceDictionary
 	{
-		public GlobalResourceDictionary()
-		{
-			InitializeComponent();
-		}
 
 		/// <summary>
 		/// Returns a new DataTemplate on every read, so each caller gets its own template instance.

@@ -16,7 +16,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Catalog
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class CatalogProjectsListPage : BasePage<CatalogProjectsListViewModel>
     {
         private Grid header;
@@ -226,7 +225,7 @@ namespace RenroFen.Forms.Pages.Catalog
 
             collectionView = new CollectionView
             {
-                ItemTemplate = new DataTemplate(LoadProjectItemTemplate)
+                ItemTemplate = new DataTemplate(CreateProjectItemView)
             };
             Grid.SetRow(collectionView, 1);
             collectionView.SetBinding(ItemsView.ItemsSourceProperty, "ProjectsList");

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Catalog
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CatalogProjectsListPage : BasePage<CatalogProjectsListViewModel>
     {
         private DataTemplate CreateProjectItemTemplate()
@@ -121,13 +120,6 @@ namespace RenroFen.Forms.Pages.Catalog
             itemGrid.Children.Add(separator);
 
             return itemGrid;
-        }
-
-        private static BindingBase Translate(string key)
-        {
-            // The translate markup extension is called directly so code-built labels get the same
-            // localized binding that XAML would produce; no service provider is passed.
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
         }
 
         /// <summary>

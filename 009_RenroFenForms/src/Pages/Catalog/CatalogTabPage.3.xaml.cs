@@ -7,7 +7,6 @@ using RenroFen.ViewModels.Catalog;
 
 namespace RenroFen.Forms.Pages.Catalog
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CatalogTabPage : BasePage<CatalogTabViewModel>
 	{
 		public CatalogTabPage()
@@ -60,7 +59,7 @@ namespace RenroFen.Forms.Pages.Catalog
 				header.Triggers.Add(placeholderTrigger);
 
 				expander.Header = header;
-				expander.ContentTemplate = new DataTemplate(LoadCategoryContent);
+				expander.ContentTemplate = new DataTemplate(CreateExpandableCategoryContentLayout);
 
 				return expander;
 			});

@@ -17,6 +17,15 @@ namespace RenroFen.Forms.Pages.Catalog
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CatalogTabPage : BasePage<CatalogTabViewModel>  
     {
+        private CustomScrollView scrollView;
+        private StackLayout stackLayoutScroll;
+        private Label titleLabel;
+        private StackLayout searchBarContainer;
+        private GenericSearchBarView searchBar;
+        private StackLayout stackLayout;
+        private ContentView bottomContentView;
+        private GenericSmallHeader headerView;
+
         /// <summary>
         /// Builds the page in code: resources must be registered before the named elements below,
         /// which look up the templates, selector and converter.
@@ -43,22 +52,10 @@ namespace RenroFen.Forms.Pages.Catalog
             pageResources.Add("BottomContentHeightConverter", bottomContentHeightConverter);
             Resources.Add(pageResources);
 
-            var expandableCategoryItemDataTemplate = new DataTemplate();
-            var expandableLoader = new ExpandableCategoryItemTemplateLoader
-            {
-                parentValues = new object[] { expandableCategoryItemDataTemplate, this },
-                root = this
-            };
-            ((IDataTemplate)expandableCategoryItemDataTemplate).LoadTemplate = expandableLoader.LoadDataTemplate;
+            var expandableCategoryItemDataTemplate = CreateCategoryTemplate();
             Resources.Add("ExpandableCategoryItemDataTemplate", expandableCategoryItemDataTemplate);
 
-            var genericCategoryItemTemplate = new DataTemplate();
-            var genericLoader = new GenericCategoryItemTemplateLoader
-            {
-                parentValues = new object[] { genericCategoryItemTemplate, this },
-                root = this
-            };
-            ((IDataTemplate)genericCategoryItemTemplate).LoadTemplate = genericLoader.LoadDataTemplate;
+            var genericCategoryItemTemplate = new DataTemplate(CreateCategoryView);
             Resources.Add("GenericCategoryItemTemplate", genericCategoryItemTemplate);
 
             var categoryTemplateSelector = new CatalogCategoryDataTemplateSelector
@@ -75,6 +72,9 @@ namespace RenroFen.Forms.Pages.Catalog
             searchBarContainer = new StackLayout();
             searchBar = new GenericSearchBarView();
             stackLayout = new StackLayout { Spacing = 0 };
+            // The category templates find stackLayout by name.
+            NameScope.SetNameScope(this, new NameScope());
+            ((INameScope)NameScope.GetNameScope(this)).RegisterName("stackLayout", stackLayout);
             bottomContentView = new ContentView();
             headerView = new GenericSmallHeader();
 

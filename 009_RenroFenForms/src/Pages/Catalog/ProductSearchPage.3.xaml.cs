@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Catalog
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductSearchPage : BasePage<ProductSearchViewModel>
     {
         public ProductSearchPage() : base()

@@ -12,9 +12,11 @@ namespace RenroFen.Forms.Pages.Catalog
     using ResourceDictionaries;
 
     
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductSearchPage : BasePage<ProductSearchViewModel>
     {
+        private GenericHeaderSearchView Search;
+        private CollectionView collectionView;
+
         /// <summary>
         /// Row 1 stacks the hints, results and loading layers in one cell; the loading layer is
         /// added last so it draws on top.

@@ -7,10 +7,6 @@ namespace RenroFen.Forms.Pages.Catalog
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ProductSearchPage : BasePage<ProductSearchViewModel>
 	{
-		public ProductSearchPage()
-		{
-			InitializeComponent();
-		}
 
 		protected override void OnAppearing()
 		{

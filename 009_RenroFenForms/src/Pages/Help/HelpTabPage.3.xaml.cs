@@ -10,7 +10,6 @@ using FFImageLoading.Forms;
 
 namespace RenroFen.Forms.Pages.Help
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class HelpTabPage : BasePage<HelpTabViewModel>
   {
     private DataTemplate CreateAppBannerTemplate()

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Help
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HelpTabPage : BasePage<ViewModels.Help.HelpTabViewModel>
     {
         public HelpTabPage()

@@ -12,6 +12,15 @@ namespace RenroFen.Forms.Pages.Help
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HelpTabPage : BasePage<HelpTabViewModel>
     {
+        private CustomScrollView scrollView;
+        private StackLayout stackLayoutScroll;
+        private StackLayout stackLayoutForHeight;
+        private Label titleLabel;
+        private StackLayout stackLayout;
+        private StackLayout stackLayoutSocialGroups;
+        private GenericSmallHeader headerView;
+        private ContentView bottomContentView;
+
         /// <summary>
         /// The scroll view spans both rows, so the header in row 0 sits over the top of the
         /// scrolling content. The bottom spacer's height is computed from the heights of the scroll
@@ -81,7 +90,7 @@ namespace RenroFen.Forms.Pages.Help
             var headlinedAppsLayout = new StackLayout { Margin = new Thickness(16d, 16d, 16d, 0d) };
             headlinedAppsLayout.SetBinding(IsVisibleProperty, new Binding("HasAnyExternalProgramHeadlined"));
             headlinedAppsLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("HeadlinedExternalApps"));
-            BindableLayout.SetItemTemplate(headlinedAppsLayout, new DataTemplate(LoadHeadlinedAppTemplate));
+            BindableLayout.SetItemTemplate(headlinedAppsLayout, CreateAppBannerTemplate());
             stackLayoutForHeight.Children.Add(headlinedAppsLayout);
 
             var exploreAppsLabel = new Label
@@ -96,7 +105,7 @@ namespace RenroFen.Forms.Pages.Help
             stackLayout = new StackLayout { Spacing = 0d };
             stackLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("ExternalApps"));
             stackLayout.Orientation = StackOrientation.Vertical;
-            BindableLayout.SetItemTemplate(stackLayout, new DataTemplate(LoadExternalAppTemplate));
+            BindableLayout.SetItemTemplate(stackLayout, new DataTemplate(LoadMobileAppItemTemplate));
             stackLayoutForHeight.Children.Add(stackLayout);
 
             var separator = new BoxView
@@ -121,7 +130,7 @@ namespace RenroFen.Forms.Pages.Help
             stackLayoutSocialGroups.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("SocialGroups"));
             stackLayoutSocialGroups.SetBinding(IsVisibleProperty, CountBinding("SocialGroups.Count"));
             stackLayoutSocialGroups.Orientation = StackOrientation.Vertical;
-            BindableLayout.SetItemTemplate(stackLayoutSocialGroups, new DataTemplate(LoadSocialGroupTemplate));
+            BindableLayout.SetItemTemplate(stackLayoutSocialGroups, CreateSocialGroupTemplate());
             stackLayoutForHeight.Children.Add(stackLayoutSocialGroups);
 
             stackLayoutScroll.Children.Add(stackLayoutForHeight);

@@ -83,47 +83,6 @@ namespace RenroFen.Forms.Pages.Projects
         {
         }
 
-        /// <summary>
-        /// Builds the list header for manually added products: a bold title, a button and a
-        /// one-unit-high separator, stacked vertically.
-        /// </summary>
-        private DataTemplate CreateManuallyAddedTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                var titleLabel = new Label
-                {
-                    Margin = new Thickness(16, 16, 16, 0),
-                    FontSize = 24,
-                    FontAttributes = FontAttributes.Bold,
-                    TextColor = (Color)FindResource("DarkBlueColor"),
-                };
-                titleLabel.SetBinding(Label.TextProperty, Translate("ProjectProductListManuallyAdded"));
-
-                var addProductsButton = new Button
-                {
-                    Style = (Style)FindResource("WhiteOrangeButtonStyle"),
-                    Margin = new Thickness(16),
-                };
-                addProductsButton.SetBinding(Button.TextProperty, Translate("ProjectProductListScreenAddProducts"));
-                // The button's binding source is mainGrid rather than the header's own context, so
-                // the command comes from the page view model.
-                addProductsButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.AddProductToOtherTabCommand", source: mainGrid));
-
-                var separator = new BoxView
-                {
-                    Margin = new Thickness(16, 0, 16, 0),
-                    HeightRequest = 1,
-                    BackgroundColor = (Color)FindResource("SmokeGreyColor"),
-                };
-
-                return new StackLayout
-                {
-                    Children = { titleLabel, addProductsButton, separator }
-                };
-            });
-        }
-
         private static BindingBase Translate(string key)
         {
             // Passing null as the service provider requires that TranslateExtension never reads

@@ -12,6 +12,7 @@ using MvvmCross.ViewModels;
 using FFImageLoading.Svg.Forms;
 using Lottie.Forms;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects
@@ -35,13 +36,13 @@ namespace RenroFen.Forms.Pages.Projects
             var pageResources = new ResourceDictionary();
             pageResources.MergedDictionaries.Add(new GlobalResourceDictionary());
 
-            var productItemTemplate = new DataTemplate(LoadProductItemTemplate);
-            var genericLabelItemTemplate = new DataTemplate(LoadGenericLabelItemTemplate);
-            var collapsibleGroupItemTemplate = new DataTemplate(LoadCollapsibleGroupItemTemplate);
-            var wiringEmptyProjectItemTemplate = new DataTemplate(LoadWiringEmptyProjectItemTemplate);
-            var boardEmptyProjectItemTemplate = new DataTemplate(LoadBoardEmptyProjectItemTemplate);
-            var manuallyAddedEmptyProjectItemTemplate = new DataTemplate(LoadManuallyAddedEmptyProjectItemTemplate);
-            var manuallyAddedButtonItemTemplate = new DataTemplate(LoadManuallyAddedButtonItemTemplate);
+            var productItemTemplate = new DataTemplate(new cj { parentValues = new object[] { this } }.LoadDataTemplate);
+            var genericLabelItemTemplate = CreateGroupHeaderTemplate();
+            var collapsibleGroupItemTemplate = CreateExpandableProductsContentTemplate();
+            var wiringEmptyProjectItemTemplate = CreateToolInventoryTemplate();
+            var boardEmptyProjectItemTemplate = CreateBoardsSummaryTemplate();
+            var manuallyAddedEmptyProjectItemTemplate = CreateManuallyAddedTemplate();
+            var manuallyAddedButtonItemTemplate = new DataTemplate(new AddProductsTemplate { root = this }.LoadDataTemplate);
 
             pageResources.Add("ProductItemTemplate", productItemTemplate);
             pageResources.Add("GenericLabelItemTemplate", genericLabelItemTemplate);
@@ -65,6 +66,9 @@ namespace RenroFen.Forms.Pages.Projects
             Resources.Add("ProjectProductListAllDataTemplateSelector", templateSelector);
 
             mainGrid = new Grid { RowSpacing = 0 };
+            // The product template finds mainGrid by name.
+            NameScope.SetNameScope(this, new NameScope());
+            ((INameScope)NameScope.GetNameScope(this)).RegisterName("mainGrid", mainGrid);
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });

@@ -13,6 +13,8 @@ namespace RenroFen.Forms.Pages.Projects
 	{
 		private sealed partial class cj
 		{
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				// The row's BindingContext is the product item, so page-level properties are

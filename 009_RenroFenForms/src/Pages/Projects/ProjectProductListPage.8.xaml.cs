@@ -12,16 +12,7 @@ namespace RenroFen.Forms.Pages.Projects {
 	/// <summary>
 	/// Project product list page.
 	/// </summary>
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class ProjectProductListPage : BasePage<ProjectProductListViewModel> {
-		/// <summary>
-		/// Initializes a new instance of the
-		/// <see cref="T:RenroFen.Forms.Pages.Projects.ProjectProductListPage"/> class.
-		/// </summary>
-		public ProjectProductListPage () {
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Creates the template with the tool inventory heading, the button that
 		/// starts the inventory and a divider line.
@@ -62,14 +53,47 @@ namespace RenroFen.Forms.Pages.Projects {
 			});
 		}
 
-		/// <summary>
-		/// Gets a binding to the translated text for the given key.
-		/// </summary>
-		static BindingBase Translate (string key) {
-			// ProvideValue is called with a null service provider, so the extension must not rely
-			// on one.
-			return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue (null);
-		}
+	/// <summary>
+	/// Builds the list header for manually added products: a bold title, a button and a
+	/// one-unit-high separator, stacked vertically.
+	/// </summary>
+	private DataTemplate CreateManuallyAddedTemplate()
+	{
+	    return new DataTemplate(() =>
+	    {
+		var titleLabel = new Label
+		{
+		    Margin = new Thickness(16, 16, 16, 0),
+		    FontSize = 24,
+		    FontAttributes = FontAttributes.Bold,
+		    TextColor = (Color)FindResource("DarkBlueColor"),
+		};
+		titleLabel.SetBinding(Label.TextProperty, Translate("ProjectProductListManuallyAdded"));
+
+		var addProductsButton = new Button
+		{
+		    Style = (Style)FindResource("WhiteOrangeButtonStyle"),
+		    Margin = new Thickness(16),
+		};
+		addProductsButton.SetBinding(Button.TextProperty, Translate("ProjectProductListScreenAddProducts"));
+		// The button's binding source is mainGrid rather than the header's own context, so
+		// the command comes from the page view model.
+		addProductsButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.AddProductToOtherTabCommand", source: mainGrid));
+
+		var separator = new BoxView
+		{
+		    Margin = new Thickness(16, 0, 16, 0),
+		    HeightRequest = 1,
+		    BackgroundColor = (Color)FindResource("SmokeGreyColor"),
+		};
+
+		return new StackLayout
+		{
+		    Children = { titleLabel, addProductsButton, separator }
+		};
+	    });
+	}
+
 
 		/// <summary>
 		/// Looks up a resource on the page first and then in the application.

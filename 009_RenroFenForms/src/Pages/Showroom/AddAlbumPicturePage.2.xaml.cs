@@ -144,12 +144,6 @@ namespace RenroFen.Forms.Pages.Showroom {
 
             projectsList.SetValue(Grid.RowProperty, 1);
             projectsList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("ProjectsWithPictures"));
-            var projectTemplate = new DataTemplate();
-            var projectTemplateLoader = new ProjectItemTemplateLoader();
-            projectTemplateLoader.parentValues = new object[] { projectTemplate, projectsList, searchGrid, projectsGrid, root, this };
-            projectTemplateLoader.root = this;
-            ((IDataTemplate)projectTemplate).LoadTemplate = projectTemplateLoader.LoadDataTemplate;
-            projectsList.ItemTemplate = projectTemplate;
             searchGrid.Children.Add(projectsList);
 
             var noResultsStack = new StackLayout();
@@ -190,12 +184,7 @@ namespace RenroFen.Forms.Pages.Showroom {
             picturesLayout.SetBinding(GridItemsLayout.SpanProperty,
                 new Binding("Width", converter: (IValueConverter)Resources["WidthToSpanConverter"], source: root));
             picturesList.ItemsLayout = picturesLayout;
-            var pictureTemplate = new DataTemplate();
-            var pictureTemplateLoader = new PictureItemTemplateLoader();
-            pictureTemplateLoader.parentValues = new object[] { pictureTemplate, picturesList, picturesGrid, root, this };
-            pictureTemplateLoader.root = this;
-            ((IDataTemplate)pictureTemplate).LoadTemplate = pictureTemplateLoader.LoadDataTemplate;
-            picturesList.ItemTemplate = pictureTemplate;
+            picturesList.ItemTemplate = CreatePictureItemTemplate();
             picturesGrid.Children.Add(picturesList);
 
             var addButton = new Button();

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Showroom
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddAlbumPicturePage : BasePage<AddAlbumPictureViewModel>
     {
         #region constructors

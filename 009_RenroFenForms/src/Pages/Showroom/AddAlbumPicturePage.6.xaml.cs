@@ -11,13 +11,8 @@ using RenroFen.ViewModels.Items;
 
 namespace RenroFen.Forms.Pages.Showroom
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddAlbumPicturePage : BasePage<AddAlbumPictureViewModel>
     {
-        public AddAlbumPicturePage()
-        {
-            InitializeComponent();
-        }
 
         private DataTemplate CreatePictureItemTemplate()
         {

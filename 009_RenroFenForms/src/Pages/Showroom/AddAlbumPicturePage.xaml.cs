@@ -10,11 +10,6 @@ namespace RenroFen.Forms.Pages.Showroom
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddAlbumPicturePage : BasePage<AddAlbumPictureViewModel>
     {
-        public AddAlbumPicturePage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Runs whenever a tile's binding context changes, so a reused tile gets the image of its
         /// current item.

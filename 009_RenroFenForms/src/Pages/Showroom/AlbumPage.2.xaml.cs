@@ -6,7 +6,6 @@ namespace RenroFen.Forms.Pages.Showroom
 {
     public partial class AlbumPage : BasePage<AlbumViewModel>
     {
-        public ICommand ToastCommand { get; set; }
 
         /// <summary>
         /// Bindings to this property default to TwoWay, so a value set here is written back to the

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Showroom
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlbumPage : BasePage<AlbumViewModel>
     {
         /// <summary>

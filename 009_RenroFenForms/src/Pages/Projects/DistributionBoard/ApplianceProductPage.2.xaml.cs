@@ -6,6 +6,7 @@ using RenroFen.Forms.MarkupExtensions;
 using RenroFen.Forms.ResourceDictionaries;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
@@ -23,9 +24,9 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 
             var resources = new ResourceDictionary();
             resources.MergedDictionaries.Add(globalResources);
-            var genericLabelItemTemplate = new DataTemplate(CreateGenericLabelItemView);
+            var genericLabelItemTemplate = new DataTemplate(LoadDataTemplate);
             resources.Add("GenericLabelItemTemplate", genericLabelItemTemplate);
-            var applianceItemDataTemplate = new DataTemplate(CreateApplianceItemView);
+            var applianceItemDataTemplate = new DataTemplate(new ApplianceItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             resources.Add("ApplianceItemDataTemplate", applianceItemDataTemplate);
             Resources.Add(resources);
 
@@ -59,6 +60,9 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
                 ItemTemplate = templateSelector
             };
             Grid.SetRow(collectionView, 1);
+            // The appliance template finds collectionView by name.
+            NameScope.SetNameScope(this, new NameScope());
+            ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
             collectionView.SetBinding(ItemsView.ItemsSourceProperty, "Appliances");
             grid.Children.Add(collectionView);
 

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Pages/Projects/DistributionBoard/ApplianceProductPage.xaml")]
     public partial class ApplianceProductPage : BasePage<ApplianceProductViewModel> {	
     	private CollectionView collectionView;

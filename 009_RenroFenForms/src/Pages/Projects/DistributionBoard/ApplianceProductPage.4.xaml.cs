@@ -14,6 +14,8 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 	{
 		private sealed partial class ApplianceItemTemplate
 		{
+			internal object[] parentValues;
+
 			/// <summary>
 			/// Builds one appliance row in code: a 54-high grid with a content row and a 1-unit
 			/// separator row, and five columns (pictogram, name, product label, arrow, custom
