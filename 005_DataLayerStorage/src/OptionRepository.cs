@@ -233,7 +233,7 @@ namespace DataLayer.Storage
             get =>
                 Enum.TryParse(GetByKey(nameof(MarkingSheetType)), out MarkingSheetType markingSheetType)
                 ? markingSheetType
-                : MarkingSheetType.Default;
+                : MarkingSheetType.Standard;
             set
             {
                 var stringValue = Convert.ToString(value);
@@ -489,7 +489,7 @@ namespace DataLayer.Storage
             get =>
                 Enum.TryParse(GetByKey(nameof(ProjectsListFilterMode)), out MultiUserProjectFilterMode filterMode)
                     ? filterMode
-                    : MultiUserProjectFilterMode.ShowMine;
+                    : MultiUserProjectFilterMode.CreatedByMe;
             set => SetStringFromEnumByKey(nameof(ProjectsListFilterMode), value);
         }
 
@@ -955,10 +955,9 @@ namespace DataLayer.Storage
             get
             {
                 // The TryParse result is ignored. On failure the out value is the enum's zero
-                // value, and that value and an explicit NoLogo both come back as BrarorenLogo.
-                // NoLogo can therefore be stored but is never returned.
+                // value, Undefined, which comes back as BrarorenLogo.
                 _ = Enum.TryParse(GetByKey(nameof(LabelingLogoType)), out LabelingLogoType labelingLogoType);
-                return labelingLogoType != LabelingLogoType.NoLogo
+                return labelingLogoType != LabelingLogoType.Undefined
                     ? labelingLogoType
                     : LabelingLogoType.BrarorenLogo;
             }

@@ -523,7 +523,8 @@ namespace DataLayer.Portable.Catalog
         /// </remarks>
         /// </summary>
         [Description("Connexion par vis")]
-        WithScrew = 2
+        WithScrew = 2,
+        Default = 3
     }
     /// <summary>
     /// Défini le mode d'affichage d'un produit.
@@ -539,7 +540,9 @@ namespace DataLayer.Portable.Catalog
         /// Produit introuvable.
         /// </summary>
         [Description("Produit non trouvé")]
-        Unavailable = 1
+        Unavailable = 1,
+        CommunicationBoxService = 2,
+        QuoteOnly = 3
     }
     /// <summary>
     /// Décrit le comportement électrique d'un produit.
@@ -595,7 +598,8 @@ namespace DataLayer.Portable.Catalog
         /// Busbar, value 11. Add new behaviours after this value so the existing numbers stay
         /// unchanged.
         /// </summary>
-        BusBar = 11
+        BusBar = 11,
+        BehaviorBAndA = 12
     }
     /// <summary>
     /// Décrit le type d'un nœud du guide produit.
@@ -682,7 +686,9 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Type GA")]
         [DataMember(Name = "GA")]
-        GA = 6
+        GA = 6,
+        EV = 7,
+        EZ = 8
     }
     /// <summary>
     /// Décrit le type de protection différentielle adapté à une zone de placement.

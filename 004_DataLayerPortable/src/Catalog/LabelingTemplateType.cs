@@ -10,6 +10,8 @@ namespace DataLayer.Portable.Catalog
         IconAndTwoTexts =2,
         OnlyTwoTexts =3,     
         RibbonAndIconAndOneText = 4,
-        
+        Standard = 5,
+        StandardDefinedMarkings = 6,
+        SwdDefinedMarkings = 7
     }
 }

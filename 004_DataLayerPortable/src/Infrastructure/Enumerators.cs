@@ -231,6 +231,12 @@ namespace DataLayer.Portable.Infrastructure
         void AddError(System.Exception error, string message = "");
     }
     /// <summary>
+    /// Marks every repository, whatever type of item it holds.
+    /// </summary>
+    public interface IRepository
+    {
+    }
+    /// <summary>
     /// A read only repository interface for database.
     /// </summary>
     public interface IReadOnlyRepository<T> : IRepository where T : IBaseDataObject
@@ -311,6 +317,7 @@ namespace DataLayer.Portable.Infrastructure
         [Description("MarkingAndIcon")]
         [EnumMember]
         MarkingAndIcon = 3,
+        StandardLabelHolderN = 4
     }
     /// <summary>
     /// Define the type of a Material Document

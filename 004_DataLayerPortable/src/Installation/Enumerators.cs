@@ -95,7 +95,8 @@ namespace DataLayer.Portable.Installation
         /// Cable de 25mm2
         /// </summary>
         [Description("25mm2")]
-        Size25 = 2
+        Size25 = 2,
+        ModularDeviceLine = 3
     }
     /// <summary>
     /// Represents the status of synchronisation to cloud.
@@ -236,6 +237,8 @@ namespace DataLayer.Portable.Installation
         /// <summary>
         /// Overview Pdf
         /// </summary>
-        OverviewPdf = 10
+        OverviewPdf = 10,
+        SpecificationSheet = 11,
+        ManufactoringSheet = 12
     }
 }

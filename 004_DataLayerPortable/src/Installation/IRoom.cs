@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation.WiringAccessoriesItems;
+using IWiringAccessoriesItem = DataLayer.Portable.Installation.WiringAccessoriesItems.IWiringAccessoriesItem;
 
 namespace DataLayer.Portable.Installation
 {

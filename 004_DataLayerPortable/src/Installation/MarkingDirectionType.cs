@@ -7,6 +7,7 @@ namespace DataLayer.Portable.Installation
     {
         Undefined,
         TopBottom,
-        BottomTop
+        BottomTop,
+        Default
     }
 }

@@ -8,6 +8,7 @@ namespace DataLayer.Portable.Installation
         Undefined,
         None,
         Horizontal,
-        HorizontalVertical
+        HorizontalVertical,
+        StandardSwitchboard
     }
 }

@@ -7,6 +7,7 @@ namespace DataLayer.Portable.Preferences
     {
         Undefined,
         Automatic,
-        Manual
+        Manual,
+        OnlyOnWiFiNetwork
     }
 }

@@ -79,7 +79,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.SingleWiringAccessories;
+                return ApplianceType == ApplianceType.Socket;
             }
         }
 
@@ -88,7 +88,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.ThreePhaseWiringAccessories;
+                return ApplianceType == ApplianceType.SocketThreePhase;
             }
         }
 
@@ -97,7 +97,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.SmartMotorization;
+                return ApplianceType == ApplianceType.MotorizedGate;
             }
         }
 
@@ -160,20 +160,17 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.Computer;
+                return ApplianceType == ApplianceType.ComputerSocket;
             }
         }
 
 
-        /// <summary>
-        /// No convector-specific type is tested; any Heating appliance counts.
-        /// </summary>
         [Ignore]
         public bool IsConvector
         {
             get
             {
-                return ApplianceType == ApplianceType.Heating;
+                return ApplianceType == ApplianceType.Convector;
             }
         }
 
@@ -200,7 +197,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.WaterHeating;
+                return ApplianceType == ApplianceType.WaterHeater;
             }
         }
 
@@ -227,7 +224,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.SwimmingPoolCoverRoller;
+                return ApplianceType == ApplianceType.SwimmingPool;
             }
         }
 
@@ -258,7 +255,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.ChangeOver;
+                return ApplianceType == ApplianceType.SwitchDisconnector;
             }
         }
 
@@ -267,7 +264,7 @@ namespace DataLayer.Storage.Catalog
         {
             get
             {
-                return ApplianceType == ApplianceType.Surge;
+                return ApplianceType == ApplianceType.SurgeProtection;
             }
         }
         

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DataLayer.Portable.Catalog;
 using DataLayer.Storage.Infrastructure;
-using DataLayer.Storage.Logic;
 using SQLite;
 
 namespace DataLayer.Storage.Catalog

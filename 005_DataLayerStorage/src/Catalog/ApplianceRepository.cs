@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Storage.Infrastructure;
-using DataLayer.Storage.Logic;
 using SQLite;
 
 namespace DataLayer.Storage.Catalog
@@ -32,9 +31,9 @@ namespace DataLayer.Storage.Catalog
         public Task<IEnumerable<IAppliance>> GetAllAsync(ApplianceMode applianceMode) => Task.FromResult<IEnumerable<IAppliance>>(_appliances.Where(c => c.ApplianceMode == applianceMode));
 
         /// <summary>
-        /// The parameterless overload returns only Noisy appliances, not every appliance.
+        /// The parameterless overload returns only Distribution appliances, not every appliance.
         /// </summary>
-        public Task<IEnumerable<IAppliance>> GetAllAsync() => GetAllAsync(ApplianceMode.Noisy);
+        public Task<IEnumerable<IAppliance>> GetAllAsync() => GetAllAsync(ApplianceMode.Distribution);
 
         public Task<IAppliance> FindByIdAsync(int id) => Task.FromResult<IAppliance>(FindById(id));
 

@@ -1,6 +1,5 @@
 using DataLayer.Portable.Catalog;
 using DataLayer.Storage.Infrastructure;
-using DataLayer.Storage.Logic;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using DataLayer.Portable.Catalog;
 using DataLayer.Storage.Infrastructure;
-using DataLayer.Storage.Logic;
 using SQLite;
 using System.Linq;
 

@@ -46,11 +46,11 @@ namespace DataLayer.Storage.Catalog
         }
 
         /// <summary>
-        /// Any network type other than Monophase takes the five-wire variant.
+        /// Any network type other than SinglePhase takes the five-wire variant.
         /// </summary>
         public Task<ICable> GetDefaultCableAsync(PowerNetworkType powerNetworkType)
         {
-            if (powerNetworkType == PowerNetworkType.Monophase)
+            if (powerNetworkType == PowerNetworkType.SinglePhase)
                 return Task.FromResult<ICable>(_cables.FirstOrDefault(cable => cable.CrossSectionLine == ConstantDefaultCableCrossSection && cable.NumberWire == ConstantNumberWireSinglePhase));
             else
                 return Task.FromResult<ICable>(_cables.FirstOrDefault(cable => cable.CrossSectionLine == ConstantDefaultCableCrossSection && cable.NumberWire == ConstantNumberWireThreePhaseWithNeutral));
@@ -62,7 +62,7 @@ namespace DataLayer.Storage.Catalog
         /// </summary>
         public async Task<ICable> GetCableAsync(PowerNetworkType powerNetworkType, decimal crossSectionLine)
         {
-            return _cables.FirstOrDefault(cable => cable.CrossSectionLine == crossSectionLine && cable.NumberWire == (powerNetworkType == PowerNetworkType.Monophase ? ConstantNumberWireSinglePhase : ConstantNumberWireThreePhaseWithNeutral)) ?? await GetDefaultCableAsync(powerNetworkType);
+            return _cables.FirstOrDefault(cable => cable.CrossSectionLine == crossSectionLine && cable.NumberWire == (powerNetworkType == PowerNetworkType.SinglePhase ? ConstantNumberWireSinglePhase : ConstantNumberWireThreePhaseWithNeutral)) ?? await GetDefaultCableAsync(powerNetworkType);
         }
     }
 }

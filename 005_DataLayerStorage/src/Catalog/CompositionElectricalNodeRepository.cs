@@ -64,7 +64,7 @@ namespace DataLayer.Storage.Catalog
         /// Counts the product's Disconnector nodes; this also rebuilds the tree and clears any
         /// earlier one.
         /// </summary>
-        public int GetOutgoingNodesCount(int productId) => GetCompositionElectricalNodesForProduct(productId).Count(node => node.CompositionElectricalNodeType == CompositionElectricalNodeType.Disconnector);
+        public int GetOutgoingNodesCount(int productId) => GetCompositionElectricalNodesForProduct(productId).Count(node => node.CompositionElectricalNodeType == CompositionElectricalNodeType.Outgoing);
 
         /// <summary>
         /// Nodes load before links; both must be loaded before any tree is built.

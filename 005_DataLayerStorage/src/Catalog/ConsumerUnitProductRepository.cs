@@ -12,7 +12,7 @@ namespace DataLayer.Storage.Catalog
     /// Holds consumer unit products loaded from SQLite, each linked to its product, consumer unit
     /// type, main incoming device option and enclosure family.
     /// </summary>
-    public class ConsumerUnitProductRepository : IConsumerUnitProductRepository
+    public class ConsumerUnitProductRepository : IConsumerUnitProductRepository, ISqliteRepository
     {
         private readonly IProductRepository _productRepository;
         private readonly IConsumerUnitTypeRepository _consumerUnitTypeRepository;

@@ -11,7 +11,7 @@ namespace DataLayer.Storage.Catalog
     /// <summary>
     /// In-memory cache of consumer unit types, filled by InitializeAsync.
     /// </summary>
-    public class ConsumerUnitTypeRepository : IConsumerUnitTypeRepository
+    public class ConsumerUnitTypeRepository : IConsumerUnitTypeRepository, ISqliteRepository
     {
         private List<ConsumerUnitType> _consumerUnitTypes = new List<ConsumerUnitType>();
 

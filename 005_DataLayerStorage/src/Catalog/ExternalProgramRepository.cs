@@ -12,7 +12,7 @@ namespace DataLayer.Storage.Catalog
     /// <summary>
     /// Holds external program links sorted by Order, filtered per device class on request.
     /// </summary>
-    public class ExternalProgramRepository : IExternalProgramRepository
+    public class ExternalProgramRepository : IExternalProgramRepository, ISqliteRepository
     {
         private IEnumerable<IExternalProgram> _programs = new List<IExternalProgram>();
 
@@ -35,17 +35,17 @@ namespace DataLayer.Storage.Catalog
         }
 
         /// <summary>
-        /// Social media groups are always excluded here; a tablet also drops phone links, and every
-        /// other platform value drops tablet links.
+        /// Social media groups are always excluded here; Touch also drops Droid links, and every
+        /// other platform value drops Touch links.
         /// </summary>
         public async Task<IEnumerable<IExternalProgram>> GetFilteredProgramsAsync(ApplicationPlatform applicationPlatform)
         {
             var programs = await GetAllAsync();
 
-            // Any platform that is not Tablet takes the phone branch.
-            IEnumerable<IExternalProgram> filteredPrograms = (applicationPlatform == ApplicationPlatform.Tablet) ?
-                programs.Where(program => program.Type != ExternalProgramType.LinkSmartphone && program.Type != ExternalProgramType.SocialMediaGroup) :
-                programs.Where(program => program.Type != ExternalProgramType.LinkTablet && program.Type != ExternalProgramType.SocialMediaGroup);
+            // Any platform that is not Touch takes the Droid branch.
+            IEnumerable<IExternalProgram> filteredPrograms = (applicationPlatform == ApplicationPlatform.Touch) ?
+                programs.Where(program => program.Type != ExternalProgramType.Droid && program.Type != ExternalProgramType.SocialMedia) :
+                programs.Where(program => program.Type != ExternalProgramType.Touch && program.Type != ExternalProgramType.SocialMedia);
 
             return filteredPrograms;
         }
@@ -57,7 +57,7 @@ namespace DataLayer.Storage.Catalog
         {
             var programs = await GetAllAsync();
 
-            IEnumerable<IExternalProgram> filteredSocialMediaGroups = programs.Where(program => program.Type == ExternalProgramType.SocialMediaGroup);
+            IEnumerable<IExternalProgram> filteredSocialMediaGroups = programs.Where(program => program.Type == ExternalProgramType.SocialMedia);
 
             return filteredSocialMediaGroups;
         }

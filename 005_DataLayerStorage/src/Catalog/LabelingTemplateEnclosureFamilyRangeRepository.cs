@@ -10,7 +10,7 @@ namespace DataLayer.Storage.Catalog
     /// <summary>
     /// Loaded join rows between labelling templates and enclosure family ranges.
     /// </summary>
-    public class LabelingTemplateEnclosureFamilyRangeRepository : ILabelingTemplateEnclosureFamilyRangeRepository
+    public class LabelingTemplateEnclosureFamilyRangeRepository : ILabelingTemplateEnclosureFamilyRangeRepository, ISqliteRepository
     {
         private readonly ILabelingTemplateRepository _labelingTemplateRepository;
 

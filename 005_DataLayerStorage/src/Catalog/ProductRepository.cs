@@ -1,6 +1,5 @@
 using DataLayer.Portable;
 using DataLayer.Portable.Catalog;
-using DataLayer.Portable.Framework;
 using DataLayer.Portable.Installation;
 using DataLayer.Storage.Infrastructure;
 using SQLite;
@@ -210,7 +209,7 @@ namespace DataLayer.Storage.Catalog
             {
                 // Assumes every circuit breaker has a caliber; Caliber.Value throws on a breaker
                 // without one.
-                _mcbCalibersList = _productList.Where(product => product.ElectricalBehavior == ProductElectricalBehaviorType.CircuitBreaker).Select(product => product.Caliber.Value).Distinct();
+                _mcbCalibersList = _productList.Where(product => product.ElectricalBehavior == ProductElectricalBehaviorType.MCB).Select(product => product.Caliber.Value).Distinct();
             }
 
             return _mcbCalibersList;
@@ -239,11 +238,11 @@ namespace DataLayer.Storage.Catalog
         {
             IProduct product;
 
-            // Mccb and unknown types have no catalogue device here and always yield null.
+            // CircuitBreaker and unknown types have no catalogue device here and always yield null.
             switch (mainIncomingDeviceType)
             {
-                case MainIncomingDeviceType.InterDiff:
-                    // The InterDiff device is picked by fixed caliber and sensitivity strings, so
+                case MainIncomingDeviceType.ResidualCurrentCircuitBreaker:
+                    // The residual current device is picked by fixed caliber and sensitivity strings, so
                     // the stored text must match exactly, spaces included.
                     product = _productList.FirstOrDefault(product => product.IsMainIncomingBreaker
                         && product.NumberPole == numberOfPolesForIncomingDevice
@@ -263,7 +262,7 @@ namespace DataLayer.Storage.Catalog
                         && product.NumberPole == numberOfPolesForIncomingDevice).OrderBy(product => product.Caliber).FirstOrDefault();
                     break;
 
-                case MainIncomingDeviceType.Mccb:
+                case MainIncomingDeviceType.CircuitBreaker:
                 default:
                     product = null;
                     break;
@@ -291,7 +290,7 @@ namespace DataLayer.Storage.Catalog
 
             switch (mainIncomingDeviceType)
             {
-                case MainIncomingDeviceType.InterDiff:
+                case MainIncomingDeviceType.ResidualCurrentCircuitBreaker:
                     // Unlike GetMainIncomingDeviceAsync, only sensitivity is checked here, since
                     // caliber is already fixed by the argument.
                     product = batchProduct.FirstOrDefault(product => product.IsMainIncomingBreaker
@@ -308,7 +307,7 @@ namespace DataLayer.Storage.Catalog
                     product = batchProduct.FirstOrDefault(product => product.IsMainIncomingRotarySwitch && product.ProductDisplayMode != ProductDisplayMode.CommunicationBoxService);
                     break;
 
-                default: // Mccb
+                default: // CircuitBreaker
                     product = null;
                     break;
             }
@@ -435,7 +434,7 @@ namespace DataLayer.Storage.Catalog
 
             // Residual-current products must also match breaker type so picking a caliber keeps
             // the same protection type.
-            if (currentProduct.ElectricalBehavior == ProductElectricalBehaviorType.Rccb || currentProduct.ElectricalBehavior == ProductElectricalBehaviorType.Rcbo)
+            if (currentProduct.ElectricalBehavior == ProductElectricalBehaviorType.RCCB || currentProduct.ElectricalBehavior == ProductElectricalBehaviorType.RCBO)
             {
                 // currentProduct.BehaviorGroup must be set, so products passed in should come from
                 // this repository after initialisation.
@@ -528,7 +527,7 @@ namespace DataLayer.Storage.Catalog
             IEnumerable<IProduct> filteredProductWithoutResidualType =
                 _productList
                 .Where(p => p.ResidualOperatingCurrent == ConstantRccbResidualOperatingCurrent
-                && p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+                && p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
                 && p.BehaviorGroup.Name == ConstantNameBehaviourGroupForMccb
                 && p.IsQuickConnect == isQuickConnect);
 
@@ -560,7 +559,7 @@ namespace DataLayer.Storage.Catalog
             // behaviour group filter.
             IEnumerable<IProduct> filteredProduct =
                 _productList.Where(p => p.ResidualOperatingCurrent == ConstantRccbResidualOperatingCurrent
-                && p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+                && p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
                 && p.ResidualCurrentBreakerType == ResidualCurrentBreakerType.EV
                 && p.NumberPole == ConstantNumberPolesThreePhaseWithNeutral
                 && (p.RatedOperatingVoltageMinimum == ConstantRatedOperatingVoltageMinimum)
@@ -581,7 +580,7 @@ namespace DataLayer.Storage.Catalog
         {
             IEnumerable<IProduct> filteredProduct =
                 _productList.Where(p => p.ResidualOperatingCurrent == ConstantRccbResidualOperatingCurrent
-                && p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+                && p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
                 && p.ResidualCurrentBreakerType == ResidualCurrentBreakerType.EV
                 && p.NumberPole == ConstantNumberPolesThreePhaseWithNeutral
                 && (p.RatedOperatingVoltageMinimum == ConstantRatedOperatingVoltageMinimum)
@@ -601,14 +600,14 @@ namespace DataLayer.Storage.Catalog
         public Task<IProduct> GetFirstRccbByCaliberSumForPolishMarket(bool isQuickConnect, decimal caliberSum, PowerNetworkType powerNetworkType)
         {
             int numberPole;
-            // Direct networks use two poles; transformer and any other type use four.
+            // Single phase networks use two poles; any other type uses four.
             switch (powerNetworkType)
             {
-                case PowerNetworkType.Direct:
+                case PowerNetworkType.SinglePhase:
                     numberPole = ConstantNumberPolesSinglePhase;
                     break;
 
-                case PowerNetworkType.Transformer:
+                case PowerNetworkType.ThreePhaseWithNeutral:
                     numberPole = ConstantNumberPolesThreePhaseWithNeutral;
                     break;
 
@@ -619,7 +618,7 @@ namespace DataLayer.Storage.Catalog
 
             IEnumerable<IProduct> filteredProduct =
               _productList.Where(p => p.ResidualOperatingCurrent == ConstantRccbResidualOperatingCurrent
-              && p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+              && p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
               && p.ResidualCurrentBreakerType == ResidualCurrentBreakerType.EV
               && p.NumberPole == numberPole
               && p.RatedOperatingVoltageMinimum == ConstantRatedOperatingVoltageMinimum
@@ -641,7 +640,7 @@ namespace DataLayer.Storage.Catalog
         {
             // Requires type B and four poles with no sensitivity filter.
             IEnumerable<IProduct> filteredProduct =
-              _productList.Where(p => p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+              _productList.Where(p => p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
               && p.ResidualCurrentBreakerType == ResidualCurrentBreakerType.B
               && p.NumberPole == ConstantNumberPolesThreePhaseWithNeutral
               && p.IsQuickConnect == isQuickConnect);
@@ -667,7 +666,7 @@ namespace DataLayer.Storage.Catalog
         {
             // Always 40 A regardless of load.
             IEnumerable<IProduct> filteredProduct =
-              _productList.Where(p => p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+              _productList.Where(p => p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
               && p.ResidualCurrentBreakerType == ResidualCurrentBreakerType.EV
               && p.NumberPole == ConstantNumberPolesThreePhaseWithNeutral
               && p.RatedOperatingVoltageMinimum == ConstantRatedOperatingVoltageMinimum
@@ -690,7 +689,7 @@ namespace DataLayer.Storage.Catalog
             return Task.FromResult<IProduct>(
                 _productList.Where(p => p.Caliber == ConstantCaliber40A
                 && p.ResidualOperatingCurrent == ConstantRccbForFlowResidualOperatingCurrent
-                && p.ElectricalBehavior == ProductElectricalBehaviorType.Rccb
+                && p.ElectricalBehavior == ProductElectricalBehaviorType.RCCB
                 && p.ResidualCurrentBreakerType == ResidualCurrentBreakerType.B
                 && p.NumberPole == ConstantNumberPolesThreePhaseWithNeutral
                 && p.IsQuickConnect == isQuickConnect)
@@ -709,7 +708,7 @@ namespace DataLayer.Storage.Catalog
             // A null caliber matches only products whose caliber is also null.
             return Task.FromResult<IProduct>(
                 _productList.Where(productToFilter => productToFilter.IsQuickConnect == isQuickConnect
-                                && productToFilter.ElectricalBehavior == ProductElectricalBehaviorType.Rcbo
+                                && productToFilter.ElectricalBehavior == ProductElectricalBehaviorType.RCBO
                                 && productToFilter.ResidualOperatingCurrent == ConstantRccbResidualOperatingCurrent
                                 && productToFilter.ResidualCurrentBreakerType == ResidualCurrentBreakerType.EZ
                                 && productToFilter.UltimateBreakingCapacity230 == ConstantUltimateBreakingCapacity
@@ -823,7 +822,7 @@ namespace DataLayer.Storage.Catalog
         {
             // Returns null when the list is empty or no busbar has behaviours; only the first
             // behaviour's sort is used.
-            return _productList?.FirstOrDefault(p => p.ElectricalBehavior == ProductElectricalBehaviorType.Busbar && p.BehaviorGroup.Behaviors != null)?.BehaviorGroup.Behaviors.FirstOrDefault()?.DefaultMarkingSort;
+            return _productList?.FirstOrDefault(p => p.ElectricalBehavior == ProductElectricalBehaviorType.BusBar && p.BehaviorGroup.Behaviors != null)?.BehaviorGroup.Behaviors.FirstOrDefault()?.DefaultMarkingSort;
         }
 
         /// <summary>
@@ -843,7 +842,7 @@ namespace DataLayer.Storage.Catalog
                     product.IsControlPanel == similarProduct.IsControlPanel &&
                     product.NumberRow == similarProduct.NumberRow &&
                     product.NumberModule == similarProduct.NumberModule &&
-                    product.HasSuppliedDoorFull == (doorType == DoorType.Plain) &&
+                    product.HasSuppliedDoorFull == (doorType == DoorType.Full) &&
                     product.HasSuppliedDoorTransparent == (doorType == DoorType.Transparent);
             Func<Product, bool> whereClauseWithSubEnclosureFamilyRange = product => product.IdEnclosureFamily == similarProduct.IdEnclosureFamily &&
                     product.IdSubEnclosureFamilyRange == similarProduct.IdSubEnclosureFamilyRange &&
@@ -852,7 +851,7 @@ namespace DataLayer.Storage.Catalog
                     product.IsControlPanel == similarProduct.IsControlPanel &&
                     product.NumberRow == similarProduct.NumberRow &&
                     product.NumberModule == similarProduct.NumberModule &&
-                    product.HasSuppliedDoorFull == (doorType == DoorType.Plain) &&
+                    product.HasSuppliedDoorFull == (doorType == DoorType.Full) &&
                     product.HasSuppliedDoorTransparent == (doorType == DoorType.Transparent);
 
             // The sub range id is matched only when the source product has one; otherwise products

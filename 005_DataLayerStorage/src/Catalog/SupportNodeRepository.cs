@@ -35,15 +35,15 @@ namespace DataLayer.Storage.Catalog
 
         public async Task<IEnumerable<ISupportNode>> GetSupportNodesByTypeAsync(SupportNodeType supportNodeType)
         {
-            // Returns root nodes (no parent) of type Parent, in Order sequence.
-            return await Task.FromResult(_supportNode.Where(supportNode => supportNode.SupportNodeType == SupportNodeType.Parent && supportNode.IdParentSupportNode == null));
+            // Returns root nodes (no parent) of the given type, in Order sequence.
+            return await Task.FromResult(_supportNode.Where(supportNode => supportNode.SupportNodeType == supportNodeType && supportNode.IdParentSupportNode == null));
         }
 
         public async Task<IEnumerable<int>> GetSubSupportNodeIdsByParentIdAsync(int supportNodeParentId)
         {
-            // Only children of type Parent are returned. Children of any other type under the same
+            // Only children of type ContactNode are returned. Children of any other type under the same
             // parent are left out.
-            return await Task.FromResult(_supportNode.Where(supportNode => supportNode.SupportNodeType == SupportNodeType.Parent && supportNode.IdParentSupportNode == supportNodeParentId).Select(supportNode => supportNode.Id));
+            return await Task.FromResult(_supportNode.Where(supportNode => supportNode.SupportNodeType == SupportNodeType.ContactNode && supportNode.IdParentSupportNode == supportNodeParentId).Select(supportNode => supportNode.Id));
         }
 
         /// <summary>

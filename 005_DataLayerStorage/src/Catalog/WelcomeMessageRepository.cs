@@ -28,7 +28,7 @@ namespace DataLayer.Storage.Catalog
 			string welcomeMessage = null;
 			DateTimeOffset now = DateTimeOffset.Now;
 
-			var welcomeMessagesOfTheDay = _welcomeMessages.Where(welcomeMessageItem => welcomeMessageItem.WelcomeMessageType == WelcomeMessageType.DayOfTheDay);
+			var welcomeMessagesOfTheDay = _welcomeMessages.Where(welcomeMessageItem => welcomeMessageItem.WelcomeMessageType == WelcomeMessageType.Holiday);
 
 			// Year is forced to 1 with a zero offset so the date window compares by month and day
 			// only, provided the stored bounds also use year 1.
@@ -48,7 +48,7 @@ namespace DataLayer.Storage.Catalog
 				return welcomeMessage;
 
 			// If no welcome message for the current date found, get welcome message for the current time
-			var welcomeMessagesOfTheHour = _welcomeMessages.Where(welcomeMessageItem => welcomeMessageItem.WelcomeMessageType == WelcomeMessageType.HourOfTheDay);
+			var welcomeMessagesOfTheHour = _welcomeMessages.Where(welcomeMessageItem => welcomeMessageItem.WelcomeMessageType == WelcomeMessageType.Greeting);
 
 			// Only the time of day is kept for the hourly comparison.
 			now = new DateTimeOffset(1, 1,1,

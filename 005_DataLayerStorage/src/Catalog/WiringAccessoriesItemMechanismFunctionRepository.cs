@@ -92,7 +92,7 @@ namespace DataLayer.Storage.Catalog
             return Values.FirstOrDefault(
                 wiringAccessoriesItemMechanismFunction => wiringAccessoriesItemMechanismFunction.IdWiringAccessoriesItem == idWiringAccessoriesItem
                 && wiringAccessoriesItemMechanismFunction.IsDefault
-                && wiringAccessoriesItemMechanismFunction.MechanismFunction.MechanismFunctionType == MechanismFunctionType.AutonomousDevice);
+                && wiringAccessoriesItemMechanismFunction.MechanismFunction.MechanismFunctionType == MechanismFunctionType.Autonomous);
         }
         /// <summary>
         /// Not filtered by range or default flag; also throws on a row whose MechanismFunction did
@@ -102,7 +102,7 @@ namespace DataLayer.Storage.Catalog
         {
             return Values.Where(
                 wiringAccessoriesItemMechanismFunction => wiringAccessoriesItemMechanismFunction.IdWiringAccessoriesItem == idWiringAccessoriesItem
-                && wiringAccessoriesItemMechanismFunction.MechanismFunction.MechanismFunctionType == MechanismFunctionType.AutonomousDevice)
+                && wiringAccessoriesItemMechanismFunction.MechanismFunction.MechanismFunctionType == MechanismFunctionType.Autonomous)
                 .ToList();
         }
         /// <summary>

@@ -13,7 +13,7 @@ namespace DataLayer.Storage.Infrastructure
     /// Combines read access with SQLite loading so repositories can be initialized from one
     /// connection.
     /// </summary>
-    public interface ISqliteRepository<T> : IReadOnlyRepository<T>, ISqliteRepository, IRepository
+    public interface ISqliteRepository<T> : IReadOnlyRepository<T>, ISqliteRepository, IRepository where T : DataLayer.Portable.IBaseDataObject
     {
     }
 }

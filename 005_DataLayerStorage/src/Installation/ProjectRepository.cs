@@ -71,7 +71,7 @@ namespace DataLayer.Storage.Installation
             newProject.Guid = Guid.NewGuid();
             // A copy starts as a local-only project: cloud state is reset and the signed-in user
             // becomes creator and owner.
-            newProject.CloudStatus = CloudStatusType.NotSaved;
+            newProject.CloudStatus = CloudStatusType.Local;
             newProject.CloudVersion = 0;
             newProject.ModificationDate = DateTime.Now;
             newProject.CreatorUserProfile = _optionRepository.AuthenticatedUserProfile;
@@ -295,7 +295,7 @@ namespace DataLayer.Storage.Installation
 
         public void InitializeLabelingCutMarkType(IProject project)
         {
-            project.LabelingCutMarkType = LabelingCutMarkType.DashedLine;
+            project.LabelingCutMarkType = LabelingCutMarkType.HorizontalLine;
         }
 
         public void InitializePrintLogo(IProject project)
@@ -329,12 +329,12 @@ namespace DataLayer.Storage.Installation
 
         public void InitializeLabelingPaperType(IProject project)
         {
-            project.LabelingPaperType = LabelingPaperType.CutLabels;
+            project.LabelingPaperType = LabelingPaperType.Precut;
         }
 
         public void InitializeLayoutViews(IProject project)
         {
-            project.LayoutViews = new List<LayoutView>() { new LayoutView() { IsWithPlastron = true, LayoutViewDimensionType = LayoutViewDimensionType.ThreeRows } };
+            project.LayoutViews = new List<LayoutView>() { new LayoutView() { IsWithPlastron = true, LayoutViewDimensionType = LayoutViewDimensionType.ThreeD } };
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace DataLayer.Storage.Installation
                 var wiringAccessoryRange = _wiringAccessoriesRangeRepository.FindById(room.IdWiringAccessoriesRange);
                 if (wiringAccessoryRange != null)
                 {
-                    if (room.MountingType == MountingType.None)
+                    if (room.MountingType == MountingType.Undefined)
                     {
                         if (wiringAccessoryRange.AvailableMountingTypes.HasFlag(MountingType.Surface))
                         {
@@ -384,15 +384,15 @@ namespace DataLayer.Storage.Installation
                         }
                     }
 
-                    if (room.ProductType == WiringAccessoriesProductType.None)
+                    if (room.ProductType == WiringAccessoriesProductType.Undefined)
                     {
-                        if (wiringAccessoryRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Standard))
+                        if (wiringAccessoryRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Associable))
                         {
-                            room.ProductType = WiringAccessoriesProductType.Standard;
+                            room.ProductType = WiringAccessoriesProductType.Associable;
                         }
                         else
                         {
-                            room.ProductType = WiringAccessoriesProductType.Design;
+                            room.ProductType = WiringAccessoriesProductType.Complete;
                         }
                     }
                 }
@@ -402,7 +402,7 @@ namespace DataLayer.Storage.Installation
                     var wiringAccessoryRangePlateFunc = _wiringAccessoriesRangeRepository.FindById(plateFunctionItem.IdWiringAccessoriesRange);
                     if (wiringAccessoryRangePlateFunc != null)
                     {
-                        if (plateFunctionItem.MountingType == MountingType.None)
+                        if (plateFunctionItem.MountingType == MountingType.Undefined)
                         {
                             if (wiringAccessoryRangePlateFunc.AvailableMountingTypes.HasFlag(MountingType.Surface))
                             {
@@ -414,15 +414,15 @@ namespace DataLayer.Storage.Installation
                             }
                         }
 
-                        if (plateFunctionItem.ProductType == WiringAccessoriesProductType.None)
+                        if (plateFunctionItem.ProductType == WiringAccessoriesProductType.Undefined)
                         {
-                            if (wiringAccessoryRangePlateFunc.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Standard))
+                            if (wiringAccessoryRangePlateFunc.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Associable))
                             {
-                                plateFunctionItem.ProductType = WiringAccessoriesProductType.Standard;
+                                plateFunctionItem.ProductType = WiringAccessoriesProductType.Associable;
                             }
                             else
                             {
-                                plateFunctionItem.ProductType = WiringAccessoriesProductType.Design;
+                                plateFunctionItem.ProductType = WiringAccessoriesProductType.Complete;
                             }
                         }
                     }
@@ -440,7 +440,7 @@ namespace DataLayer.Storage.Installation
         {
             ITreeNode rootProjectNode = project.RootTreeNode;
             rootProjectNode.Label = null;
-            rootProjectNode.NodeType = NodeType.BuildingUnit;
+            rootProjectNode.NodeType = NodeType.MainRoot;
 
             IList<ITreeNode> level0Nodes = rootProjectNode.Children;
 
@@ -467,12 +467,12 @@ namespace DataLayer.Storage.Installation
                 }
                 else if (node.Label == "Inter_sectionneur")
                 {
-                    node.NodeType = NodeType.Inter_sectionneur;
+                    node.NodeType = NodeType.MainIncomingSwitch;
                     node.Label = null;
                 }
                 else if (node.Label == "Parafoudre")
                 {
-                    node.NodeType = NodeType.Parafoudre;
+                    node.NodeType = NodeType.SurgeProtectionDevice;
                     node.Label = null;
                 }
                 else
@@ -491,7 +491,7 @@ namespace DataLayer.Storage.Installation
         public void InitializeMainIncomingDeviceType(IProject project, ProjectDistributionBoardNode distributionBoardNode, Func<MainIncomingDeviceType> fallbackValue)
         {
             IDistributionBoard distributionBoard = distributionBoardNode.DistributionBoard;
-            if (distributionBoard.MainIncomingDeviceType != MainIncomingDeviceType.None)
+            if (distributionBoard.MainIncomingDeviceType != MainIncomingDeviceType.Undefined)
             {
                 return;
             }
@@ -502,25 +502,25 @@ namespace DataLayer.Storage.Installation
                 case "FR":
                     if (mainIncomingDevice != null)
                     {
-                        // IsMainIncomingBreaker true maps to SwitchDisconnector; false or null
-                        // maps to GeneralCircuitBreaker.
-                        distributionBoard.MainIncomingDeviceType = mainIncomingDevice.IsMainIncomingBreaker == true ? MainIncomingDeviceType.SwitchDisconnector : MainIncomingDeviceType.GeneralCircuitBreaker;
+                        // IsMainIncomingBreaker true maps to Switch; false or null
+                        // maps to CircuitBreaker.
+                        distributionBoard.MainIncomingDeviceType = mainIncomingDevice.IsMainIncomingBreaker == true ? MainIncomingDeviceType.Switch : MainIncomingDeviceType.CircuitBreaker;
                     }
                     break;
                 case "DE":
-                    distributionBoard.MainIncomingDeviceType = MainIncomingDeviceType.LsPlusFiSwitch;
+                    distributionBoard.MainIncomingDeviceType = MainIncomingDeviceType.ResidualCurrentCircuitBreaker;
                     break;
                 case "SE":
-                    distributionBoard.MainIncomingDeviceType = MainIncomingDeviceType.FusePelarskåp;
+                    distributionBoard.MainIncomingDeviceType = MainIncomingDeviceType.External;
                     break;
                 case "PL":
-                    distributionBoard.MainIncomingDeviceType = MainIncomingDeviceType.GeneralCircuitBreaker;
+                    distributionBoard.MainIncomingDeviceType = MainIncomingDeviceType.CircuitBreaker;
                     break;
                 default:
                     break;
             }
 
-            if (distributionBoard.MainIncomingDeviceType == MainIncomingDeviceType.None)
+            if (distributionBoard.MainIncomingDeviceType == MainIncomingDeviceType.Undefined)
             {
                 distributionBoard.MainIncomingDeviceType = fallbackValue.Invoke();
             }
@@ -545,7 +545,7 @@ namespace DataLayer.Storage.Installation
 
             foreach (ITreeNode childNode in treeNode.Children)
             {
-                childNode.NodeType = NodeType.DistributionTree;
+                childNode.NodeType = NodeType.Common;
                 childNode.Label = null;
                 UpdateCommonChildNodesRecursively(childNode);
             }

@@ -9,7 +9,7 @@ namespace DataLayer.Storage.Installation
 		#region Constants
 
         /// <summary>
-        /// Depth given to every new node, together with NodeType.None; Children is left null.
+        /// Depth given to every new node, together with NodeType.Undefined; Children is left null.
         /// </summary>
         private const int ConstantDefaultNodeDepth = -2;
 
@@ -22,7 +22,7 @@ namespace DataLayer.Storage.Installation
 			return Task.FromResult<ITreeNode>(new TreeNode
             {
                 Depth = ConstantDefaultNodeDepth,
-                NodeType = NodeType.None
+                NodeType = NodeType.Undefined
 			});
         }
 

@@ -11,7 +11,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
     /// Holds the whole Accessory table in memory once InitializeAsync has run. Until then, and
     /// after Reset, every lookup returns empty or null instead of failing.
     /// </summary>
-    public class AccessoryRepository : ISqliteRepository<Accessory>, IAccessoryRepository
+    public class AccessoryRepository : ISqliteRepository<Accessory>, IAccessoryRepository, IResetRepository
     {
         #region Attributes
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using DataLayer.Valvovan.Catalog;
 using DataLayer.Storage.Infrastructure;
@@ -10,7 +11,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
     /// Caches the BrandMapping table in memory; it is empty until InitializeAsync and again after
     /// Reset.
     /// </summary>
-    public class BrandMappingRepository : ISqliteRepository<BrandMapping>, IBrandMappingRepository
+    public class BrandMappingRepository : ISqliteRepository<BrandMapping>, IBrandMappingRepository, IResetRepository
     {
         private IEnumerable<BrandMapping> _brandMappings = new List<BrandMapping>();
 
@@ -19,6 +20,11 @@ namespace DataLayer.Valvovan.Repository.Implementation
         public Task<IEnumerable<BrandMapping>> GetAllAsync()
         {
             return Task.FromResult(_brandMappings);
+        }
+
+        public Task<BrandMapping> FindByIdAsync(int id)
+        {
+            return Task.FromResult(_brandMappings.FirstOrDefault(brandMapping => brandMapping.Id == id));
         }
 
         public async Task InitializeAsync(SQLiteAsyncConnection connection)

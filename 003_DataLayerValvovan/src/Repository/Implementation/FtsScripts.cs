@@ -3,7 +3,6 @@ using System.Linq;
 using DataLayer.Valvovan.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Storage.Catalog;
-using DataLayer.Storage.Extensions;
 using DataLayer.Storage.Infrastructure;
 using SQLite;
 

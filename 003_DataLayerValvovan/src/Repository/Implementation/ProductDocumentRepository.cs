@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DataLayer.Valvovan.Catalog;
-using DataLayer.Storage.Extensions;
 using DataLayer.Storage.Infrastructure;
 using SQLite;
 

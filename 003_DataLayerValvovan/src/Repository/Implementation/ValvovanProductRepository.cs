@@ -1,5 +1,4 @@
 using DataLayer.Valvovan.Catalog;
-using DataLayer.Valvovan.Repository.Interfaces;
 using DataLayer.Portable.Extensions;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Storage.Infrastructure;

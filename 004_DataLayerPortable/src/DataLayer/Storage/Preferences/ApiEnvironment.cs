@@ -9,13 +9,13 @@ namespace DataLayer.Storage.Preferences
 	/// </summary>
 	public class ApiEnvironment : IEquatable<ApiEnvironment>
 	{
-		public ApiEnvironment(string name, string webApiBaseUri, string clientId, string clientSecret, bool isProduction)
+		public ApiEnvironment(string name, string apiUri, string clientId, string clientSecret, bool isDefault)
 		{
 			Name = name;
-			WebApiBaseUri = webApiBaseUri;
+			WebApiBaseUri = apiUri;
 			ClientId = clientId;
 			ClientSecret = clientSecret;
-			IsProduction = isProduction;
+			IsProduction = isDefault;
 		}
 
 		public string Name { get; private set; }

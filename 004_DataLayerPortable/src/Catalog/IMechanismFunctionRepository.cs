@@ -1,0 +1,11 @@
+using DataLayer.Portable.Infrastructure;
+
+namespace DataLayer.Portable.Catalog
+{
+    /// <summary>
+    /// Mechanism functions, loaded once and sorted by label.
+    /// </summary>
+    public interface IMechanismFunctionRepository : ISyncReadOnlyRepository<IMechanismFunction>
+    {
+    }
+}
