@@ -1,0 +1,98 @@
+// Stand-in for Plugin.CurrentActivity and Plugin.Media (Android is not on this machine): the current
+// activity as the app sets it, and a media picker whose photo the run's driver gives (none is a cancel).
+using System.Threading.Tasks;
+using Android.App;
+
+namespace Plugin.CurrentActivity
+{
+	public interface ICurrentActivity
+	{
+		Activity Activity { get; set; }
+	}
+
+	public static class CrossCurrentActivity
+	{
+		public static ICurrentActivity Current { get; } = new CurrentActivityImplementation();
+
+		sealed class CurrentActivityImplementation : ICurrentActivity
+		{
+			Activity _activity;
+
+			/// <summary>The activity last set, or else the activity shown.</summary>
+			public Activity Activity
+			{
+				get => _activity ?? ActivityThread.Top;
+				set => _activity = value;
+			}
+		}
+	}
+}
+
+namespace Plugin.Media.Abstractions
+{
+	public enum PhotoSize
+	{
+		Small,
+		Medium,
+		Large,
+		Full,
+		Custom,
+		MaxWidthHeight,
+	}
+
+	public class PickMediaOptions
+	{
+		public PhotoSize PhotoSize { get; set; }
+		public int? MaxWidthHeight { get; set; }
+		public int CompressionQuality { get; set; } = 100;
+	}
+
+	public class StoreCameraMediaOptions : PickMediaOptions
+	{
+		public string Directory { get; set; }
+		public string Name { get; set; }
+	}
+
+	public class MediaFile
+	{
+		public MediaFile(string path) { Path = path; }
+		public string Path { get; }
+	}
+
+	public interface IMedia
+	{
+		bool IsCameraAvailable { get; }
+		Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+		Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
+	}
+}
+
+namespace Plugin.Media
+{
+	using Plugin.Media.Abstractions;
+
+	public static class CrossMedia
+	{
+		public static IMedia Current { get; } = new MediaImplementation();
+	}
+
+	/// <summary>The device's gallery and camera: the photo is the file the run's driver puts in
+	/// NextPhotoPath (taken once); with none the user cancelled. This device has no camera.</summary>
+	public sealed class MediaImplementation : IMedia
+	{
+		public static string NextPhotoPath { get; set; }
+
+		public bool IsCameraAvailable => false;
+
+		public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Task.FromResult(Take());
+
+		public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult(Take());
+
+		static MediaFile Take()
+		{
+			var path = NextPhotoPath;
+			NextPhotoPath = null;
+			return path == null ? null : new MediaFile(path);
+		}
+	}
+}
