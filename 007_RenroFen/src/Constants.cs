@@ -53,5 +53,13 @@ namespace RenroFen
         }
 
         #endregion
+
+        #region Numbers
+
+        public const int ConstantIntegerZero = 0;
+        public const decimal ConstantDecimalZero = 0m;
+        public const decimal ConstantDecimalOne = 1m;
+
+        #endregion
     }
 }

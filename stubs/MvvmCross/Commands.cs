@@ -143,6 +143,11 @@ namespace MvvmCross.Commands
             _canExecute = canExecute;
         }
 
+        public MvxAsyncCommand(Func<CancellationToken, Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
+            : this(() => execute(CancellationToken.None), canExecute, allowConcurrentExecutions)
+        {
+        }
+
         public Task ExecuteAsync(object parameter = null) => ExecuteAsync(parameter, false);
 
         protected override bool CanExecuteImpl(object parameter) => _canExecute?.Invoke() ?? true;

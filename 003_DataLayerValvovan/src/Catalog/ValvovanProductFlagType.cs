@@ -9,6 +9,9 @@ namespace DataLayer.Valvovan.Catalog
         New,
         TopSeller,
         PhaseOut,
-        None
+        None,
+
+        // Names under which the app refers to this type, beside those above.
+        Obsolete = PhaseOut
     }
 }

@@ -8,6 +8,10 @@ namespace DataLayer.Valvovan.Device
         Undefined = 0,
         RecentFirst,
         OldestFirst,
-        ByAlbumName
+        ByAlbumName,
+
+        // Names under which the app refers to this type, beside those above.
+        NoSelection = 4,
+        AlbumName = ByAlbumName
     }
 }

@@ -8,6 +8,13 @@ namespace DataLayer.Valvovan.Device
         Undefined = 0,
         RecentFirst,
         OldestFirst,
-        ByRoom
+        ByRoom,
+
+        // Names under which the app refers to this type, beside those above.
+        GroupByRoom = ByRoom,
+        MetaDataCreationPictureAscending = OldestFirst,
+        MetaDataCreationPictureDescending = RecentFirst,
+        Oldest = OldestFirst,
+        Recent = RecentFirst
     }
 }

@@ -4,6 +4,11 @@ namespace DataLayer.Portable.Catalog
 	{
 		Undefined = 0,
 		Distribution = 1,
-		CommunicationBox = 2
+		CommunicationBox = 2,
+
+		// Names under which the app refers to this type, beside those above.
+		BrarorenBoxOnly = 3,
+		Free = 4,
+		Standard = 5
 	}
 }

@@ -32,6 +32,20 @@ namespace DataLayer.Portable.Catalog
 		SurgeProtection = 51,
 		VoltageIndicator = 52,
 		EnergyStorageKit = 60,
-		EnergyManagementController = 61
+		EnergyManagementController = 61,
+
+		// Names under which the app refers to this type, beside those above.
+		CableProtection = 62,
+		MainIncomingDevice = 63,
+		MainIncomingDevice_AC = 64,
+		MainSwitch = 65,
+		PeakAndSocket = 66,
+		PeakAndSocketCombo = 67,
+		PowerSurgeArrestor_Type2_C = 68,
+		Space = 69,
+		Switch = 70,
+		Transition = 71,
+		BoardVoltageIndicator = VoltageIndicator,
+		SurgeProtectionDevice = SurgeProtection
 	}
 }

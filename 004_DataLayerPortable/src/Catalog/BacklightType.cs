@@ -4,6 +4,9 @@ namespace DataLayer.Portable.Catalog
 	{
 		Undefined = 0,
 		Accessory = 1,
-		DedicatedPlate = 2
+		DedicatedPlate = 2,
+
+		// Names under which the app refers to this type, beside those above.
+		Embedded = 3
 	}
 }

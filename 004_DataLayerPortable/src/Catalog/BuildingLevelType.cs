@@ -6,6 +6,9 @@ namespace DataLayer.Portable.Catalog
 		Basement = 1,
 		Ground = 2,
 		Floor = 3,
-		Exterior = 11
+		Exterior = 11,
+
+		// Names under which the app refers to this type, beside those above.
+		Normal = 12
 	}
 }

@@ -11,6 +11,11 @@ namespace DataLayer.Portable.Catalog
 		Undefined = 0,
 		Left = 1,
 		Right = 2,
-		All = Left | Right
+		All = Left | Right,
+
+		// Names under which the app refers to this type, beside those above.
+		LeftLeftRight = 4,
+		LeftRightLeft = 8,
+		LeftRightRight = 16
 	}
 }

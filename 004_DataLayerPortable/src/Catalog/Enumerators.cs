@@ -25,7 +25,13 @@ namespace DataLayer.Portable.Catalog
         /// Technical information sheet. The value 2 is part of the stored contract.
         /// </summary>
         [Description("Informations techniques")]
-        TechnicalInformation = 2
+        TechnicalInformation = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Class13 = 3,
+        EU = 4,
+        IecSpecial = 5,
+        SE = 6
     }
     /// <summary>
     /// Définit le type de fonctionnement d'un mécanisme.
@@ -62,7 +68,12 @@ namespace DataLayer.Portable.Catalog
         /// display description.
         /// </summary>
         [Description("Autonome")]
-        Autonomous = 4
+        Autonomous = 4,
+
+        // Names under which the app refers to this type, beside those above.
+        FourWays = 5,
+        Interior = 6,
+        Simpleswitch = 7
     }
     /// <summary>
     /// Décrit le type de quantité d'une extension de référence.
@@ -92,7 +103,10 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Quantité égale au nombre de module moins un")]
         [EnumMember]
-        ControlPointCountMinusOne = 3
+        ControlPointCountMinusOne = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        FixedValue = FixedQuantity
     }
     /// <summary>
     /// Décrit le type de relation d'une extension de référence avec son groupe.
@@ -116,7 +130,11 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Référence secondaire du groupe")]
         [EnumMember]
-        Secondary = 2
+        Secondary = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        MandatoryAndOptionalMechanism = 3,
+        OnlyMandatoryMechanism = 4
     }
     /// <summary>
     /// Décrit le type de relation entre un produit et une référence mécanisme.
@@ -145,7 +163,12 @@ namespace DataLayer.Portable.Catalog
         /// Le produit est le mécanisme final.
         /// </summary>
         [Description("Complete")]
-        Complete = 9
+        Complete = 9,
+
+        // Names under which the app refers to this type, beside those above.
+        Rocker = 10,
+        Standard = 11,
+        Associated = Associable
     }
     /// <summary>
     /// Décrit le type d'un appareil pour la fiche compteur.
@@ -198,7 +221,27 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("PAC, climatisation, chauffage")]
         [EnumMember]
-        SpecialLoad = 6 // Pompe a chaleur
+        SpecialLoad = 6, // Pompe a chaleur,
+
+        // Names under which the app refers to this type, beside those above.
+        Commune = 7,
+        CompactStorage = 8,
+        Consumer = 9,
+        ConsumerMeteringOnly = 10,
+        Customer = 11,
+        EnergyManagementSystem = 12,
+        FlowMeter = 13,
+        HomeConnectedControl = 14,
+        HouseholdFlow = 15,
+        IsolatingSwitch = 16,
+        Meter = 17,
+        OutgoingCircuitBreaker = 18,
+        PhaseCoupling = 19,
+        ProtectionDevice = 20,
+        PulseOutput = 21,
+        RemoteControlReceiver = 22,
+        ElectricVehicleChargingStation = Emobility,
+        ElectricalVehicleChargingStation = Emobility
     }
     /// <summary>
     /// Décrit le mode de montage mécanique d'un disjoncteur différentiel.
@@ -222,7 +265,17 @@ namespace DataLayer.Portable.Catalog
         /// combinations stay distinct.
         /// </summary>
         [Description("Encastré")]
-        Flush = 2
+        Flush = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Combined = 4,
+        Fixation = 8,
+        Frameless = 16,
+        Running = 32,
+        Square = 64,
+        Both = Surface|Flush,
+        None = Undefined,
+        Recessed = Flush
     }
     /// <summary>
     /// Type of filter for a research of a project
@@ -252,7 +305,12 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Ceux partagé avec moi")]
         [EnumMember]
-        SharedWithMe = 3
+        SharedWithMe = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        AllProjects = All,
+        Contributed = SharedWithMe,
+        Owned = CreatedByMe
     }
     /// <summary>
     /// Décrit le type de réseau électrique.
@@ -290,7 +348,18 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Tous")]
         [EnumMember]
-        All = 7
+        All = 7,
+
+        // Names under which the app refers to this type, beside those above.
+        Bipolar = SinglePhase,
+        Monophase = SinglePhase,
+        PN1 = SinglePhase,
+        PN3 = ThreePhaseWithNeutral,
+        Tetrapolar = ThreePhaseWithNeutral,
+        ThreePhaseNeturalConductor = ThreePhaseWithNeutral,
+        ThreePhaseNeutral = ThreePhaseWithNeutral,
+        SinglePhaseNeutral = SinglePhase,
+        Threephase = ThreePhase
     }
     /// <summary>
     /// Décrit le nombre de lampe à connecter à un plot de tension.
@@ -371,7 +440,10 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Vertical")]
         [EnumMember]
-        Module = 2
+        Module = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Standard = 3
     }
     /// <summary>
     /// Décrit le type d'orientation d'un plan.
@@ -439,7 +511,16 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Accessoire")]
         [EnumMember]
-        BacklightAccessory = 12
+        BacklightAccessory = 12,
+
+        // Names under which the app refers to this type, beside those above.
+        Backlight = 16,
+        BaseProduct = 32,
+        Claw = 64,
+        Couple = 128,
+        EquipmentProduct = 256,
+        RangeIsReferenceDesignationOnProduct = 512,
+        RangeIsReferenceLabelOnProduct = 1024
     }
     /// <summary>
     /// Décrit le type de ligne d'alimentation.
@@ -460,7 +541,10 @@ namespace DataLayer.Portable.Catalog
         /// Souterrain.
         /// </summary>
         [Description("Souterrain")]
-        Underground = 2
+        Underground = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Aerial = Overhead
     }
     /// <summary>
     /// Décrit le type de réseau d'alimentation.
@@ -478,7 +562,23 @@ namespace DataLayer.Portable.Catalog
         /// <summary>
         /// Triphasé avec neutre
         /// </summary>
-        ThreePhaseWithNeutral = 3
+        ThreePhaseWithNeutral = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        Alternative = 4,
+        Special3PlusNeutral = 5,
+        Three = 6,
+        ThreeP_N_NoNeutral = 7,
+        ThreePhase = 8,
+        Triphase = 9,
+        Monophase = SinglePhase,
+        NotSet = Undefined,
+        OneP_N = SinglePhase,
+        OnePhase = SinglePhase,
+        Single = SinglePhase,
+        SinglePhaseAndNeutral = SinglePhase,
+        SinglePhaseNeutral = SinglePhase,
+        ThreePhaseNeutral = ThreePhaseWithNeutral
     }
     /// <summary>
     /// Décrit le type de source d'alimentation.
@@ -524,7 +624,10 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Connexion par vis")]
         WithScrew = 2,
-        Default = 3
+        Default = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        Standard = 4
     }
     /// <summary>
     /// Défini le mode d'affichage d'un produit.
@@ -542,7 +645,13 @@ namespace DataLayer.Portable.Catalog
         [Description("Produit non trouvé")]
         Unavailable = 1,
         CommunicationBoxService = 2,
-        QuoteOnly = 3
+        QuoteOnly = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        Group = 4,
+        ModularControlPanel = 5,
+        Overlay = 6,
+        Rotary = 7
     }
     /// <summary>
     /// Décrit le comportement électrique d'un produit.
@@ -599,7 +708,72 @@ namespace DataLayer.Portable.Catalog
         /// unchanged.
         /// </summary>
         BusBar = 11,
-        BehaviorBAndA = 12
+        BehaviorBAndA = 12,
+
+        // Names under which the app refers to this type, beside those above.
+        ActiveThreePhase = 13,
+        AllowedRCBO = 14,
+        Breaker = 15,
+        BusBarSingleDevice = 16,
+        CentralUnit = 17,
+        CircuitBreaker = 18,
+        Combined = 19,
+        CommunicationBox = 20,
+        ConnexionBar = 21,
+        Consumer = 22,
+        ConsumerUnit = 23,
+        Contactor = 24,
+        Control = 25,
+        CurrentDevice = 26,
+        DC = 27,
+        DeviationDevice = 28,
+        Distribution = 29,
+        ElectricalVehicle = 30,
+        FaultCurrentProtection = 31,
+        ForbiddenRCD = 32,
+        LiftSwitch = 33,
+        Local = 34,
+        MainSwitch = 35,
+        Measurement = 36,
+        MoulidedCaseCircuitBreaker = 37,
+        NeutralConductor = 38,
+        NeutralConductorLink = 39,
+        OneWayPeakProtection = 40,
+        Other = 41,
+        Overcurrent = 42,
+        OvervoltageFilter = 43,
+        PhaseDistribution = 44,
+        PowerSupply = 45,
+        PreWired = 46,
+        Protection = 47,
+        RCBO1p = 48,
+        RCBO3p = 49,
+        RCD = 50,
+        ResidualCurrentBreaker = 51,
+        ResidualCurrentBreakerOvercurrent = 52,
+        ResidualCurrentDevice = 53,
+        ResidualCurrentRelay = 54,
+        ResidualCurrentUnit = 55,
+        SufficientRCCB = 56,
+        Switch = 57,
+        SwitchDisconnector = 58,
+        SwitchingAppliance = 59,
+        TimeSwitch = 60,
+        TwoWayPeakProtection = 61,
+        TypeAc = 62,
+        TypeB = 63,
+        UNSHrcMulti = 64,
+        Mcb = MCB,
+        MiniatureAndMoulidedCaseCircuitBreaker = MPCB,
+        MiniatureCircuitBreaker = MCB,
+        MiniatureCircuitBreakerAndResidualCurrentCircuitBreaker = RCBO,
+        None = Undefined,
+        OverVoltageProtection = SurgeProtectionDevice,
+        Rcbo = RCBO,
+        Rccb = RCCB,
+        ResidualCurrentCircuitBreaker = RCCB,
+        SectionalizerResidualCircuitBreaker = RCCB,
+        SurgeProtection = SurgeProtectionDevice
     }
     /// <summary>
     /// Décrit le type d'un nœud du guide produit.
@@ -617,7 +791,14 @@ namespace DataLayer.Portable.Catalog
         /// <summary>
         /// Coffret de communication.
         /// </summary>
-        CommunicationBox = 2
+        CommunicationBox = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Product = 3,
+        StandardProduct = 4,
+        ComCabinetProduct = CommunicationBox,
+        DistributionBoard = Distribution,
+        Unknown = Undefined
     }
     /// <summary>
     /// Défini le type d'un produit.
@@ -638,7 +819,10 @@ namespace DataLayer.Portable.Catalog
         /// Composite.
         /// </summary>
         [Description("Composite")]
-        Composite = 2
+        Composite = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Switchboard = 3
     }
     /// <summary>
     /// Décrit le type de source d'un appareil de protection différentielle.
@@ -688,7 +872,12 @@ namespace DataLayer.Portable.Catalog
         [DataMember(Name = "GA")]
         GA = 6,
         EV = 7,
-        EZ = 8
+        EZ = 8,
+
+        // Names under which the app refers to this type, beside those above.
+        Rcbo = 9,
+        RcboOrMcbAndRccb = 10,
+        TypeAc = AC
     }
     /// <summary>
     /// Décrit le type de protection différentielle adapté à une zone de placement.
@@ -714,7 +903,14 @@ namespace DataLayer.Portable.Catalog
         /// Optionnelle.
         /// </summary>
         [Description("Optionnelle")]
-        Optional = 3
+        Optional = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        Minimal = 4,
+        NoRcbo = 5,
+        Other = 6,
+        RcboTypeA = 7,
+        RcdProtectionRequired = 8
     }
     /// <summary>
     /// Type of electric room appliance.
@@ -769,7 +965,16 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Boîtes TV-Sat-Multimédia")]
         [EnumMember]
-        CommunicationTelevisionSatellite = 41
+        CommunicationTelevisionSatellite = 41,
+
+        // Names under which the app refers to this type, beside those above.
+        BathroomCabinet = 42,
+        PowerSocket = 43,
+        PowerSocketNonRemovableSwitch = 44,
+        socket_base = 45,
+        socket_ganged = 46,
+        socket_key = 47,
+        socket_key_ganged = 48
         }
     /// <summary>
     /// Available types for support node in dimension tree.
@@ -801,6 +1006,9 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Fiche vidéo")]
         VideoSheet = 22,
+
+        // Names under which the app refers to this type, beside those above.
+        Contact = ContactNode
     }
     /// <summary>
     /// Décrit le type d'un parafoudre.
@@ -831,7 +1039,11 @@ namespace DataLayer.Portable.Catalog
         /// Classe I+II.
         /// </summary>
         [Description("Classe I+II")]
-        T1T2 = 4
+        T1T2 = 4,
+
+        // Names under which the app refers to this type, beside those above.
+        None = Undefined,
+        T1AndT2 = T1T2
     }
     /// <summary>
     /// Decribes the type of texture's membership group.
@@ -878,7 +1090,12 @@ namespace DataLayer.Portable.Catalog
         /// Flush mounting for trunking, value 2.
         /// </summary>
         [Description("Encastré")]
-        Flush = 2
+        Flush = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Box = 3,
+        Frame = 4,
+        Track = 5
     }
     /// <summary>
     /// Type of displayed message on the welcome screen.
@@ -984,6 +1201,14 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Protection par un dispositif différentiel 30 mA commande")]
         Control = 41,
+
+        // Names under which the app refers to this type, beside those above.
+        ControlProduct = 42,
+        LightControl = 43,
+        LightingMaster = 44,
+        Conditioner = AirConditioning,
+        DedicatedCircuit = Dedicated,
+        SpecializedCircuit = Specialized
     }
     /// <summary>
     /// Décrit le type de contrôle d'un circuit.
@@ -1066,6 +1291,28 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("Liste supplémentaire")]
         Additional = 101,
+
+        // Names under which the app refers to this type, beside those above.
+        Command = 102,
+        ControlCurrent = 103,
+        ElectricConvectorHeater = 104,
+        ElectricRadiatorHeater = 105,
+        HeatingExpertConfigurator = 106,
+        Label = 107,
+        LightingSingleOrMultipleAdjustment = 108,
+        Mat = 109,
+        Socket = 110,
+        Sockets = 111,
+        UniversalSocket = 112,
+        VDE_GE_switch_socket = 113,
+        AdditionalSockets = Additional,
+        ConvectorHeating = HeatingConvector,
+        CoolingHeatingPower = HeatingConvector,
+        LightArea = LightingArea,
+        Lighting = LightingArea,
+        Specialized = SpecializedCircuit,
+        SpezializedCircuit = SpecializedCircuit,
+        UnderfloorHeating = HeatingUnderfloor
     }
     /// <summary>
     /// Décrit un type de groupe de prise dans une pièce.
@@ -1101,7 +1348,13 @@ namespace DataLayer.Portable.Catalog
         /// Dans la pièce.
         /// </summary>
         [Description("Room")]
-        Room = 22
+        Room = 22,
+
+        // Names under which the app refers to this type, beside those above.
+        Category = 23,
+        Group = 24,
+        Item = 25,
+        Mechanism = 26
     }
     /// <summary>
     /// Décrit le type de relation entre un produit et une référence appareillage.
@@ -1129,7 +1382,27 @@ namespace DataLayer.Portable.Catalog
         /// Le produit est le mécanisme final.
         /// </summary>
         [Description("Autonomes")]
-        Autonomous = 4
+        Autonomous = 4,
+
+        // Names under which the app refers to this type, beside those above.
+        AC = 8,
+        American = 16,
+        AssembledWithAdapter = 32,
+        Basic = 64,
+        Both = 128,
+        ColorControl = 256,
+        French = 512,
+        HAL = 1024,
+        InRoom = 2048,
+        Individual = 4096,
+        Manumatic = 8192,
+        Modules = 16384,
+        Opus1 = 32768,
+        Relay = 65536,
+        Standard = 131072,
+        SystemDesign = 262144,
+        Window = 524288,
+        None = Undefined
     }
     /// <summary>
     /// Décrit l'état d'une référence appareillage.
@@ -1154,6 +1427,15 @@ namespace DataLayer.Portable.Catalog
         /// </summary>
         [Description("N'existe plus")]
         [EnumMember]
-        Obsolete = 2
+        Obsolete = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        CommandObsolete = 3,
+        Disabled = 4,
+        Discharged = 5,
+        Optional = 6,
+        PhaseOut = 7,
+        UnAvailable = 8,
+        WithDifferences = 9
     }
 }

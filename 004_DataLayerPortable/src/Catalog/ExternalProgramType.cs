@@ -7,6 +7,11 @@ namespace DataLayer.Portable.Catalog
 		Touch = 2,
 		Web = 3,
 		SocialMedia = 4,
-        ChargingStationFlow = 5
+        ChargingStationFlow = 5,
+
+		// Names under which the app refers to this type, beside those above.
+		FlowConfiguration = 6,
+		Android = Droid,
+		IOS = Touch
     }
 }

@@ -4,6 +4,9 @@ namespace DataLayer.Portable.Catalog
 	{
 		Undefined = 0,
 		Screw = 1,
-		Claw = 2
+		Claw = 2,
+
+		// Names under which the app refers to this type, beside those above.
+		NoClaw = 3
 	}
 }

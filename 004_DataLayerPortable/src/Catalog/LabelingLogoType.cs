@@ -10,5 +10,14 @@ namespace DataLayer.Portable.Catalog
         BrarorenLogo = 2,
         UserLogo = 3,
 
+        // Names under which the app refers to this type, beside those above.
+        FullPlate = 4,
+        StripOnLeftSide = 5,
+        Braroren = BrarorenLogo,
+        Custom = UserLogo,
+        CustomMadeLogo = UserLogo,
+        No = None,
+        Own = UserLogo
+
     }
 }

@@ -12,6 +12,22 @@ namespace DataLayer.Portable.Catalog
         RibbonAndIconAndOneText = 4,
         Standard = 5,
         StandardDefinedMarkings = 6,
-        SwdDefinedMarkings = 7
+        SwdDefinedMarkings = 7,
+
+        // Names under which the app refers to this type, beside those above.
+        ApplicationPlusLocation = 8,
+        Big = 9,
+        BigIcon = 10,
+        ByConnection24PerRtable = 11,
+        DisplayTextOnly = 12,
+        DistributionBoardOnly = 13,
+        IconPlusApplicationDescriptionPlusLocation = 14,
+        IconPlusDescriptionPlosLocation = 15,
+        Modular = 16,
+        NlPrinting = 17,
+        ResidualCurrentBreaker = 18,
+        RibbonAndIconAndMarkingCode = 19,
+        SmallIcon = 20,
+        None = Undefined
     }
 }

@@ -7,6 +7,10 @@ namespace DataLayer.Portable.Catalog
     {
         Undefined = 0,
         CircuitProtectionComputing = 1,
-        UserInterface = 2
+        UserInterface = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Item = 3,
+        Room = 4
     }
 }

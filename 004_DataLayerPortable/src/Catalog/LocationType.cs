@@ -13,6 +13,20 @@ namespace DataLayer.Portable.Catalog
         FirstFloor = 12,
         SecondFloor = 13,
         Downstairs = 20,
-        Upstairs = 21
+        Upstairs = 21,
+
+        // Names under which the app refers to this type, beside those above.
+        Bathroom = 22,
+        Floor0 = 23,
+        Floor1 = 24,
+        Floor2 = 25,
+        Floor3 = 26,
+        Floor4 = 27,
+        Floor5 = 28,
+        Physical = 29,
+        Room = 30,
+        Shaft = 31,
+        Shower = 32,
+        kitchen = Kitchen
     }
 }

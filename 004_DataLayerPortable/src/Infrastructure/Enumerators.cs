@@ -44,7 +44,17 @@ namespace DataLayer.Portable.Infrastructure
         /// <summary>
         /// A forced configurator with consumer box product.
         /// </summary>
-        ApplianceConsumerUnitConfigurator = 6
+        ApplianceConsumerUnitConfigurator = 6,
+
+        // Names under which the app refers to this type, beside those above.
+        AutomationRailingUnit = 7,
+        EnclosureIncludingAppliances = 8,
+        Inventory = 9,
+        Labeling = 10,
+        RailingUnit = 11,
+        RailingUnitUK = 12,
+        ApplianceComputation = ApplianceComputing,
+        ApplianceConsumerUnit = ApplianceConsumerUnitConfigurator
     }
     /// <summary>
     /// Defines the data folder paths for the application.
@@ -317,7 +327,17 @@ namespace DataLayer.Portable.Infrastructure
         [Description("MarkingAndIcon")]
         [EnumMember]
         MarkingAndIcon = 3,
-        StandardLabelHolderN = 4
+        StandardLabelHolderN = 4,
+
+        // Names under which the app refers to this type, beside those above.
+        IconWithTextField = 5,
+        ModularStripIconAndMarkingText = 6,
+        ModularStripMarkingTextOnly = 7,
+        TextField = 8,
+        IconAndMarkingText = MarkingAndIcon,
+        MarkingText = MarkingOnly,
+        None = Undefined,
+        OnlyMarkingText = MarkingOnly
     }
     /// <summary>
     /// Define the type of a Material Document
@@ -337,6 +357,9 @@ namespace DataLayer.Portable.Infrastructure
         [Description("Global")]
         [EnumMember]
         Global = 1,
+
+        // Names under which the app refers to this type, beside those above.
+        BoardOrdersOnly = 2
     }
     /// <summary>
     /// Defines the wiring diagram drawing type to use.
@@ -361,5 +384,9 @@ namespace DataLayer.Portable.Infrastructure
         [Description("MultiLine")]
         [EnumMember]
         MultiLine = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Detailed = MultiLine,
+        Simple = SingleLine
     }
 }

@@ -27,7 +27,10 @@ namespace DataLayer.Portable.Installation
         /// </summary>
         [Description("Touch")]
         [EnumMember]
-        Touch = 2
+        Touch = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        Android = Droid
     }
     /// <summary>
     /// Type d'arrivées électrique possibles.
@@ -53,7 +56,11 @@ namespace DataLayer.Portable.Installation
         /// Arrivée supplémentaire. [Triphasé uniquement]
         /// </summary>
         [Description("Supplémentaire [Triphasé uniquement]")]
-        Extra = 3
+        Extra = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        None = Undefined,
+        NotDefined = Undefined
     }
     /// <summary>
     /// Type de Bus prises en charge pour la liaison inter-Tableau.
@@ -74,7 +81,10 @@ namespace DataLayer.Portable.Installation
         /// Bus secondaire
         /// </summary>
         [Description("Secondaire")]
-        Secondary = 2
+        Secondary = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        U4 = 3
     }
     /// <summary>
     /// Type de cables prises en charge pour la liaison inter-Tableau.
@@ -96,7 +106,14 @@ namespace DataLayer.Portable.Installation
         /// </summary>
         [Description("25mm2")]
         Size25 = 2,
-        ModularDeviceLine = 3
+        ModularDeviceLine = 3,
+
+        // Names under which the app refers to this type, beside those above.
+        CABLE_TYPE_25 = Size25,
+        CableType15 = Size15,
+        CableType25 = Size25,
+        Item15 = Size15,
+        Item25 = Size25
     }
     /// <summary>
     /// Represents the status of synchronisation to cloud.
@@ -140,6 +157,22 @@ namespace DataLayer.Portable.Installation
         [Description("Fichier uniquement sur le cloud")]
         [EnumMember]
         Online = 5,
+
+        // Names under which the app refers to this type, beside those above.
+        Added = 6,
+        CannotBeSynchronized = 7,
+        Cloud = 8,
+        DownloadNeeded = 9,
+        MayHaveChanged = 10,
+        ModifiedLocally = 11,
+        NeedToBeResolved = 12,
+        New = 13,
+        OnlineOnly = 14,
+        SaveOnlyInCloud = 15,
+        SaveOnlyInLocal = 16,
+        SyncNotNeeded = 17,
+        SyncRequired = 18,
+        Synchronized = 19
     }
     /// <summary>
     /// Define the type of composition electrical node.
@@ -239,6 +272,17 @@ namespace DataLayer.Portable.Installation
         /// </summary>
         OverviewPdf = 10,
         SpecificationSheet = 11,
-        ManufactoringSheet = 12
+        ManufactoringSheet = 12,
+
+        // Names under which the app refers to this type, beside those above.
+        BoardCover = 13,
+        ClientElementList = 14,
+        Cover = 15,
+        ManufacturerPlate = 16,
+        MaterialOverview = 17,
+        ProductListInCSV = 18,
+        Schematic = 19,
+        Unknown = 20,
+        WarningLabel = 21
     }
 }

@@ -1013,7 +1013,7 @@ namespace DataLayer.Portable.Installation
         /// <param name="project">The project.</param>
         /// <param name="sharingInfo">sharing info such as emails of target contributors and owner</param>
         /// <returns>ProjectHeader</returns>
-        System.Threading.Tasks.Task<IProjectHeader> SaveProjectAsync(IProject project, SharingInfo sharingInfo);
+        System.Threading.Tasks.Task<IProjectHeader> SaveProjectAsync(IProject project, SharingInfo sharingInfo = null);
         /// <summary>
         /// Loads all stored projects as full objects. Headers are the lighter listing.
         /// </summary>

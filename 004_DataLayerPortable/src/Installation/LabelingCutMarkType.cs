@@ -10,6 +10,14 @@ namespace DataLayer.Portable.Installation
     {
         Undefined,
         Cross = 1,
-        HorizontalLine = 2
+        HorizontalLine = 2,
+
+        // Names under which the app refers to this type, beside those above.
+        PrintEnclosureDimensions = 4,
+        Vertical = 8,
+        CropMarks = Cross,
+        Horizontal = HorizontalLine,
+        HorizontalLines = HorizontalLine,
+        None = Undefined
     }
 }

@@ -7,6 +7,10 @@ namespace DataLayer.Portable.Installation
     {
         Undefined,
         Normal,
-        Precut
+        Precut,
+
+        // Names under which the app refers to this type, beside those above.
+        Sheet = 3,
+        None = Undefined
     }
 }

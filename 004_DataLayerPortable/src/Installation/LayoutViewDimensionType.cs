@@ -7,6 +7,10 @@ namespace DataLayer.Portable.Installation
     {
         Undefined,
         TwoD,
-        ThreeD
+        ThreeD,
+
+        // Names under which the app refers to this type, beside those above.
+        Three = ThreeD,
+        Two = TwoD
     }
 }

@@ -33,6 +33,22 @@ namespace DataLayer.Portable.Installation
         /// <summary>
         /// Residual currect circuit breaker.
         /// </summary>
-        ResidualCurrentCircuitBreaker
+        ResidualCurrentCircuitBreaker,
+
+        // Names under which the app refers to this type, beside those above.
+        BreakerC10045 = 7,
+        BreakerC10045Sweden = 8,
+        BreakerIC10045France = 9,
+        Disabled = 10,
+        MainIncomingBreaker = 11,
+        Manual = 12,
+        NoMainIncoming = 13,
+        CB = CircuitBreaker,
+        Circuit_breaker = CircuitBreaker,
+        MCB = CircuitBreaker,
+        Main_switch = Switch,
+        None = Undefined,
+        RCCB = ResidualCurrentCircuitBreaker,
+        RCD = ResidualCurrentCircuitBreaker
     }
 }

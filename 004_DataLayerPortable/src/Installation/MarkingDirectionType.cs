@@ -8,6 +8,18 @@ namespace DataLayer.Portable.Installation
         Undefined,
         TopBottom,
         BottomTop,
-        Default
+        Default,
+
+        // Names under which the app refers to this type, beside those above.
+        Ascending = 4,
+        Bottom = 5,
+        InProgressive = 6,
+        LeftToRight = 7,
+        ReadingDirection = 8,
+        Reversed = 9,
+        RightToLeft = 10,
+        VDEStandard = 11,
+        BottomToTop = BottomTop,
+        TopToBottom = TopBottom
     }
 }

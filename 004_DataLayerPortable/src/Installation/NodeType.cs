@@ -48,6 +48,52 @@ namespace DataLayer.Portable.Installation
         /// <summary>
         /// Root node of a flow; has no summary like the other members.
         /// </summary>
-        FlowRoot
+        FlowRoot,
+
+        // The names below are those under which the app's code refers to the node types above.
+        None = Undefined,
+        Root = MainRoot,
+        RootNode = MainRoot,
+        MainNode = MainRoot,
+        Normal = Common,
+        Device = Common,
+        Product = Common,
+        RailProductGroup = Common,
+        ControlPanel = Common,
+        DIN = Common,
+        Child = Common,
+        HouseholdBoard = Common,
+        PowerSupplyNode = PowerSupply,
+        Delivery = PowerSupply,
+        DistributionNode = PowerSupply,
+        MainSwitchIncomingDevice = MainIncomingSwitch,
+        MainIncomingDevice = MainIncomingSwitch,
+        MainIncoming = MainIncomingSwitch,
+        Breaker = MainIncomingSwitch,
+        ConsumerUnit = MainIncomingSwitch,
+        SurgeProtection = SurgeProtectionDevice,
+        All16_44_Product = SurgeProtectionDevice,
+        MultiMeterRootNode = MeterMainRoot,
+        MeterBoardRoot = MeterMainRoot,
+        MultiMeter = Meter,
+        MeterBoardMeterSlot = Meter,
+        FlowRootNode = FlowRoot,
+        FlowCollection = FlowRoot,
+
+        /// <summary>
+        /// Node types that the app's code tells apart from all of the above.
+        /// </summary>
+        Project,
+        ManuallyCreated,
+        PseudoNode,
+        IncomingDescription,
+        Rail,
+        ModularPort,
+        MainIncomingDeviceOutput,
+        RailProductGroupMultipleOutgoingDummy,
+        RailProductGroupBusbarConnector,
+        AssembledProductNode,
+        Board,
+        CreateBoard
     }
 }

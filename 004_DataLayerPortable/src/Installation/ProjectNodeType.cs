@@ -11,6 +11,9 @@ namespace DataLayer.Portable.Installation
         Folder,
         BuildingUnit,
         DistributionBoard = 11,
-        Room = 12
+        Room = 12,
+
+        // Names under which the app refers to this type, beside those above.
+        RootBoard = 13
     }
 }

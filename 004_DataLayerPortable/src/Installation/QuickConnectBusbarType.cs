@@ -9,6 +9,21 @@ namespace DataLayer.Portable.Installation
         None,
         Horizontal,
         HorizontalVertical,
-        StandardSwitchboard
+        StandardSwitchboard,
+
+        // Names under which the app refers to this type, beside those above.
+        Busbar_6A = 5,
+        Busbar_8A = 6,
+        FeedIn = 7,
+        FixedRail = 8,
+        FixedRailWithBridgingConnections = 9,
+        Forbidden = 10,
+        Manual = 11,
+        Outgoing = 12,
+        SwissFuseBusbar = 13,
+        SwissIsolatedBusbar = 14,
+        HorizontalAndVertical = HorizontalVertical,
+        HorizontalAndVerticalBusbar = HorizontalVertical,
+        HorizontalBusbar = Horizontal
     }
 }

@@ -9,6 +9,10 @@ namespace DataLayer.Portable.Installation
         PDF,
         CSV,
         Excel,
-        DWG
+        DWG,
+
+        // Names under which the app refers to this type, beside those above.
+        Csv = CSV,
+        Pdf = PDF
     }
 }

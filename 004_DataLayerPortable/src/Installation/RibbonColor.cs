@@ -13,5 +13,12 @@ namespace DataLayer.Portable.Installation
         ColorRccb2,
         ColorRccb3,
         ColorRccb4,
+
+        // Names under which the app refers to this type, beside those above.
+        Blue = 5,
+        Rccb1 = ColorRccb1,
+        Rccb2 = ColorRccb2,
+        Rccb3 = ColorRccb3,
+        Rccb4 = ColorRccb4
     }
 }

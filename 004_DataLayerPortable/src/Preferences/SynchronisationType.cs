@@ -8,6 +8,9 @@ namespace DataLayer.Portable.Preferences
         Undefined,
         Automatic,
         Manual,
-        OnlyOnWiFiNetwork
+        OnlyOnWiFiNetwork,
+
+        // Names under which the app refers to this type, beside those above.
+        NoSynchronisation = 4
     }
 }

@@ -9,6 +9,13 @@ namespace DataLayer.Storage.Infrastructure
         CallLaunched,
         CallFinished,
         CallRetry,
-        TokenRefresh
+        TokenRefresh,
+
+        // Names under which the app refers to this type, beside those above.
+        Unauthorized = 5,
+        ApiCallEnded = CallFinished,
+        ApiCallStarted = CallLaunched,
+        Finished = CallFinished,
+        Started = CallLaunched
     }
 }

@@ -77,7 +77,7 @@ namespace RenroFen.Algorithms
                 // Walks left over the trailing empty groups and returns the first of them. With no
                 // trailing empties this is the last index, and with an empty list it is -1.
                 var index = railProductGroups.Count - 1;
-                while (index > 0 && railProductGroups[index - 1].IsEmptyProduct())
+                while (index > 0 && railProductGroups[index].IsEmptyProduct() && railProductGroups[index - 1].IsEmptyProduct())
                 {
                     index--;
                 }

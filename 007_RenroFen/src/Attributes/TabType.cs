@@ -10,6 +10,9 @@ namespace RenroFen.Attributes
         Catalog,
         Projects,
         Showroom,
-        Help
+        Help,
+
+        // Names under which the app refers to this type, beside those above.
+        Unknown = Undefined
     }
 }

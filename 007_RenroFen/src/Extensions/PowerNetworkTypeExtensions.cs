@@ -66,9 +66,9 @@ namespace RenroFen.Extensions
 
         #endregion
 
-        public static int NumberOfProtectedPolesInMainIncomingDevice(this PowerNetworkType networkType, bool isRotarySwitch)
+        public static int NumberOfProtectedPolesInMainIncomingDevice(this PowerNetworkType networkType, bool excludeNeutral = false)
         {
-            if (!isRotarySwitch)
+            if (!excludeNeutral)
             {
                 return networkType.NumberOfPoles();
             }

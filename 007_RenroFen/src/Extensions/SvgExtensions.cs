@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using AngleSharp.Dom;
-using AngleSharp.Dom.Xml;
+using AngleSharp.Xml.Dom;
 
 using RenroFen.Services;
 

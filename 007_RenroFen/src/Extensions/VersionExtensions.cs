@@ -23,7 +23,7 @@ namespace RenroFen.Extensions
 			// older.
 			if (version == null)
 			{
-				Logger.AddLog("VersionExtensions", "Provided version is null in " + sourceFilePath + " at " + memberName + ".", isAnIssue: true);
+				Logger.AddLog("VersionExtensions", "Provided version is null in " + sourceFilePath + " at " + memberName + ".", isForced: true);
 				// This pauses only when a debugger is attached.
 				System.Diagnostics.Debugger.Break();
 				return false;

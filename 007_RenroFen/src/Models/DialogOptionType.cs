@@ -1,4 +1,3 @@
-using DataLayer.Portable.Language;
 
 namespace RenroFen.Models
 {

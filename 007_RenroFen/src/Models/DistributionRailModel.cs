@@ -4,22 +4,17 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using DataLayer.Valvovan.Constants;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
-using DataLayer.Portable.Power;
+using DataLayer.Storage.Catalog;
 using MvvmCross.ViewModels;
 using RenroFen.Algorithms;
-using RenroFen.Algorithms.BoardComponents;
 using RenroFen.Algorithms.ConsumerUnit;
 using RenroFen.Algorithms.Data;
 using RenroFen.Extensions;
 using RenroFen.Messages;
 using RenroFen.Models.Factory;
-using RenroFen.Models.MarketFeatures;
 using RenroFen.Services;
-using RenroFen.ViewModels.TabPages;
-using Message.Portable.Plugin.Messenger;
 using Message.Portable.Resources;
 
 namespace RenroFen.Models

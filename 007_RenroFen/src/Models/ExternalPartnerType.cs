@@ -20,6 +20,9 @@ namespace RenroFen.Models
         Ahlsell,
         Onninen,
         Solar,
-        BrarorenRadar
+        BrarorenRadar,
+
+        // Names under which the app refers to this type, beside those above.
+        Unknown = Undefined
     }
 }

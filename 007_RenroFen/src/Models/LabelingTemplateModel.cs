@@ -2,8 +2,8 @@ using System;
 using System.Threading.Tasks;
 
 using AngleSharp.Dom;
-using AngleSharp.Dom.Xml;
-using AngleSharp.Parser.Xml;
+using AngleSharp.Xml.Dom;
+using AngleSharp.Xml.Parser;
 
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
@@ -231,7 +231,7 @@ namespace RenroFen.Models
       {
         // Only path, rect and polygon elements are copied, grouped by type: all paths first, then
         // rects, then polygons, whatever their order in the icon.
-        var applianceSvg = _parser.Parse(_applianceIconString);
+        var applianceSvg = _parser.ParseDocument(_applianceIconString);
         AppendChildNodes("path", applianceSvgGroup, applianceSvg);
         AppendChildNodes("rect", applianceSvgGroup, applianceSvg);
         AppendChildNodes("polygon", applianceSvgGroup, applianceSvg);
@@ -326,7 +326,7 @@ namespace RenroFen.Models
     {
       string svgString = _localImageService.LoadFile(_labelingTemplate.FileName, _localImageService.LabelingTemplate);
 
-      _svgXmlDocument = await _parser.ParseAsync(svgString);
+      _svgXmlDocument = await _parser.ParseDocumentAsync(svgString);
       // Texts are prepared before the icon, and both run before Build applies any stored values.
       InitializeTexts();
       InitializeApplianceIcon();

@@ -1,5 +1,5 @@
-using AngleSharp.Dom.Xml;
-using AngleSharp.Parser.Xml;
+using AngleSharp.Xml.Dom;
+using AngleSharp.Xml.Parser;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Infrastructure.DistributionBoard;

@@ -1,18 +1,11 @@
-using AngleSharp.Dom.Xml;
-using AngleSharp.Parser.Xml;
-using DataLayer.Valvovan.Product.Enums;
-using DataLayer.Valvovan.User;
+using AngleSharp.Xml.Dom;
+using AngleSharp.Xml.Parser;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
-using DataLayer.Portable.Models;
 using FluentValidation;
-using RenroFen.Definitions;
 using RenroFen.Extensions;
 using RenroFen.Services;
-using RenroFen.Services.Localization;
-using RenroFen.Services.UI.Components;
-using RenroFen.Services.UI.ProductStack.RailElements;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -460,7 +453,7 @@ namespace RenroFen.Models
                 {
                     // The offset uses the model index, so a model with no content leaves an empty
                     // slot instead of moving later labels left.
-                    var offsetGroupElement = _parser.Parse($"<g transform=\"translate({i * ConstantOneModuleSvgWidth} 0)\"></g>").DocumentElement;
+                    var offsetGroupElement = _parser.ParseDocument($"<g transform=\"translate({i * ConstantOneModuleSvgWidth} 0)\"></g>").DocumentElement;
                     var childNodes = _labelingTemplateModels[i]?.LabelTemplateSvgContent?.ChildNodes;
                     foreach (var childNode in childNodes)
                     {
@@ -613,7 +606,7 @@ namespace RenroFen.Models
             var content = _localImageService.LoadFile(_fileName, _localImageService.Vignette);
             _svgXmlDocument = content is null ?
                 null
-                : await _parser.ParseAsync(content);
+                : await _parser.ParseDocumentAsync(content);
 
             // The points and text centring are adjusted before any value is written into the SVG.
             FixPoints();

@@ -1,11 +1,8 @@
-using DataLayer.Valvovan.Product.Organization;
 
-using DataLayer.Valvovan.Interface;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
 
 using MvvmCross.ViewModels;
-using RenroFen.Services.Localization;
 using RenroFen.ViewModels;
 
 namespace RenroFen.Models

@@ -19,6 +19,12 @@ namespace RenroFen.Models
         public const int ConstantMaximumNodeDepth = 4;
         public const int ConstantMaximumFlowNodeDepth = 3;
         public const int ConstantNonMoveableItemsDepth = -1;
+        public const int ConstantMaximumConfigurableNodeDepth = ConstantMaximumNodeDepth;
+        /// <summary>
+        /// Depth of the meter slot nodes, which stay where the meter board puts them.
+        /// </summary>
+        public const int ConstantMeterBoardDepth = 0;
+        public const int ConstantMinimumNodeDepth = 1;
         private readonly ProjectModel _projectModel;
         private readonly ITreeNode _treeNode;
         private readonly ICurrentProjectService _currentProjectService;

@@ -9,6 +9,10 @@ namespace RenroFen.Parameters
         NoConnection,
         ProjectNotFound,
         ProjectNotCompatible,
-        ProjectNotSupported
+        ProjectNotSupported,
+
+        // Names under which the app refers to this type, beside those above.
+        NoError = Undefined,
+        None = Undefined
     }
 }

@@ -12,6 +12,9 @@ namespace RenroFen.Parameters
         ManuallyAdded,
         ZPlan,
         BrarorenReady,
-        Flow
+        Flow,
+
+        // Names under which the app refers to this type, beside those above.
+        Unknown = Undefined
     }
 }

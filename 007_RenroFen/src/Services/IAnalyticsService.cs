@@ -84,5 +84,17 @@ namespace RenroFen.Services
         void TrackValidateZplanEvent();
 
         void TrackProjectWithMeterBoardEvent();
+
+        /// <summary>
+        /// Names of the events that view models track through TrackEvent.
+        /// </summary>
+        string PlateTextureSelectionKey => "plate_texture_selection";
+
+        AnalyticsScreenNames ScreenNames => new AnalyticsScreenNames();
+
+        public class AnalyticsScreenNames
+        {
+            public string SpecializedCircuitDetails => "specialized_circuit_details";
+        }
     }
 }

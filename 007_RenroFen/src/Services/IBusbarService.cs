@@ -28,6 +28,6 @@ namespace RenroFen.Services
         /// <summary>
         /// Returns products with quantities that complement the given busbars.
         /// </summary>
-        Task<IEnumerable<(IProduct product, int quantity)>> ComputeComplements(ProjectDistributionBoardNode distributionBoardNode, IEnumerable<BusbarModel> busbars);
+        Task<IEnumerable<(IProduct Product, int Quantity)>> ComputeComplements(ProjectDistributionBoardNode distributionBoardNode, IEnumerable<BusbarModel> busbars);
     }
 }

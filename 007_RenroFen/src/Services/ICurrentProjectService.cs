@@ -102,7 +102,7 @@ namespace RenroFen.Services
         /// <summary>
         /// The product goes to the left side unless the caller passes false.
         /// </summary>
-        void InsertRailProductGroupOnRail(RailProductGroupModel railProductGroupModel, DistributionRailModel railModel, bool isLeftSide = true);
+        void InsertRailProductGroupOnRail(RailProductGroupModel railProductGroupModel, DistributionRailModel railModel, bool insertAtFirstIndex = true);
 
         void AddRailProductGroupToDistributionTree(RailProductGroupModel railProductGroupModel, DistributionRailModel rail);
 

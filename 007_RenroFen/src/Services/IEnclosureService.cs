@@ -67,7 +67,7 @@ namespace RenroFen.Services
         /// </summary>
         void DecreaseEnclosureRailCount(int initialRailCount);
 
-        Task SetLabelingEnclosureAsync(ProjectDistributionBoardNode distributionBoardNode, LabelingEnclosureModel enclosureModel);
+        Task SetLabelingEnclosureAsync(ProjectDistributionBoardNode distributionBoardNode, LabelingEnclosureModel enclosureModel = null);
 
         /// <summary>
         /// Can ask the user for confirmation first; the result reports whether a bigger enclosure

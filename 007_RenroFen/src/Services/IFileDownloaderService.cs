@@ -9,7 +9,7 @@ namespace RenroFen.Services
         /// <summary>
         /// Returns the path of the stored file; the title is used when storing it.
         /// </summary>
-        Task<string> DownloadFileInLocalStorageAsync(string url, string title, IProgress<double> progress, CancellationToken cancellationToken = default(CancellationToken));
+        Task<string> DownloadFileInLocalStorageAsync(string url, string title, IProgress<double> progress = null, CancellationToken cancellationToken = default(CancellationToken));
 
         void RemoveFileFromStorage(string fileName);
     }

@@ -20,9 +20,9 @@ namespace RenroFen.Services
         static readonly Lazy<IAnalyticsService> AnalyticsService =
             new Lazy<IAnalyticsService>(() => Mvx.IoCProvider.Resolve<IAnalyticsService>());
 
-        public static void AddLog(string message, string value = "", bool pushToAnalytics = true)
+        public static void AddLog(string message, string value = "", bool isForced = true)
         {
-            if ( pushToAnalytics )
+            if ( isForced )
             {
                 // Each log becomes an event in the "Log" category with the message as key and
                 // value as data.

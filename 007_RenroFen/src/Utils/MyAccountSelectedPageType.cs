@@ -9,6 +9,10 @@ namespace RenroFen.Utils
         DocumentDownloads,
         Language,
         Country,
-        Privacy
+        Privacy,
+
+        // Names under which the app refers to this type, beside those above.
+        GeneralConditions = 5,
+        ReinitializeFactory = 6
     }
 }

@@ -3,7 +3,6 @@ using Acr.UserDialogs;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using RenroFen.Extensions.Stores;
 using RenroFen.Messages;
 using RenroFen.Services;
 using System;

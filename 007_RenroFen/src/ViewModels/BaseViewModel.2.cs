@@ -12,5 +12,12 @@ namespace RenroFen.ViewModels
         protected BaseViewModel(IMvxNavigationService navigationService, IUserDialogs userDialogs, IAnalyticsService analyticsService) : base(navigationService, userDialogs, analyticsService)
         {
         }
+
+        /// <summary>
+        /// For popups, which show no dialogs and track no events of their own.
+        /// </summary>
+        protected BaseViewModel(IMvxNavigationService navigationService) : base(navigationService, null, null)
+        {
+        }
     }
 }

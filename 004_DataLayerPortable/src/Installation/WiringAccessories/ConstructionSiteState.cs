@@ -7,6 +7,12 @@ namespace DataLayer.Portable.Installation.WiringAccessories
     {
         Undefined,
         New,
-        Used
+        Used,
+
+        // Names under which the app refers to this type, beside those above.
+        Full = 3,
+        Generated = 4,
+        NotSelected = 5,
+        None = Undefined
     }
 }

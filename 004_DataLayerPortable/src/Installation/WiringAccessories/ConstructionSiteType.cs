@@ -7,6 +7,12 @@ namespace DataLayer.Portable.Installation.WiringAccessories
     {
         Undefined,
         House,
-        Flat
+        Flat,
+
+        // Names under which the app refers to this type, beside those above.
+        BuildingConstruction = 3,
+        NewConstruction = 4,
+        Undergroundconstruction = 5,
+        None = Undefined
     }
 }

@@ -7,6 +7,9 @@ namespace RenroFen.Models.Events
     {
         Undefined,
         Left,
-        Right
+        Right,
+
+        // Names under which the app refers to this type, beside those above.
+        None = Undefined
     }
 }

@@ -14,6 +14,7 @@ using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;
+using RenroFen.ViewModels.Installation;
 
 namespace RenroFen.ViewModels.Catalog
 {

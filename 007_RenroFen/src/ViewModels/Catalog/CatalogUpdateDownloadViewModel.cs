@@ -5,7 +5,6 @@ using System.IO;
 using MvvmCross.Navigation;
 using MvvmCross.Logging;
 using System.Collections.Generic;
-using RenroFen.Analytics;
 using RenroFen.Services;
 using RenroFen.Results;
 using RenroFen.Models;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using DataLayer.Valvovan.Repository;
 using MvvmCross.Commands;
 using System.Threading.Tasks;
-using RenroFen.Analytics;
 using MvvmCross.Navigation;
 using RenroFen.Parameters;
 using Acr.UserDialogs;

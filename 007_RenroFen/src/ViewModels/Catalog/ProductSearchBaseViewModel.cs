@@ -19,9 +19,7 @@ using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;
-using RenroFen.Ui;
 using Message.Portable.Resources;
-using RenroFen.Results.Results;
 using RenroFen.Attributes;
 
 namespace RenroFen.ViewModels.Catalog

@@ -17,7 +17,6 @@ using RenroFen.Extensions;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
-using RenroFen.Ui;
 using RenroFen.ViewModels.Items;
 using Message.Portable.Resources;
 

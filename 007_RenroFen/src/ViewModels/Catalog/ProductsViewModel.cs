@@ -11,7 +11,6 @@ using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using RenroFen.Attributes;
-using RenroFen.Enums;
 using RenroFen.Extensions;
 using RenroFen.Parameters;
 using RenroFen.Results;

@@ -1,17 +1,14 @@
 using Acr.UserDialogs;
 using DataLayer.Valvovan.Device;
-using DataLayer.Valvovan.Project;
 using DataLayer.Valvovan.Repository;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Navigation;
 using RenroFen.Attributes;
-using RenroFen.Enums;
 using RenroFen.Extensions;
 using RenroFen.Messages;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Utils;
-using RenroFen.ViewModels.Dialog;
 using RenroFen.ViewModels.Items;
 using MvvmCross.Logging;
 using RenroFen.Services;

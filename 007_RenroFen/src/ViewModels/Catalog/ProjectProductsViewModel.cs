@@ -125,7 +125,7 @@ namespace RenroFen.ViewModels.Catalog
 
             var productsToAdd = new System.Collections.ObjectModel.ObservableCollection<CatalogProductItemViewModel>();
 
-            var products = await GetProductsAsync(index: 0);
+            var products = await GetProductsAsync(lastIndex: 0);
 
             foreach (var product in products)
             {

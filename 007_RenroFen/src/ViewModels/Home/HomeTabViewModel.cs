@@ -4,7 +4,6 @@ using DataLayer.Valvovan.Repository;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
 using DataLayer.Portable.Preferences;
-using DataLayer.Portable.Tools;
 using Message.Portable.Resources;
 using MvvmCross.Commands;
 using MvvmCross.Logging;

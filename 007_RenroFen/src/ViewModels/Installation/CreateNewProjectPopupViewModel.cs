@@ -2,8 +2,6 @@ using System;
 using DataLayer.Portable.Installation;
 using MvvmCross.Navigation;
 using Message.Portable.Resources;
-using RenroFen.Analytics;
-using RenroFen.Helpers;
 using RenroFen.Services;
 using System.Threading.Tasks;
 using RenroFen.ViewModels.Controls.Popups;

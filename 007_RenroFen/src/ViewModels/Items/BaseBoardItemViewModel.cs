@@ -1,7 +1,6 @@
 using DataLayer.Portable.Installation;
 using FluentValidation.Results;
 using MvvmCross.ViewModels;
-using RenroFen.Helpers;
 using RenroFen.Parameters;
 using RenroFen.Services;
 using RenroFen.ViewModels.Validators.Helpers;

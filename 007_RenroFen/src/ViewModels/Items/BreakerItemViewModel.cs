@@ -5,10 +5,10 @@ using MvvmCross.ViewModels;
 namespace RenroFen.ViewModels.Items
 {
     /// <summary>
-    /// Breaker row in product lists; adds nothing to ProductItemViewModel and exists as a distinct
+    /// Breaker row in product lists; adds nothing to CatalogProductItemViewModel and exists as a distinct
     /// type.
     /// </summary>
-    public class BreakerItemViewModel : ProductItemViewModel
+    public class BreakerItemViewModel : CatalogProductItemViewModel
     {
 
         public BreakerItemViewModel() : base()

@@ -41,7 +41,7 @@ namespace RenroFen.ViewModels.Items
             NumberOfProducts = projectBoardNodeService.CountUserProducts(distributionBoardNode);
             // Sums accessory quantities, not entries; a missing list gives 0. Example: quantities
             // 2 and 3 give 5.
-            NumberOfVisionProductAccessories = distributionBoardNode.VisionCabinetProductAccessories?.Sum(accessory => accessory.Quantity) ?? 0;
+            NumberOfVisionProductAccessories = (int)(distributionBoardNode.VisionCabinetProductAccessories?.Sum(accessory => accessory.Quantity) ?? 0);
             IsVisionProduct = visionComponent != null;
             VisionProductReference = visionComponent != null ? visionComponent.Reference : null;
             IsConsumerUnitProject = marketFeatureService.IsUnitedKingdomMarket;

@@ -1,5 +1,4 @@
 using MvvmCross.ViewModels;
-using RenroFen.Models.ProjectModel;
 
 namespace RenroFen.ViewModels.Items
 {

@@ -39,7 +39,7 @@ namespace RenroFen.ViewModels.Items
         /// The constructor selects a starting field, or "all fields", from the flags already on the
         /// given items. hasArrows only changes arrow visibility, never whether an arrow is enabled.
         /// </summary>
-        public FieldSelectorViewModel(IEnumerable<FieldItemViewModel> fields, bool hasAllSelectedOption, bool? hasArrows = null)
+        public FieldSelectorViewModel(IEnumerable<FieldItemViewModel> fields, bool hasAllSelectedOption = false, bool? hasArrows = null)
         {
             Fields = new MvxObservableCollection<FieldItemViewModel>(
                 fields.Select(item => item.Clone()));

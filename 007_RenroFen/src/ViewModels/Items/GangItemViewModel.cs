@@ -5,7 +5,6 @@ using DataLayer.Portable.Installation.WiringAccessoriesItems;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using System.Threading.Tasks;
-using DataLayer.Valvovan.Enums;
 
 namespace RenroFen.ViewModels.Items
 {

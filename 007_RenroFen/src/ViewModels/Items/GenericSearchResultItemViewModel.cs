@@ -1,7 +1,5 @@
 using Com.Braroren.MeterBoardExchange.Helper;
-using DataLayer.Valvovan.Ranges;
 using MvvmCross.ViewModels;
-using RenroFen.Helpers;
 
 namespace RenroFen.ViewModels.Items
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using DataLayer.Portable.Installation;
 using MvvmCross.ViewModels;
 using RenroFen.Services;
-using RenroFen.Services.Installation;
 using Xamarin.Forms;
 
 using Message.Portable.Resources;

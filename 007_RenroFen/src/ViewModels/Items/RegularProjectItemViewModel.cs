@@ -2,7 +2,6 @@ using DataLayer.Portable.Installation;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using RenroFen.Models;
-using RenroFen.Services.Installation;
 using System;
 using RenroFen.Services;
 using Xamarin.Forms.Internals;

@@ -1,6 +1,5 @@
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation.WiringAccessoriesItems;
-using RenroFen.Services.Installation;
 using MvvmCross.ViewModels;
 using System.Collections.Generic;
 

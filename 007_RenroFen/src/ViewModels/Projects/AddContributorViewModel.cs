@@ -10,7 +10,6 @@ using RenroFen.Models.MultiUser;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
-using RenroFen.ViewModels.Base;
 using RenroFen.ViewModels.Controls.Popups;
 using RenroFen.ViewModels.Items;
 using System;

@@ -11,7 +11,6 @@ using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using RenroFen.Hints;
-using RenroFen.Libraries.Validation;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;

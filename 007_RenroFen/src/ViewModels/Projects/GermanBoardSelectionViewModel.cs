@@ -7,7 +7,6 @@ namespace RenroFen.ViewModels.Projects {
 
     using Acr.UserDialogs;
 
-    using RenroFen.Enumerations;
     using RenroFen.Extensions;
     using RenroFen.Parameters;
     using RenroFen.Results;
@@ -17,7 +16,6 @@ namespace RenroFen.ViewModels.Projects {
     using Xamarin.Essentials;
     using System.Windows.Input;
     using RenroFen.ViewModels.Projects.MeterBoard;
-    using RenroFen.Exceptions;
     using System;
     using Message.Portable.Resources;
 

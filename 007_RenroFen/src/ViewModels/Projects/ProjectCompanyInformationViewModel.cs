@@ -7,7 +7,6 @@ using Acr.UserDialogs;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Storage.Installation;
-using DataLayer.Storage.Services;
 using Message.Portable.Resources;
 using MvvmCross.Commands;
 using MvvmCross.Logging;

@@ -12,7 +12,6 @@ using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using Message.Portable.Resources;
 using RenroFen.Attributes;
-using RenroFen.Constants;
 using RenroFen.Hints;
 using RenroFen.Parameters;
 using RenroFen.Results;

@@ -21,8 +21,6 @@ using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.Services.Implementation;
 using RenroFen.ViewModels.Items;
-using RenroFen.ViewModels.Result;
-using RenroFen.ViewModels.Tabs;
 using Xamarin.Essentials;
 using Message.Portable.Resources;
 using RenroFen.Extensions;
@@ -567,7 +565,7 @@ namespace RenroFen.ViewModels.Projects
             {
                 if (_projectOpenService.CanOpenProjectAsync(currentSelectedItem.Project))
                 {
-                    await _projectOpenService.OpenProjectAsync(currentSelectedItem.Project, false, startWorkflow: false);
+                    await _projectOpenService.OpenProjectAsync(currentSelectedItem.Project, false, replaceLastOnStack: false);
                     await NavigationService.Navigate<ProjectHomeViewModel, EmptyResult>();
                 }
                 else

@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 using DataLayer.Valvovan.Device;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
-using Message.Portable.Messages;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;

@@ -11,7 +11,6 @@ using DataLayer.Valvovan.Catalog;
 using DataLayer.Valvovan.Repository;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
-using DataLayer.Portable.Transaction;
 
 using MvvmCross.Commands;
 using MvvmCross.Logging;
@@ -24,7 +23,6 @@ using RenroFen.Models;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
-using RenroFen.ViewModels.Base;
 using RenroFen.ViewModels.Items;
 
 namespace RenroFen.ViewModels.Projects

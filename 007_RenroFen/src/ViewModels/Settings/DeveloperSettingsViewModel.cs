@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using DataLayer.Portable.Harmonizer;
 using DataLayer.Portable.Helpers;
 using DataLayer.Portable.Preferences;
 using DataLayer.Storage.Preferences;

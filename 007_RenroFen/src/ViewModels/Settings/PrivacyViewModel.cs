@@ -9,7 +9,6 @@ using MvvmCross.ViewModels;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
-using RenroFen.ViewModels.Base;
 
 namespace RenroFen.ViewModels.Settings
 {

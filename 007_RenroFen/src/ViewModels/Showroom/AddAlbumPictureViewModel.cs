@@ -12,6 +12,7 @@ using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;
+using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -468,6 +469,50 @@ namespace RenroFen.ViewModels.Showroom
 
             // Waits 50 ms between saving and closing.
             await Task.Delay(50);
+
+            await OnCloseCommandAsync();
+        }
+
+        /// <summary>
+        /// Picks a "before" and an "after" photo from the gallery and saves them side by side, at
+        /// the height of the lower one, as one picture of the album.
+        /// </summary>
+        private async Task OnMakeBeforeAndAfterPictureAsync()
+        {
+            if (!await HasPermissionForPhotosAsync())
+            {
+                return;
+            }
+
+            var before = await _mediaPickerService.PickPhotoAsync();
+            var after = before == null ? null : await _mediaPickerService.PickPhotoAsync();
+            if (after == null)
+            {
+                return;
+            }
+
+            _isPhotoTaken = true;
+
+            using (var beforeBitmap = SKBitmap.Decode(before.FullPath))
+            using (var afterBitmap = SKBitmap.Decode(after.FullPath))
+            {
+                var height = Math.Min(beforeBitmap.Height, afterBitmap.Height);
+                var beforeWidth = beforeBitmap.Width * height / beforeBitmap.Height;
+                var afterWidth = afterBitmap.Width * height / afterBitmap.Height;
+                var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".jpg");
+                using (var surface = SKSurface.Create(new SKImageInfo(beforeWidth + afterWidth, height)))
+                {
+                    surface.Canvas.DrawBitmap(beforeBitmap, new SKRect(0, 0, beforeWidth, height));
+                    surface.Canvas.DrawBitmap(afterBitmap, new SKRect(beforeWidth, 0, beforeWidth + afterWidth, height));
+                    using (var data = surface.Snapshot().Encode(SKEncodedImageFormat.Jpeg, ConstantJpegCompressionQuality))
+                    using (var file = File.Create(path))
+                    {
+                        data.SaveTo(file);
+                    }
+                }
+
+                await SavePhotoAsync(new FileResult(path), AlbumGuid);
+            }
 
             await OnCloseCommandAsync();
         }

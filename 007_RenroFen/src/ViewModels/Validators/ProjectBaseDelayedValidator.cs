@@ -3,7 +3,7 @@ using RenroFen.ViewModels.Validators.MechanicalRule;
 
 namespace RenroFen.ViewModels.Validators
 {
-	public class ProjectBaseDelayedValidator : AbstractProjectBaseDelayedValidator
+	public class ProjectBaseDelayedValidator : AbstractProjectBaseDelayedValidator, IProjectBaseDelayedValidator
 	{
 		/// <summary>
 		/// The base rule has no standard name; subclasses for a given standard override

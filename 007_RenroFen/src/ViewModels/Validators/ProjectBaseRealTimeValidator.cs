@@ -2,7 +2,7 @@ using RenroFen.Models;
 
 namespace RenroFen.ViewModels.Validators
 {
-	public abstract class ProjectBaseRealTimeValidator : ProjectBaseValidator
+	public abstract class ProjectBaseRealTimeValidator : ProjectBaseValidator, IProjectBaseRealTimeValidator
 	{
 		/// <summary>
 		/// Default expected value of 10 for the ultimate breaking capacity check.

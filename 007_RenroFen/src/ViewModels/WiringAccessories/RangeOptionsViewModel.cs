@@ -8,7 +8,6 @@ using RenroFen.Extensions;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
-using RenroFen.ViewModels.Base;
 using RenroFen.ViewModels.Items;
 using System;
 using System.Collections.Generic;

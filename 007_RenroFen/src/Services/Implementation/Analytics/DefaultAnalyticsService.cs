@@ -117,7 +117,7 @@ namespace RenroFen.Services.Implementation.Analytics
 			_analyticsServices.ForEach(x => AddUserPropertiesAndOrderWithDravanorEvent(x, shoppingListValue, currency));
 		}
 
-		public void TrackOrderWithTelrolixEvent()
+		public void TrackOrderWithYesssEvent()
 		{
 			_analyticsServices.ForEach(x => AddUserPropertiesAndOrderWithTelrolixEvent(x));
 		}
@@ -169,7 +169,7 @@ namespace RenroFen.Services.Implementation.Analytics
 			_analyticsServices.ForEach(AddUserPropertiesAndDocumentationEvent);
 		}
 
-		public void TrackOrderWithTelrolixEvent(double shoppingListValue, string currency)
+		public void TrackOrderWithYesssEvent(double shoppingListValue, string currency)
 		{
 			_analyticsServices.ForEach(x => AddUserPropertiesAndOrderWithTelrolixEvent(x, shoppingListValue, currency));
 		}
@@ -344,7 +344,7 @@ namespace RenroFen.Services.Implementation.Analytics
 		{
 			AddUserProperties(analyticsService);
 
-			analyticsService.TrackOrderWithTelrolixEvent();
+			analyticsService.TrackOrderWithYesssEvent();
 		}
 
 		private void AddUserPropertiesAndNotificationsRefusalEvent(
@@ -416,7 +416,7 @@ namespace RenroFen.Services.Implementation.Analytics
 		{
 			AddUserProperties(analyticsService);
 
-			analyticsService.TrackOrderWithTelrolixEvent(shoppingListValue, currency);
+			analyticsService.TrackOrderWithYesssEvent(shoppingListValue, currency);
 		}
 
 		private void AddUserPropertiesAndOpenZplanEvent(IAnalyticsService analyticsService)

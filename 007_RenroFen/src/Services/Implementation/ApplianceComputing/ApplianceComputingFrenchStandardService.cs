@@ -3,15 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static RenroFen.Constants.ApplicationConstants.ApplicationConstants;
-using RenroFen.Constants.Theme;
 using DataLayer.Portable.Catalog;
 using RenroFen.ViewModels.Items;
 using DataLayer.Portable.Installation;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
 using RenroFen.Services;
-using RenroFen.Models.Resources;
 
 namespace RenroFen.Services.Implementation.ApplianceComputing
 {

@@ -3,7 +3,6 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
-using RenroFen.Services.Interface;
 using RenroFen.ViewModels.Items;
 using System;
 using System.Collections.Generic;
@@ -161,7 +160,7 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
 
             if (rccbProduct != null)
             {
-                var rccbRailProductGroupModel = await CreateRailProductGroupModelAsync(applianceItem: null, product: rccbProduct).ConfigureAwait(false);
+                var rccbRailProductGroupModel = await CreateRailProductGroupModelAsync(appliance: null, product: rccbProduct).ConfigureAwait(false);
                 rccbRailProductGroupModel.Appliance = await ApplianceRepository.GetFirstRccbAppliance().ConfigureAwait(false);
 
                 if (rccbRailProductGroupModel.Appliance != null)

@@ -1,8 +1,6 @@
-using RenroFen.Constant;
 using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
-using RenroFen.Services.Interface;
 using RenroFen.ViewModels.Items;
 using System;
 using System.Collections.Generic;

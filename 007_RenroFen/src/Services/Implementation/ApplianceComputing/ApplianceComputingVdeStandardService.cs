@@ -7,7 +7,6 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using Message.Portable.Resources;
-using RenroFen.Enums;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
 using RenroFen.ViewModels.Items;

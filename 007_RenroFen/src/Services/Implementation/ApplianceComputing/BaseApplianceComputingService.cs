@@ -36,7 +36,7 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
         protected virtual int MinimumReserveSpace => ConstantMinimumReserveSpace;
         protected int Caliber63A => ConstantCaliber63A;
 
-        protected bool IsQuickConnectRequired => OptionsService.ProductConnectionPreference == Messages.ProductConnectionPreference.QuickConnect;
+        protected bool IsQuickConnectRequired => OptionsService.ProductConnectionPreference == ProductConnectionPreference.QuickConnect;
 
         public BaseApplianceComputingService(ICurrentProjectService currentProjectService,
             IProjectService projectService,
@@ -146,7 +146,7 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                     var firstProduct = railProductGroupModel.RailProducts.FirstOrDefault().RailProduct;
                     railPosition += firstProduct.Product.NumberModule * 17.5m;
 
-                    if (ProjectService.AddRailProductGroupToProject(CurrentProjectService.CurrentProjectModel, railProductGroupModel, distributionRailModel))
+                    if (ProjectService.AddRailProductGroupToProject(CurrentProjectService.CurrentProjectModel, railProductGroupModel, distributionRailModel, false))
                     {
                         // The power supply node is looked up once, after the first group is added,
                         // and later groups reuse it.

@@ -1,10 +1,8 @@
 using DataLayer.Portable.Catalog;
-using DataLayer.Portable.Catalog.WiringAccessoriesItems;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Portable.Installation.WiringAccessoriesItems;
 using DataLayer.Storage.Installation.WiringAccessoriesItems;
-using RenroFen.Constants;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
 using RenroFen.Services.Factory;

@@ -6,7 +6,6 @@ namespace RenroFen.Services.Implementation.DistributionBoard
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using RenroFen.Services.Interface.DistributionBoard;
     using RenroFen.Models.DistributionBoard;
     using RenroFen.Extensions;
 

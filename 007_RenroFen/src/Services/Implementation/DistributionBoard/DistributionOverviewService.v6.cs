@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using AngleSharp;
 using AngleSharp.Dom;
-using AngleSharp.Parser.Xml;
+using AngleSharp.Xml.Parser;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using Message.Portable.Resources;
@@ -52,8 +52,8 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 _currentNumberOfModulesPerRow = numberOfModulesPerRow;
                 // The real viewBox is written by UpdateRootElement once the section width and
                 // height are known.
-                RootElement = parser.Parse("<g viewBox=\"0 0 0 0\"></g>").DocumentElement;
-                DefsElement = parser.Parse("<defs/>").DocumentElement;
+                RootElement = parser.ParseDocument("<g viewBox=\"0 0 0 0\"></g>").DocumentElement;
+                DefsElement = parser.ParseDocument("<defs/>").DocumentElement;
 
                 if (RootElement == null)
                 {
@@ -541,7 +541,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 : (isFullWidthNeeded ? ConstantRailNumberContainerWidth : ConstantRailNumberHorizontalPadding);
         }
 
-        private async Task<(Dictionary<int, IBusbarProduct> horizontalBusbars, Dictionary<(int, bool), IBusbarProduct> verticalBusbars)> GetBusbarProductsAsync(ProjectModel projectModel)
+        private async Task<(Dictionary<int, IBusbarProduct> horizontalBusbars, Dictionary<(int Order, bool IsLeftSide), IBusbarProduct> verticalBusbars)> GetBusbarProductsAsync(ProjectModel projectModel)
         {
             var busbarModels = await _busbarService.ComputeBusbarsAsync(_projectStateService.DistributionBoardNode).ConfigureAwait(false);
 
@@ -583,7 +583,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             section.RailProductsHeight += ConstantHorizontalBusbarHeight + ConstantHorizontalBusbarVerticalPadding;
         }
 
-        private void AddVerticalBusbars(SectionData section, Dictionary<(int, bool), IBusbarProduct> verticalBusbars, int railNumber, int translateX, int translateY, decimal horizontalMultiColumnOffset = 0)
+        private void AddVerticalBusbars(SectionData section, Dictionary<(int Order, bool IsLeftSide), IBusbarProduct> verticalBusbars, int railNumber, int translateX, int translateY, decimal horizontalMultiColumnOffset = 0)
         {
             IBusbarProduct verticalBusbar = null;
             bool isSectionLeft = false;
@@ -635,7 +635,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 
             // The rail number's font size reuses the value of the horizontal offset constant,
             // which is 40.
-            var railNumberElement = _parser.Parse(
+            var railNumberElement = _parser.ParseDocument(
               $"<text transform=\"translate({horizontalTranslation} {verticalTranslation})\" font-size=\"{ConstantRailNumberHorizontalOffset}\" fill=\"#A2A2A2\" font-family=\"Arial\" text-anchor=\"middle\" font-weight=\"normal\">{railNumber}</text>").DocumentElement;
 
             if (railNumberElement == null)
@@ -655,7 +655,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 return;
             }
 
-            var greyRectangleElement = _parser.Parse(
+            var greyRectangleElement = _parser.ParseDocument(
                 $"<path transform=\"translate({horizontalTranslation} {verticalTranslation})\" d=\"M5,98 q0,-5 5,-5 h40 q5,0 5,5 v90 q0,5 -5,5 h-40 q-5,0 -5,-5 Z\" fill=\"#F7F7F7\"/>").DocumentElement;
 
             if (greyRectangleElement == null)
@@ -686,7 +686,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 }
 
                 var parentElement = _parser
-                    .Parse(
+                    .ParseDocument(
                         $"<g transform=\"translate({horizontalTranslation + GetRailNumberContainerWidth(false) + (int)(railProductGroupModel.RailPositionInModule * ConstantEmptyRailProductWidth)} {railVerticalPosition})\"></g>")
                     .DocumentElement;
                 if (parentElement == null)
@@ -829,7 +829,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             using (var reader = new StreamReader(horizontalStream))
             {
                 var svgText = reader.ReadToEnd();
-                var busBarChild = _parser.Parse(svgText)?.DocumentElement?.LastElementChild;
+                var busBarChild = _parser.ParseDocument(svgText)?.DocumentElement?.LastElementChild;
                 if (busBarChild == null)
                 {
                     Logger.AddLog("DistributionOverviewView", "busBarChild is null", isForced: true);
@@ -887,7 +887,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             {
                 var svgText = reader.ReadToEnd();
                 var moveValue = 1;
-                var busBarChild = _parser.Parse(svgText)?.DocumentElement?.LastElementChild;
+                var busBarChild = _parser.ParseDocument(svgText)?.DocumentElement?.LastElementChild;
                 if (busBarChild == null)
                 {
                     Logger.AddLog("DistributionOverviewView", "busBarChild is null", isForced: true);
@@ -983,7 +983,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             {
                 var svgText = reader.ReadToEnd();
                 var moveValue = 1;
-                var busBarChild = _parser.Parse(svgText)?.DocumentElement?.LastElementChild;
+                var busBarChild = _parser.ParseDocument(svgText)?.DocumentElement?.LastElementChild;
                 if (busBarChild == null)
                 {
                     Logger.AddLog("DistributionOverviewView", "busBarChild is null", isForced: true);

@@ -344,11 +344,11 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             {
                 // ControlPanelNetworkType is a flag set, so a panel supporting several networks
                 // passes every filter it has a bit for.
-                compatibleControlPanels = compatibleControlPanels.Where(product => (product.ControlPanelNetworkType & ControlPanelNetworkType.ThreePhaseNeutral) > 0);
+                compatibleControlPanels = compatibleControlPanels.Where(product => (product.ControlPanelNetworkType & NetworkType.ThreePhaseNeutral) > 0);
             }
             else if (projectPowerNetwork == PowerNetworkType.SinglePhaseNeutral)
             {
-                compatibleControlPanels = compatibleControlPanels.Where(product => (product.ControlPanelNetworkType & ControlPanelNetworkType.SinglePhaseNeutral) > 0);
+                compatibleControlPanels = compatibleControlPanels.Where(product => (product.ControlPanelNetworkType & NetworkType.SinglePhaseNeutral) > 0);
             }
             // The family filter is applied only when some panel passed the width and network
             // filters, so the result can still end up empty.

@@ -13,10 +13,7 @@ using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
 using RenroFen.Models.MeterBoard;
-using RenroFen.Wpf.Services.Labeling.AutomaticPermutationSelection;
-using RenroFen.Wpf.Services.Taskbar;
 using Message.Portable.Resources;
-using Logger = RenroFen.Wpf.Helpers.Logger;
 
 namespace RenroFen.Services.Implementation.DistributionBoard
 {

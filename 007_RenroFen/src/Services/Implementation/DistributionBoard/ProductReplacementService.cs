@@ -10,7 +10,6 @@ using RenroFen.Extensions;
 using RenroFen.Models;
 using DataLayer.Portable.Infrastructure.DistributionBoard;
 using DataLayer.Portable.Installation;
-using BranchOrder = DataLayer.Portable.BranchOrder;
 using RenroFen.Services.Factory;
 using Acr.UserDialogs;
 using DataLayer.Portable.Catalog;

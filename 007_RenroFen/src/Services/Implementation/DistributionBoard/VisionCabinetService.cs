@@ -162,7 +162,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 						// list before it can be inserted. Items are inserted in ascending X order,
 						// so each insertion sees the earlier ones already in place.
 						var indexInRail = railModel.TranslatePositionToProductIndex(indexOnRail);
-						railModel.AddRailProductGroupAt(railProductGroupModel, indexInRail, shouldComputeAndPosition: true);
+						railModel.AddRailProductGroupAt(railProductGroupModel, indexInRail, addProductToMaterialList: true);
 
 						// We need to preset the MarkingSort and MarkingNumeric properties.
 						railProductGroupModel.MarkingSort = positionComposition.MarkingSort;
@@ -257,7 +257,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 				// consecutively from the existing ones.
 				distributionRail.Order = _currentProjectService.CurrentBoard.Rails.Count + 1;
 
-				currentProjectModel.DistributionBoard.AddRail(distributionRail, -1, shouldComputePosition: true);
+				currentProjectModel.DistributionBoard.AddRail(distributionRail, -1, isEnclosureUpdateNeeded: true);
 
 				_currentProjectService.CurrentRail = distributionRail;
 			}

@@ -1,8 +1,8 @@
+using DataLayer.Portable;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Storage.Installation;
-using DataLayer.Storage.Models;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
@@ -10,7 +10,6 @@ using RenroFen.Extensions;
 using RenroFen.Messages;
 using RenroFen.Models;
 using RenroFen.Models.Factory;
-using RenroFen.Services.Messaging.Messages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -72,6 +71,14 @@ namespace RenroFen.Services.Implementation.DistributionTree
         {
             AddNodeModelAsLevelZeroNode(treeNodeModel, projectModel.RootTreeNodeModel);
         }   
+
+        /// <summary>
+        /// Level zero is the root's own children, beside the power supply.
+        /// </summary>
+        public void AddNodeModelAsLevelZeroNode(TreeNodeModel treeNodeModel, TreeNodeModel rootTreeNodeModel)
+        {
+            AddToNodeAsChild(treeNodeModel, rootTreeNodeModel);
+        }
 
         public void AddRailProductGroupAsLevelZeroNode(ProjectModel projectModel, IRailProductGroup railProductGroup, NodeType nodeType, TreeNodeModel rootTreeNodeModel)
         {

@@ -3,7 +3,6 @@ using DataLayer.Portable.Installation;
 using DataLayer.Storage.Installation;
 using MvvmCross.ViewModels;
 using RenroFen.Extensions;
-using RenroFen.Logging;
 using RenroFen.Logic;
 using RenroFen.Models;
 using System;

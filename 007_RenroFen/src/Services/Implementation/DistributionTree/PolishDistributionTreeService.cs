@@ -4,7 +4,6 @@ using RenroFen.Models;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using RenroFen.Helpers;
 
 namespace RenroFen.Services.Implementation.DistributionTree
 {

@@ -20,7 +20,6 @@ using System.Net.Http;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using RenroFen.Models;
-using RenroFen.Config;
 using Xamarin.Forms;
 
 namespace RenroFen.Services.Implementation.Http
@@ -211,7 +210,7 @@ namespace RenroFen.Services.Implementation.Http
 
                 LogoutRequest logoutRequest = new LogoutRequest()
                 {
-                    BrowserDisplayMode = Browser.DisplayMode.Hidden,
+                    BrowserDisplayMode = DisplayMode.Hidden,
                     IdTokenHint = _optionService.IdentityToken
                 };
 
@@ -259,7 +258,7 @@ namespace RenroFen.Services.Implementation.Http
                 else
                 {
                     string errorMessage = refreshTokenResult.Error;
-                    Logger.AddLog($"Could not refresh token, Message=\"{errorMessage}\"", persistLog: true);
+                    Logger.AddLog($"Could not refresh token, Message=\"{errorMessage}\"", isForced: true);
                     result.IsAccessTokenRefreshed = false;
 
                     ClearAuthenticationData();
@@ -441,7 +440,7 @@ namespace RenroFen.Services.Implementation.Http
             {
                 if (browser is IBrowserCancel browserWrapper)
                 {
-                    _ = browserWrapper.TryCancel();
+                    browserWrapper.TryCancel();
                 }
             }
         }

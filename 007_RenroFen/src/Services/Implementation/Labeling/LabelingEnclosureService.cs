@@ -1,10 +1,8 @@
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
-using DataLayer.Portable.Installation.ProjectNodeContent;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Preferences;
 using RenroFen.Models.Labeling;
-using RenroFen.Services.Implementation.Workflow;
 using RenroFen.Extensions;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using Message.Portable.Resources;
 using Newtonsoft.Json;
 
 using RenroFen.Models.MultiUser;
-using RenroFen.Services.Infrastructure;
 
 namespace RenroFen.Services.Implementation.Projects
 {

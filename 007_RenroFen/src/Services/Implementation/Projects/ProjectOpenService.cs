@@ -467,7 +467,7 @@ namespace RenroFen.Services.Implementation.Projects
 		{
 			if (_marketFeatureService.HasDistributionBoard)
 			{
-				var projectBuildingUnitNode = new ProjectBuildingUnitNode
+				var emptyBuildingUnitNode = new ProjectBuildingUnitNode
 				{
 					Children = new List<ProjectNodeBase>(),
 				};
@@ -475,11 +475,11 @@ namespace RenroFen.Services.Implementation.Projects
 				return new ProjectRootNode
 				{
 					BoardNameCounter = 0,
-					Children = new List<ProjectNodeBase> { projectBuildingUnitNode },
+					Children = new List<ProjectNodeBase> { emptyBuildingUnitNode },
 				};
 			}
 
-			var distributionBoard = new DistributionBoard
+			var distributionBoard = new DataLayer.Storage.Installation.DistributionBoard
 			{
 				Name = AppResources.DistributionBoardSummaryScreenYourBoard,
 				DistributionRails = new List<IDistributionRail>

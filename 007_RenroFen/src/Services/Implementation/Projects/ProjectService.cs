@@ -1,4 +1,3 @@
-using DataLayer.Local.Infrastructure;
 using DataLayer.Portable;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;

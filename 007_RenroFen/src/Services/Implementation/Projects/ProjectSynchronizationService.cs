@@ -11,7 +11,6 @@ using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Portable.Preferences;
 using DataLayer.Storage.Infrastructure;
-using DataLayer.Storage.Pictures;
 using DataLayer.Storage.Serialization;
 using MvvmCross;
 using Newtonsoft.Json;

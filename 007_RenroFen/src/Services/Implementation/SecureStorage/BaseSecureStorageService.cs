@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 
-using RenroFen.Services.Infrastructure;
 
 using Xamarin.Essentials;
 

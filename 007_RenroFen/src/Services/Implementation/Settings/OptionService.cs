@@ -101,8 +101,8 @@ namespace RenroFen.Services.Implementation.Settings
 
         public ProductConnectionPreference ProductConnectionPreference
         {
-            get => _optionRepository.ProductConnectionType;
-            set => _optionRepository.ProductConnectionType = value;
+            get => (ProductConnectionPreference)_optionRepository.ProductConnectionType;
+            set => _optionRepository.ProductConnectionType = (ProductConnectionType)value;
         }
 
         public bool AreEnclosureStripsRequired
@@ -196,8 +196,8 @@ namespace RenroFen.Services.Implementation.Settings
 
         public SynchronisationPreference SynchronisationPreference
         {
-            get => _optionRepository.SynchronisationType;
-            set => _optionRepository.SynchronisationType = value;
+            get => (SynchronisationPreference)_optionRepository.SynchronisationType;
+            set => _optionRepository.SynchronisationType = (SynchronisationType)value;
         }
 
         public ApplicationCultureInfo ApplicationCultureInfo

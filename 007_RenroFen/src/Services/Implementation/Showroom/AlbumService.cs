@@ -143,7 +143,7 @@ namespace RenroFen.Services.Implementation.Showroom
             }
             catch
             {
-                Logger.AddLog(message: "Could not delete file from local storage", Order: album.AlbumName, addCurrentDate: false);
+                Logger.AddLog(message: "Could not delete file from local storage", value: album.AlbumName, isForced: false);
             }
         }
 

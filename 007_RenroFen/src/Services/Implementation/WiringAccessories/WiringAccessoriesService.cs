@@ -10,7 +10,6 @@ using DataLayer.Portable.Installation.WiringAccessoriesItems;
 using DataLayer.Storage.Installation;
 using RenroFen.Extensions;
 using RenroFen.ViewModels.Items;
-using RenroFen.Services.Implementation.Project;
 using IRoom = DataLayer.Portable.Installation.IRoom;
 using MountingType = DataLayer.Portable.Catalog.MountingType;
 using IWiringAccessoriesItem = DataLayer.Portable.Installation.WiringAccessoriesItems.IWiringAccessoriesItem;

@@ -2,7 +2,6 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using MvvmCross;
 using RenroFen.Models;
-using RenroFen.Services.Interfaces.WiringAccessories;
 using RenroFen.ViewModels.Items;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

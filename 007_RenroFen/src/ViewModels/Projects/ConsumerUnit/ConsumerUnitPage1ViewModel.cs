@@ -13,11 +13,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Constants = Message.Portable.Resources.AppResources;
 using RenroFen.Models;
 
 namespace RenroFen.ViewModels.Projects.ConsumerUnit
 {
+    using Constants = Message.Portable.Resources.AppResources;
     public class ConsumerUnitPage1ViewModel : StepBaseViewModel
     {
         private ObservableCollection<CheckboxItemViewModel<int>> _incomerTypeList;

@@ -2,7 +2,6 @@ using System;
 using Acr.UserDialogs;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
-using Message.Portable.FunctionalDomain.Imaging;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using RenroFen.Parameters;

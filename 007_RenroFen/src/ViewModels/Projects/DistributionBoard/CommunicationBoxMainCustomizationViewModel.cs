@@ -14,7 +14,6 @@ using RenroFen.Models;
 using RenroFen.Models.Factory;
 using RenroFen.Parameters;
 using RenroFen.Services;
-using ProductModel = RenroFen.Models.ProductModel;
 
 namespace RenroFen.ViewModels.Projects.DistributionBoard
 {

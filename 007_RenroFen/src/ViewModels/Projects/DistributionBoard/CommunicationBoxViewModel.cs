@@ -218,7 +218,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             if (item.CommunicationBox != null) // add new communication box
             {
                 // The box is added with a material quantity of -1.
-                _projectService.AddProductToMaterialList(currentProject, item.CommunicationBox, materialQuantity: -1);
+                _projectService.AddProductToMaterialList(currentProject, item.CommunicationBox, quantity: -1);
 
                 // Preequipped rail products of the new box are added right after it, before its
                 // accessories are copied.

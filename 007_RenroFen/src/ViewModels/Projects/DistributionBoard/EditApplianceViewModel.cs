@@ -235,7 +235,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
 
 			if (_currentRailProductGroupModel == null)
 			{
-				Logger.AddLog(nameof(EditApplianceViewModel), "CurrentRailProductGroupModel was not found after navigation.", isError: true);
+				Logger.AddLog(nameof(EditApplianceViewModel), "CurrentRailProductGroupModel was not found after navigation.", isForced: true);
 
 				return;
 			}

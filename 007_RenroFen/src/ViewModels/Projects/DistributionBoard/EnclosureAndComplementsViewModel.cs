@@ -10,7 +10,6 @@ using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using Newtonsoft.Json;
-using RenroFen.Constants;
 using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Parameters;

@@ -534,7 +534,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             {
                 Logger.AddLog(
                     $"Caught un unexpected availability: {moduleAvailability.Availability} for selected destination module. How is this possible?",
-                    stackTrace: "");
+                    value: "");
             }
 
             return bestAvailableSpace;

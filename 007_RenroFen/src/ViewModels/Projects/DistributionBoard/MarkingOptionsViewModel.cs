@@ -12,7 +12,6 @@ using MvvmCross.Logging;
 using MvvmCross.Navigation;
 
 using RenroFen.Extensions;
-using RenroFen.Helpers;
 using RenroFen.Models;
 using RenroFen.Parameters;
 using RenroFen.Services;

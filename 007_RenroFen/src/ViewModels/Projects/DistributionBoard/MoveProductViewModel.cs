@@ -12,7 +12,6 @@ using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using RenroFen.Environment;
 using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Parameters;

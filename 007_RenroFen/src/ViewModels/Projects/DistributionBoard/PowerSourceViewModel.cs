@@ -9,7 +9,6 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
-using RenroFen.Exceptions;
 using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Parameters;
@@ -319,7 +318,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 Title = AppResources.PowerSourceScreenLabelTreshold
             };
 
-            var result = await NavigationService.SelectFromAsync<ListPickerResult>(parameters);
+            var result = await NavigationService.SelectFromAsync(parameters);
             // Cancel or re-picking the current value leaves the project unsaved.
             if (result == null || result.Value == previouslySelectedValue)
             {
@@ -388,7 +387,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 Title = AppResources.PowerSourceScreenLabelCaliber
             };
 
-            var result = await NavigationService.SelectFromAsync<ListPickerResult>(parameter);
+            var result = await NavigationService.SelectFromAsync(parameter);
             if (result != null && result.Value != previouslySelectedValue)
             {
                 _currentBoard.MainIncomingDevice = await _productRepository.FindByIdAsync(result.Value);
@@ -401,7 +400,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         {
             var previouslySelectedValue = (int)_currentBoard.MainIncomingDeviceType;
 
-            var result = await NavigationService.SelectFromAsync<ListPickerResult>(new ListPickerParameter
+            var result = await NavigationService.SelectFromAsync(new ListPickerParameter
             {
                 AvailableValues = await GetMainIncomingDeviceTypeValuesAsync(),
                 Title = AppResources.PowerSourceScreenLabelMainIncomingDevice
@@ -535,7 +534,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 Title = AppResources.PowerSourceScreenLabelPowerSupply
             };
 
-            var result = await NavigationService.SelectFromAsync<ListPickerResult>(parameter);
+            var result = await NavigationService.SelectFromAsync(parameter);
             if (result != null && result.Value != previouslySelectedValue)
             {
                 // Keeps network type, current and power; becomes null if the catalog has no entry
@@ -572,7 +571,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 DoExtraWorkAsync = TryChangePowerSystemAsync
             };
 
-            var result = await NavigationService.SelectFromAsync<ListPickerResult>(parameter);
+            var result = await NavigationService.SelectFromAsync(parameter);
         }
 
         /// <summary>
@@ -620,7 +619,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 DoExtraWorkAsync = TryChangePowerAsync
             };
 
-            var result = await NavigationService.SelectFromAsync<ListPickerResult>(parameter);
+            var result = await NavigationService.SelectFromAsync(parameter);
         }
 
         private async Task ChangeConnectionsAsync()

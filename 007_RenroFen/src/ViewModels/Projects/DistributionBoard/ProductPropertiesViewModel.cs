@@ -16,7 +16,6 @@ using MvvmCross.Plugin.Messenger;
 using RenroFen.Extensions;
 using RenroFen.Messages;
 using RenroFen.Models;
-using RenroFen.Models.Common;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
-using DataLayer.Valvovan.Catalog.BoardItems;
 using DataLayer.Portable.Catalog;
 using MvvmCross.Commands;
 using MvvmCross.Logging;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
-using DataLayer.Portable.Installation.NonGuidBased;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Logging;

@@ -17,19 +17,15 @@ using MvvmCross.ViewModels;
 using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Models.Exceptions;
-using RenroFen.Models.Series;
 using RenroFen.Models.ShoppingList;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.Services.Factory;
-using RenroFen.ViewModels.Hardware;
 using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Items.ProjectShoppingList;
-using RenroFen.ViewModels.ProductPopup;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Essentials;
-using static RenroFen.Constants.Constants;
 
 namespace RenroFen.ViewModels.Projects.ShoppingList
 {

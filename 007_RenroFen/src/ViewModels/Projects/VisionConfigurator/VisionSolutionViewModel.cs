@@ -12,7 +12,6 @@ using MvvmCross.Navigation;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
-using RenroFen.Entities.Settings;
 using RenroFen.Extensions;
 using System.IO;
 using System.Collections.Generic;

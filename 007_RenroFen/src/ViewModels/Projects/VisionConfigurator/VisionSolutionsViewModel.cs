@@ -12,7 +12,6 @@ using DataLayer.Portable.Infrastructure;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 
-using RenroFen.Entities.Settings;
 using RenroFen.Extensions;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;

@@ -281,7 +281,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                                 // always added, even past the room's usual limits.
                                 if (_wiringAccessoriesService.AddNewLightingItemToRoom(_room, additionalItem.WiringAccessoriesItem) == null)
                                 {
-                                    _wiringAccessoriesService.AddNewLightingItemToRoom(_room, additionalItem.WiringAccessoriesItem, forceAdd: true);
+                                    _wiringAccessoriesService.AddNewLightingItemToRoom(_room, additionalItem.WiringAccessoriesItem, isDefaultWiringAccesoriesRangeUsed: true);
                                 }
                             }
                             break;
@@ -303,7 +303,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                             {
                                 if (_wiringAccessoriesService.AddNewHeatingItemToRoom(_room, additionalItem.WiringAccessoriesItem) == null)
                                 {
-                                    _wiringAccessoriesService.AddNewHeatingItemToRoom(_room, additionalItem.WiringAccessoriesItem, forceAdd: true);
+                                    _wiringAccessoriesService.AddNewHeatingItemToRoom(_room, additionalItem.WiringAccessoriesItem, isDefaultWiringAccesoriesRangeUsed: true);
                                 }
                             }
                             break;
@@ -322,7 +322,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                             {
                                 if (_wiringAccessoriesService.AddNewSpecializedItemToRoom(_room, additionalItem.WiringAccessoriesItem) == null)
                                 {
-                                    _wiringAccessoriesService.AddNewSpecializedItemToRoom(_room, additionalItem.WiringAccessoriesItem, forceAdd: true);
+                                    _wiringAccessoriesService.AddNewSpecializedItemToRoom(_room, additionalItem.WiringAccessoriesItem, isDefaultWiringAccesoriesRangeUsed: true);
                                 }
                             }
                             break;

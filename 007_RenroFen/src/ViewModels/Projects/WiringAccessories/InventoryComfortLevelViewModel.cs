@@ -125,7 +125,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             if (wiringAccessoriesWizard == default)
             {
-                wiringAccessoriesWizard = new Wizard();
+                wiringAccessoriesWizard = new DataLayer.Storage.Installation.WiringAccessories.Wizard();
                 rootProjectBuildingUnitNode.WiringAccessoriesWizard = wiringAccessoriesWizard;
             }
 

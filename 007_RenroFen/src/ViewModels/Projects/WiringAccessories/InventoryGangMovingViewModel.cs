@@ -19,9 +19,6 @@ using MvvmCross.ViewModels;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;
-using RenroFen.ViewModels.Main;
-using RenroFen.ViewModels.Projects.WiringAccessories.Details;
-using RenroFen.ViewModels.Tabs;
 using DataLayer.Storage.Installation.WiringAccessoriesItems;
 using LightingAreaWiringAccessoriesItem = DataLayer.Storage.Installation.WiringAccessoriesItems.LightingAreaWiringAccessoriesItem;
 

@@ -1,5 +1,4 @@
 using MvvmCross.Commands;
-using MvvmCross.Localization;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;

@@ -17,7 +17,6 @@ using RenroFen.Models;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Extensions;
-using DataLayer.Portable.Interfaces;
 using Message.Portable.Resources;
 
 namespace RenroFen.ViewModels.Projects.WiringAccessories

@@ -22,7 +22,6 @@ using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Controls.Popups;
-using RenroFen.ViewModels.Controls.Previews;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects.WiringAccessories.Helpers;
 using RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview;
@@ -31,6 +30,7 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Portable.Installation.WiringAccessoriesItems;
+using IWiringAccessoriesItem = DataLayer.Portable.Installation.WiringAccessoriesItems.IWiringAccessoriesItem;
 using DataLayer.Storage.Infrastructure;
 using DataLayer.Storage.Installation;
 using Xamarin.Essentials;
@@ -707,7 +707,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             var project = _currentProjectService.CurrentProjectModel;
 
             StringBuilder exportedFileContent = await _exportService.BuildExportedFileContentAsync(
-                _projectStateService.Project, false, true);
+                _projectStateService.Project, false, true, false, false, false);
             
             string fileName = string.Format(AppResources.ProjectExportFileNameCSV, _projectStateService.Project.Name);
 

@@ -10,7 +10,6 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using Acr.UserDialogs;
 using DataLayer.Portable.Catalog;
-using DataLayer.Portable.Exceptions;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.ViewModels.Items;

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using Acr.UserDialogs;
-using DataLayer.Portable.Models;
 using Message.Portable.Resources;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
@@ -11,7 +10,6 @@ using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;
-using RenroFen.Views.Popups;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;

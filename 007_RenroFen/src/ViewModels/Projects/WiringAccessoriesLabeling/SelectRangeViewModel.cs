@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using Acr.UserDialogs;
-using DataLayer.Portable.Models;
 using Message.Portable.Resources;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
@@ -12,7 +11,6 @@ using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
 using RenroFen.ViewModels.Items;
-using RenroFen.Views.Popups;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 namespace RenroFen.Services.Implementation.Projects.Structure
 {
     using System.Collections.Generic;
-    using DataLayer.Portable.GenericMeterBoardParameters;
     using DataLayer.Portable.Installation;
     using DataLayer.Storage.Installation;
     using Message.Portable.Resources;

@@ -3,20 +3,17 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Portable.Installation.WiringAccessoriesItems;
-using DataLayer.Portable.ProjectDescriptions;
 using DataLayer.Storage.Installation.WiringAccessoriesItems;
+using IWiringAccessoriesItem = DataLayer.Portable.Installation.WiringAccessoriesItems.IWiringAccessoriesItem;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using RenroFen.Extensions;
-using RenroFen.Iterations;
 using RenroFen.Messages;
 using RenroFen.Parameters;
 using RenroFen.Services;
-using RenroFen.Shared.Collections;
-using RenroFen.Shared.Interfaces;
 using RenroFen.ViewModels.Items;
 using System;
 using System.Collections.Generic;
@@ -578,7 +575,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
         /// selected item to the area's light control item, which the mechanism options screen then
         /// receives.
         /// </summary>
-        private string GetAppliance(IWiringAccessoriesItemMechanismAssociation wiringAccessoriesItemMechanismAssociation, IWiringAccessoriesItem wiringAccessoriesItemFromDatabase, IWiringAccessoriesItem wiringAccessoriesItem, IRoom originalRoom, ref int selectedIdWiringAccessoriesItem)
+        private string GetAppliance(IWiringAccessoriesItemMechanismAssociation wiringAccessoriesItemMechanismAssociation, DataLayer.Portable.Catalog.IWiringAccessoriesItem wiringAccessoriesItemFromDatabase, IWiringAccessoriesItem wiringAccessoriesItem, IRoom originalRoom, ref int selectedIdWiringAccessoriesItem)
         {
             string labelGangItem;
             if (wiringAccessoriesItem is SpecializedCircuitWiringAccessoriesItem specializedCircuit)

@@ -4,6 +4,7 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation.WiringAccessoriesItems;
 using DataLayer.Storage.Installation.WiringAccessoriesItems;
+using IWiringAccessoriesItem = DataLayer.Portable.Installation.WiringAccessoriesItems.IWiringAccessoriesItem;
 
 using Message.Portable.Resources;
 

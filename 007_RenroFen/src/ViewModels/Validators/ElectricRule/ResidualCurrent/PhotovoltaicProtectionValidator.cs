@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DataLayer.Portable.Catalog;
+using DataLayer.Portable.Installation;
 using FluentValidation;
 using Message.Portable.Resources;
 using MvvmCross;
@@ -23,7 +24,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent
 
         private const int ConstantRccbMinimumCaliber = 40;
         private const int ConstantRccbNumberPole = 4;
-        private const ResidualCurrentBreakerType ConstantRccbResidualCurrentBreakerType = ResidualCurrentBreakerType.Type2;
+        private const ResidualCurrentBreakerType ConstantRccbResidualCurrentBreakerType = ResidualCurrentBreakerType.B;
 
         private readonly IInfringedRuleService _infringedRuleService;
 

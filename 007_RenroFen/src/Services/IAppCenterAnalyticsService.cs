@@ -1,0 +1,9 @@
+namespace RenroFen.Services
+{
+    /// <summary>
+    /// Usage tracking sent to App Center.
+    /// </summary>
+    public interface IAppCenterAnalyticsService : IAnalyticsService
+    {
+    }
+}
