@@ -134,3 +134,31 @@ namespace Xamarin.Essentials
             Task.FromException<FileResult>(new FeatureNotSupportedException("This device has no camera."));
     }
 }
+
+namespace Xamarin.Essentials
+{
+    /// <summary>
+    /// A capture of the main display: its size; nothing is drawn on this device.
+    /// </summary>
+    public class ScreenshotResult
+    {
+        internal ScreenshotResult(DisplayInfo display)
+        {
+            Width = (int)display.Width;
+            Height = (int)display.Height;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+    }
+
+    public static class Screenshot
+    {
+        public static async Task<ScreenshotResult> CaptureAsync()
+        {
+            await DeviceRequests.Add("Screenshot", "main display");
+            return new ScreenshotResult(DeviceDisplay.MainDisplayInfo);
+        }
+    }
+}

@@ -55,11 +55,11 @@ namespace RenroFen.Forms.Converters
         {
             switch (documentType)
             {
-                case DocumentType.Document: return AppResources.ProjectPropertiesDocumentLabel;
-                case DocumentType.Diagram: return AppResources.ProjectPropertiesDocumentDiagram;
+                case DocumentType.Labeling: return AppResources.ProjectPropertiesDocumentLabel;
+                case DocumentType.WiringDiagram: return AppResources.ProjectPropertiesDocumentDiagram;
                 case DocumentType.Layout: return AppResources.ProjectPropertiesDocumentLayout;
-                case DocumentType.BillOfMaterials: return AppResources.ProjectPropertiesDocumentBillOfMaterials;
-                case DocumentType.ExtendedBillOfMaterials: return AppResources.ProjectPropertiesDocumentBillOfMaterialsWithPrices;
+                case DocumentType.Material: return AppResources.ProjectPropertiesDocumentBillOfMaterials;
+                case DocumentType.MaterialWithPrice: return AppResources.ProjectPropertiesDocumentBillOfMaterialsWithPrices;
                 case DocumentType.Inventory: return AppResources.ProjectPropertiesDocumentInventory;
                 case DocumentType.MarkingSheet: return AppResources.ProjectPropertiesDocumentMarkingSheet;
                 case DocumentType.OverviewPdf: return AppResources.ProjectPropertiesDocumentOverviewPdf;

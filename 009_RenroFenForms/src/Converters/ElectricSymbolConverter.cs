@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using DataLayer.Valvovan.Options;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using FFImageLoading.Svg.Forms;

@@ -19,7 +19,7 @@ namespace RenroFen.Forms.Converters
                 var fileName = string.Empty;
                 // Parallel plates use a right arrow and orthogonal plates a bottom arrow, each
                 // with a separate disabled picture.
-                if (plateDirectionItemViewModel.PlateOrientation == PlateOrientationType.ParallelToBusbar)
+                if (plateDirectionItemViewModel.PlateOrientation == PlateOrientationType.Horizontal)
                 {
                     if (plateDirectionItemViewModel.IsEnabled)
                     {
@@ -30,7 +30,7 @@ namespace RenroFen.Forms.Converters
                         fileName = "PlateArrowRightDisabled";
                     }
                 }
-                else if (plateDirectionItemViewModel.PlateOrientation == PlateOrientationType.OrthogonalToBusbar)
+                else if (plateDirectionItemViewModel.PlateOrientation == PlateOrientationType.Vertical)
                 {
                     if (plateDirectionItemViewModel.IsEnabled)
                     {

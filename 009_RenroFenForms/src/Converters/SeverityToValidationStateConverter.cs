@@ -23,11 +23,11 @@ namespace RenroFen.Forms.Converters
                     case Severity.Info:
                         return ValidationState.Error;
                     default:
-                        return ValidationState.None;
+                        return ValidationState.Undefined;
                 }
             }
 
-            return ValidationState.None;
+            return ValidationState.Undefined;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.CustomControls
 {
-    [XamlFilePath("CustomControls/ElectricalTreeView.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ElectricalTreeView : ContentView
     {

@@ -1,7 +1,6 @@
 using MvvmCross.Binding.Extensions;
 using RenroFen.Forms.Converters;
 using RenroFen.ViewModels.Items;
-using RenroFen.Forms.ViewContainers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenroFen.Forms.MarkupExtensions;

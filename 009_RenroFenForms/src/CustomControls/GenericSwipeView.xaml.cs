@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 namespace RenroFen.Forms.CustomControls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ContentProperty("SwipeViews")]
     public partial class GenericSwipeView : ContentView
     {
         private const int ConstItemWidth = 64;

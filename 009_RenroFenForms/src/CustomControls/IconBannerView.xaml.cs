@@ -75,7 +75,7 @@ namespace RenroFen.Forms.CustomControls
         /// changes, so visibility follows the template's XAML until the first change.
         /// </summary>
         public static readonly BindableProperty DownloadStateProperty =
-            BindableProperty.Create(nameof(DownloadState), typeof(CatalogDownloadState), typeof(IconBannerView), CatalogDownloadState.Available,
+            BindableProperty.Create(nameof(DownloadState), typeof(CatalogDownloadState), typeof(IconBannerView), CatalogDownloadState.DownloadAvailable,
             BindingMode.TwoWay, propertyChanged: OnValidationStateChanged);
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace RenroFen.Forms.CustomControls
             {
                 // While working, the tappable link is hidden and Text shows through infoLabel
                 // instead.
-                case CatalogDownloadState.Working:
+                case CatalogDownloadState.Info:
                     view._downloadStackLayout.IsVisible = false;
                     view._infoLabel.IsVisible = true;
                     view._infoIcon.IsVisible = true;

@@ -4,7 +4,6 @@ using xf = global::Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.CustomControls
 {
-	[xf.XamlFilePath("CustomControls/PictureSelectionModeHeaderView.xaml")]
 	[xf.XamlCompilation(xf.XamlCompilationOptions.Compile)]
 	public partial class PictureSelectionModeHeaderView : ContentView
 	{

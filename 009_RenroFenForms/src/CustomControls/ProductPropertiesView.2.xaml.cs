@@ -1,15 +1,10 @@
-using DataLayer.Valvovan.valvoVan.Entities;
-using DataLayer.Essentials.Interface;
 using FFImageLoading.Forms;
 using MvvmCross;
-using RenroFen.Core.Entities;
-using RenroFen.Core.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.CustomControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductPropertiesView : ContentView
     {
         /// <summary>

@@ -5,6 +5,7 @@ using RenroFen.ViewModels.Projects.DistributionBoard;
 using RenroFen.Forms.Converters;
 using System.Threading.Tasks;
 using RenroFen.ViewModels;
+using RenroFen.Models;
 
 namespace RenroFen.Forms.CustomControls
 {
@@ -35,11 +36,6 @@ namespace RenroFen.Forms.CustomControls
         #region IsPopupVisible
 
         /// <summary>
-        /// Bindable property that controls whether popup is visible and enabled
-        /// </summary>
-        public static readonly BindableProperty IsPopupVisibleProperty = BindableProperty.Create(nameof(IsPopupVisible), typeof(bool), typeof(ProductPropertiesView), false, propertyChanging: HandleIsPopupVisiblePropertyChanging);
-
-        /// <summary>
         /// Runs on propertyChanging, so it fires before the new value is stored. As an async void
         /// handler it returns at the first await, and an open and a close requested quickly one
         /// after the other can run their animations at the same time.
@@ -57,10 +53,10 @@ namespace RenroFen.Forms.CustomControls
                 // The bindings are set each time the popup opens because closing overwrites
                 // WidthRequest and SvgContent with local values, which replaces the earlier
                 // bindings.
-                Binding imageWidthRequestBinding = new Binding() { Path = $"{nameof(ProductPropertiesViewModel.CurrentRailProductGroupModel)}.{nameof(RailProductModel.NumberModule)}", Converter = new NumberModuleToSvgSizeConverter() };
+                Binding imageWidthRequestBinding = new Binding() { Path = $"{nameof(ProductPropertiesViewModel.CurrentRailProductGroupModel)}.{nameof(RailProductGroupModel.NumberModule)}", Converter = new NumberModuleToSvgSizeConverter() };
                 thisView._vignetteImage.SetBinding(WidthRequestProperty, imageWidthRequestBinding);
                 
-                Binding imageSourceBinding = new Binding() { Path = $"{nameof(ProductPropertiesViewModel.CurrentRailProductGroupModel)}.{nameof(RailProductModel.SvgContent)}", Converter = null};
+                Binding imageSourceBinding = new Binding() { Path = $"{nameof(ProductPropertiesViewModel.CurrentRailProductGroupModel)}.{nameof(RailProductGroupModel.SvgContent)}", Converter = null};
                 thisView._vignetteImage.SetBinding(SvgImageView.SvgContentProperty, imageSourceBinding);
                 
                 // The view must be visible before the animations start, or they would play unseen.
@@ -123,29 +119,6 @@ namespace RenroFen.Forms.CustomControls
         #endregion IsPopupVisible
 
         #region SelectedProductXPosition
-
-        /// <summary>
-        /// Bindable property that holds the horizontal position of the selected product
-        /// </summary>
-        public static readonly BindableProperty SelectedProductXPositionProperty = BindableProperty.Create(nameof(SelectedProductXPosition), typeof(int), typeof(ProductPropertiesView), propertyChanged: OnPositionXChanged);
-
-        /// <summary>
-        /// Gets or sets whether popup is visible. This is bindable property.
-        /// </summary>
-        public bool IsPopupVisible
-        {
-            get => (bool)GetValue(IsPopupVisibleProperty);
-            set => SetValue(IsPopupVisibleProperty, value);
-        }
-
-        /// <summary>
-        /// Gets or sets the horizontal position of the selected product. This is bindable property.
-        /// </summary>
-        public int SelectedProductXPosition
-        {
-            get => (int)GetValue(SelectedProductXPositionProperty);
-            set => SetValue(SelectedProductXPositionProperty, value);
-        }
 
         #endregion SelectedProductXPosition
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.CustomControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectContributorsView : ContentView
     {
         /// <summary>

@@ -262,7 +262,7 @@ namespace RenroFen.Forms.CustomControls
 
             collectionView = new CollectionView { StyleId = "collectionView" };
             collectionView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("Contributors"));
-            collectionView.ItemTemplate = new DataTemplate(LoadContributorTemplate);
+            collectionView.ItemTemplate = LoadDataTemplate;
             contributorsGrid.Children.Add(collectionView);
 
             var addImage = new SvgCachedImage

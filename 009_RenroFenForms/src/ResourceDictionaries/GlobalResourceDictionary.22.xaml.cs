@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.ResourceDictionaries
 {
-    [XamlFilePath("ResourceDictionaries/GlobalResourceDictionary.xaml")]
     public partial class GlobalResourceDictionary : ResourceDictionary
     {
         internal object LoadShoppingListItemWithChildrenTemplate()

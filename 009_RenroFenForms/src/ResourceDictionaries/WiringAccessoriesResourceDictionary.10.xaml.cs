@@ -6,14 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.ResourceDictionaries
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class WiringAccessoriesResourceDictionary : ResourceDictionary
 	{
-		public WiringAccessoriesResourceDictionary()
-		{
-			InitializeComponent();
-		}
-
 		/// <summary>
 		/// Each template builds a fresh radio view per item, bound to the item's IsSelected,
 		/// IsEnabled, Label and Index, so items must expose those names.

@@ -18,47 +18,30 @@ namespace RenroFen.Forms.ResourceDictionaries
             MergedDictionaries.Add(new GlobalResourceDictionary());
 
             #region Data templates
-            var plateRockerImagesDetailsLoader = new PlateRockerImagesDetailsTemplateLoader {root = this};
-            var plateRockerImagesDetailsDataTemplate =
-                new DataTemplate(plateRockerImagesDetailsLoader.LoadDataTemplate);
-            plateRockerImagesDetailsLoader.parentValues = new object[] {plateRockerImagesDetailsDataTemplate, this};
+            var plateRockerImagesDetailsDataTemplate = CreatePlateRockerImagesTemplate();
             Add("PlateRockerImagesDetailsDataTemplate", plateRockerImagesDetailsDataTemplate);
 
-            var plateInfoDetailsItemLoader = new PlateInfoDetailsItemTemplateLoader {root = this};
-            var plateInfoDetailsItemDataTemplate = new DataTemplate(plateInfoDetailsItemLoader.LoadDataTemplate);
-            plateInfoDetailsItemLoader.parentValues = new object[] {plateInfoDetailsItemDataTemplate, this};
+            var plateInfoDetailsItemDataTemplate = CreatePlateInfoDetailsTemplate();
             Add("PlateInfoDetailsItemDataTemplate", plateInfoDetailsItemDataTemplate);
 
-            var plateOrientationRadioImageLoader = new PlateOrientationRadioImageTemplateLoader {root = this};
-            var plateOrientationRadioImageDataTemplate =
-                new DataTemplate(plateOrientationRadioImageLoader.LoadDataTemplate);
-            plateOrientationRadioImageLoader.parentValues =
-                new object[] {plateOrientationRadioImageDataTemplate, this};
+            var plateOrientationRadioImageDataTemplate = CreatePlateOrientationRadioTemplate();
             Add("PlateOrientationRadioImageDataTemplate", plateOrientationRadioImageDataTemplate);
 
-            var genericSwitchTitleSubRadioLoader = new GenericSwitchTitleSubRadioTemplateLoader {root = this};
-            var genericSwitchTitleSubRadioDataTemplate =
-                new DataTemplate(genericSwitchTitleSubRadioLoader.LoadDataTemplate);
-            genericSwitchTitleSubRadioLoader.parentValues =
-                new object[] {genericSwitchTitleSubRadioDataTemplate, this};
+            var genericSwitchTitleSubRadioDataTemplate = new DataTemplate(CreateBacklightOptionsView);
             Add("GenericSwitchTitleSubRadioDataTemplate", genericSwitchTitleSubRadioDataTemplate);
 
-            var inventoryDetailsLoader = new InventoryDetailsTemplateLoader {root = this};
-            var inventoryDetailsDataTemplate = new DataTemplate(inventoryDetailsLoader.LoadDataTemplate);
-            inventoryDetailsLoader.parentValues = new object[] {inventoryDetailsDataTemplate, this};
+            var inventoryDetailsDataTemplate = new DataTemplate(CreateImageDetailsView);
             Add("InventoryDetailsDataTemplate", inventoryDetailsDataTemplate);
 
-            var inventoryAddItemLoader = new InventoryAddItemTemplateLoader {root = this};
-            var inventoryAddItemDataTemplate = new DataTemplate(inventoryAddItemLoader.LoadDataTemplate);
-            inventoryAddItemLoader.parentValues = new object[] {inventoryAddItemDataTemplate, this};
+            var inventoryAddItemDataTemplate = new DataTemplate(CreateAddItemView);
             Add("InventoryAddItemDataTemplate", inventoryAddItemDataTemplate);
 
-            var inventorySwipeToDeleteLoader = new InventorySwipeToDeleteTemplateLoader {root = this};
+            var inventorySwipeToDeleteLoader = new am {root = this};
             var inventorySwipeToDeleteDataTemplate = new DataTemplate(inventorySwipeToDeleteLoader.LoadDataTemplate);
             inventorySwipeToDeleteLoader.parentValues = new object[] {inventorySwipeToDeleteDataTemplate, this};
             Add("InventorySwipeToDeleteDataTemplate", inventorySwipeToDeleteDataTemplate);
 
-            var genericDetailsWithQuantityLoader = new GenericDetailsWithQuantityTemplateLoader {root = this};
+            var genericDetailsWithQuantityLoader = new an {root = this};
             var genericDetailsWithQuantityDataTemplate =
                 new DataTemplate(genericDetailsWithQuantityLoader.LoadDataTemplate);
             genericDetailsWithQuantityLoader.parentValues =
@@ -66,7 +49,7 @@ namespace RenroFen.Forms.ResourceDictionaries
             Add("GenericDetailsWithQuantityDataTemplate", genericDetailsWithQuantityDataTemplate);
 
             var inventoryPlateRockerImagesDetailsLoader =
-                new InventoryPlateRockerImagesDetailsTemplateLoader {root = this};
+                new ao {root = this};
             var inventoryPlateRockerImagesDetailsDataTemplate =
                 new DataTemplate(inventoryPlateRockerImagesDetailsLoader.LoadDataTemplate);
             inventoryPlateRockerImagesDetailsLoader.parentValues =
@@ -74,22 +57,17 @@ namespace RenroFen.Forms.ResourceDictionaries
             Add("InventoryPlateRockerImagesDetailsDataTemplate", inventoryPlateRockerImagesDetailsDataTemplate);
 
             var selectableNewSinglePlateRadioImageLoader =
-                new SelectableNewSinglePlateRadioImageTemplateLoader {root = this};
+                new ap {root = this};
             var selectableNewSinglePlateRadioImageDataTemplate =
                 new DataTemplate(selectableNewSinglePlateRadioImageLoader.LoadDataTemplate);
             selectableNewSinglePlateRadioImageLoader.parentValues =
                 new object[] {selectableNewSinglePlateRadioImageDataTemplate, this};
             Add("SelectableNewSinglePlateRadioImageDataTemplate", selectableNewSinglePlateRadioImageDataTemplate);
 
-            var selectablePlateRadioImageLoader = new SelectablePlateRadioImageTemplateLoader {root = this};
-            var selectablePlateRadioImageDataTemplate =
-                new DataTemplate(selectablePlateRadioImageLoader.LoadDataTemplate);
-            selectablePlateRadioImageLoader.parentValues = new object[] {selectablePlateRadioImageDataTemplate, this};
+            var selectablePlateRadioImageDataTemplate = CreateAccessorySelectionTemplate();
             Add("SelectablePlateRadioImageDataTemplate", selectablePlateRadioImageDataTemplate);
 
-            var centeredGangLoader = new CenteredGangTemplateLoader {root = this};
-            var centeredGangDataTemplate = new DataTemplate(centeredGangLoader.LoadDataTemplate);
-            centeredGangLoader.parentValues = new object[] {centeredGangDataTemplate, this};
+            var centeredGangDataTemplate = CreateApplianceTemplate();
             Add("CenteredGangDataTemplate", centeredGangDataTemplate);
 
             var plateOptionsDataTemplateSelector = new PlateOptionsDataTemplateSelector();

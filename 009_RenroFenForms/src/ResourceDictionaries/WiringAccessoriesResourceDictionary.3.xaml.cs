@@ -6,11 +6,6 @@ namespace RenroFen.Forms.ResourceDictionaries
 {
     public partial class WiringAccessoriesResourceDictionary : ResourceDictionary
     {
-        public WiringAccessoriesResourceDictionary()
-        {
-            InitializeComponent ();
-        }
-
         private static Binding CreateSelectionChangedCommandBinding()
         {
             // The command lives on the enclosing CollectionView's BindingContext, not on the item,
@@ -55,10 +50,10 @@ namespace RenroFen.Forms.ResourceDictionaries
         {
             return new DataTemplate(() =>
             {
-                var view = new PlateInfoDetailsItemView();
-                view.SetBinding(PlateInfoDetailsItemView.TitleProperty, "PlateTypeLabel");
-                view.SetBinding(PlateInfoDetailsItemView.DescriptionProperty, "InfosLabel");
-                view.SetBinding(PlateInfoDetailsItemView.PlateImageProperty, "ImagePath");
+                var view = new PlateRockerImagesDetailsView();
+                view.SetBinding(PlateRockerImagesDetailsView.TitleProperty, "PlateTypeLabel");
+                view.SetBinding(PlateRockerImagesDetailsView.DescriptionProperty, "InfosLabel");
+                view.SetBinding(PlateRockerImagesDetailsView.PlateImageProperty, "ImagePath");
                 view.SetBinding(TapHelper.CommandProperty, CreateSelectionChangedCommandBinding());
                 view.SetBinding(TapHelper.CommandParameterProperty, ".");
                 return view;

@@ -1,19 +1,12 @@
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Helpers;
-using RenroFen.Forms.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.ResourceDictionaries
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WiringAccessoriesResourceDictionary : ResourceDictionary
     {
-        public WiringAccessoriesResourceDictionary()
-        {
-            InitializeComponent();
-        }
-
         private View CreateBacklightOptionsView()
         {
             var container = new StackLayout();

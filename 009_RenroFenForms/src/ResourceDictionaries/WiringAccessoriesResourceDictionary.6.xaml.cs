@@ -10,6 +10,10 @@ namespace RenroFen.Forms.ResourceDictionaries
     {
         private sealed partial class am
         {
+            internal object[] parentValues;
+
+            internal WiringAccessoriesResourceDictionary root;
+
             internal object LoadDataTemplate()
             {
                 //<StackLayout x:Name="genericSwipeView" Spacing="0" MinimumHeightRequest="80">

@@ -8,6 +8,10 @@ namespace RenroFen.Forms.ResourceDictionaries
     {
         private sealed partial class an
         {
+            internal object[] parentValues;
+
+            internal WiringAccessoriesResourceDictionary root;
+
             /// <summary>
             /// Builds one row of the wiring accessories list: name and optional detail lines,
             /// information icon, bold quantity and a divider below.

@@ -9,6 +9,8 @@ namespace DataLayer.Valvovan.Repository.Implementation
         ProductMatch,
         CategoryMatch,
         ServiceMatch,
-        DuplicateResult
+        DuplicateResult,
+        // The style the search results view asks for.
+        Bold
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using RenroFen.Forms.Converters;
-using RenroFen.Implementations;
 using Telerik.XamarinForms.PdfViewer;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -15,6 +14,7 @@ namespace RenroFen.Forms.CustomControls.Catalog
         public ValvovanProductView()
         {
             InitializeComponent();
+            imagesCarouselView.ItemTemplate = CreateImageItemTemplate();
         }
 
         public async void HandleScrollViewScrolled(object sender, ScrolledEventArgs e, Button addToProjectButtonTopFixed, Button addToProjectButtonBottomFixed)

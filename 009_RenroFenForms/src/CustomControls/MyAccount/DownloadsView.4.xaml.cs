@@ -13,7 +13,7 @@ namespace RenroFen.Forms.CustomControls.MyAccount
 		public DownloadsView()
 		{
 			InitializeComponent();
-			collectionView.ItemTemplate = new DataTemplate(CreateDocumentItemView);
+			BindableLayout.SetItemTemplate(collectionView, new DataTemplate(CreateDocumentItemView));
 		}
 
 		/// <summary>

@@ -1,9 +1,5 @@
 using MvvmCross.Binding.BindingContext;
 using FFImageLoading.Svg.Forms;
-using RenroFen.Core.ViewModels;
-using RenroFen.Forms.Models.CatalogProductDisplay;
-using RenroFen.Forms.Plugins.Translations;
-using RenroFen.Forms.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,15 +1,12 @@
 using System;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
-using RenroFen.Core;
-using RenroFen.Core.Extensions;
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Effects;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
 using RenroFen.Forms.ResourceDictionaries;
 using RenroFen.ViewModels.Catalog;
-using RenroFen.Forms.ViewModelBinding;
 using RenroFen.ViewModels.Items;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,6 @@ namespace RenroFen.Forms.Pages.Catalog
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    using Styles;
 
     using ViewModels.Catalog;
     using ViewModels.Items;

@@ -1,4 +1,3 @@
-using RenroFen.Domain.MetadataItems;
 using RenroFen.Forms.Converters;
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.DataTemplateSelectors;

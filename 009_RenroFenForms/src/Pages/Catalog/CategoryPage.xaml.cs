@@ -1,21 +1,8 @@
-using Message.Portable.Interfaces.Managers;
 using MvvmCross;
 using MvvmCross.ViewModels;
-using RenroFen.Contracts.Catalog;
-using RenroFen.Controllers.Catalog;
-using RenroFen.Controllers.Products;
-using RenroFen.Controllers.User;
-using RenroFen.DataModels;
 using RenroFen.Extensions;
-using RenroFen.Forms.Extensions;
 using RenroFen.Forms.Helpers;
-using RenroFen.Forms.Pages.Base;
-using RenroFen.Forms.Pages.Products;
-using RenroFen.Forms.Pages.User;
-using RenroFen.Forms.Pages.Users;
-using RenroFen.Helpers;
 using RenroFen.ViewModels.Catalog;
-using RenroFen.ViewModels.User.Delivery;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using RenroFen.Forms.Bindings;
 using RenroFen.ViewModels.Catalog;
 using Xamarin.Forms.Xaml;
 

@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.CustomControls.SkeletonItems;
 using RenroFen.Forms.Effects;
+using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
 using RenroFen.Forms.Pages;
 using RenroFen.Forms.ResourceDictionaries;
 using RenroFen.ViewModels.Catalog;
+using RenroFen.ViewModels.Items;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -15,6 +17,35 @@ namespace RenroFen.Forms.Pages.Catalog
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectProductSearchPage : BasePage<ProjectProductSearchViewModel>
     {
+        private GenericHeaderSearchView Search;
+        private CollectionView collectionView;
+
+        public ProjectProductSearchPage()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Builds one search result row, as ProductSearchPage does: the page's search text and
+        /// validate command are reached through collectionView, the row's context being its item.
+        /// </summary>
+        private sealed class fw
+        {
+            internal object[] parentValues;
+
+            internal ProjectProductSearchPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var item = new GenericSearchResultItem();
+                item.SetBinding(GenericSearchResultItem.SearchResultProperty, new Binding(nameof(GenericSearchResultItemViewModel.SearchResult)));
+                item.SetBinding(GenericSearchResultItem.SearchTextProperty, new Binding("BindingContext.SearchText", source: root.collectionView));
+                item.SetBinding(TapHelper.CommandProperty, new Binding("BindingContext.ValidateSearchCommand", source: root.collectionView));
+                item.SetBinding(TapHelper.CommandParameterProperty, new Binding("."));
+                return item;
+            }
+        }
+
         /// <summary>
         /// Resources must be assigned before any FindResource call below, or the global keys are
         /// looked up only in the application. Children of row 1 stack in the order they are added,

@@ -23,11 +23,11 @@ namespace RenroFen.Forms.Pages.Help
 
         /// <summary>
         /// Handlers are async void because they are event handlers; the sender must be a
-        /// GenericKeyValueImageView holding a non-empty string, otherwise the tap does nothing.
+        /// GenericImageKeyValueView holding a non-empty string, otherwise the tap does nothing.
         /// </summary>
         private async void WhatsAppNumberGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (sender is GenericKeyValueImageView view && view.Value is string value)
+            if (sender is GenericImageKeyValueView view && view.Value is string value)
             {
                 if (!string.IsNullOrEmpty(value))
                 {
@@ -69,7 +69,7 @@ namespace RenroFen.Forms.Pages.Help
 
         private void PhoneNumberGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (sender is GenericKeyValueImageView view && view.Value is string value)
+            if (sender is GenericImageKeyValueView view && view.Value is string value)
             {
                 if (!string.IsNullOrEmpty(value))
                 {
@@ -89,7 +89,7 @@ namespace RenroFen.Forms.Pages.Help
 
         private async void EmailGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (sender is GenericKeyValueImageView view && view.Value is string value)
+            if (sender is GenericImageKeyValueView view && view.Value is string value)
             {
                 if (!string.IsNullOrEmpty(value))
                 {

@@ -1,7 +1,6 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using FFImageLoading.Transformations;
-using RenroFen.Forms.Constants;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
 using Xamarin.Forms;

@@ -1,9 +1,7 @@
 using MvvmCross.Commands;
-using RenroFen.Exceptions;
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Helpers;
 using RenroFen.ViewModels;
-using RenroFen.ViewModels.Dependency;
 using RenroFen.ViewModels.Help;
 using RenroFen.ViewModels.Items;
 using Xamarin.Essentials;

@@ -13,6 +13,8 @@ namespace RenroFen.Forms.Pages.Home
     {
         private sealed partial class ez
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one project tile: picture or placeholder in the top row, label spanning both
             /// rows. Each call returns a new tree, so tiles share no views.

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Options
 {
-    [XamlFilePath("Pages/Options/GroupedListPickerPage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GroupedListPickerPage : BasePage<GroupedListPickerViewModel>
     {

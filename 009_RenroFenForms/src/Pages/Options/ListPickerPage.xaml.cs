@@ -1,4 +1,5 @@
 using System.Linq;
+using MvvmCross.Binding.BindingContext;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -38,7 +39,7 @@ namespace RenroFen.Forms.Pages.Options
             {
                 UnapplyBindings();
                 RemoveBinding(Label.TextProperty);
-                BindingContext.ClearAllBindings();
+                (BindingContext as IMvxBindingContext)?.ClearAllBindings();
             }
 
             base.OnDisappearing();

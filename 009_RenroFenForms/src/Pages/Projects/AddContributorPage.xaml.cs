@@ -1,5 +1,3 @@
-using RenroFen.Middleware.XamarinForms;
-using RenroFen.Message.Projects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using RenroFen.ViewModels.Projects;
-using Telerik.XamarinForms.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using FFImageLoading.Forms;
-using RenroFen.Forms.Controls;
 using RenroFen.ViewModels.Projects;
 using SkiaSharp;
 using Xamarin.Forms.Xaml;

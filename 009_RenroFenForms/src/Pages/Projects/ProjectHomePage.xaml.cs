@@ -1,5 +1,4 @@
 using RenroFen.ViewModels.Projects;
-using RenroFen.Forms.CustomPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

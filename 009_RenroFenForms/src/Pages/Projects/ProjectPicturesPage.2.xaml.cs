@@ -15,6 +15,11 @@ namespace RenroFen.Forms.Pages.Projects
 {
     public partial class ProjectPicturesPage : BasePage<RenroFen.ViewModels.Projects.ProjectPicturesViewModel>
     {
+        private GeneralHeaderView header;
+        private PictureSelectionModeHeaderView selectionModeHeader;
+        private StackLayout rootLayout;
+        private ScrolledCollectionView collectionView;
+
         [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent()
         {
@@ -45,14 +50,11 @@ namespace RenroFen.Forms.Pages.Projects
             SetValue(global::Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
             Resources.Add(pageResources);
 
-            var genericPictureItemTemplateLoader = new GenericPictureItemTemplateLoader { root = this };
-            var genericPictureItemDataTemplate = new DataTemplate(genericPictureItemTemplateLoader.LoadDataTemplate);
-            genericPictureItemTemplateLoader.parentValues = new object[] { genericPictureItemDataTemplate, this };
+            var genericPictureItemDataTemplate = new DataTemplate(LoadDataTemplate);
             Resources.Add("GenericPictureItemDataTemplate", genericPictureItemDataTemplate);
 
-            var emptyPictureItemTemplateLoader = new ProjectEmptyPictureItemTemplateLoader { root = this };
-            var projectEmptyPictureItemDataTemplate = new DataTemplate(emptyPictureItemTemplateLoader.LoadDataTemplate);
-            emptyPictureItemTemplateLoader.parentValues = new object[] { projectEmptyPictureItemDataTemplate, this };
+            // The empty item only keeps a lone picture from filling the screen.
+            var projectEmptyPictureItemDataTemplate = new DataTemplate(() => new ContentView());
             Resources.Add("ProjectEmptyPictureItemDataTemplate", projectEmptyPictureItemDataTemplate);
 
             var pictureDataTemplateSelector = new ProjectPictureDataTemplateSelector
@@ -199,9 +201,13 @@ namespace RenroFen.Forms.Pages.Projects
             picturesLayout.SetBinding(GridItemsLayout.SpanProperty, new Binding("Width", converter: widthToSpanConverter, source: rootLayout));
             collectionView.ItemsLayout = picturesLayout;
 
-            var groupHeaderTemplateLoader = new PicturesGroupHeaderTemplateLoader { root = this };
-            var groupHeaderTemplate = new DataTemplate(groupHeaderTemplateLoader.LoadDataTemplate);
-            groupHeaderTemplateLoader.parentValues = new object[] { groupHeaderTemplate, collectionView, picturesGrid, rootLayout, mainGrid, this };
+            var groupHeaderTemplate = new DataTemplate(() =>
+            {
+                var groupNameLabel = new Label { Margin = new Thickness(16) };
+                groupNameLabel.SetBinding(Label.TextProperty, "Name");
+                groupNameLabel.SetBinding(TapHelper.CommandProperty, new Binding("BindingContext.GroupHeaderPicturesCommand", source: collectionView));
+                return groupNameLabel;
+            });
             collectionView.GroupHeaderTemplate = groupHeaderTemplate;
             picturesGrid.Children.Add(collectionView);
 
@@ -282,7 +288,7 @@ namespace RenroFen.Forms.Pages.Projects
             var roomOption = new StackLayout { Margin = new Thickness(0, 20, 0, 0) };
             roomOption.SetBinding(VisualElement.IsVisibleProperty, new Binding("HasInventoryTool"));
             roomOption.SetBinding(TapHelper.CommandProperty, new Binding("SortByRoomPicturesCommand"));
-            roomOption.Children.Add(CreateSortingLabel("ProjectPicturesSortingByRoom", PicturesSortingType.Room, darkGreyColor, lightBlueColor));
+            roomOption.Children.Add(CreateSortingLabel("ProjectPicturesSortingByRoom", PicturesSortingType.GroupByRoom, darkGreyColor, lightBlueColor));
             sortingOptions.Children.Add(roomOption);
 
             sortingFrame.SetValue(ContentView.ContentProperty, sortingOptions);

@@ -3,18 +3,11 @@ using Xamarin.Forms.Xaml;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Items;
 using MvvmCross.ViewModels;
-using RenroFen.Interfaces.Languages;
-using RenroFen.Enums;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
-using RenroFen.Utility;
-using RenroFen.Interfaces;
 using Xamarin.Forms.Internals;
 using Acr.UserDialogs;
 using MvvmCross;
-using RenroFen.MvxInterfaces.Screens.Project;
-using RenroFen.Models.General;
-using static RenroFen.Controls.DotsIndicator.Views.DotsIndicatorView;
 
 namespace RenroFen.Forms.Pages.Projects
 {

@@ -17,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectProductListPage : BasePage<ProjectProductListViewModel>
     {
         private Grid mainGrid;

@@ -3,10 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenroFen.ViewModels.Projects.ProductList;
 using Xamarin.Essentials;
-using RenroFen.Forms.Enums;
 using RenroFen.Forms.MarkupExtensions;
-using RenroFen.Enums.Projects;
-using RenroFen.Entity;
 
 namespace RenroFen.Forms.Pages.Projects {
 	/// <summary>

@@ -4,15 +4,11 @@ using FFImageLoading.Work;
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.CustomControls.SkeletonItems;
 using RenroFen.Models;
-using RenroFen.Resources;
-using RenroFen.ViewModels.Dashboard;
 using RenroFen.ViewModels.Projects;
-using Telerik.XamarinForms.InputControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectProductListPage : BasePage<ProjectProductListViewModel> {
 
         private DataTemplate CreateBoardsSummaryTemplate() {

@@ -5,19 +5,20 @@ using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
 using RenroFen.ViewModels.Projects;
+using ProjectViewModel = RenroFen.ViewModels.Items.ProjectTabItemViewModel;
+using SwipeItemView = RenroFen.Forms.CustomControls.SwipeItemView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectsTabPage : BasePage<ProjectsTabViewModel>
     {
 		/// <summary>
 		/// Builds the row in code rather than XAML; each call of the template factory yields a
 		/// fresh swipe view, grid and children, so no control is shared between rows.
 		/// </summary>
-		protected override DataTemplate LoadDataTemplate()
+		private DataTemplate LoadDataTemplate()
         {
 			return new DataTemplate(() =>
             {

@@ -16,6 +16,7 @@ namespace RenroFen.Forms.Pages.Projects
         public ProjectsTabPage()
         {
             InitializeComponent();
+            collectionView.ItemTemplate = LoadDataTemplate();
             
             headerView.PropertyChanged += HeaderView2_PropertyChanged;
         }

@@ -5,19 +5,14 @@ using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
 using RenroFen.ViewModels.Projects;
+using SwipeItemView = RenroFen.Forms.CustomControls.SwipeItemView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchProjectPage : BasePage<SearchProjectViewModel>
     {
-        public SearchProjectPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one project row in code: a swipe container whose content is a 6-row by 4-column
         /// grid. The row's BindingContext is the project item, so anything on the page view model

@@ -13,6 +13,7 @@ namespace RenroFen.Forms.Pages.Projects
         public SearchProjectPage()
         {
             InitializeComponent();
+            collectionView.ItemTemplate = new DataTemplate(LoadProjectItemTemplate);
 
         }
 

@@ -10,9 +10,12 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingListProductsPage: BasePage<ShoppingListProductsViewModel>
     {
+        private Grid mainGrid;
+        private GeneralHeaderView header;
+        private CollectionView collectionView;
+
         /// <summary>
         /// Builds the page in code: templates and the selector must be registered before the
         /// CollectionView reads the selector from resources.
@@ -22,20 +25,10 @@ namespace RenroFen.Forms.Pages.Projects
             resources.MergedDictionaries.Add(new GlobalResourceDictionary());
             Resources = resources;
 
-            var productTemplate = new DataTemplate();
-            var productTemplateLoader = new ProductTemplateLoader {
-                parentValues = new object[] { productTemplate, resources, this },
-                root = this
-            };
-            ((IDataTemplate)productTemplate).LoadTemplate = productTemplateLoader.LoadDataTemplate;
+            var productTemplate = new DataTemplate(LoadDataTemplate);
             resources.Add("ShoppingListProductDataTemplate", productTemplate);
 
-            var obsoleteProductTemplate = new DataTemplate();
-            var obsoleteProductTemplateLoader = new ObsoleteProductTemplateLoader {
-                parentValues = new object[] { obsoleteProductTemplate, resources, this },
-                root = this
-            };
-            ((IDataTemplate)obsoleteProductTemplate).LoadTemplate = obsoleteProductTemplateLoader.LoadDataTemplate;
+            var obsoleteProductTemplate = LoadObsoleteProductDataTemplate();
             resources.Add("ShoppingListObsoleteProductDataTemplate", obsoleteProductTemplate);
 
             var templateSelector = new ShoppingListProductDataTemplateSelector {
@@ -70,6 +63,9 @@ namespace RenroFen.Forms.Pages.Projects
             mainGrid.Children.Add(flowProductsBanner);
 
             collectionView = new CollectionView { StyleId = "collectionView" };
+            // The obsolete product row finds collectionView by name.
+            NameScope.SetNameScope(this, new NameScope());
+            ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
             Grid.SetRow(collectionView, 2);
             collectionView.SetBinding(ItemsView.ItemsSourceProperty, "Products");
             collectionView.ItemTemplate = (DataTemplate)resources["ShoppingListProductDataTemplateSelector"];

@@ -10,7 +10,6 @@ using RenroFen.ViewModels.Projects;
 
 namespace RenroFen.Forms.Pages.Projects
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingListProductsPage : BasePage<ShoppingListProductsViewModel>
     {
         #region Data Template

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingListProductsPage : BasePage<ShoppingListProductsViewModel>
     {
         private static DataTemplate CreateProductItemTemplate()

@@ -1,34 +1,19 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using RenroFen.Models.SmallObject;
-using RenroFen.Models.ItemObject;
 using RenroFen.ViewModels.Items;
 using RenroFen.Forms.Pages;
 using RenroFen.ViewModels.Projects;
-using RenroFen.Forms.Interfaces;
 using RenroFen.Models;
-using RenroFen.Forms.Models.Flyouts;
 
 namespace RenroFen.Forms.Pages.Projects
 {
     /// <summary>
     /// List products inside a shopping list
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingListProductsPage : BasePage<ShoppingListProductsViewModel>
 	{
-        /// <summary>
-        /// Shopping list products page constructor
-        /// </summary>
-		public ShoppingListProductsPage()
-		{
-			// Builds the views declared in the XAML, including the element named "collectionView"
-			// that the row template looks up.
-			InitializeComponent ();
-		}
-
-    public DataTemplate LoadDataTemplate()
+    public DataTemplate LoadObsoleteProductDataTemplate()
     {
       // The factory runs once per row the list creates, so every row gets its own views; nothing
       // built here is shared between rows.

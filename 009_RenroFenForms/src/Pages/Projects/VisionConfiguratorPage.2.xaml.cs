@@ -12,9 +12,10 @@ namespace RenroFen.Forms.Pages.Projects
     using Xamarin.Forms.Internals;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VisionConfiguratorPage : BasePage<VisionConfiguratorViewModel>
     {
+        private Grid container;
+
         /// <summary>
         /// Builds the wizard in code: one shared row holds all six step views, and each shows only
         /// while CurrentStep has its view model type, selected via TypeToBoolConvertor.

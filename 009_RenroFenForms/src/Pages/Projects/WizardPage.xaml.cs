@@ -47,7 +47,7 @@ namespace RenroFen.Forms.Pages.Projects
             // Rebinding on every context change points Interaction at the new view model's
             // ScrollToTopInteraction; the property-changed callback then moves the Requested
             // handler over, so the page never listens to a view model it no longer shows.
-            SetBinding(InteractionProperty, "ScrollToTopInteraction");
+            this.SetBinding(InteractionProperty, "ScrollToTopInteraction");
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace RenroFen.Forms.Pages.Settings
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Pages/Settings/ConfigurationPage.xaml")]
 	public partial class ConfigurationPage : BasePage<ViewModels.Settings.ConfigurationViewModel>
 	{
 		public ConfigurationPage ()

@@ -1,6 +1,7 @@
 using RenroFen.ViewModels.Settings;
 using System;
 using System.ComponentModel;
+using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArgs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

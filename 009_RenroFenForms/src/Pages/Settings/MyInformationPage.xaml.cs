@@ -5,10 +5,8 @@ using RenroFen.Models;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using System.Linq.Expressions;
-using MvvmCross.ValueConverters;
 using RenroFen.Forms.CustomControls;
 using Message.Portable;
-using RenroFen.Forms.CustomControls.ListCells;
 using FFImageLoading.Forms;
 
 namespace RenroFen.Forms.Pages.Settings

@@ -1,15 +1,12 @@
 using FluentValidation;
 using MvvmCross;
 using RenroFen.Forms.CustomControls;
-using RenroFen.Validators;
-using RenroFen.ViewModels.Exceptions;
 using RenroFen.ViewModels.Projects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Settings
 {
-    [XamlFilePath("Pages/Projects/ProjectCompanyInformationPage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectCompanyInformationPage : BasePage<ProjectCompanyInformationViewModel>
     {

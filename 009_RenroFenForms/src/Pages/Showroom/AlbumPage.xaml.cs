@@ -14,6 +14,7 @@ namespace RenroFen.Forms.Pages.Showroom {
     public partial class AlbumPage : BasePage<AlbumViewModel> {
         public AlbumPage() {
             InitializeComponent();
+            collectionView.ItemTemplate = CreateAlbumPictureTemplate();
             ToastCommand = new MvxCommand<string>(ShowToast);
         }
 

@@ -22,6 +22,7 @@ namespace RenroFen.Forms.Pages.Showroom
         public ShowroomTabPage()
         {
             InitializeComponent();
+            collectionView.ItemTemplate = new DataTemplate(new AlbumItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             headerView.PropertyChanged += HeaderView_PropertyChanged;
             // The handlers are removed before they are added, so each is attached only once.
             inspirationWebView.Navigated -= InspirationWebView_Navigated;

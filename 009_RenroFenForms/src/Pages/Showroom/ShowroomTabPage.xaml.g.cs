@@ -5,6 +5,8 @@ namespace RenroFen.Forms.Pages.Showroom {
         
         private sealed partial class AlbumItemTemplate {
             
+            internal object[] parentValues;
+            
             internal object LoadDataTemplate() {
                 global::Xamarin.Forms.Grid grid = new global::Xamarin.Forms.Grid();
                 global::Xamarin.Forms.Internals.NameScope nameScope = new global::Xamarin.Forms.Internals.NameScope();

@@ -9,6 +9,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         Valid,
         Info,
         Warning,
-        Error
+        Error,
+        // A requirement note: shown centred, with no "more info" link; not a severity.
+        Requirement
     }
 }

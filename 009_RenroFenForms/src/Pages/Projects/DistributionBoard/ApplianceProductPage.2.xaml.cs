@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ApplianceProductPage : BasePage<ApplianceProductViewModel>
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using RenroFen.EntityModels;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

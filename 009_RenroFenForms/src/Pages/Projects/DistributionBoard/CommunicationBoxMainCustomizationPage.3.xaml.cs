@@ -9,11 +9,14 @@ using RenroFen.Forms.Helpers;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMainPage<RenroFen.ViewModels.Projects.DistributionBoard.CommunicationBoxMainCustomizationViewModel>
     {
         private sealed partial class dt
         {
+            internal object[] parentValues;
+
+            internal CommunicationBoxMainCustomizationPage root;
+
             /// <summary>
             /// Builds one rail row by hand: a 40-unit column for the rail number and a star column
             /// holding both the placeholder modules and the product list.
@@ -103,15 +106,7 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
                 };
                 placeholderStack.SetBinding(BindableLayout.ItemsSourceProperty, "PlaceholderModules");
 
-                var moduleTemplate = new DataTemplate();
-                var moduleLoader = new du();
-                // The module template receives this row's chain nearest-first (stack, scroll,
-                // grid, then this template's own parents), so its resource lookups search the
-                // closest element first.
-                moduleLoader.parentValues = WithParents(moduleTemplate, placeholderStack, placeholderScroll, railGrid);
-                moduleLoader.root = root;
-                ((IDataTemplate)moduleTemplate).LoadTemplate = moduleLoader.LoadDataTemplate;
-                BindableLayout.SetItemTemplate(placeholderStack, moduleTemplate);
+                BindableLayout.SetItemTemplate(placeholderStack, root.PlaceholderModuleTemplate);
 
                 placeholderScroll.Content = placeholderStack;
                 railGrid.Children.Add(placeholderScroll);

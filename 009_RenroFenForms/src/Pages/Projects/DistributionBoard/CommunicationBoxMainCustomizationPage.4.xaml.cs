@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMainPage<CommunicationBoxMainCustomizationViewModel>
     {
         public CommunicationBoxMainCustomizationPage()

@@ -7,7 +7,6 @@ using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.MarkupExtensions;
 using RenroFen.Forms.ResourceDictionaries;
-using RenroFen.Forms.Views.Base;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -27,6 +26,10 @@ public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMain
     private ScrollView mainScrollView;
     private StackLayout collectionView;
     private BoxView ghostFooter;
+
+    protected override ScrollView MainScrollView => mainScrollView;
+
+    protected override VisualElement GhostFooter => ghostFooter;
 
     private void InitializeComponent()
     {
@@ -87,8 +90,11 @@ public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMain
         Grid.SetRow(collectionView, 0);
         collectionView.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Rails"));
         collectionView.VerticalOptions = LayoutOptions.FillAndExpand;
+        // The rail template finds collectionView by name.
+        NameScope.SetNameScope(this, new NameScope());
+        ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
         var railTemplate = new DataTemplate();
-        var railTemplateLoader = new RailTemplateLoader();
+        var railTemplateLoader = new dt();
         railTemplateLoader.parentValues = new object[] { railTemplate, collectionView, railsGrid, mainScrollView, mainGrid, rootGrid, this };
         railTemplateLoader.root = this;
         ((IDataTemplate)railTemplate).LoadTemplate = railTemplateLoader.LoadDataTemplate;
@@ -163,13 +169,13 @@ public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMain
 
         var renumberItem = new MenuItemView();
         renumberItem.SetBinding(MenuItemView.TitleProperty, Translate("CommunicationBoxScreenLabelMarkingRenumbering", renumberItem, MenuItemView.TitleProperty));
-        renumberItem.ImageSource = (string)LoadImage("Refresh", renumberItem, MenuItemView.ImageSourceProperty);
+        renumberItem.ImageSource = (ImageSource)LoadImage("Refresh", renumberItem, MenuItemView.ImageSourceProperty);
         renumberItem.SetBinding(TapHelper.CommandProperty, new Binding("MarkingRenumberCommand"));
         menuStack.Children.Add(renumberItem);
 
         var csvExportItem = new MenuItemView();
         csvExportItem.SetBinding(MenuItemView.TitleProperty, Translate("GlobalCsvExport", csvExportItem, MenuItemView.TitleProperty));
-        csvExportItem.ImageSource = (string)LoadImage("ProjectDownload", csvExportItem, MenuItemView.ImageSourceProperty);
+        csvExportItem.ImageSource = (ImageSource)LoadImage("ProjectDownload", csvExportItem, MenuItemView.ImageSourceProperty);
         csvExportItem.SetBinding(TapHelper.CommandProperty, new Binding("CSVExportCommand"));
         menuStack.Children.Add(csvExportItem);
 

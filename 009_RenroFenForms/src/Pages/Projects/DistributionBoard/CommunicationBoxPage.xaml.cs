@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenroFen.ViewModels.Projects.DistributionBoard;
-using RenroFen.Helpers;
 using RenroFen.Forms.Helpers;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard

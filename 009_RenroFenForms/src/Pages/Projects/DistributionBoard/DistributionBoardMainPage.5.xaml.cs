@@ -5,15 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DistributionBoardMainPage : BaseRailedBoardMainPage<ViewModels.Projects.DistributionBoard.DistributionBoardMainViewModel>
 	{        
         
-        public DistributionBoardMainPage ()
-		{
-			InitializeComponent ();
-		}
-
         private DataTemplate CreatePlaceholderModuleTemplate()
         {
             // The factory runs once per rendered item and builds a fresh grid and label each time.

@@ -1,4 +1,3 @@
-using RenroFen.Enums.Projects.DistributionBoards;
 using RenroFen.Forms.Converters;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Forms;
@@ -6,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EnclosureAndComplementsPage : BasePage<EnclosureAndComplementsViewModel>
     {
         /// <summary>

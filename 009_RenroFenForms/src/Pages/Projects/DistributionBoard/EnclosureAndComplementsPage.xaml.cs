@@ -1,8 +1,6 @@
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using RenroFen.Models.Enums;
-using RenroFen.ViewModels.Base;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {

@@ -1,8 +1,6 @@
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.Helpers;
-using RenroFen.Forms.Messengers;
 using RenroFen.Forms.Triggers;
-using RenroFen.Messengers.Projects.DistributionBoard;
 using RenroFen.Models;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using Xamarin.Forms;
@@ -10,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MoveProductPage : BasePage<MoveProductViewModel>
     {
         private DataTemplate CreateProductGroupTemplate()

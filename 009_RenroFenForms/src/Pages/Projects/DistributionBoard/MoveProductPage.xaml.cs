@@ -12,7 +12,6 @@ using CollectionView = Xamarin.Forms.CollectionView;
 namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Pages/Projects/DistributionBoard/MoveProductPage.xaml")]
 	public partial class MoveProductPage : BasePage<MoveProductViewModel>
 	{
 		#region '' Fields and Properties
@@ -54,6 +53,8 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 		public MoveProductPage()
 		{
 			InitializeComponent();
+			BindableLayout.SetItemTemplate(productsStackLayout, CreateProductGroupTemplate());
+			BindableLayout.SetItemTemplate(placeholderStackLayout, PlaceholderModuleTemplate);
 		}
 
 		#endregion

@@ -1,5 +1,3 @@
-using RenroFen.Pages.Base;
-using RenroFen.ViewConstants;
 using RenroFen.ViewModels.Projects.MeterBoard;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Projects.WiringAccessories
 {
-    [XamlFilePath("Pages/Projects/WiringAccessories/HeatingPowerPage.xaml")]
     public partial class HeatingPowerPage : BasePage<HeatingPowerViewModel>
     {
         /// <summary>

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace RenroFen.Forms.Pages.Projects.WiringAccessories
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Pages/Projects/WiringAccessories/InventoryAdditionalAppliancesPage.xaml")]
     public partial class InventoryAdditionalAppliancesPage : BasePage<InventoryAdditionalAppliancesViewModel>
     {
         /// <summary>

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace RenroFen.Forms.Pages.Projects.WiringAccessories
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Pages/Projects/WiringAccessories/InventoryCustomizationPage.xaml")]
     public partial class InventoryCustomizationPage : BasePage<RenroFen.ViewModels.Projects.WiringAccessories.InventoryCustomizationViewModel>
     {
         /// <summary>

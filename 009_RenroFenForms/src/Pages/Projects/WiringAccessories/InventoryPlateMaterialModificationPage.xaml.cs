@@ -1,11 +1,8 @@
-using RenroFen.Constants;
 using RenroFen.ViewModels.Projects.WiringAccessories;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.ResourceDictionaries;
-using RenroFen.Translate;
-using static RenroFen.Forms.Helpers.ResourcesHelper;
 
 namespace RenroFen.Forms.Pages.Projects.WiringAccessories
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using DataLayer.Valvovan.DomainEntities;
-using MvvmCross.Forms.Content;
 using MvvmCross.ViewModels;
 using RenroFen.Forms.CustomControls;
 using RenroFen.Forms.CustomControls.WiringAccessories;
@@ -177,7 +175,7 @@ namespace RenroFen.Forms.Pages.Projects.WiringAccessories
             // captured image. The timer below shows it again.
             selectionModeHeader.IsVisible = false;
 
-            var renderedView = await PictureSortingView.CaptureAsync();
+            var renderedView = await Screenshot.CaptureAsync();
 
             await Task.Delay(10).ContinueWith(task => Device.BeginInvokeOnMainThread(async () =>
             {

@@ -1,8 +1,6 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using RenroFen.Forms.Helpers;
-using RenroFen.ViewModels.Base;
-using RenroFen.ViewModels.Messages;
 using RenroFen.ViewModels.Projects.DistributionBoard.Labeling;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
