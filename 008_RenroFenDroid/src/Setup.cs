@@ -1,14 +1,17 @@
 using System.Net.Http;
 using Android.Content;
+using Android.Widget;
 using DataLayer.Portable.Infrastructure;
 using FFImageLoading;
 using FFImageLoading.Config;
 using MvvmCross;
+using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.IoC;
 using MvvmCross.Platforms.Android.Core;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
 using Message.Portable;
+using RenroFen.Droid.Bindings;
 using RenroFen.Droid.i18n;
 using RenroFen.Droid.Media;
 using RenroFen.Droid.Resources;
@@ -110,6 +113,12 @@ namespace RenroFen.Droid
 				StreamChecksumsAsKeys = false,
 				FadeAnimationEnabled = true,
 			});
+		}
+
+		protected override void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
+		{
+			base.FillTargetFactories(registry);
+			registry.RegisterCustomBindingFactory<TextView>(TextViewHtmlTargetBinding.BindingName, view => new TextViewHtmlTargetBinding(view));
 		}
 
 		/// <summary>

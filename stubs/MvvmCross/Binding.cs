@@ -10,6 +10,8 @@ using System.Reflection;
 using System.Windows.Input;
 using MvvmCross.Base;
 using MvvmCross.Binding.Bindings;
+using MvvmCross.Binding.Bindings.Target;
+using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Converters;
 
 namespace MvvmCross.Converters
@@ -75,8 +77,8 @@ namespace MvvmCross.Binding.Bindings
     /// </summary>
     public class MvxFluentBinding : IMvxUpdateableBinding
     {
-        private readonly object _target;
-        private readonly string _targetName;
+        private object _target;
+        private string _targetName;
         private readonly string[] _sourcePath;
         private readonly MvxBindingMode _mode;
         private readonly IMvxValueConverter _converter;
@@ -87,6 +89,7 @@ namespace MvvmCross.Binding.Bindings
         private object _leaf;
         private bool _updating;
         private bool _eventSubscribed;
+        private IMvxTargetBinding _customTarget;
 
         public MvxFluentBinding(object target, string targetName, string sourcePath, MvxBindingMode mode, IMvxValueConverter converter, object converterParameter)
         {
@@ -173,6 +176,23 @@ namespace MvvmCross.Binding.Bindings
                     if (ReadSource() is ICommand command && command.CanExecute(null))
                         command.Execute(null);
                 }));
+                return;
+            }
+            // A view that the target keeps in a field stands for that view's default property, Text.
+            if (_target?.GetType().GetField(_targetName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(_target) is object view)
+            {
+                _target = view;
+                _targetName = "Text";
+                SetTarget(value);
+                return;
+            }
+            // A name that is neither is a custom binding that the setup registered.
+            _customTarget ??= Mvx.IoCProvider.TryResolve<IMvxTargetBindingFactoryRegistry>(out var registry)
+                ? (registry as MvxTargetBindingFactoryRegistry)?.Create(_target, _targetName)
+                : null;
+            if (_customTarget != null)
+            {
+                _customTarget.SetValue(Convert(value, typeof(object)));
                 return;
             }
             Console.Error.WriteLine($"[MvvmCross] binding: {_target?.GetType().Name} has no property or event {_targetName}");
@@ -262,6 +282,49 @@ namespace MvvmCross.Binding.Bindings
             eventInfo.AddEventHandler(target, handler);
             return () => eventInfo.RemoveEventHandler(target, handler);
         }
+    }
+}
+
+namespace MvvmCross.Binding.Bindings.Target
+{
+    /// <summary>Sets a value on a view under a binding name that is none of the view's properties.</summary>
+    public interface IMvxTargetBinding
+    {
+        void SetValue(object value);
+    }
+
+    public abstract class MvxTargetBinding<TTarget, TValue> : IMvxTargetBinding where TTarget : class
+    {
+        protected MvxTargetBinding(TTarget target)
+        {
+            Target = target;
+        }
+
+        protected TTarget Target { get; }
+
+        public void SetValue(object value) => SetValue(value is TValue typed ? typed : default);
+
+        protected abstract void SetValue(TValue value);
+    }
+}
+
+namespace MvvmCross.Binding.Bindings.Target.Construction
+{
+    public interface IMvxTargetBindingFactoryRegistry
+    {
+        void RegisterCustomBindingFactory<TTarget>(string customName, Func<TTarget, IMvxTargetBinding> creator) where TTarget : class;
+    }
+
+    /// <summary>The custom bindings a setup registers: a name and the kind of view it binds.</summary>
+    public class MvxTargetBindingFactoryRegistry : IMvxTargetBindingFactoryRegistry
+    {
+        private readonly List<(Type Type, string Name, Func<object, IMvxTargetBinding> Create)> _factories = new List<(Type, string, Func<object, IMvxTargetBinding>)>();
+
+        public void RegisterCustomBindingFactory<TTarget>(string customName, Func<TTarget, IMvxTargetBinding> creator) where TTarget : class
+            => _factories.Add((typeof(TTarget), customName, target => creator((TTarget)target)));
+
+        public IMvxTargetBinding Create(object target, string name)
+            => _factories.LastOrDefault(f => f.Name == name && f.Type.IsInstanceOfType(target)).Create?.Invoke(target);
     }
 }
 

@@ -4,11 +4,18 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content.Resources;
+using RenroFen.Droid.Bindings;
 
 namespace RenroFen.Droid.Extensions
 {
     public static class TextViewExtension
     {
+        /// <summary>
+        /// Names the binding of the text view's text given as HTML, as in
+        /// For(v => v.Label.BindableTextWithHtml()).
+        /// </summary>
+        public static string BindableTextWithHtml(this TextView textView) => TextViewHtmlTargetBinding.BindingName;
+
         /// <summary>
         /// Enabled text is always black; disabled text uses the mine_dark_gray colour resource.
         /// </summary>

@@ -15,15 +15,12 @@ using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Presenters.Hints;
 using MvvmCross.ViewModels;
 using RenroFen.Attributes;
-using RenroFen.Control.Helpers;
 using RenroFen.Droid.Views;
 using RenroFen.Extensions;
 using RenroFen.Forms.Pages.Catalog;
 using RenroFen.Forms.Pages.Home;
-using RenroFen.Forms.Pages.Home.Tabbed;
 using RenroFen.Forms.Pages.Showroom;
 using RenroFen.Hints;
-using RenroFen.Localizations;
 using RenroFen.Services;
 using RenroFen.Utils;
 using RenroFen.ViewModels;
@@ -176,7 +173,7 @@ namespace RenroFen.Droid.Presenters
             // closed, so the closing affects that tab.
             if (_mainView != null && viewModel.GetType() == typeof(CreateNewProjectViewModel))
             {
-                _mainView.SwitchTab(TabType.ProjectsTab);
+                _mainView.SwitchTab(TabType.Projects);
                 _mainView.CloseInTab();
                 _mainView.RaiseTabViewAppearing();
             }
@@ -293,14 +290,14 @@ namespace RenroFen.Droid.Presenters
                 // request without one makes viewModel null here.
                 if (request.ViewModelType == typeof(ProjectHomeViewModel))
                 {
-                    _mainView.SwitchTab(TabType.ProjectsTab);
+                    _mainView.SwitchTab(TabType.Projects);
                     ((ProjectHomeViewModel)viewModel).ContainingViewType = typeof(MainView);
                 }
 
                 // A project home is added only if the projects tab is not already showing one, so
                 // no second copy is stacked.
                 if (request.ViewModelType != typeof(ProjectHomeViewModel) ||
-                    _mainView.GetViewModel(TabType.ProjectsTab)?.GetType() != typeof(ProjectHomeViewModel))
+                    _mainView.GetViewModel(TabType.Projects)?.GetType() != typeof(ProjectHomeViewModel))
                 {
                     _mainView.ShowInTab(pageToAdd, viewModel);
                 }
@@ -312,23 +309,23 @@ namespace RenroFen.Droid.Presenters
 
                 if (request.ViewModelType == typeof(CatalogTabViewModel))
                 {
-                    _mainView?.SwitchTab(TabType.CatalogTab);
+                    _mainView?.SwitchTab(TabType.Catalog);
                     return true;
                 }
 
                 if (request.ViewModelType == typeof(ShowroomTabViewModel))
                 {
-                    _mainView?.SwitchTab(TabType.ShowroomTab);
+                    _mainView?.SwitchTab(TabType.Showroom);
 
                     // A rename screen is closed first and then an album screen, so the showroom
                     // tab can go back from rename to album to its root in one request.
-                    if (_mainView?.GetViewModel(TabType.ShowroomTab) is RenameAlbumViewModel)
+                    if (_mainView?.GetViewModel(TabType.Showroom) is RenameAlbumViewModel)
                         _mainView?.CloseInTab();
 
-                    if (_mainView?.GetViewModel(TabType.ShowroomTab) is AlbumViewModel)
+                    if (_mainView?.GetViewModel(TabType.Showroom) is AlbumViewModel)
                         _mainView?.CloseInTab();
 
-                    if (_mainView?.GetViewModel(TabType.ShowroomTab) is ShowroomTabViewModel showroomTabViewModel)
+                    if (_mainView?.GetViewModel(TabType.Showroom) is ShowroomTabViewModel showroomTabViewModel)
                         showroomTabViewModel.ClearTopTabSelection();
 
                     return true;
@@ -336,7 +333,7 @@ namespace RenroFen.Droid.Presenters
 
                 if (request.ViewModelType == typeof(ProjectsTabViewModel))
                 {
-                    _mainView?.SwitchTab(TabType.ProjectsTab);
+                    _mainView?.SwitchTab(TabType.Projects);
                     return true;
                 }
 
@@ -349,7 +346,7 @@ namespace RenroFen.Droid.Presenters
                     }
                     else
                     {
-                        _mainView?.SwitchTab(TabType.HelpTab);
+                        _mainView?.SwitchTab(TabType.Help);
                         return true;
                     }
                 }

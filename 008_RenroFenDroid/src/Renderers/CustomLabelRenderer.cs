@@ -1,5 +1,4 @@
 using Android.Content;
-using RenroFen.Helper;
 using Xamarin.Forms.Platform.Android;
 using Label = Xamarin.Forms.Label;
 

@@ -83,19 +83,19 @@ namespace RenroFen.Droid.Renderers
             {
                 case GradientOrientation.BottomTop:
                     return GradientDrawable.Orientation.BottomTop;
-                case GradientOrientation.BlTr:
+                case GradientOrientation.BottomLeftTopRight:
                     return GradientDrawable.Orientation.BlTr;
                 case GradientOrientation.LeftRight:
                     return GradientDrawable.Orientation.LeftRight;
-                case GradientOrientation.TlBr:
+                case GradientOrientation.TopLeftBottomRight:
                     return GradientDrawable.Orientation.TlBr;
                 case GradientOrientation.TopBottom:
                     return GradientDrawable.Orientation.TopBottom;
-                case GradientOrientation.TrBl:
+                case GradientOrientation.TopRightBottomLeft:
                     return GradientDrawable.Orientation.TrBl;
                 case GradientOrientation.RightLeft:
                     return GradientDrawable.Orientation.RightLeft;
-                case GradientOrientation.BrTl:
+                case GradientOrientation.BottomRightTopLeft:
                     return GradientDrawable.Orientation.BrTl;
                 default:
                     // Any orientation value not listed falls back to bottom-to-top.

@@ -42,6 +42,8 @@ namespace RenroFen.Droid.Services
 
         private bool _isMicroAvailable;
 
+        private string _detectedText;
+
         private TaskCompletionSource<string> _source = new TaskCompletionSource<string>();
 
         public bool IsRunning
@@ -51,6 +53,16 @@ namespace RenroFen.Droid.Services
             {
                 _isRunning = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsRunning)));
+            }
+        }
+
+        public string DetectedText
+        {
+            get => _detectedText;
+            set
+            {
+                _detectedText = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DetectedText)));
             }
         }
 
@@ -152,6 +164,7 @@ namespace RenroFen.Droid.Services
                 text = matches[0];
             }
 
+            DetectedText = text;
             DoStopWithTextResult(text);
         }
 

@@ -14,8 +14,8 @@ namespace RenroFen.Droid.Services
     {
         public bool IsInstalled(IExternalProgram program)
         {
-            // Only Application programs can count as installed; every other type reports false.
-            if (program.Type != ExternalProgramType.Application)
+            // Only Android (Droid) programs can count as installed; every other type reports false.
+            if (program.Type != ExternalProgramType.Droid)
             {
                 return false;
             }
@@ -46,7 +46,7 @@ namespace RenroFen.Droid.Services
         {
             var topActivity = GetTopActivity();
 
-            if (program.Type == ExternalProgramType.Url)
+            if (program.Type == ExternalProgramType.Web)
             {
                 topActivity.StartActivity(new Intent(Intent.ActionView, Uri.Parse(program.Uri)));
                 return;
@@ -59,8 +59,8 @@ namespace RenroFen.Droid.Services
 
         public void OpenSocialMedia(IExternalProgram program)
         {
-            // Only FacebookUser programs are handled; other types return without effect.
-            if (program.Type != ExternalProgramType.FacebookUser)
+            // Only social media programs are handled; other types return without effect.
+            if (program.Type != ExternalProgramType.SocialMedia)
             {
                 return;
             }

@@ -159,9 +159,9 @@ namespace RenroFen.Droid.Services
             TrackEcommercePurchaseEvent(shoppingListValue, currency, ShoppingListDravanorValueItemId);
         }
 
-        public void TrackOrderWithTelrolixEvent()
+        public void TrackOrderWithYesssEvent()
         {
-            TrackGenericEvent(ButtonContentType, ProjectsCategory, OrderWithTelrolixItemId);
+            TrackGenericEvent(ButtonContentType, ProjectsCategory, OrderWithYesssItemId);
         }
 
         public void TrackNotificationsRefusalEvent()
@@ -223,9 +223,9 @@ namespace RenroFen.Droid.Services
             TrackGenericEvent(ButtonContentType, ProjectsCategory, ProjectsWithMeterBoardItemId);
         }
 
-        public void TrackOrderWithTelrolixEvent(double shoppingListValue, string currency)
+        public void TrackOrderWithYesssEvent(double shoppingListValue, string currency)
         {
-            TrackEcommercePurchaseEvent(shoppingListValue, currency, ShoppingListValueTelrolixItemId);
+            TrackEcommercePurchaseEvent(shoppingListValue, currency, ShoppingListValueYesssItemId);
         }
 
         private void TrackGenericEvent(string contentType, string itemCategory, string itemId)

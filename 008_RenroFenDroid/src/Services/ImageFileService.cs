@@ -24,7 +24,7 @@ namespace RenroFen.Droid.Services
             }
             catch (Exception ex)
             {
-                Logger.AddLog($"ConvertImageAsync failed : {ex.ToString()}", "", isError: true);
+                Logger.AddLog($"ConvertImageAsync failed : {ex.ToString()}", "", true);
             }
 
             return false;
@@ -71,7 +71,7 @@ namespace RenroFen.Droid.Services
             }
             catch (Exception ex)
             {
-                Logger.AddLog($"ExportBitmapAsJpgFile failed : {ex.ToString()}", "", isError: true);
+                Logger.AddLog($"ExportBitmapAsJpgFile failed : {ex.ToString()}", "", true);
             }
 
             return false;
@@ -119,7 +119,7 @@ namespace RenroFen.Droid.Services
             }
             catch (Exception ex)
             {
-                Logger.AddLog($"ResizeBitmapToFile failed : {ex.ToString()}", "", isError: true);
+                Logger.AddLog($"ResizeBitmapToFile failed : {ex.ToString()}", "", true);
             }
 
             return false;

@@ -45,7 +45,7 @@ namespace RenroFen.Droid.Services
 
                 if (!res)
                 {
-                    Logger.AddLog("Failed to initialize audio recorder", validSampleRate.ToString(), isError: true);
+                    Logger.AddLog("Failed to initialize audio recorder", validSampleRate.ToString(), true);
                     return false;
                 }
             }

@@ -49,7 +49,7 @@ namespace RenroFen.Droid.Views
             else
                 RequestedOrientation = ScreenOrientation.Portrait;
 
-            SupportActionBar.Hide();
+            ActionBar.Hide();
 
             _webView = FindViewById<WebView>(Resource.Id.webView);
             // The hosted document viewer is a web page, so JavaScript must be enabled.

@@ -91,7 +91,7 @@ namespace Android.App
 		public Intent Intent { get; set; }
 		public Application Application => Application.Context as Application;
 		public Window Window => _window ??= new Window(this);
-		public bool IsFinishing { get; private set; }
+		public bool IsFinishing { get; internal set; }
 		public bool IsDestroyed { get; internal set; }
 		/// <summary>Where the activity is in its lifecycle, as ActivityThread moved it.</summary>
 		public ActivityState State { get; internal set; }
@@ -103,6 +103,7 @@ namespace Android.App
 		public View CurrentFocus { get; set; }
 		public string Title { get; set; }
 		public ScreenOrientation RequestedOrientation { get; set; }
+		public ActionBar ActionBar { get; } = new ActionBar();
 		public int EnterAnimation { get; private set; }
 		public int ExitAnimation { get; private set; }
 
@@ -174,6 +175,14 @@ namespace Android.App
 
 		public void RunOnUiThread(Action action) => action();
 
+	}
+
+	public class ActionBar : Java.Lang.Object
+	{
+		public bool IsShowing { get; private set; } = true;
+
+		public void Hide() => IsShowing = false;
+		public void Show() => IsShowing = true;
 	}
 
 	public enum ActivityState
@@ -289,6 +298,7 @@ namespace Android.App
 		{
 			if (!Stack.Contains(activity))
 				return;
+			activity.IsFinishing = true;
 			var wasTop = activity == Top;
 			if (activity.State == ActivityState.Resumed)
 				Pause(activity);

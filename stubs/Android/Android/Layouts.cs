@@ -85,11 +85,11 @@ namespace Android.Views
 			}
 		}
 
-		/// <summary>The app's Resource class (the one aapt's ids are in), found in the running app.</summary>
+		/// <summary>The app's Resource class (the one aapt's ids are in), found in the running app's assembly first.</summary>
 		static Type ResourceClass(string kind)
 		{
 			var app = Android.App.Application.Context?.GetType().Assembly;
-			var assemblies = app == null ? AppDomain.CurrentDomain.GetAssemblies() : new[] { app };
+			var assemblies = app == null ? AppDomain.CurrentDomain.GetAssemblies() : new[] { app }.Concat(AppDomain.CurrentDomain.GetAssemblies());
 			return assemblies.SelectMany(SafeTypes)
 				.FirstOrDefault(t => t.Name == kind && t.DeclaringType?.Name == "Resource");
 		}

@@ -1,6 +1,8 @@
 // Stand-in for Mono.Android's Android.Text (Android is not on this machine): input types, text events
 // and transformation methods, as plain values.
 using System;
+using System.Net;
+using System.Text.RegularExpressions;
 using Android.Runtime;
 
 namespace Android.Text
@@ -52,5 +54,38 @@ namespace Android.Text.Method
 	/// <summary>Lets a text view's text scroll; nothing is drawn here.</summary>
 	public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod
 	{
+	}
+}
+
+namespace Android.Text
+{
+	public enum FromHtmlOptions
+	{
+		ModeLegacy = 0,
+		ModeCompact = 63,
+	}
+
+	public interface ISpanned : Java.Lang.ICharSequence
+	{
+	}
+
+	/// <summary>Turns HTML into the text it shows: line breaks and paragraphs become new lines, other
+	/// tags go and entities are decoded; the styles are not kept, since nothing is drawn.</summary>
+	public static class Html
+	{
+		public static ISpanned FromHtml(string source, FromHtmlOptions flags)
+		{
+			var text = Regex.Replace(source ?? string.Empty, @"<br\s*/?>|</p>", "\n", RegexOptions.IgnoreCase);
+			return new Spanned(WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", string.Empty)).Trim());
+		}
+
+		sealed class Spanned : Java.Lang.Object, ISpanned
+		{
+			readonly string _text;
+
+			public Spanned(string text) { _text = text; }
+
+			public override string ToString() => _text;
+		}
 	}
 }

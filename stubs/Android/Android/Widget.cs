@@ -90,6 +90,19 @@ namespace Android.Widget
 			}
 		}
 
+		Java.Lang.ICharSequence _formatted;
+
+		/// <summary>Formatted text (such as Html.FromHtml's); the view shows it as its Text.</summary>
+		public Java.Lang.ICharSequence TextFormatted
+		{
+			get => _formatted;
+			set
+			{
+				_formatted = value;
+				Text = value?.ToString();
+			}
+		}
+
 		public string Hint { get; set; }
 		public Color CurrentTextColor { get; private set; } = Color.Black;
 		public ColorStateList TextColors { get; private set; }

@@ -52,7 +52,7 @@ namespace FFImageLoading.Svg.Platform
 		public int VectorWidth { get; }
 		public int VectorHeight { get; }
 		public bool UseDipUnits { get; }
-		public Dictionary<string, string> ReplaceStringMap { get; }
+		public Dictionary<string, string> ReplaceStringMap { get; set; }
 
 		public async Task<Stream> Resolve(string identifier, TaskParameter parameters, CancellationToken token)
 		{

@@ -55,3 +55,37 @@ namespace Google.Android.Material.Tabs
 		public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 }
+
+namespace Google.Android.Material.Snackbar
+{
+	/// <summary>A short message at the bottom of a view for a while. Shown lists the ones shown, for
+	/// whoever drives the run; nothing is drawn.</summary>
+	public class Snackbar : Java.Lang.Object
+	{
+		Snackbar(View parent, string text, int duration)
+		{
+			Parent = parent;
+			Text = text;
+			Duration = duration;
+			View = new global::Android.Widget.FrameLayout(parent.Context);
+		}
+
+		public static System.Collections.Generic.IList<Snackbar> Shown { get; } = new System.Collections.Generic.List<Snackbar>();
+
+		public View Parent { get; }
+		/// <summary>The snackbar's own view; a tap on the snackbar is a click on it.</summary>
+		public View View { get; }
+		public string Text { get; }
+		/// <summary>In milliseconds.</summary>
+		public int Duration { get; }
+		public bool IsShown { get; private set; }
+
+		public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text, duration);
+
+		public void Show()
+		{
+			IsShown = true;
+			Shown.Add(this);
+		}
+	}
+}

@@ -111,6 +111,10 @@ namespace Java.Lang
 
 namespace Java.Lang
 {
+	public interface ICharSequence : IJavaObject
+	{
+	}
+
 	[Register("java/lang/SecurityException", DoNotGenerateAcw = true)]
 	public class SecurityException : Exception
 	{

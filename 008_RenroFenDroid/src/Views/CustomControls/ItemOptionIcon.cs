@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Runtime;
 using Android.Util;
-using AndroidX.Core.Content.Res;
 using FFImageLoading.Svg.Platform;
 using FFImageLoading.Views;
 using RenroFen.Droid.Extensions;

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using Com.Airbnb.Lottie;
 using RenroFen.Droid.Extensions;
-using RenroFen.Droid.Views.Base;
 using RenroFen.Utils;
 using RenroFen.ViewModels;
 using MvvmCross;

@@ -1,5 +1,4 @@
 using Android.App;
-using MvvmCross.Forms.Platform;
 using RenroFen.Forms.Pages.Settings;
 using RenroFen.ViewModels.Projects;
 using System;

@@ -1,5 +1,4 @@
 using Android.App;
-using MvvmCross.Forms.Platform;
 using RenroFen.Forms.Pages.Projects;
 using RenroFen.ViewModels.Projects;
 using System;

@@ -150,17 +150,17 @@ namespace RenroFen.Droid.Views.CustomControls.Popups
         /// </summary>
         private async void OnOkButtonClick(object sender, EventArgs e)
         {
-            await DismissDialogAsync(DialogOptionType.OkButtonClick);
+            await DismissDialogAsync(DialogOptionType.Ok);
         }
 
         private async void OnCancelButtonClick(object sender, EventArgs e)
         {
-            await DismissDialogAsync(DialogOptionType.CancelButtonClick);
+            await DismissDialogAsync(DialogOptionType.Cancel);
         }
 
         private async void OnNeutralButtonClick(object sender, EventArgs e)
         {
-            await DismissDialogAsync(DialogOptionType.NeutralButtonClick);
+            await DismissDialogAsync(DialogOptionType.Neutral);
         }
 
         private async Task DismissDialogAsync(DialogOptionType optionType)

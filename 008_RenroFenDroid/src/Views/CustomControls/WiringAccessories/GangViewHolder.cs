@@ -3,6 +3,7 @@ using Android.Views;
 using DataLayer.Portable.Infrastructure;
 using FFImageLoading.Svg.Platform;
 using FFImageLoading.Views;
+using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;

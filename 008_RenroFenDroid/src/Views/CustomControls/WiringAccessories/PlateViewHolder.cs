@@ -8,6 +8,7 @@ using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using FFImageLoading.Svg.Platform;
 using FFImageLoading.Views;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.Views;

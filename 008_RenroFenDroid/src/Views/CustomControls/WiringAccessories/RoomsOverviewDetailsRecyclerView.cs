@@ -5,7 +5,6 @@ using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using RenroFen.Droid.Bindings;
 using RenroFen.Forms.CustomControls.WiringAccessories;
 using RenroFen.ViewModels.Items;
 

@@ -1,6 +1,5 @@
 using System;
 using Android.App;
-using MvvmCross.Forms.Platform;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.ViewModels.Projects.WiringAccessories;
 using Xamarin.Forms.Platform.Android;

@@ -1,5 +1,4 @@
 using Android.App;
-using MvvmCross.Forms.Platform;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.ViewModels.Projects.WiringAccessories;
 using System;

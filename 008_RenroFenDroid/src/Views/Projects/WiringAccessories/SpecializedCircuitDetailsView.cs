@@ -1,8 +1,6 @@
 using System;
 using Android.App;
-using MvvmCross.Forms.Platform;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
-using RenroFen.Models.EC;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Projects.WiringAccessories;
 using RenroFen.ViewModels.WiringAccessories;
