@@ -1,14 +1,17 @@
 using System;
 using Android.App;
 using Android.OS;
+using MvvmCross;
+using MvvmCross.ViewModels;
 
 namespace RenroFen.Droid.Views
 {
     /// <summary>
-    /// The activity that the sign-in page redirects back to (see the intent filter in
-    /// AndroidManifest.xml): it hands the redirect URL to whoever waits for it in OpenIdRedirect.
+    /// The launcher: it initializes the setup that the application made and runs the app start.
+    /// The sign-in page also redirects back to it (see the intent filter in AndroidManifest.xml):
+    /// it then hands the redirect URL to whoever waits for it in OpenIdRedirect.
     /// </summary>
-    [Activity(Name = "renrofen.droid.views.SplashScreenView", Theme = "@style/Theme.AppCompat.Light.NoActionBar.FullScreen", NoHistory = true)]
+    [Activity(Name = "renrofen.droid.views.SplashScreenView", MainLauncher = true, Theme = "@style/Theme.AppCompat.Light.NoActionBar.FullScreen", NoHistory = true)]
     public class SplashScreenView : Activity
     {
         public static event EventHandler<OpenIdRedirectEventArgs> OpenIdRedirect;
@@ -19,7 +22,15 @@ namespace RenroFen.Droid.Views
 
             var response = Intent?.Data?.ToString();
             if (response != null)
+            {
                 OpenIdRedirect?.Invoke(this, new OpenIdRedirectEventArgs(response));
+                return;
+            }
+
+            Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            MainApplication.Setup.PlatformInitialize(this);
+            MainApplication.Setup.Initialize();
+            Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
         }
     }
 }

@@ -152,6 +152,9 @@ namespace Android.App
 
 		public View FindViewById(int id) => FindViewById<View>(id);
 
+		/// <summary>The views looked up so far, by id: what the screen shows.</summary>
+		public IReadOnlyDictionary<int, View> Views => _views;
+
 		public virtual void Finish()
 		{
 			IsFinishing = true;
