@@ -158,21 +158,21 @@ namespace DataLayer.Portable.Installation
         [EnumMember]
         Online = 5,
 
-        // Names under which the app refers to this type, beside those above.
-        Added = 6,
-        CannotBeSynchronized = 7,
-        Cloud = 8,
-        DownloadNeeded = 9,
-        MayHaveChanged = 10,
-        ModifiedLocally = 11,
-        NeedToBeResolved = 12,
-        New = 13,
-        OnlineOnly = 14,
-        SaveOnlyInCloud = 15,
-        SaveOnlyInLocal = 16,
-        SyncNotNeeded = 17,
-        SyncRequired = 18,
-        Synchronized = 19
+        // Other names under which the app sets and reads the same states.
+        Synchronized = InSync,
+        SyncNotNeeded = InSync,
+        Cloud = InSync,
+        SaveOnlyInLocal = Local,
+        New = Local,
+        Added = Local,
+        ModifiedLocally = Local,
+        SyncRequired = Local,
+        NeedToBeResolved = Unresolvable,
+        CannotBeSynchronized = Unresolvable,
+        MayHaveChanged = OutOfSync,
+        OnlineOnly = Online,
+        SaveOnlyInCloud = Online,
+        DownloadNeeded = Online
     }
     /// <summary>
     /// Define the type of composition electrical node.
