@@ -9,8 +9,10 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
+using DataLayer.Storage;
 using MvvmCross.Platforms.Android.Views;
 using RenroFen.Droid;
+using RenroFen.Droid.Media;
 using Xamarin.Forms.Platform.Android;
 
 namespace RenroFen.Host
@@ -23,20 +25,28 @@ namespace RenroFen.Host
     {
         public static int Main(string[] args)
         {
-            return Run(args.Length > 0 ? args[0] : "data", Console.Out);
+            return Run(args.Length > 0 ? args[0] : "data", Console.Out, webApiBaseUri: args.Length > 1 ? args[1] : null);
         }
 
         /// <summary>
         /// Starts the app with its files under <paramref name="dataFolder"/> and waits until the shown
-        /// screen stays the same; returns 1 when an error escaped the app, else 0.
+        /// screen stays the same; returns 1 when an error escaped the app, else 0. A
+        /// <paramref name="webApiBaseUri"/> is written to the app's options first, as its web API and catalogue address.
         /// </summary>
-        public static int Run(string dataFolder, TextWriter output, int settleMilliseconds = 3000)
+        public static int Run(string dataFolder, TextWriter output, int settleMilliseconds = 3000, string webApiBaseUri = null)
         {
             // Android's personal folder of the app is, on this machine, <home>/Documents.
             var home = Path.GetFullPath(dataFolder);
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             Xamarin.Essentials.FileSystem.AppDataDirectory = home;
+            if (webApiBaseUri != null)
+            {
+                var options = new OptionRepository(new DataFolderPath());
+                options.InitializeAsync().Wait();
+                options.WebApiBaseUri = options.CatalogApiBaseUri = webApiBaseUri;
+                options.SaveOptions();
+            }
 
             var errors = 0;
             void Error(object error)

@@ -931,10 +931,9 @@ namespace RenroFen.Services.Implementation.Settings
 
         public void UpdateWebApiBaseUriIfNeeded()
         {
-            // Returns early only when the stored URI is empty and the default is empty too, since
-            // the getter falls back to the default. Regex.IsMatch throws ArgumentNullException on
-            // a null input, so that check is reached only with an empty string.
-            if (string.IsNullOrEmpty(WebApiBaseUri) && !Regex.IsMatch(WebApiBaseUri, "/[vV][1-9]$"))
+            // Only a URI that still ends in an API version (such as ".../api/v1") is replaced; any
+            // other stored URI is kept.
+            if (string.IsNullOrEmpty(WebApiBaseUri) || !Regex.IsMatch(WebApiBaseUri, "/[vV][1-9]$"))
             {
                 return;
             }

@@ -1,0 +1,33 @@
+// Stand-in for the maker's web API (not reachable here): serves the endpoints the app calls, written from its callers.
+using System.IO;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json;
+
+namespace RenroFen.WebApi
+{
+    /// <summary>
+    /// Started as `RenroFen.WebApi --urls http://127.0.0.1:PORT --data FOLDER`; the app's web API
+    /// and catalogue base URIs are then http://127.0.0.1:PORT/api/. Everything it answers is
+    /// computed from the files of FOLDER.
+    /// </summary>
+    public static class WebApiServer
+    {
+        public static void Main(string[] args) => Create(args).Run();
+
+        public static WebApplication Create(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            var dataFolder = Path.GetFullPath(builder.Configuration["data"] ?? "data");
+            var app = builder.Build();
+            VersionCheck.Map(app, Path.Combine(dataFolder, "versioning.json"));
+            DataFiles.Map(app, dataFolder);
+            new ProjectStore(dataFolder).Map(app);
+            return app;
+        }
+
+        /// <summary>The app reads every answer with Newtonsoft.Json, so it is written with it too.</summary>
+        public static IResult Json(object value, JsonSerializerSettings settings = null) =>
+            Results.Content(JsonConvert.SerializeObject(value, settings), "application/json");
+    }
+}
