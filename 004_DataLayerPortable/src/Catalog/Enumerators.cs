@@ -28,10 +28,10 @@ namespace DataLayer.Portable.Catalog
         TechnicalInformation = 2,
 
         // Names under which the app refers to this type, beside those above.
-        Class13 = 3,
-        EU = 4,
-        IecSpecial = 5,
-        SE = 6
+        Class13 = Standard,
+        EU = Standard,
+        IecSpecial = TechnicalInformation,
+        SE = TechnicalInformation
     }
     /// <summary>
     /// Définit le type de fonctionnement d'un mécanisme.
@@ -73,7 +73,7 @@ namespace DataLayer.Portable.Catalog
         // Names under which the app refers to this type, beside those above.
         FourWays = 5,
         Interior = 6,
-        Simpleswitch = 7
+        Simpleswitch = Simple
     }
     /// <summary>
     /// Décrit le type de quantité d'une extension de référence.
@@ -133,8 +133,8 @@ namespace DataLayer.Portable.Catalog
         Secondary = 2,
 
         // Names under which the app refers to this type, beside those above.
-        MandatoryAndOptionalMechanism = 3,
-        OnlyMandatoryMechanism = 4
+        MandatoryAndOptionalMechanism = Secondary,
+        OnlyMandatoryMechanism = Principal
     }
     /// <summary>
     /// Décrit le type de relation entre un produit et une référence mécanisme.
@@ -166,8 +166,8 @@ namespace DataLayer.Portable.Catalog
         Complete = 9,
 
         // Names under which the app refers to this type, beside those above.
-        Rocker = 10,
-        Standard = 11,
+        Rocker = Accessory,
+        Standard = Associable,
         Associated = Associable
     }
     /// <summary>
@@ -268,11 +268,11 @@ namespace DataLayer.Portable.Catalog
         Flush = 2,
 
         // Names under which the app refers to this type, beside those above.
-        Combined = 4,
-        Fixation = 8,
-        Frameless = 16,
-        Running = 32,
-        Square = 64,
+        Combined = Surface,
+        Fixation = Surface,
+        Frameless = Flush,
+        Running = Surface,
+        Square = Surface,
         Both = Surface|Flush,
         None = Undefined,
         Recessed = Flush
@@ -443,7 +443,7 @@ namespace DataLayer.Portable.Catalog
         Module = 2,
 
         // Names under which the app refers to this type, beside those above.
-        Standard = 3
+        Standard = Gang
     }
     /// <summary>
     /// Décrit le type d'orientation d'un plan.
@@ -514,10 +514,10 @@ namespace DataLayer.Portable.Catalog
         BacklightAccessory = 12,
 
         // Names under which the app refers to this type, beside those above.
-        Backlight = 16,
+        Backlight = BacklightAccessory,
         BaseProduct = 32,
-        Claw = 64,
-        Couple = 128,
+        Claw = Frame,
+        Couple = Frame,
         EquipmentProduct = 256,
         RangeIsReferenceDesignationOnProduct = 512,
         RangeIsReferenceLabelOnProduct = 1024
@@ -566,11 +566,11 @@ namespace DataLayer.Portable.Catalog
 
         // Names under which the app refers to this type, beside those above.
         Alternative = 4,
-        Special3PlusNeutral = 5,
-        Three = 6,
-        ThreeP_N_NoNeutral = 7,
-        ThreePhase = 8,
-        Triphase = 9,
+        Special3PlusNeutral = ThreePhaseWithNeutral,
+        Three = ThreePhaseWithNeutral,
+        ThreeP_N_NoNeutral = ThreePhaseWithNeutral,
+        ThreePhase = ThreePhaseWithNeutral,
+        Triphase = ThreePhaseWithNeutral,
         Monophase = SinglePhase,
         NotSet = Undefined,
         OneP_N = SinglePhase,
@@ -627,7 +627,7 @@ namespace DataLayer.Portable.Catalog
         Default = 3,
 
         // Names under which the app refers to this type, beside those above.
-        Standard = 4
+        Standard = Default
     }
     /// <summary>
     /// Défini le mode d'affichage d'un produit.
@@ -712,11 +712,11 @@ namespace DataLayer.Portable.Catalog
 
         // Names under which the app refers to this type, beside those above.
         ActiveThreePhase = 13,
-        AllowedRCBO = 14,
+        AllowedRCBO = RCBO,
         Breaker = 15,
-        BusBarSingleDevice = 16,
+        BusBarSingleDevice = BusBar,
         CentralUnit = 17,
-        CircuitBreaker = 18,
+        CircuitBreaker = MCB,
         Combined = 19,
         CommunicationBox = 20,
         ConnexionBar = 21,
@@ -725,10 +725,10 @@ namespace DataLayer.Portable.Catalog
         Contactor = 24,
         Control = 25,
         CurrentDevice = 26,
-        DC = 27,
+        DC = RCBO,
         DeviationDevice = 28,
         Distribution = 29,
-        ElectricalVehicle = 30,
+        ElectricalVehicle = RCCB,
         FaultCurrentProtection = 31,
         ForbiddenRCD = 32,
         LiftSwitch = 33,
@@ -740,7 +740,7 @@ namespace DataLayer.Portable.Catalog
         NeutralConductorLink = 39,
         OneWayPeakProtection = 40,
         Other = 41,
-        Overcurrent = 42,
+        Overcurrent = RCBO,
         OvervoltageFilter = 43,
         PhaseDistribution = 44,
         PowerSupply = 45,
@@ -750,18 +750,18 @@ namespace DataLayer.Portable.Catalog
         RCBO3p = 49,
         RCD = 50,
         ResidualCurrentBreaker = 51,
-        ResidualCurrentBreakerOvercurrent = 52,
+        ResidualCurrentBreakerOvercurrent = RCBO,
         ResidualCurrentDevice = 53,
         ResidualCurrentRelay = 54,
         ResidualCurrentUnit = 55,
-        SufficientRCCB = 56,
+        SufficientRCCB = RCCB,
         Switch = 57,
         SwitchDisconnector = 58,
         SwitchingAppliance = 59,
         TimeSwitch = 60,
         TwoWayPeakProtection = 61,
-        TypeAc = 62,
-        TypeB = 63,
+        TypeAc = RCCB,
+        TypeB = RCBO,
         UNSHrcMulti = 64,
         Mcb = MCB,
         MiniatureAndMoulidedCaseCircuitBreaker = MPCB,
@@ -795,7 +795,7 @@ namespace DataLayer.Portable.Catalog
 
         // Names under which the app refers to this type, beside those above.
         Product = 3,
-        StandardProduct = 4,
+        StandardProduct = Distribution,
         ComCabinetProduct = CommunicationBox,
         DistributionBoard = Distribution,
         Unknown = Undefined
@@ -822,7 +822,7 @@ namespace DataLayer.Portable.Catalog
         Composite = 2,
 
         // Names under which the app refers to this type, beside those above.
-        Switchboard = 3
+        Switchboard = Composite
     }
     /// <summary>
     /// Décrit le type de source d'un appareil de protection différentielle.
@@ -906,11 +906,11 @@ namespace DataLayer.Portable.Catalog
         Optional = 3,
 
         // Names under which the app refers to this type, beside those above.
-        Minimal = 4,
+        Minimal = Mandatory,
         NoRcbo = 5,
         Other = 6,
         RcboTypeA = 7,
-        RcdProtectionRequired = 8
+        RcdProtectionRequired = Mandatory
     }
     /// <summary>
     /// Type of electric room appliance.
@@ -1203,7 +1203,7 @@ namespace DataLayer.Portable.Catalog
         Control = 41,
 
         // Names under which the app refers to this type, beside those above.
-        ControlProduct = 42,
+        ControlProduct = Control,
         LightControl = 43,
         LightingMaster = 44,
         Conditioner = AirConditioning,
@@ -1294,17 +1294,17 @@ namespace DataLayer.Portable.Catalog
 
         // Names under which the app refers to this type, beside those above.
         Command = 102,
-        ControlCurrent = 103,
-        ElectricConvectorHeater = 104,
-        ElectricRadiatorHeater = 105,
-        HeatingExpertConfigurator = 106,
-        Label = 107,
-        LightingSingleOrMultipleAdjustment = 108,
+        ControlCurrent = HeatingUnderfloor,
+        ElectricConvectorHeater = HeatingConvector,
+        ElectricRadiatorHeater = HeatingUnderfloor,
+        HeatingExpertConfigurator = SpecializedCircuit,
+        Label = None,
+        LightingSingleOrMultipleAdjustment = LightingArea,
         Mat = 109,
-        Socket = 110,
-        Sockets = 111,
-        UniversalSocket = 112,
-        VDE_GE_switch_socket = 113,
+        Socket = Multiple,
+        Sockets = Multiple,
+        UniversalSocket = Additional,
+        VDE_GE_switch_socket = Multiple,
         AdditionalSockets = Additional,
         ConvectorHeating = HeatingConvector,
         CoolingHeatingPower = HeatingConvector,
@@ -1351,10 +1351,10 @@ namespace DataLayer.Portable.Catalog
         Room = 22,
 
         // Names under which the app refers to this type, beside those above.
-        Category = 23,
-        Group = 24,
-        Item = 25,
-        Mechanism = 26
+        Category = GroupHome,
+        Group = GroupRoom,
+        Item = GroupHome,
+        Mechanism = GroupRoom
     }
     /// <summary>
     /// Décrit le type de relation entre un produit et une référence appareillage.
@@ -1385,22 +1385,22 @@ namespace DataLayer.Portable.Catalog
         Autonomous = 4,
 
         // Names under which the app refers to this type, beside those above.
-        AC = 8,
-        American = 16,
-        AssembledWithAdapter = 32,
-        Basic = 64,
-        Both = 128,
-        ColorControl = 256,
-        French = 512,
-        HAL = 1024,
-        InRoom = 2048,
-        Individual = 4096,
-        Manumatic = 8192,
-        Modules = 16384,
-        Opus1 = 32768,
-        Relay = 65536,
-        Standard = 131072,
-        SystemDesign = 262144,
+        AC = Complete,
+        American = Associable,
+        AssembledWithAdapter = Complete,
+        Basic = Associable,
+        Both = Associable | Complete,
+        ColorControl = Associable,
+        French = Complete,
+        HAL = Associable,
+        InRoom = Complete,
+        Individual = Associable,
+        Manumatic = Associable,
+        Modules = Associable,
+        Opus1 = Complete,
+        Relay = Complete,
+        Standard = Associable,
+        SystemDesign = Complete,
         Window = 524288,
         None = Undefined
     }
@@ -1430,12 +1430,12 @@ namespace DataLayer.Portable.Catalog
         Obsolete = 2,
 
         // Names under which the app refers to this type, beside those above.
-        CommandObsolete = 3,
+        CommandObsolete = Obsolete,
         Disabled = 4,
-        Discharged = 5,
+        Discharged = Obsolete,
         Optional = 6,
-        PhaseOut = 7,
-        UnAvailable = 8,
-        WithDifferences = 9
+        PhaseOut = Obsolete,
+        UnAvailable = Obsolete,
+        WithDifferences = Optional
     }
 }
