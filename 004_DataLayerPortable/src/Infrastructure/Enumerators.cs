@@ -47,12 +47,12 @@ namespace DataLayer.Portable.Infrastructure
         ApplianceConsumerUnitConfigurator = 6,
 
         // Names under which the app refers to this type, beside those above.
-        AutomationRailingUnit = 7,
-        EnclosureIncludingAppliances = 8,
+        AutomationRailingUnit = AutomaticCalculation,
+        EnclosureIncludingAppliances = ApplianceConsumerUnitConfigurator,
         Inventory = 9,
         Labeling = 10,
-        RailingUnit = 11,
-        RailingUnitUK = 12,
+        RailingUnit = Manual,
+        RailingUnitUK = ManualConsumerUnitConfigurator,
         ApplianceComputation = ApplianceComputing,
         ApplianceConsumerUnit = ApplianceConsumerUnitConfigurator
     }
@@ -330,10 +330,10 @@ namespace DataLayer.Portable.Infrastructure
         StandardLabelHolderN = 4,
 
         // Names under which the app refers to this type, beside those above.
-        IconWithTextField = 5,
-        ModularStripIconAndMarkingText = 6,
-        ModularStripMarkingTextOnly = 7,
-        TextField = 8,
+        IconWithTextField = MarkingAndIcon,
+        ModularStripIconAndMarkingText = MarkingAndIcon,
+        ModularStripMarkingTextOnly = MarkingOnly,
+        TextField = MarkingOnly,
         IconAndMarkingText = MarkingAndIcon,
         MarkingText = MarkingOnly,
         None = Undefined,
