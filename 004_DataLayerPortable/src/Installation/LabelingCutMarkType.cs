@@ -14,7 +14,7 @@ namespace DataLayer.Portable.Installation
 
         // Names under which the app refers to this type, beside those above.
         PrintEnclosureDimensions = 4,
-        Vertical = 8,
+        Vertical = Cross,
         CropMarks = Cross,
         Horizontal = HorizontalLine,
         HorizontalLines = HorizontalLine,

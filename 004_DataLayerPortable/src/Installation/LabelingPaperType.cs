@@ -10,7 +10,7 @@ namespace DataLayer.Portable.Installation
         Precut,
 
         // Names under which the app refers to this type, beside those above.
-        Sheet = 3,
+        Sheet = Normal,
         None = Undefined
     }
 }

@@ -36,13 +36,13 @@ namespace DataLayer.Portable.Installation
         ResidualCurrentCircuitBreaker,
 
         // Names under which the app refers to this type, beside those above.
-        BreakerC10045 = 7,
-        BreakerC10045Sweden = 8,
-        BreakerIC10045France = 9,
+        BreakerC10045 = CircuitBreaker,
+        BreakerC10045Sweden = External,
+        BreakerIC10045France = Switch,
         Disabled = 10,
-        MainIncomingBreaker = 11,
+        MainIncomingBreaker = CircuitBreaker,
         Manual = 12,
-        NoMainIncoming = 13,
+        NoMainIncoming = ResidualCurrentCircuitBreaker,
         CB = CircuitBreaker,
         Circuit_breaker = CircuitBreaker,
         MCB = CircuitBreaker,

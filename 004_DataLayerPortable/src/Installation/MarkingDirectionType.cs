@@ -11,14 +11,14 @@ namespace DataLayer.Portable.Installation
         Default,
 
         // Names under which the app refers to this type, beside those above.
-        Ascending = 4,
-        Bottom = 5,
-        InProgressive = 6,
-        LeftToRight = 7,
-        ReadingDirection = 8,
-        Reversed = 9,
-        RightToLeft = 10,
-        VDEStandard = 11,
+        Ascending = TopBottom,
+        Bottom = BottomTop,
+        InProgressive = TopBottom,
+        LeftToRight = TopBottom,
+        ReadingDirection = Default,
+        Reversed = BottomTop,
+        RightToLeft = BottomTop,
+        VDEStandard = BottomTop,
         BottomToTop = BottomTop,
         TopToBottom = TopBottom
     }

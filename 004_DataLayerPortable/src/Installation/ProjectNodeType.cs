@@ -14,6 +14,6 @@ namespace DataLayer.Portable.Installation
         Room = 12,
 
         // Names under which the app refers to this type, beside those above.
-        RootBoard = 13
+        RootBoard = DistributionBoard
     }
 }

@@ -40,7 +40,7 @@ namespace DataLayer.Portable.Installation
         DynamicZSectionAdjustment = 10,
         ElectricalVehicle = 11,
         EnergyManagementController = 12,
-        EnergyStorageKit = 13,
+        EnergyStorageKit = StorageKitComponent,
         FlowCompactStorage = 14,
         FlowMultiUseStorage = 15,
         Indeterminate = 16,

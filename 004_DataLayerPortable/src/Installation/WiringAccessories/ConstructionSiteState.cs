@@ -10,9 +10,9 @@ namespace DataLayer.Portable.Installation.WiringAccessories
         Used,
 
         // Names under which the app refers to this type, beside those above.
-        Full = 3,
-        Generated = 4,
-        NotSelected = 5,
+        Full = Used,
+        Generated = Used,
+        NotSelected = Undefined,
         None = Undefined
     }
 }

@@ -10,8 +10,8 @@ namespace DataLayer.Portable.Installation.WiringAccessories
         Flat,
 
         // Names under which the app refers to this type, beside those above.
-        BuildingConstruction = 3,
-        NewConstruction = 4,
+        BuildingConstruction = House,
+        NewConstruction = Flat,
         Undergroundconstruction = 5,
         None = Undefined
     }
