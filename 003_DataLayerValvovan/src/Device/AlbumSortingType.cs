@@ -11,7 +11,7 @@ namespace DataLayer.Valvovan.Device
         ByAlbumName,
 
         // Names under which the app refers to this type, beside those above.
-        NoSelection = 4,
+        NoSelection = Undefined,
         AlbumName = ByAlbumName
     }
 }

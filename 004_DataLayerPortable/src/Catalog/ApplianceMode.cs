@@ -7,8 +7,8 @@ namespace DataLayer.Portable.Catalog
 		CommunicationBox = 2,
 
 		// Names under which the app refers to this type, beside those above.
-		BrarorenBoxOnly = 3,
-		Free = 4,
-		Standard = 5
+		BrarorenBoxOnly = CommunicationBox,
+		Free = Distribution,
+		Standard = Distribution
 	}
 }

@@ -36,14 +36,14 @@ namespace DataLayer.Portable.Catalog
 
 		// Names under which the app refers to this type, beside those above.
 		CableProtection = 62,
-		MainIncomingDevice = 63,
-		MainIncomingDevice_AC = 64,
-		MainSwitch = 65,
+		MainIncomingDevice = SwitchDisconnector,
+		MainIncomingDevice_AC = SwitchDisconnector,
+		MainSwitch = SwitchDisconnector,
 		PeakAndSocket = 66,
 		PeakAndSocketCombo = 67,
-		PowerSurgeArrestor_Type2_C = 68,
+		PowerSurgeArrestor_Type2_C = SurgeProtection,
 		Space = 69,
-		Switch = 70,
+		Switch = SwitchDisconnector,
 		Transition = 71,
 		BoardVoltageIndicator = VoltageIndicator,
 		SurgeProtectionDevice = SurgeProtection

@@ -7,6 +7,6 @@ namespace DataLayer.Portable.Catalog
 		DedicatedPlate = 2,
 
 		// Names under which the app refers to this type, beside those above.
-		Embedded = 3
+		Embedded = DedicatedPlate
 	}
 }

@@ -9,6 +9,6 @@ namespace DataLayer.Portable.Catalog
 		Exterior = 11,
 
 		// Names under which the app refers to this type, beside those above.
-		Normal = 12
+		Normal = Ground
 	}
 }

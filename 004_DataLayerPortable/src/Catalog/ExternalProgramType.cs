@@ -10,7 +10,7 @@ namespace DataLayer.Portable.Catalog
         ChargingStationFlow = 5,
 
 		// Names under which the app refers to this type, beside those above.
-		FlowConfiguration = 6,
+		FlowConfiguration = ChargingStationFlow,
 		Android = Droid,
 		IOS = Touch
     }

@@ -7,6 +7,6 @@ namespace DataLayer.Portable.Catalog
 		Claw = 2,
 
 		// Names under which the app refers to this type, beside those above.
-		NoClaw = 3
+		NoClaw = Screw
 	}
 }

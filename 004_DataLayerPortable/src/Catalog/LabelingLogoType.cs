@@ -12,7 +12,7 @@ namespace DataLayer.Portable.Catalog
 
         // Names under which the app refers to this type, beside those above.
         FullPlate = 4,
-        StripOnLeftSide = 5,
+        StripOnLeftSide = UserLogo,
         Braroren = BrarorenLogo,
         Custom = UserLogo,
         CustomMadeLogo = UserLogo,

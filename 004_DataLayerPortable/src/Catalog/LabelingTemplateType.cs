@@ -15,19 +15,19 @@ namespace DataLayer.Portable.Catalog
         SwdDefinedMarkings = 7,
 
         // Names under which the app refers to this type, beside those above.
-        ApplicationPlusLocation = 8,
-        Big = 9,
-        BigIcon = 10,
+        ApplicationPlusLocation = OnlyTwoTexts,
+        Big = IconAndOneText,
+        BigIcon = IconAndOneText,
         ByConnection24PerRtable = 11,
-        DisplayTextOnly = 12,
+        DisplayTextOnly = OnlyTwoTexts,
         DistributionBoardOnly = 13,
-        IconPlusApplicationDescriptionPlusLocation = 14,
-        IconPlusDescriptionPlosLocation = 15,
+        IconPlusApplicationDescriptionPlusLocation = IconAndTwoTexts,
+        IconPlusDescriptionPlosLocation = IconAndOneText,
         Modular = 16,
         NlPrinting = 17,
         ResidualCurrentBreaker = 18,
-        RibbonAndIconAndMarkingCode = 19,
-        SmallIcon = 20,
+        RibbonAndIconAndMarkingCode = RibbonAndIconAndOneText,
+        SmallIcon = IconAndTwoTexts,
         None = Undefined
     }
 }

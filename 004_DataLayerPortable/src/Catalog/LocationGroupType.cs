@@ -10,7 +10,7 @@ namespace DataLayer.Portable.Catalog
         UserInterface = 2,
 
         // Names under which the app refers to this type, beside those above.
-        Item = 3,
-        Room = 4
+        Item = UserInterface,
+        Room = UserInterface
     }
 }

@@ -17,16 +17,16 @@ namespace DataLayer.Portable.Catalog
 
         // Names under which the app refers to this type, beside those above.
         Bathroom = 22,
-        Floor0 = 23,
-        Floor1 = 24,
-        Floor2 = 25,
+        Floor0 = GroundFloor,
+        Floor1 = FirstFloor,
+        Floor2 = SecondFloor,
         Floor3 = 26,
         Floor4 = 27,
         Floor5 = 28,
-        Physical = 29,
+        Physical = Room,
         Room = 30,
-        Shaft = 31,
-        Shower = 32,
+        Shaft = Room,
+        Shower = Bathroom,
         kitchen = Kitchen
     }
 }
