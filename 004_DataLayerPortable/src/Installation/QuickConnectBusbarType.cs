@@ -17,7 +17,7 @@ namespace DataLayer.Portable.Installation
         FeedIn = 7,
         FixedRail = 8,
         FixedRailWithBridgingConnections = 9,
-        Forbidden = 10,
+        Forbidden = None,
         Manual = 11,
         Outgoing = 12,
         SwissFuseBusbar = 13,
