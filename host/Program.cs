@@ -80,6 +80,11 @@ namespace RenroFen.Host
                 }
 
                 output.WriteLine("on screen: " + last);
+
+                // What the app caught and reported itself (no network, no server) is shown, but it
+                // is the app's own handling, not a failed start.
+                foreach (var entry in Microsoft.AppCenter.LocalRecord.Entries.Where(e => e.StartsWith("Error:")))
+                    output.WriteLine("app reported: " + entry);
             }
             catch (Exception e)
             {
