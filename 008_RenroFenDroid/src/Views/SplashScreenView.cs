@@ -3,6 +3,7 @@ using Android.App;
 using Android.OS;
 using MvvmCross;
 using MvvmCross.ViewModels;
+using RenroFen.Forms.ResourceDictionaries;
 
 namespace RenroFen.Droid.Views
 {
@@ -28,6 +29,8 @@ namespace RenroFen.Droid.Views
             }
 
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            // The Forms application holds the app-wide resources that the pages look up.
+            Xamarin.Forms.Application.Current = new Xamarin.Forms.Application { Resources = new GlobalResourceDictionary() };
             MainApplication.Setup.PlatformInitialize(this);
             MainApplication.Setup.Initialize();
             Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();

@@ -37,7 +37,8 @@ namespace Android.Content
 
 		public Android.Content.Res.AssetManager Assets => Android.Content.Res.AssetManager.Instance;
 
-		public virtual Context CreateConfigurationContext(Configuration configuration) => this;
+		/// <summary>A new context for the configuration: it holds the system's resources.</summary>
+		public virtual Context CreateConfigurationContext(Configuration configuration) => new ContextWrapper(this);
 	}
 
 	public class ContextWrapper : Context

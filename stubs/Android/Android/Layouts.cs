@@ -105,7 +105,8 @@ namespace Android.Views
 				.FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id)?.Name;
 
 		static int ResourceId(string kind, string name)
-			=> ResourceClass(kind)?.GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase)?.GetValue(null) as int? ?? 0;
+			=> (ResourceClass(kind)?.GetField(name, BindingFlags.Public | BindingFlags.Static)
+				?? ResourceClass(kind)?.GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase))?.GetValue(null) as int? ?? 0;
 
 		/// <summary>A class named in a layout: "TextView", "androidx.recyclerview.widget.RecyclerView",
 		/// "com.google.android.material.tabs.TabLayout" or an app view's full name, matched without case.</summary>
