@@ -29,8 +29,9 @@ namespace RenroFen.Droid.Views
             }
 
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
-            // The Forms application holds the app-wide resources that the pages look up.
-            Xamarin.Forms.Application.Current = new Xamarin.Forms.Application { Resources = new GlobalResourceDictionary() };
+            // The Forms application holds the app-wide resources that the pages look up, and a main
+            // page whose height the popups start from.
+            Xamarin.Forms.Application.Current = new Xamarin.Forms.Application { Resources = new GlobalResourceDictionary(), MainPage = new Xamarin.Forms.ContentPage() };
             MainApplication.Setup.PlatformInitialize(this);
             MainApplication.Setup.Initialize();
             Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();

@@ -46,7 +46,7 @@ namespace RenroFen.Forms.Pages.Catalog
             var view = new GenericImageTitleView();
             view.SetBinding(GenericImageTitleView.TitleProperty, new Binding("Name"));
             // The placeholder is the same for every category and is not bound to the item.
-            view.ImageSource = (string)ProvideImage("CategoryImagePlaceholder", view, GenericImageTitleView.ImageSourceProperty);
+            view.ImageSource = ((FileImageSource)ProvideImage("CategoryImagePlaceholder", view, GenericImageTitleView.ImageSourceProperty)).File;
             view.SetValue(GenericImageTitleView.ImageWidthRequestProperty, 32d);
             view.SetValue(GenericImageTitleView.ImageHeightRequestProperty, 32d);
             // Category rows use the same page command as sub-entries, so tapping either one opens

@@ -222,7 +222,7 @@ namespace RenroFen.Forms.Pages.Showroom {
         /// </summary>
         private static string LoadImage(string imageName) {
             var extension = new ImageExtension { ImageName = imageName };
-            return (string)((Xamarin.Forms.Xaml.IMarkupExtension)extension).ProvideValue(null);
+            return ((FileImageSource)((Xamarin.Forms.Xaml.IMarkupExtension)extension).ProvideValue(null)).File;
         }
 
         /// <summary>
