@@ -5,6 +5,8 @@ using Android.Views;
 using RenroFen.Forms.Effects;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(RenroFen.Droid.Effects.KeyboardVisibilityEffect), "KeyboardVisibilityEffect")]
+
 namespace RenroFen.Droid.Effects
 {
     /// <summary>

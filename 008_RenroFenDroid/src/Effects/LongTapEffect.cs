@@ -3,6 +3,8 @@ using Android.Views;
 using RenroFen.Forms.Effects;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(RenroFen.Droid.Effects.LongTapEffect), "LongTapEffect")]
+
 namespace RenroFen.Droid.Effects
 {
     /// <summary>

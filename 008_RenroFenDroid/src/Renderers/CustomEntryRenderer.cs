@@ -14,6 +14,8 @@ using Resource = RenroFen.Droid.Resource;
 using AndroidEntry = Xamarin.Forms.Entry;
 using AndroidColor = Android.Graphics.Color;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(RenroFen.Droid.Renderers.CustomEntryRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

@@ -2,6 +2,8 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Label = Xamarin.Forms.Label;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Label), typeof(RenroFen.Droid.Renderers.CustomLabelRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using RenroFen.Droid.Listeners;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.WebView), typeof(RenroFen.Droid.Renderers.CustomWebViewRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

@@ -8,6 +8,8 @@ using AndroidFrame = Xamarin.Forms.Frame;
 using AndroidColor = Android.Graphics.Color;
 using GradientOrientation = RenroFen.Forms.CustomControls.GradientOrientation;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.GradientView), typeof(RenroFen.Droid.Renderers.GradientViewRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

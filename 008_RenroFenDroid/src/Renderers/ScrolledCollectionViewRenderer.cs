@@ -5,6 +5,8 @@ using Xamarin.Forms.Platform.Android;
 using AndroidCollectionView = AndroidX.RecyclerView.Widget.RecyclerView;
 using XamarinCollectionView = Xamarin.Forms.CollectionView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.ScrolledCollectionView), typeof(RenroFen.Droid.Renderers.ScrolledCollectionViewRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

@@ -3,6 +3,8 @@ using AndroidX.RecyclerView.Widget;
 using System.Timers;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.ScrolledCustomCollectionView), typeof(RenroFen.Droid.Renderers.ScrolledCustomCollectionViewRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

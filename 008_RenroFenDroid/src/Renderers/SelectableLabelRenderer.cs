@@ -4,6 +4,8 @@ using AndroidTextView = Android.Widget.TextView;
 using Label = Xamarin.Forms.Label;
 using Android.Content;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.SelectableLabel), typeof(RenroFen.Droid.Renderers.SelectableLabelRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

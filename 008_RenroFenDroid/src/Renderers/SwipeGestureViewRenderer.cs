@@ -6,6 +6,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using System;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.SwipeGestureView), typeof(RenroFen.Droid.Renderers.SwipeGestureViewRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

@@ -13,6 +13,8 @@ using Android.Views;
 using MvvmCross.Platforms.Android.Views;
 using RenroFen.Droid.Views;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.TrunkingGridView), typeof(RenroFen.Droid.Renderers.TrunkingGridRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

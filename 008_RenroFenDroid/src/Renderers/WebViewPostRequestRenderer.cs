@@ -11,6 +11,8 @@ using RenroFen.Droid.Listeners;
 using Android.OS;
 using System.Text;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.WebViewPostRequest), typeof(RenroFen.Droid.Renderers.WebViewPostRequestRenderer))]
+
 namespace RenroFen.Droid.Renderers
 {
     /// <summary>

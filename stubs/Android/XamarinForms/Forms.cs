@@ -33,6 +33,8 @@ namespace Xamarin.Forms
 			Device.Info = new Platform.Android.AndroidDeviceInfo();
 			Device.SetIdiom(TargetIdiom.Phone);
 			DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResourcesProvider>();
+			// The exported renderers and the effects of each resolution group, as Android's Forms does.
+			Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
 		}
 	}
 }

@@ -9,6 +9,16 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AView = Android.Views.View;
 
+namespace Xamarin.Forms
+{
+	/// <summary>Names the renderer of a Forms element type; Forms.Init registers every one.</summary>
+	[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+	public sealed class ExportRendererAttribute : HandlerAttribute
+	{
+		public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
+	}
+}
+
 namespace Xamarin.Forms.Platform.Android
 {
 	public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element

@@ -12,6 +12,8 @@ using RenroFen.Forms.CustomControls;
 using RenroFen.Models;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.RailView), typeof(RenroFen.Droid.Renderers.RailView.RailViewRenderer))]
+
 namespace RenroFen.Droid.Renderers.RailView
 {
     /// <summary>

@@ -14,6 +14,8 @@ using Xamarin.Forms.Platform.Android;
 using RelativeLayout = Android.Widget.RelativeLayout;
 using ViewRenderer = Xamarin.Forms.Platform.Android.ViewRenderer;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RenroFen.Forms.CustomControls.WiringAccessories.RoomsOverviewDetailsView), typeof(RenroFen.Droid.Renderers.RoomsOverviewDetails.RoomsOverviewDetailsRenderer))]
+
 namespace RenroFen.Droid.Renderers.RoomsOverviewDetails
 {
     /// <summary>
