@@ -70,7 +70,7 @@ namespace RenroFen.Forms.Pages.Catalog
 			var extension = new ImageExtension { ImageName = imageName };
 			// ProvideValue gets a null service provider, so this works only if the extension never
 			// reads it.
-			return (string)((IMarkupExtension)extension).ProvideValue(null);
+			return ((FileImageSource)((IMarkupExtension)extension).ProvideValue(null)).File;
 		}
 	}
 }

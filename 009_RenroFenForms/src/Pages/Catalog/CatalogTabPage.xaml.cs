@@ -162,7 +162,7 @@ namespace RenroFen.Forms.Pages.Catalog
 
             var documentationView = new GenericImageTitleView();
             documentationView.SetBinding(VisualElement.IsVisibleProperty, new Binding("HasDocumentationContent"));
-            documentationView.ImageSource = (string)((IMarkupExtension)new ImageExtension { ImageName = "Documentation" }).ProvideValue(null);
+            documentationView.ImageSource = ((FileImageSource)((IMarkupExtension)new ImageExtension { ImageName = "Documentation" }).ProvideValue(null)).File;
             documentationView.SetBinding(GenericImageTitleView.TitleProperty, Translate("GlobalDocumentationTitle"));
             documentationView.SetBinding(TapHelper.CommandProperty, new Binding("GoToDocumentationCommand"));
             discoverLayout.Children.Add(documentationView);
