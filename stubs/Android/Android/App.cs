@@ -37,10 +37,6 @@ namespace Android.App
 		public string Icon { get; set; }
 		public string Theme { get; set; }
 		public string Name { get; set; }
-		public bool AllowBackup { get; set; }
-		public bool Debuggable { get; set; }
-		public bool LargeHeap { get; set; }
-		public bool UsesCleartextTraffic { get; set; }
 	}
 
 	public class Application : ContextWrapper
@@ -57,10 +53,8 @@ namespace Android.App
 		public override string PackageName => GetType().Assembly.GetName().Name.ToLowerInvariant();
 
 		public virtual void OnCreate() { }
-		public virtual void OnTerminate() { }
 
 		public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Add(callback);
-		public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Remove(callback);
 
 		internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
 		{
@@ -100,7 +94,6 @@ namespace Android.App
 		public Layout ContentLayout { get; private set; }
 		public View ContentView { get; private set; }
 		public virtual LayoutInflater LayoutInflater => new LayoutInflater(this);
-		public View CurrentFocus { get; set; }
 		public string Title { get; set; }
 		public ScreenOrientation RequestedOrientation { get; set; }
 		public ActionBar ActionBar { get; } = new ActionBar();
@@ -211,9 +204,6 @@ namespace Android.App
 		/// <summary>The activity on top, which is shown.</summary>
 		public static Activity Top => Stack.Count > 0 ? Stack[Stack.Count - 1] : null;
 
-		/// <summary>Every activity started so far, in order.</summary>
-		public static IList<Activity> Started { get; } = new List<Activity>();
-
 		/// <summary>Intents for another app (no app is installed to take them).</summary>
 		public static IList<Intent> OutsideIntents { get; } = new List<Intent>();
 
@@ -275,7 +265,6 @@ namespace Android.App
 			var created = (Activity)Activator.CreateInstance(type);
 			created.Intent = intent;
 			Stack.Add(created);
-			Started.Add(created);
 			created.PerformCreate(null);
 			created.State = ActivityState.Created;
 			if (created.IsFinishing)
@@ -341,19 +330,6 @@ namespace Android.App
 			top.PerformStop();
 			top.State = ActivityState.Stopped;
 			return true;
-		}
-
-		/// <summary>The task comes back to the foreground: the shown activity restarts and resumes.</summary>
-		public static void BringToFront()
-		{
-			var top = Top;
-			if (top == null || top.State != ActivityState.Stopped)
-				return;
-			top.PerformRestart();
-			top.PerformStart();
-			top.State = ActivityState.Started;
-			top.PerformResume();
-			top.State = ActivityState.Resumed;
 		}
 
 		static void Pause(Activity activity)

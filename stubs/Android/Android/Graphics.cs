@@ -21,7 +21,6 @@ namespace Android.Graphics
 		public int ToArgb() => _argb;
 
 		public static Color Rgb(int r, int g, int b) => new Color(r, g, b);
-		public static Color Argb(int a, int r, int g, int b) => new Color(a, r, g, b);
 		public static Color ParseColor(string colorString)
 		{
 			var hex = colorString.TrimStart('#');
@@ -35,7 +34,6 @@ namespace Android.Graphics
 		public static Color Black => new Color(0, 0, 0);
 		public static Color White => new Color(255, 255, 255);
 		public static Color LightGray => new Color(211, 211, 211);
-		public static Color Gray => new Color(128, 128, 128);
 		public static Color Red => new Color(255, 0, 0);
 	}
 
@@ -94,7 +92,6 @@ namespace Android.Graphics
 			public string Name { get; }
 			public static Style Fill { get; } = new Style("FILL");
 			public static Style Stroke { get; } = new Style("STROKE");
-			public static Style FillAndStroke { get; } = new Style("FILL_AND_STROKE");
 		}
 	}
 
@@ -134,7 +131,6 @@ namespace Android.Graphics
 		{
 			CompressFormat() { }
 			public static CompressFormat Jpeg { get; } = new CompressFormat();
-			public static CompressFormat Png { get; } = new CompressFormat();
 		}
 	}
 
@@ -213,9 +209,6 @@ namespace Android.Graphics.Drawables
 		public int[] Colors { get; private set; }
 		public float CornerRadius { get; private set; }
 
-		public void SetColors(int[] colors) => Colors = colors;
-		public void SetCornerRadius(float radius) => CornerRadius = radius;
-		public void SetColor(int argb) => Colors = new[] { argb };
 		public float CenterX { get; private set; } = 0.5f;
 		public float CenterY { get; private set; } = 0.5f;
 

@@ -21,10 +21,8 @@ namespace Android.OS
 		public string GetString(string key) => Get(key) as string;
 		public string GetString(string key, string defaultValue) => Get(key) as string ?? defaultValue;
 		public void PutInt(string key, int value) => _values[key] = value;
-		public int GetInt(string key, int defaultValue = 0) => Get(key) is int value ? value : defaultValue;
 		public void PutDouble(string key, double value) => _values[key] = value;
 		public void PutBoolean(string key, bool value) => _values[key] = value;
-		public void PutStringArrayList(string key, IList<string> value) => _values[key] = value;
 		public IList<string> GetStringArrayList(string key) => Get(key) as IList<string>;
 		internal void Put(string key, object value) => _values[key] = value;
 	}
@@ -65,8 +63,6 @@ namespace Android.OS
 	public sealed class Looper : Java.Lang.Object
 	{
 		static readonly Looper Main = new Looper();
-		public static Looper MainLooper => Main;
-		public static Looper MyLooper() => Main;
 	}
 
 	/// <summary>Posts work: nothing is drawn and there is one thread of the app, so work runs when posted

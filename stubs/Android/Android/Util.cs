@@ -18,7 +18,6 @@ namespace Android.Util
 		public int WidthPixels { get; set; } = 1080;
 		public int HeightPixels { get; set; } = 1920;
 		public float Xdpi { get; set; } = 320;
-		public float Ydpi { get; set; } = 320;
 	}
 
 	public enum ComplexUnitType

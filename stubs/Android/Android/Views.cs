@@ -74,7 +74,6 @@ namespace Android.Views
 		public string ContentDescription { get; set; }
 		public bool Focusable { get; set; }
 		public bool Selected { get; set; }
-		public float Alpha { get; set; } = 1;
 		public float Elevation { get; set; }
 		public float TranslationX { get; set; }
 		public float TranslationY { get; set; }
@@ -88,7 +87,6 @@ namespace Android.Views
 		public int Right => Left + Width;
 		public int Bottom => Top + Height;
 		public bool HorizontalScrollBarEnabled { get; set; } = true;
-		public bool VerticalScrollBarEnabled { get; set; } = true;
 		public bool NestedScrollingEnabled { get; set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public Drawable Background { get; set; }
@@ -97,24 +95,11 @@ namespace Android.Views
 		public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver();
 		public bool IsAttachedToWindow { get; private set; }
 		public IBinder WindowToken => null;
-		public int MeasuredWidth => Width;
-		public int MeasuredHeight => Height;
 
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
 		public event EventHandler<TouchEventArgs> Touch;
-		public event EventHandler<FocusChangeEventArgs> FocusChange;
 		public event EventHandler<DragEventArgs> Drag;
-
-		/// <summary>Raises Drag as a drag over this view would; answers whether a handler took it.</summary>
-		public bool RaiseDrag(DragEvent e)
-		{
-			if (Drag == null)
-				return false;
-			var args = new DragEventArgs(false, e);
-			Drag(this, args);
-			return args.Handled;
-		}
 
 		/// <summary>Raises Click as a tap would.</summary>
 		public virtual bool PerformClick()
@@ -123,14 +108,6 @@ namespace Android.Views
 				return false;
 			Click?.Invoke(this, EventArgs.Empty);
 			return Click != null;
-		}
-
-		public bool PerformLongClick()
-		{
-			if (!Enabled || LongClick == null)
-				return false;
-			LongClick(this, new LongClickEventArgs(true));
-			return true;
 		}
 
 		public bool RaiseTouch(MotionEvent e)
@@ -142,7 +119,6 @@ namespace Android.Views
 			return args.Handled;
 		}
 
-		public void RaiseFocusChange(bool hasFocus) => FocusChange?.Invoke(this, new FocusChangeEventArgs(hasFocus));
 
 		public virtual bool OnTouchEvent(MotionEvent e) => false;
 		public virtual bool DispatchTouchEvent(MotionEvent e) => RaiseTouch(e);
@@ -156,24 +132,11 @@ namespace Android.Views
 		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
 		public void SetBackgroundResource(int resId) => Background = new ResourceDrawable(resId);
 		public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
-		public void SetOnClickListener(IOnClickListener listener) => Click += (s, e) => listener?.OnClick(this);
 		public void SetOnTouchListener(IOnTouchListener listener) => Touch += (s, e) => e.Handled = listener.OnTouch(this, e.Event);
 		public float GetX() => Left + TranslationX;
 		public float GetY() => Top + TranslationY;
 		public void Invalidate() { }
 		public void RequestLayout() { }
-		public bool RequestFocus()
-		{
-			IsFocused = true;
-			RaiseFocusChange(true);
-			return true;
-		}
-
-		public void ClearFocus()
-		{
-			IsFocused = false;
-			RaiseFocusChange(false);
-		}
 
 		/// <summary>Nothing is laid out in a window: a view stands where its position puts it.</summary>
 		public void GetLocationInWindow(int[] outLocation)
@@ -258,12 +221,6 @@ namespace Android.Views
 			public DragEvent Event { get; }
 		}
 
-		public class FocusChangeEventArgs : EventArgs
-		{
-			public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
-			public bool HasFocus { get; }
-		}
-
 		public class DragShadowBuilder : Java.Lang.Object
 		{
 			public DragShadowBuilder() { }
@@ -272,20 +229,8 @@ namespace Android.Views
 			public virtual void OnProvideShadowMetrics(Point outShadowSize, Point outShadowTouchPoint) { }
 			public virtual void OnDrawShadow(Canvas canvas) { }
 		}
-
-		public static class MeasureSpec
-		{
-			public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => size;
-			public static int GetSize(int measureSpec) => measureSpec;
-		}
 	}
 
-	public enum MeasureSpecMode
-	{
-		Unspecified = 0,
-		Exactly = 0x40000000,
-		AtMost = -2147483648,
-	}
 
 	public interface IViewParent : IJavaObject
 	{
@@ -328,12 +273,6 @@ namespace Android.Views
 			}
 		}
 
-		public virtual void RemoveAllViews()
-		{
-			foreach (var child in _children.ToArray())
-				RemoveView(child);
-		}
-
 		public void SetClipChildren(bool clipChildren) { }
 		public void SetClipToPadding(bool clipToPadding) { }
 
@@ -353,7 +292,6 @@ namespace Android.Views
 
 		public class LayoutParams : Java.Lang.Object
 		{
-			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height)
@@ -373,18 +311,6 @@ namespace Android.Views
 			public MarginLayoutParams(int width, int height) : base(width, height) { }
 			public MarginLayoutParams(LayoutParams source) : base(source) { }
 
-			public int LeftMargin { get; set; }
-			public int TopMargin { get; set; }
-			public int RightMargin { get; set; }
-			public int BottomMargin { get; set; }
-
-			public void SetMargins(int left, int top, int right, int bottom)
-			{
-				LeftMargin = left;
-				TopMargin = top;
-				RightMargin = right;
-				BottomMargin = bottom;
-			}
 		}
 	}
 
@@ -394,13 +320,6 @@ namespace Android.Views
 
 		public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener) => _listeners.Add(listener);
 		public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener listener) => _listeners.Remove(listener);
-
-		/// <summary>Tells the listeners that the layout changed, as Android does after a layout pass.</summary>
-		public void DispatchOnGlobalLayout()
-		{
-			foreach (var listener in _listeners.ToArray())
-				listener.OnGlobalLayout();
-		}
 
 		public interface IOnGlobalLayoutListener : IJavaObject
 		{
@@ -497,14 +416,11 @@ namespace Android.Views
 		}
 
 		public MotionEventActions Action { get; }
-		public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
 		public float RawX { get; }
 		public float RawY { get; }
 		public float GetX() => RawX;
 		public float GetY() => RawY;
 
-		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
-			=> new MotionEvent(action, x, y);
 	}
 
 	public interface IMenuItem : IJavaObject
@@ -588,7 +504,6 @@ namespace Android.Views
 
 		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
 		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-		public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
 		public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
 		public void SetLayout(int width, int height)
 		{
@@ -650,7 +565,6 @@ namespace Android.Views
 		public string Label { get; }
 		public string Text { get; }
 
-		public static ClipData NewPlainText(string label, string text) => new ClipData(label, text);
 	}
 }
 

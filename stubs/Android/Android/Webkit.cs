@@ -95,7 +95,6 @@ namespace Android.Webkit
 		}
 
 		public void StopLoading() { }
-		public void Reload() => Show(_index);
 
 		void Navigate(string url)
 		{

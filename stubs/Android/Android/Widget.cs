@@ -124,23 +124,12 @@ namespace Android.Widget
 			TextColors = colors;
 			CurrentTextColor = new Color(colors.DefaultColor);
 		}
-		public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
 		Drawable[] _compound = new Drawable[4];
 
 		public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) => _compound = new[] { left, top, right, bottom };
 		public Drawable[] GetCompoundDrawables() => (Drawable[])_compound.Clone();
 		public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
 		public void SetHighlightColor(Color color) => HighlightColor = color;
-
-		/// <summary>Raises the editor action a keyboard's action key would raise.</summary>
-		public bool RaiseEditorAction(Android.Views.InputMethods.ImeAction action)
-		{
-			if (EditorAction == null)
-				return false;
-			var args = new EditorActionEventArgs(true, action, null);
-			EditorAction(this, args);
-			return args.Handled;
-		}
 
 		public enum BufferType
 		{
@@ -174,7 +163,6 @@ namespace Android.Widget
 		public int SelectionStart { get; private set; }
 		public int SelectionEnd { get; private set; }
 
-		public void SetSelection(int index) => SelectionStart = SelectionEnd = index;
 
 		public void SelectAll()
 		{
@@ -345,15 +333,6 @@ namespace Android.Widget
 		protected AdapterView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
-
-		/// <summary>Raises ItemClick as a tap on the item at the position would.</summary>
-		public bool PerformItemClick(View view, int position, long id)
-		{
-			if (ItemClick == null)
-				return false;
-			ItemClick(this, new ItemClickEventArgs(this, view, position, id));
-			return true;
-		}
 
 		public class ItemClickEventArgs : EventArgs
 		{

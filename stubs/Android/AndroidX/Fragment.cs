@@ -21,7 +21,6 @@ namespace AndroidX.Fragment.App
 		public Context Context => Activity;
 		public FragmentActivity Activity { get; private set; }
 		public FragmentManager FragmentManager { get; private set; }
-		public FragmentManager ParentFragmentManager => FragmentManager;
 		public FragmentManager ChildFragmentManager => _child ??= new FragmentManager(Activity, this);
 		FragmentManager _child;
 		public View View { get; private set; }
@@ -37,7 +36,6 @@ namespace AndroidX.Fragment.App
 		public LayoutInflater LayoutInflater => new LayoutInflater(Activity);
 
 		public FragmentActivity RequireActivity() => Activity ?? throw new InvalidOperationException("Fragment " + this + " not attached to an activity.");
-		public Context RequireContext() => RequireActivity();
 
 		public virtual void OnAttach(Context context) { }
 		public virtual void OnCreate(Bundle savedInstanceState) { }
@@ -52,7 +50,6 @@ namespace AndroidX.Fragment.App
 		public virtual void OnDestroy() { }
 		public virtual void OnDetach() { }
 		public virtual void OnHiddenChanged(bool hidden) { }
-		public virtual void OnSaveInstanceState(Bundle outState) { }
 
 		/// <summary>Moves the fragment up or down its lifecycle to the state given.</summary>
 		internal void MoveTo(ActivityState target, FragmentManager manager)
@@ -180,13 +177,11 @@ namespace AndroidX.Fragment.App
 		internal FragmentActivity Activity { get; }
 
 		public IList<Fragment> Fragments => _added.ToList();
-		public int BackStackEntryCount => _backStack.Count;
 
 		public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
 		public Fragment FindFragmentById(int id) => _added.LastOrDefault(f => f.Id == id);
 
-		public bool ExecutePendingTransactions() => false;
 
 		public void PopBackStack() => PopBackStackImmediate();
 

@@ -13,8 +13,6 @@ namespace AndroidX.RecyclerView.Widget
 	public class RecyclerView : ViewGroup
 	{
 		public const int ScrollStateIdle = 0;
-		public const int ScrollStateDragging = 1;
-		public const int ScrollStateSettling = 2;
 		public const int NoPosition = -1;
 		public const int Horizontal = 0;
 		public const int Vertical = 1;
@@ -51,7 +49,6 @@ namespace AndroidX.RecyclerView.Widget
 		}
 
 		public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
-		public void RemoveOnScrollListener(OnScrollListener listener) => _scrollListeners.Remove(listener);
 		public void ClearOnScrollListeners() => _scrollListeners.Clear();
 
 		/// <summary>Tells the view and its scroll listeners that the list moved by dx, dy, then settled.</summary>
@@ -73,7 +70,6 @@ namespace AndroidX.RecyclerView.Widget
 		public ViewHolder FindViewHolderForAdapterPosition(int position)
 			=> position >= 0 && position < _holders.Count ? _holders[position] : null;
 
-		public void AddItemDecoration(ItemDecoration decoration) { }
 
 		public int ComputeHorizontalScrollOffset() => _layout?.ComputeHorizontalScrollOffset(new State()) ?? 0;
 
@@ -116,13 +112,6 @@ namespace AndroidX.RecyclerView.Widget
 			public virtual void OnViewDetachedFromWindow(Java.Lang.Object holder) { }
 
 			public void NotifyDataSetChanged() => Refresh();
-			public void NotifyItemChanged(int position) => Refresh();
-			public void NotifyItemInserted(int position) => Refresh();
-			public void NotifyItemRemoved(int position) => Refresh();
-			public void NotifyItemMoved(int fromPosition, int toPosition) => Refresh();
-			public void NotifyItemRangeChanged(int positionStart, int itemCount) => Refresh();
-			public void NotifyItemRangeInserted(int positionStart, int itemCount) => Refresh();
-			public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Refresh();
 
 			internal void Attach(RecyclerView view) => _views.Add(view);
 			internal void Detach(RecyclerView view) => _views.Remove(view);
@@ -141,9 +130,6 @@ namespace AndroidX.RecyclerView.Widget
 
 			public View ItemView { get; }
 			public int AdapterPosition { get; internal set; } = NoPosition;
-			public int LayoutPosition => AdapterPosition;
-			public int BindingAdapterPosition => AdapterPosition;
-			public int ItemViewType { get; internal set; }
 		}
 
 		public abstract class OnScrollListener : Java.Lang.Object
@@ -219,8 +205,6 @@ namespace AndroidX.RecyclerView.Widget
 		/// <summary>Nothing is laid out on a screen, so every item counts as shown.</summary>
 		public int FindFirstCompletelyVisibleItemPosition() => ItemCount > 0 ? 0 : RecyclerView.NoPosition;
 		public int FindLastCompletelyVisibleItemPosition() => ItemCount - 1;
-		public int FindFirstVisibleItemPosition() => FindFirstCompletelyVisibleItemPosition();
-		public int FindLastVisibleItemPosition() => FindLastCompletelyVisibleItemPosition();
 		public virtual void ScrollToPositionWithOffset(int position, int offset) { }
 	}
 
@@ -236,7 +220,6 @@ namespace AndroidX.RecyclerView.Widget
 	{
 		public const int SnapToStart = -1;
 		public const int SnapToEnd = 1;
-		public const int SnapToAny = 0;
 
 		public LinearSmoothScroller(Context context) { }
 

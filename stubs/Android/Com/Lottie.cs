@@ -17,6 +17,5 @@ namespace Com.Airbnb.Lottie
 		public void SetAnimation(string assetName) => AnimationName = assetName;
 		public void Loop(bool loop) => IsLooping = loop;
 		public void PlayAnimation() => IsAnimating = true;
-		public void CancelAnimation() => IsAnimating = false;
 	}
 }

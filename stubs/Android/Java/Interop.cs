@@ -73,29 +73,19 @@ namespace Java.Interop
 			=> new JniObjectReference(JNIEnv.NewHandle(null));
 		public void FinishCreateInstance(string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters) { }
 		public void InvokeVirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
-		public void InvokeAbstractVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
-		public void InvokeNonvirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
 		public JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => JniObjectReference.NewObject();
 		public JniObjectReference InvokeAbstractObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => JniObjectReference.NewObject();
-		public JniObjectReference InvokeNonvirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => JniObjectReference.NewObject();
 		public bool InvokeVirtualBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
 		public bool InvokeAbstractBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
-		public bool InvokeNonvirtualBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
 		public int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-		public int InvokeAbstractInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 		public long InvokeVirtualInt64Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-		public long InvokeAbstractInt64Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-		public double InvokeVirtualDoubleMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-		public float InvokeVirtualSingleMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 	}
 
 	public unsafe class JniStaticMethods
 	{
 		public void InvokeVoidMethod(string encodedMember, JniArgumentValue* parameters) { }
 		public JniObjectReference InvokeObjectMethod(string encodedMember, JniArgumentValue* parameters) => JniObjectReference.NewObject();
-		public bool InvokeBooleanMethod(string encodedMember, JniArgumentValue* parameters) => false;
 		public int InvokeInt32Method(string encodedMember, JniArgumentValue* parameters) => 0;
-		public long InvokeInt64Method(string encodedMember, JniArgumentValue* parameters) => 0;
 	}
 
 	/// <summary>Static fields: an object field holds one Java object, the same on each read.</summary>
@@ -114,7 +104,6 @@ namespace Java.Interop
 		}
 
 		public int GetInt32Value(string encodedMember) => 0;
-		public bool GetBooleanValue(string encodedMember) => false;
 	}
 
 	public class JniInstanceFields

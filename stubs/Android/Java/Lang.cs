@@ -134,7 +134,6 @@ namespace Java.Lang
 	{
 		public Long(long value) { Value = value; }
 		public long Value { get; }
-		public long LongValue() => Value;
 	}
 
 	[Register("java/lang/Class", DoNotGenerateAcw = true)]

@@ -42,28 +42,9 @@ namespace Xamarin.Forms.Platform.Android
 
 		public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
 
-		/// <summary>Takes the element: the renderer follows its property changes from now on.</summary>
-		public void SetElement(TElement element)
-		{
-			var old = Element;
-			if (old != null)
-				old.PropertyChanged -= OnElementPropertyChanged;
-			Element = element;
-			if (element != null)
-				element.PropertyChanged += OnElementPropertyChanged;
-			OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
-		}
-
 		protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) => ElementChanged?.Invoke(this, e);
 
 		protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing && Element != null)
-				Element.PropertyChanged -= OnElementPropertyChanged;
-			base.Dispose(disposing);
-		}
 	}
 
 	public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
