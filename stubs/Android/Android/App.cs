@@ -204,7 +204,8 @@ namespace Android.App
 		/// <summary>The activity on top, which is shown.</summary>
 		public static Activity Top => Stack.Count > 0 ? Stack[Stack.Count - 1] : null;
 
-		/// <summary>Intents for another app (no app is installed to take them).</summary>
+		/// <summary>Intents for another app (no app is installed to take them): those that name no activity and
+		/// that no intent filter of the app's manifest takes.</summary>
 		public static IList<Intent> OutsideIntents { get; } = new List<Intent>();
 
 		public static event Action<Activity> ActivityStarted;
@@ -225,7 +226,7 @@ namespace Android.App
 
 		public static void StartActivity(Context from, Intent intent)
 		{
-			var type = intent.Component;
+			var type = intent.Component ?? Manifest.Resolve(intent);
 			if (type == null)
 			{
 				OutsideIntents.Add(intent);

@@ -1,8 +1,13 @@
 // Stand-in for Mono.Android's Android.Content (Android is not on this machine): contexts, intents and
-// resources. An intent for one of the app's activities starts it through ActivityThread; an intent for
-// another app (an action such as ActionView) is only recorded, since no other app is installed.
+// resources. An intent for one of the app's activities, named or taken by an intent filter of the app's
+// AndroidManifest.xml, starts it through ActivityThread; an intent for another app (an action such as
+// ActionView that no activity of the app takes) is only recorded, since no other app is installed.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -138,8 +143,45 @@ namespace Android.Content
 		public Intent PutExtra(string name, bool value) { Extras.PutBoolean(name, value); return this; }
 		public Intent PutExtra(string name, Java.Lang.Object value) { Extras.Put(name, value); return this; }
 
-		/// <summary>The app's own activities resolve; no other app is installed to take an action.</summary>
-		public Type ResolveActivity(PackageManager packageManager) => Component;
+		/// <summary>The app's activity that the intent names or that the manifest's filters give it; a view
+		/// intent that none takes goes to another app's viewer, which Activity stands for.</summary>
+		public Type ResolveActivity(PackageManager packageManager) => Component ?? Manifest.Resolve(this) ?? (Action == ActionView ? typeof(Activity) : null);
+	}
+
+	/// <summary>The app's AndroidManifest.xml beside it: the activities its intent filters name.</summary>
+	static class Manifest
+	{
+		static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+		static List<(string Activity, XElement Filter)> _filters;
+
+		/// <summary>The activity whose intent filter takes the intent (action, default category and data).</summary>
+		public static Type Resolve(Intent intent)
+		{
+			if (_filters == null)
+			{
+				var path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+				_filters = !File.Exists(path) ? new List<(string, XElement)>() : XDocument.Load(path).Descendants("activity")
+					.SelectMany(a => a.Elements("intent-filter").Select(f => ((string)a.Attribute(AndroidNs + "name"), f))).ToList();
+			}
+			var name = _filters.FirstOrDefault(f => Takes(f.Filter, intent)).Activity;
+			return name == null ? null : AppDomain.CurrentDomain.GetAssemblies()
+				.Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(Activity).Assembly.GetName().Name))
+				.SelectMany(a => a.GetTypes()).FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t)
+					&& string.Equals(t.GetCustomAttribute<ActivityAttribute>()?.Name ?? t.FullName, name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		static bool Takes(XElement filter, Intent intent)
+		{
+			string[] Values(string element, string attribute) => filter.Elements(element).Select(e => (string)e.Attribute(AndroidNs + attribute)).Where(v => v != null).ToArray();
+			var uri = intent.Data;
+			string[] schemes = Values("data", "scheme"), hosts = Values("data", "host"), types = Values("data", "mimeType"),
+				paths = Values("data", "path"), prefixes = Values("data", "pathPrefix");
+			return Values("action", "name").Contains(intent.Action) && Values("category", "name").Contains("android.intent.category.DEFAULT")
+				&& (schemes.Length == 0 ? uri == null || types.Length > 0 : uri != null && schemes.Contains(uri.Scheme))
+				&& (hosts.Length == 0 || hosts.Contains(uri?.Host))
+				&& (paths.Length + prefixes.Length == 0 || paths.Contains(uri?.Path) || prefixes.Any(p => uri?.Path?.StartsWith(p) == true))
+				&& (types.Length == 0 ? intent.Type == null : types.Any(t => intent.Type != null && (t == intent.Type || t.EndsWith("/*") && intent.Type.StartsWith(t.TrimEnd('*')))));
+		}
 	}
 
 	public class ContentResolver : Java.Lang.Object
