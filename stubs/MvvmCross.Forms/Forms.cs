@@ -6,8 +6,9 @@ using Xamarin.Forms;
 namespace MvvmCross.Forms.Views
 {
     /// <summary>
-    /// A page whose view model is its BindingContext. The hosting platform view drives the view
-    /// model's lifecycle (ViewAppearing and the rest), not the page.
+    /// A page whose view model is its BindingContext. Appearing, it raises its view model's
+    /// ViewAppearing and ViewAppeared; disappearing, ViewDisappearing and ViewDisappeared; popped,
+    /// ViewDestroy. A page hosted by a platform view of the same view model leaves that to the view.
     /// </summary>
     public class MvxContentPage : ContentPage
     {
@@ -15,6 +16,34 @@ namespace MvvmCross.Forms.Views
         {
             get => BindingContext as IMvxViewModel;
             set => BindingContext = value;
+        }
+
+        /// <summary>Set by the platform: the view hosting the page shows its view model and drives its lifecycle.</summary>
+        public bool IsHostedByViewModelsView { get; set; }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (IsHostedByViewModelsView)
+                return;
+            ViewModel?.ViewAppearing();
+            ViewModel?.ViewAppeared();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            if (IsHostedByViewModelsView)
+                return;
+            ViewModel?.ViewDisappearing();
+            ViewModel?.ViewDisappeared();
+        }
+
+        /// <summary>Called by the platform when the page is popped for good.</summary>
+        public void OnPopped()
+        {
+            if (!IsHostedByViewModelsView)
+                ViewModel?.ViewDestroy();
         }
     }
 

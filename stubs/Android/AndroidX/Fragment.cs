@@ -1,6 +1,7 @@
 // Stand-in for AndroidX.Fragment (Android is not on this machine): fragments, their manager and
 // transactions. A committed transaction applies at once; each fragment follows its activity's
-// lifecycle (attach, create, create view, start, resume and back down), hidden ones are marked hidden.
+// lifecycle (attach, create, create view, start, resume and back down), hidden ones are marked hidden;
+// one removed by a transaction on the back stack only stops and loses its view until the back stack pops.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,6 +55,13 @@ namespace AndroidX.Fragment.App
 		/// <summary>Moves the fragment up or down its lifecycle to the state given.</summary>
 		internal void MoveTo(ActivityState target, FragmentManager manager)
 		{
+			if (InBackStack && target != ActivityState.Destroyed)
+			{
+				InBackStack = false;
+				View = OnCreateView(new LayoutInflater(Activity), null, null);
+				if (View != null)
+					OnViewCreated(View, null);
+			}
 			if (State == ActivityState.Initialized && target != ActivityState.Destroyed)
 			{
 				FragmentManager = manager;
@@ -106,6 +114,18 @@ namespace AndroidX.Fragment.App
 		}
 
 		internal void ResetState() => State = ActivityState.Initialized;
+
+		/// <summary>Removed by a transaction on the back stack: it stops and loses its view, but is not destroyed.</summary>
+		internal bool InBackStack { get; private set; }
+
+		internal void MoveToBackStack(FragmentManager manager)
+		{
+			MoveTo(ActivityState.Stopped, manager);
+			if (View != null)
+				OnDestroyView();
+			View = null;
+			InBackStack = true;
+		}
 	}
 
 	public class FragmentActivity : Android.App.Activity
@@ -210,16 +230,20 @@ namespace AndroidX.Fragment.App
 				return;
 			fragment.Id = containerId;
 			fragment.Tag = tag;
-			fragment.ResetState();
+			if (!fragment.InBackStack)
+				fragment.ResetState();
 			_added.Add(fragment);
 			fragment.MoveTo(HostState, this);
 		}
 
-		internal void Remove(Fragment fragment)
+		internal void Remove(Fragment fragment, bool toBackStack = false)
 		{
 			if (!_added.Remove(fragment))
 				return;
-			fragment.MoveTo(ActivityState.Destroyed, this);
+			if (toBackStack)
+				fragment.MoveToBackStack(this);
+			else
+				fragment.MoveTo(ActivityState.Destroyed, this);
 		}
 
 		internal IList<Fragment> InContainer(int containerId) => _added.Where(f => f.Id == containerId).ToList();
@@ -270,7 +294,7 @@ namespace AndroidX.Fragment.App
 			{
 				foreach (var old in _manager.InContainer(containerViewId))
 				{
-					_manager.Remove(old);
+					_manager.Remove(old, _addToBackStack);
 					_reverse.Insert(0, () => _manager.Add(old, containerViewId, old.Tag));
 				}
 				_manager.Add(fragment, containerViewId, tag);
@@ -285,7 +309,7 @@ namespace AndroidX.Fragment.App
 			{
 				var id = fragment.Id;
 				var tag = fragment.Tag;
-				_manager.Remove(fragment);
+				_manager.Remove(fragment, _addToBackStack);
 				_reverse.Insert(0, () => _manager.Add(fragment, id, tag));
 			});
 			return this;

@@ -7,6 +7,8 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
+using MvvmCross.Forms.Views;
+using MvvmCross.Platforms.Android.Views;
 using AView = Android.Views.View;
 
 namespace Xamarin.Forms
@@ -205,11 +207,20 @@ namespace Xamarin.Forms.Platform.Android
 				Appear(!hidden);
 		}
 
+		/// <summary>Removed, and not kept on the back stack: the page is popped.</summary>
+		public override void OnDestroy()
+		{
+			(Page as MvxContentPage)?.OnPopped();
+			base.OnDestroy();
+		}
+
 		void Appear(bool appear)
 		{
 			if (_appeared == appear)
 				return;
 			_appeared = appear;
+			if (Page is MvxContentPage mvxPage)
+				mvxPage.IsHostedByViewModelsView = Activity is IMvxAndroidView view && view.ViewModel == mvxPage.ViewModel;
 			if (appear)
 				((IPageController)Page).SendAppearing();
 			else
