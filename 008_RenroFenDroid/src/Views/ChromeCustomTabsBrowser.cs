@@ -8,6 +8,9 @@ using RenroFen.Services;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 
+// OpenIdService takes its browser from Xamarin.Forms' DependencyService.
+[assembly: Xamarin.Forms.Dependency(typeof(RenroFen.Droid.Views.ChromeCustomTabsBrowser))]
+
 namespace RenroFen.Droid.Views
 {
     /// <summary>
