@@ -93,7 +93,6 @@ namespace RenroFen.Logic
         {
             var result = false;
 
-            // Once Completed or beyond, the wizard never advances.
             if (this._wizardState >= WizardState.Completed)
             {
                 return result;

@@ -1,3 +1,4 @@
+using AngleSharp.Xml;
 using AngleSharp.Xml.Dom;
 using AngleSharp.Xml.Parser;
 using DataLayer.Portable.Catalog;
@@ -135,7 +136,7 @@ namespace RenroFen.Models
 
         #region Properties
 
-        public string SvgContent => _svgXmlDocument?.DocumentElement?.OuterHtml;
+        public string SvgContent => _svgXmlDocument?.DocumentElement?.ToXml();
 
         public IXmlDocument SvgXmlContent => _svgXmlDocument;
 

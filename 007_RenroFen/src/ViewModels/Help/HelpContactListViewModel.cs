@@ -103,9 +103,7 @@ namespace RenroFen.ViewModels.Help
                 {
                     var ids = await _supportContactRepository.GetContactsIdsBySupportNodeAsync(node.Id);
 
-                    // This returns from the whole method, not just this node, so rows already
-                    // gathered for earlier nodes are never published.
-                    if (!ids.Any()) return;
+                    if (!ids.Any()) continue;
 
                     // For example, one id under node "Sales" yields one row "Sales"; three ids
                     // yield a "Sales" header plus three rows labelled with each contact's own

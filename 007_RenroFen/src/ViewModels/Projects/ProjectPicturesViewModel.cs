@@ -878,7 +878,7 @@ namespace RenroFen.ViewModels.Projects
             var doDeletePictures = _selectedProjectPicturesList.Count == 1
                                        ? await UserDialogs.ConfirmAsync(AppResources.ProjectPicturesDeletePictureText, null,
                                            AppResources.GlobalDelete, AppResources.GlobalCancel)
-                                       : await UserDialogs.ConfirmAsync(AppResources.ProjectPicturesDeleteMultiplePicturesText, null,
+                                       : await UserDialogs.ConfirmAsync(string.Format(AppResources.ProjectPicturesDeleteMultiplePicturesText, _selectedProjectPicturesList.Count), null,
                                            AppResources.GlobalDelete, AppResources.GlobalCancel);
 
             if (doDeletePictures)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using AngleSharp;
 using AngleSharp.Dom;
+using AngleSharp.Xml;
 using AngleSharp.Xml.Parser;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Infrastructure;
@@ -1056,7 +1057,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 // total width 2100.
                 section.UpdateRootElement(rootHeight);
                 rootHeight += section.RailProductsWidth;
-                sb.Append(section.RootElement.OuterHtml);
+                sb.Append(section.RootElement.ToXml());
             }
 
             // The root viewBox pairs the summed section widths with the tallest section height;

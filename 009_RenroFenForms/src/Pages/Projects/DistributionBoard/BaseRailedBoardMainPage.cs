@@ -11,7 +11,7 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
         /// subscribes the page to scroll requests.
         /// </summary>
         public static readonly BindableProperty InteractionProperty =
-            BindableProperty.Create("Interaction", typeof(IMvxInteraction<int>), typeof(BaseRailedBoardMainPage<ViewModels.Projects.DistributionBoard.BaseRailedBoardMainViewModel>), null, BindingMode.OneWayToSource, null, OnInteractionChanged, null, null, null);
+            BindableProperty.Create("Interaction", typeof(IMvxInteraction<int>), typeof(BaseRailedBoardMainPage<ViewModels.Projects.DistributionBoard.BaseRailedBoardMainViewModel>), null, BindingMode.OneWay, null, OnInteractionChanged, null, null, null);
 
         private IMvxInteraction<int> _interaction;
 

@@ -7,10 +7,10 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.Wizard
     {
         Undefined,
         New,
-        Completed,
         Step1,
         Step2,
         Step3,
-        Step4
+        Step4,
+        Completed
     }
 }
