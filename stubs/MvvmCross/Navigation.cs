@@ -83,7 +83,8 @@ namespace MvvmCross.Navigation
 
         public Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result, CancellationToken cancellationToken = default)
         {
-            // The result is set before the view goes, since destroying the view cancels a pending result.
+            // The result is set before the view goes, since destroying the view cancels a pending result,
+            // and the caller takes it before its own screen comes back, as on Android.
             viewModel.CloseCompletionSource?.TrySetResult(result);
             return ViewPresenter.Close(viewModel);
         }
@@ -95,7 +96,7 @@ namespace MvvmCross.Navigation
 
         private async Task<TResult> ShowForResult<TResult>(MvxViewModelInstanceRequest request, Func<IMvxViewModel> load)
         {
-            var completion = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var completion = new TaskCompletionSource<object>();
             var viewModel = load();
             ((IMvxViewModelResult<TResult>)viewModel).CloseCompletionSource = completion;
             request.ViewModelInstance = viewModel;
