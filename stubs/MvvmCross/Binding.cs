@@ -120,29 +120,34 @@ namespace MvvmCross.Binding.Bindings
             _unsubscribe.Clear();
         }
 
+        /// <summary>Sources change on any thread (the dispatcher runs inline), so one update at a time
+        /// walks the path, as the one UI thread would.</summary>
         private void UpdateTargetFromSource()
         {
-            ClearSourceSubscriptions();
-            object current = _dataContext;
-            for (var i = 0; i < _sourcePath.Length && current != null; i++)
+            lock (_sourceUnsubscribe)
             {
-                if (current is INotifyPropertyChanged notifying)
+                ClearSourceSubscriptions();
+                object current = _dataContext;
+                for (var i = 0; i < _sourcePath.Length && current != null; i++)
                 {
-                    var name = _sourcePath[i];
-                    PropertyChangedEventHandler handler = (s, e) =>
+                    if (current is INotifyPropertyChanged notifying)
                     {
-                        if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name)
-                            UpdateTargetFromSource();
-                    };
-                    notifying.PropertyChanged += handler;
-                    _sourceUnsubscribe.Add(() => notifying.PropertyChanged -= handler);
+                        var name = _sourcePath[i];
+                        PropertyChangedEventHandler handler = (s, e) =>
+                        {
+                            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name)
+                                UpdateTargetFromSource();
+                        };
+                        notifying.PropertyChanged += handler;
+                        _sourceUnsubscribe.Add(() => notifying.PropertyChanged -= handler);
+                    }
+                    if (i == _sourcePath.Length - 1)
+                        _leaf = current;
+                    current = Property(current.GetType(), _sourcePath[i])?.GetValue(current);
                 }
-                if (i == _sourcePath.Length - 1)
-                    _leaf = current;
-                current = Property(current.GetType(), _sourcePath[i])?.GetValue(current);
+                if (_dataContext != null)
+                    SetTarget(current);
             }
-            if (_dataContext != null)
-                SetTarget(current);
         }
 
         private void SetTarget(object value)
@@ -257,8 +262,11 @@ namespace MvvmCross.Binding.Bindings
 
         private void ClearSourceSubscriptions()
         {
-            _sourceUnsubscribe.ForEach(a => a());
-            _sourceUnsubscribe.Clear();
+            lock (_sourceUnsubscribe)
+            {
+                _sourceUnsubscribe.ForEach(a => a());
+                _sourceUnsubscribe.Clear();
+            }
         }
 
         /// <summary>The most derived property of that name, so one hidden with new is no ambiguity.</summary>
