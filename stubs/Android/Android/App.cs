@@ -1,7 +1,7 @@
 // Stand-in for Mono.Android's Android.App (Android is not on this machine): activities, the
 // application and dialogs. ActivityThread does what Android's system does for an app: it launches the
 // application and its launcher activity, starts and finishes activities in Android's order and keeps
-// the back stack; nothing is drawn.
+// the back stack and the dialogs shown; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -204,6 +204,10 @@ namespace Android.App
 		/// <summary>The activity on top, which is shown.</summary>
 		public static Activity Top => Stack.Count > 0 ? Stack[Stack.Count - 1] : null;
 
+		/// <summary>The dialogs shown, the latest last: a run reads their views, types into them and presses
+		/// their buttons; a dismissed one is no longer IsShowing.</summary>
+		public static IList<Dialog> Dialogs { get; } = new List<Dialog>();
+
 		/// <summary>Intents for another app (no app is installed to take them): those that name no activity and
 		/// that no intent filter of the app's manifest takes.</summary>
 		public static IList<Intent> OutsideIntents { get; } = new List<Intent>();
@@ -359,7 +363,11 @@ namespace Android.App
 
 		public void SetContentView(View view) => ContentView = view;
 		public void SetCancelable(bool flag) => Cancelable = flag;
-		public virtual void Show() => IsShowing = true;
+		public virtual void Show()
+		{
+			IsShowing = true;
+			ActivityThread.Dialogs.Add(this);
+		}
 
 		public void Dismiss()
 		{

@@ -30,6 +30,8 @@ namespace RenroFen.Tests.Droid
         {
             if (method.Name == "get_DataCultureInfo")
                 return DataCultureInfo;
+            if (method.ReturnType == typeof(System.Threading.Tasks.Task))
+                return System.Threading.Tasks.Task.CompletedTask;
             return method.ReturnType == typeof(void) || !method.ReturnType.IsValueType ? null : Activator.CreateInstance(method.ReturnType);
         }
     }
