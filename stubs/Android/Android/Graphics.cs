@@ -1,8 +1,10 @@
 // Stand-in for Mono.Android's Android.Graphics (Android is not on this machine): colours, geometry,
-// bitmaps that keep their size, and drawables that keep what they were given; nothing is drawn.
+// bitmaps decoded, scaled and encoded through SkiaSharp, and drawables that keep what they were given;
+// nothing is drawn.
 using System;
 using System.IO;
 using Android.Runtime;
+using SkiaSharp;
 
 namespace Android.Graphics
 {
@@ -110,22 +112,35 @@ namespace Android.Graphics
 		public void DrawRect(Rect rect, Paint paint) { }
 	}
 
-	/// <summary>A bitmap of a size; its pixels are not kept.</summary>
+	/// <summary>A bitmap whose pixels are a SkiaSharp bitmap.</summary>
 	public sealed class Bitmap : Java.Lang.Object
 	{
-		internal Bitmap(int width, int height)
-		{
-			Width = width;
-			Height = height;
-		}
+		readonly SKBitmap _pixels;
 
-		public int Width { get; }
-		public int Height { get; }
+		internal Bitmap(SKBitmap pixels) { _pixels = pixels; }
+
+		public int Width => _pixels.Width;
+		public int Height => _pixels.Height;
 		public bool IsRecycled { get; private set; }
 
-		public void Recycle() => IsRecycled = true;
+		public void Recycle()
+		{
+			IsRecycled = true;
+			_pixels.Dispose();
+		}
 
-		public bool Compress(CompressFormat format, int quality, Stream stream) => stream != null;
+		/// <summary>Writes the pixels as a JPEG of the quality given.</summary>
+		public bool Compress(CompressFormat format, int quality, Stream stream)
+		{
+			using (var image = SKImage.FromBitmap(_pixels))
+			using (var data = image.Encode(SKEncodedImageFormat.Jpeg, quality))
+			{
+				if (data == null)
+					return false;
+				data.SaveTo(stream);
+				return true;
+			}
+		}
 
 		public sealed class CompressFormat : Java.Lang.Object
 		{
@@ -136,30 +151,26 @@ namespace Android.Graphics
 
 	public class BitmapFactory : Java.Lang.Object
 	{
-		/// <summary>Reads the size from the file's header when it is a PNG; other files have no size here.</summary>
+		/// <summary>Decodes the image file through SkiaSharp, scaled down by InSampleSize; with InJustDecodeBounds
+		/// only its size is read. A file that is no image gives null and a size of -1.</summary>
 		public static Bitmap DecodeFile(string pathName, Options opts = null)
 		{
-			if (!File.Exists(pathName))
-				return null;
-			int width = 0, height = 0;
-			using (var stream = File.OpenRead(pathName))
+			using (var codec = File.Exists(pathName) ? SKCodec.Create(pathName) : null)
 			{
-				var header = new byte[24];
-				if (stream.Read(header, 0, 24) == 24 && header[1] == 'P' && header[2] == 'N' && header[3] == 'G')
+				if (opts != null)
 				{
-					width = header[16] << 24 | header[17] << 16 | header[18] << 8 | header[19];
-					height = header[20] << 24 | header[21] << 16 | header[22] << 8 | header[23];
+					opts.OutWidth = codec?.Info.Width ?? -1;
+					opts.OutHeight = codec?.Info.Height ?? -1;
 				}
-			}
-			if (opts != null)
-			{
-				opts.OutWidth = width;
-				opts.OutHeight = height;
-				if (opts.InJustDecodeBounds)
+				if (codec == null || opts?.InJustDecodeBounds == true)
 					return null;
+				var pixels = SKBitmap.Decode(codec);
+				var sample = Math.Max(opts?.InSampleSize ?? 1, 1);
+				if (sample == 1)
+					return new Bitmap(pixels);
+				using (pixels)
+					return new Bitmap(pixels.Resize(new SKImageInfo(Math.Max(pixels.Width / sample, 1), Math.Max(pixels.Height / sample, 1)), new SKSamplingOptions(SKFilterMode.Linear, SKMipmapMode.None)));
 			}
-			var sample = Math.Max(opts?.InSampleSize ?? 1, 1);
-			return new Bitmap(width / sample, height / sample);
 		}
 
 		public class Options : Java.Lang.Object
