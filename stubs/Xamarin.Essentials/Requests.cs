@@ -125,13 +125,20 @@ namespace Xamarin.Essentials
         public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
     }
 
-    /// <summary>This machine has no camera.</summary>
+    /// <summary>The device's camera: the photo taken is the file the run's driver puts in NextPhotoPath
+    /// (taken once); with none the user cancelled.</summary>
     public static class MediaPicker
     {
-        public static bool IsCaptureSupported => false;
+        public static string NextPhotoPath { get; set; }
 
-        public static Task<FileResult> CapturePhotoAsync() =>
-            Task.FromException<FileResult>(new FeatureNotSupportedException("This device has no camera."));
+        public static bool IsCaptureSupported => true;
+
+        public static Task<FileResult> CapturePhotoAsync()
+        {
+            var path = NextPhotoPath;
+            NextPhotoPath = null;
+            return Task.FromResult(path == null ? null : new FileResult(path));
+        }
     }
 }
 

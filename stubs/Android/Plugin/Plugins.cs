@@ -1,5 +1,5 @@
 // Stand-in for Plugin.CurrentActivity and Plugin.Media (Android is not on this machine): the current
-// activity as the app sets it, and a media picker whose photo the run's driver gives (none is a cancel).
+// activity as the app sets it, and a gallery and camera whose photo the run's driver gives (none is a cancel).
 using System.Threading.Tasks;
 using Android.App;
 
@@ -76,13 +76,13 @@ namespace Plugin.Media
 		public static IMedia Current { get; } = new MediaImplementation();
 	}
 
-	/// <summary>The device's gallery and camera: the photo is the file the run's driver puts in
-	/// NextPhotoPath (taken once); with none the user cancelled. This device has no camera.</summary>
+	/// <summary>The device's gallery and camera: the photo picked or taken is the file the run's driver
+	/// puts in NextPhotoPath (taken once); with none the user cancelled.</summary>
 	public sealed class MediaImplementation : IMedia
 	{
 		public static string NextPhotoPath { get; set; }
 
-		public bool IsCameraAvailable => false;
+		public bool IsCameraAvailable => true;
 
 		public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Task.FromResult(Take());
 
