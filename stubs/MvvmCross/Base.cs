@@ -62,7 +62,7 @@ namespace MvvmCross.Base
 
         public Task ExecuteOnMainThreadAsync(Action action, bool maskExceptions = true)
         {
-            if (_context == null || Environment.CurrentManagedThreadId == _threadId)
+            if (_context == null || Environment.CurrentManagedThreadId == _threadId || SynchronizationContext.Current == _context)
             {
                 Run(action, maskExceptions);
                 return Task.CompletedTask;

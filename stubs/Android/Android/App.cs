@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -214,12 +215,64 @@ namespace Android.App
 
 		public static event Action<Activity> ActivityStarted;
 
+		/// <summary>Android's main thread: what the app awaits in a lifecycle step or a system callback goes on
+		/// there afterwards, one piece after another, as on Android's main looper.</summary>
+		public static SynchronizationContext MainThread { get; } = new MainLooper();
+
+		/// <summary>Runs a step of the system with the main thread's context, so that what it awaits goes on there.</summary>
+		public static void OnMainThread(Action step)
+		{
+			var previous = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(MainThread);
+			try
+			{
+				step();
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(previous);
+			}
+		}
+
+		sealed class MainLooper : SynchronizationContext
+		{
+			readonly System.Collections.Concurrent.BlockingCollection<(SendOrPostCallback Work, object State)> _queue = new System.Collections.Concurrent.BlockingCollection<(SendOrPostCallback, object)>();
+			readonly Thread _thread;
+
+			public MainLooper()
+			{
+				_thread = new Thread(() =>
+				{
+					SetSynchronizationContext(this);
+					foreach (var (work, state) in _queue.GetConsumingEnumerable())
+						work(state);
+				}) { IsBackground = true, Name = "main" };
+				_thread.Start();
+			}
+
+			public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+			public override void Send(SendOrPostCallback d, object state)
+			{
+				if (Thread.CurrentThread == _thread)
+				{
+					d(state);
+					return;
+				}
+				using (var done = new ManualResetEventSlim())
+				{
+					Post(s => { try { d(s); } finally { done.Set(); } }, state);
+					done.Wait();
+				}
+			}
+		}
+
 		/// <summary>Starts the app as Android does: creates the application, then its launcher activity
 		/// (the one marked MainLauncher in the application's assembly).</summary>
 		public static Activity Launch(Application application)
 		{
 			Application.Context = application;
-			application.OnCreate();
+			OnMainThread(application.OnCreate);
 			var launcher = application.GetType().Assembly.GetTypes()
 				.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 			if (launcher == null)
@@ -228,7 +281,9 @@ namespace Android.App
 			return Top;
 		}
 
-		public static void StartActivity(Context from, Intent intent)
+		public static void StartActivity(Context from, Intent intent) => OnMainThread(() => Start(intent));
+
+		static void Start(Intent intent)
 		{
 			var type = intent.Component ?? Manifest.Resolve(intent);
 			if (type == null)
@@ -291,7 +346,9 @@ namespace Android.App
 		}
 
 		/// <summary>Finishes the activity: it pauses, the one below comes back, then it stops and is destroyed.</summary>
-		public static void Finish(Activity activity)
+		public static void Finish(Activity activity) => OnMainThread(() => Close(activity));
+
+		static void Close(Activity activity)
 		{
 			if (!Stack.Contains(activity))
 				return;
@@ -322,10 +379,17 @@ namespace Android.App
 		}
 
 		/// <summary>The back key: the shown activity handles it.</summary>
-		public static void Back() => Top?.OnBackPressed();
+		public static void Back() => OnMainThread(() => Top?.OnBackPressed());
 
 		/// <summary>The task goes to the background: the shown activity pauses and stops.</summary>
 		public static bool MoveTaskToBack()
+		{
+			var moved = false;
+			OnMainThread(() => moved = MoveToBack());
+			return moved;
+		}
+
+		static bool MoveToBack()
 		{
 			var top = Top;
 			if (top == null)

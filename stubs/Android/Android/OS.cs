@@ -23,6 +23,7 @@ namespace Android.OS
 		public void PutInt(string key, int value) => _values[key] = value;
 		public void PutDouble(string key, double value) => _values[key] = value;
 		public void PutBoolean(string key, bool value) => _values[key] = value;
+		public void PutStringArrayList(string key, IList<string> value) => _values[key] = value;
 		public IList<string> GetStringArrayList(string key) => Get(key) as IList<string>;
 		internal void Put(string key, object value) => _values[key] = value;
 	}

@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Speech (Android is not on this machine): this device has no speech
-// recognition service, so IsRecognitionAvailable answers false.
+// Stand-in for Mono.Android's Android.Speech (Android is not on this machine): a plain recognizer that
+// hears what the run says (SpeechRecognizer.Speak) and hands it to its listener as a recognition result.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -51,20 +51,59 @@ namespace Android.Speech
 	{
 		public const string ResultsRecognition = "results_recognition";
 
+		static readonly List<SpeechRecognizer> Listening = new List<SpeechRecognizer>();
+
 		SpeechRecognizer() { }
 
 		public IRecognitionListener Listener { get; private set; }
-		public bool IsListening { get; private set; }
+		public bool IsListening => Listening.Contains(this);
 
-		public static bool IsRecognitionAvailable(Context context) => false;
+		public static bool IsRecognitionAvailable(Context context) => true;
 
 		public static SpeechRecognizer CreateSpeechRecognizer(Context context) => new SpeechRecognizer();
 
+		/// <summary>The run says a phrase: each recognizer listening hears it, stops and hands it to its
+		/// listener's OnResults; false when none listens.</summary>
+		public static bool Speak(string phrase)
+		{
+			SpeechRecognizer[] hearing;
+			lock (Listening)
+			{
+				hearing = Listening.ToArray();
+				Listening.Clear();
+			}
+			// The listener is called on the main thread, as Android does.
+			Android.App.ActivityThread.MainThread.Send(_ =>
+			{
+				foreach (var recognizer in hearing)
+				{
+					var results = new Bundle();
+					results.PutStringArrayList(ResultsRecognition, new List<string> { phrase });
+					recognizer.Listener?.OnBeginningOfSpeech();
+					recognizer.Listener?.OnEndOfSpeech();
+					recognizer.Listener?.OnResults(results);
+				}
+			}, null);
+			return hearing.Length > 0;
+		}
+
+
 		public void SetRecognitionListener(IRecognitionListener listener) => Listener = listener;
 
-		public void StartListening(Intent recognizerIntent) => IsListening = true;
-		public void StopListening() => IsListening = false;
-		public void Cancel() => IsListening = false;
-		public void Destroy() => IsListening = false;
+		public void StartListening(Intent recognizerIntent)
+		{
+			lock (Listening)
+				Listening.Add(this);
+		}
+
+		public void StopListening() => Cancel();
+
+		public void Cancel()
+		{
+			lock (Listening)
+				Listening.Remove(this);
+		}
+
+		public void Destroy() => Cancel();
 	}
 }
