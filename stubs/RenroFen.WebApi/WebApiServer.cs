@@ -23,6 +23,7 @@ namespace RenroFen.WebApi
             VersionCheck.Map(app, Path.Combine(dataFolder, "versioning.json"));
             DataFiles.Map(app, dataFolder);
             new ProjectStore(dataFolder).Map(app);
+            Reports.Map(app, dataFolder);
             return app;
         }
 
