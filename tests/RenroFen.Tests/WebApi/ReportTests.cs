@@ -84,7 +84,10 @@ namespace RenroFen.Tests.WebApi
             _ = generate.ExecuteAsync();
             var results = await ShownAsync<ProjectGeneratedDocumentsViewModel>();
             foreach (var item in results.GeneratedDocumentsList)
+            {
                 await ((IMvxAsyncCommand<ReportGenerationResultItemViewModel>)results.GoToSelectedCommand).ExecuteAsync(item);
+                Assert.EndsWith("/pdf/" + item.FileName, ActivityThread.OutsideIntents.Last().Data.ToString());
+            }
 
             Assert.Equal(new[] { DocumentType.MarkingSheet, DocumentType.Labeling }, results.GeneratedDocumentsList.SelectMany(item => item.DocumentTypes));
             Assert.Equal(2, Downloaded("House").Length);
@@ -97,15 +100,13 @@ namespace RenroFen.Tests.WebApi
             Resolve<IOptionService>().AccessToken = null;
             var project = await OpenProjectAsync("Garage");
             await Resolve<IProjectOpenService>().OpenProjectDistributionBoardNode(project, Resolve<IProjectStateService>().DistributionBoardNode);
-            // The board screen's page cannot be shown yet (its interactions are not bound), so its view model is run as its view would.
-            var boardScreen = Mvx.IoCProvider.IoCConstruct<DistributionBoardMainViewModel>();
-            boardScreen.Prepare(new BaseRailedBoardMainParameter { IsLabelingMode = true });
-            await boardScreen.Initialize();
-            boardScreen.ViewAppearing();
+            _ = Resolve<IMvxNavigationService>().Navigate<DistributionBoardMainViewModel, BaseRailedBoardMainParameter>(new BaseRailedBoardMainParameter { IsLabelingMode = true });
+            var boardScreen = await ShownAsync<DistributionBoardMainViewModel>();
 
             await ((IMvxAsyncCommand)boardScreen.PrintLabelsCommand).ExecuteAsync();
 
             Assert.Contains(Downloaded("Garage"), text => text.Contains("(Labeling) '") && text.Contains("(    Label Q1: Oven / Kitchen) '"));
+            Assert.Equal("application/pdf", ActivityThread.OutsideIntents.Last().Type);
         }
     }
 }
