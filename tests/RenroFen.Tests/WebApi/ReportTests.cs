@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs.Infrastructure;
 using Android.App;
+using AndroidX.Fragment.App;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Storage.Installation;
@@ -13,6 +14,8 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
+using RenroFen.Forms.CustomControls;
+using RenroFen.Forms.Helpers;
 using RenroFen.Models;
 using RenroFen.Parameters;
 using RenroFen.Results;
@@ -20,6 +23,8 @@ using RenroFen.Services;
 using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Projects.DistributionBoard;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace RenroFen.Tests.WebApi
@@ -62,6 +67,8 @@ namespace RenroFen.Tests.WebApi
         private string[] Downloaded(string project) =>
             Directory.GetFiles(Path.Combine(_server.AppFolder, "Documents", "pdf")).Select(File.ReadAllText).Where(text => text.Contains($"(Project: {project}) '")).ToArray();
 
+        private static IEnumerable<Element> Tree(Element element) => ((IElementController)element).LogicalChildren.SelectMany(Tree).Prepend(element);
+
         [Fact]
         public async Task TwoChosenDocumentsAreGeneratedListedDownloadedAndOpened()
         {
@@ -103,7 +110,10 @@ namespace RenroFen.Tests.WebApi
             _ = Resolve<IMvxNavigationService>().Navigate<DistributionBoardMainViewModel, BaseRailedBoardMainParameter>(new BaseRailedBoardMainParameter { IsLabelingMode = true });
             var boardScreen = await ShownAsync<DistributionBoardMainViewModel>();
 
-            await ((IMvxAsyncCommand)boardScreen.PrintLabelsCommand).ExecuteAsync();
+            var page = ((FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments.OfType<PageFragment>().Single().Page;
+            var printLabels = Tree(page).OfType<MenuItemView>().Single(item => TapHelper.GetCommand(item) == boardScreen.PrintLabelsCommand);
+
+            await ((IMvxAsyncCommand)TapHelper.GetCommand(printLabels)).ExecuteAsync();
 
             Assert.Contains(Downloaded("Garage"), text => text.Contains("(Labeling) '") && text.Contains("(    Label Q1: Oven / Kitchen) '"));
             Assert.Equal("application/pdf", ActivityThread.OutsideIntents.Last().Type);
