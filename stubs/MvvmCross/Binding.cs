@@ -150,9 +150,8 @@ namespace MvvmCross.Binding.Bindings
             var property = _target == null ? null : Property(_target.GetType(), _targetName);
             if (property?.CanWrite == true)
             {
+                // Set even when the view holds it already, as MvvmCross does: a view's setter may do more than hold it.
                 var converted = Convert(value, property.PropertyType);
-                if (Equals(property.GetValue(_target), converted))
-                    return;
                 _updating = true;
                 try
                 {

@@ -268,6 +268,12 @@ namespace RenroFen.Droid.Views.Login
             
             set.Bind(this).For(v => v.YesMessage).To(vm => vm.InitializationButtonConfirmationText);
             set.Bind(this).For(v => v.NoMessage).To(vm => vm.InitializationButtonRefusalText);
+            set.Bind(_yesButton).For("Click").To(vm => vm.ConfirmationCommand);
+            set.Bind(_noButton).For("Click").To(vm => vm.RefusalCommand);
+            // The first checkbox reaches the view model through its toggle command; the second is bound by Checked below.
+            set.Bind(_firstCheckBox).For("Click").To(vm => vm.FirstCheckboxToggleCommand);
+            set.Bind(_learnMoreLabel).For("Click").To(vm => vm.LearnMoreCommand);
+            set.Bind(_secondLearnMoreLabel).For("Click").To(vm => vm.SecondLearnMoreCommand);
             set.Bind(this).For(v => v._mainTitleLabel.BindableTextWithHtml()).To(vm => vm.InitializationScreenTitle);
             set.Bind(this).For(v => v._firstDescriptionLabel.BindableTextWithHtml()).To(vm => vm.InitializationScreenFirstText);
             set.Bind(this).For(v => v._secondDescriptionLabel.BindableTextWithHtml()).To(vm => vm.InitializationScreenSecondText);

@@ -156,6 +156,9 @@ namespace RenroFen.Droid.Views.Login
                        .For(view => view.LoginMessage)
                        .To(viewModel => viewModel.CreateAccountOrLoginText);
 
+            bindingsSet.Bind(_skipButton).For("Click").To(viewModel => viewModel.SkipCommand);
+            bindingsSet.Bind(_loginButton).For("Click").To(viewModel => viewModel.LoginCommand);
+
             bindingsSet.Apply();
         }
     }

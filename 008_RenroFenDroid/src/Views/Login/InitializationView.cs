@@ -271,6 +271,13 @@ namespace RenroFen.Droid.Views.Login
                        .To(vm => vm.InitializationButtonConfirmationText);
 
             bindingsSet.Bind<InitializationView>(this)
+                       .For(v => v.NoMessage)
+                       .To(vm => vm.InitializationButtonRefusalText);
+
+            bindingsSet.Bind(_yesButton).For("Click").To(vm => vm.ConfirmationCommand);
+            bindingsSet.Bind(_noButton).For("Click").To(vm => vm.RefusalCommand);
+
+            bindingsSet.Bind<InitializationView>(this)
                        .For(v => v.IsDownloadStarted)
                        .To(vm => vm.IsDownloadStarted);
 
