@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.Pages.Home
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeTabPage : BasePage<HomeTabViewModel>
     {
         DataTemplate LoadDataTemplate()

@@ -3,11 +3,21 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenroFen.ViewModels.Items;
 using FFImageLoading.Forms;
+using RenroFen.Forms.Helpers;
 
 namespace RenroFen.Forms.Pages.Home
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeTabPage : BasePage<HomeTabViewModel>
     {
+        private const double ConstantMinimumHeight = CoreConstants.MINIMUM_HEIGHT;
+
+        public HomeTabPage()
+        {
+            InitializeComponent();
+            projectsTemplateSelector.RegularProjectItemDataTemplate = new DataTemplate(() => new ez { parentValues = new object[] { this } }.LoadDataTemplate());
+            projectsTemplateSelector.StartNewProjectItemDataTemplate = new DataTemplate(LoadCreateNewProjectTemplate);
+            documentsCollectionView.ItemTemplate = LoadDataTemplate();
+        }
     }
 }
