@@ -21,6 +21,11 @@ namespace RenroFen.Forms.CustomControls
             layout.Children.Add(BoardItemViews.Label("NumberOfProducts", converter: new NumberOfProductsToStringConverter()));
             layout.Children.Add(BoardItemViews.Label("NumberOfVisionProductAccessories", converter: new NumberOfAccessoriesToStringConverter()));
             layout.Children.Add(BoardItemViews.Button("CompleteOrModifyButtonText", "ViewAndEditBoardCommand"));
+            layout.Children.Add(BoardItemViews.TranslatedButton("DistributionBoardSummaryScreenConfigureEnclosureAndComplements", "ConfigureEnclosureAndComplementsCommand", "IsFullyConfigurableDistributionBoard"));
+            layout.Children.Add(BoardItemViews.TranslatedButton("DistributionBoardSummaryScreenViewAndEditCommunication", "ViewAndEditCommunicationBoxCommand", "HasCommunicationBox"));
+            layout.Children.Add(BoardItemViews.TranslatedButton("DistributionBoardSummaryScreenConvertInManualMode", "ConvertInManualModeCommand"));
+            layout.Children.Add(BoardItemViews.TranslatedButton("ComplianceReportScreenTitle", "GoToComplianceReportCommand", "IsComplianceVisible"));
+            layout.Children.Add(BoardItemViews.TranslatedButton("GlobalMore", "ThreeDotsMenuCommand"));
             var addMeterButton = BoardItemViews.Button(null, "AddBoardCommand");
             addMeterButton.SetBinding(Button.TextProperty, ((Xamarin.Forms.Xaml.IMarkupExtension<BindingBase>)new MarkupExtensions.TranslateExtension { Text = "BoardsSummaryAdd" }).ProvideValue(null));
             addMeterButton.SetBinding(IsVisibleProperty, new Binding(nameof(IsAddAnotherMeterVisible), source: this));
@@ -50,6 +55,19 @@ namespace RenroFen.Forms.CustomControls
         /// <summary>
         /// A button whose command is the page view model's, reached through the page.
         /// </summary>
+        /// <summary>
+        /// A button titled with a translated resource, shown while the item's flag at
+        /// <paramref name="visiblePath"/> (if any) is true.
+        /// </summary>
+        internal static Button TranslatedButton(string textKey, string commandPath, string visiblePath = null)
+        {
+            var button = Button(null, commandPath);
+            button.SetBinding(Xamarin.Forms.Button.TextProperty, ((Xamarin.Forms.Xaml.IMarkupExtension<BindingBase>)new MarkupExtensions.TranslateExtension { Text = textKey }).ProvideValue(null));
+            if (visiblePath != null)
+                button.SetBinding(VisualElement.IsVisibleProperty, visiblePath);
+            return button;
+        }
+
         internal static Button Button(string textPath, string commandPath)
         {
             var button = new Button();

@@ -21,7 +21,11 @@ namespace RenroFen.Forms.CustomControls
                     BoardItemViews.Label("ModularRails"),
                     BoardItemViews.Label("ModularProducts"),
                     BoardItemViews.Label("EnergyManagementSystemDescription"),
-                    BoardItemViews.Button("CompleteOrModifyButtonText", "CompleteMeterBoardCommand")
+                    BoardItemViews.Button("CompleteOrModifyButtonText", "CompleteMeterBoardCommand"),
+                    BoardItemViews.TranslatedButton("MeterboardSummaryScreenTitle", "ZoomCommand"),
+                    BoardItemViews.TranslatedButton("ProductSizeScreenTitle", "ResizeMeterBoadCommand"),
+                    BoardItemViews.TranslatedButton("ComplianceReportScreenTitle", "GoToComplianceReportCommand"),
+                    BoardItemViews.TranslatedButton("GlobalMore", "ThreeDotsMenuCommand")
                 }
             };
         }

@@ -68,6 +68,11 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
                 nameof(EnclosureAndComplementsViewModel.IsCommunicationAvailable)));
 
             layout.Children.Add(CreateOptionRow(
+                nameof(EnclosureAndComplementsViewModel.TrunkingDescription),
+                nameof(EnclosureAndComplementsViewModel.ChangeTrunkingCommand),
+                nameof(EnclosureAndComplementsViewModel.IsTrunkingAvailable)));
+
+            layout.Children.Add(CreateOptionRow(
                 nameof(EnclosureAndComplementsViewModel.ControlPanelDescription),
                 nameof(EnclosureAndComplementsViewModel.ChangeControlPanelCommand),
                 nameof(EnclosureAndComplementsViewModel.IsControlPanelVisible)));
