@@ -359,13 +359,23 @@ namespace Android.App
 
 		public void SetContentView(View view) => ContentView = view;
 		public void SetCancelable(bool flag) => Cancelable = flag;
-		public virtual void Show() => IsShowing = true;
+
+		/// <summary>The dialog on screen, the last one shown and not dismissed, as a user sees it.</summary>
+		public static Dialog Showing { get; private set; }
+
+		public virtual void Show()
+		{
+			IsShowing = true;
+			Showing = this;
+		}
 
 		public void Dismiss()
 		{
 			if (!IsShowing)
 				return;
 			IsShowing = false;
+			if (Showing == this)
+				Showing = null;
 		}
 
 		public void Cancel()
