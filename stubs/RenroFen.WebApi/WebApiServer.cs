@@ -13,7 +13,15 @@ namespace RenroFen.WebApi
     /// </summary>
     public static class WebApiServer
     {
-        public static void Main(string[] args) => Create(args).Run();
+        /// <summary>With `--sample ADDRESS`, builds the sample into FOLDER for a server at ADDRESS (SampleBuilder) instead.</summary>
+        public static void Main(string[] args)
+        {
+            var app = Create(args);
+            if (app.Configuration["sample"] is string address)
+                SampleBuilder.Build(Path.GetFullPath(app.Configuration["data"] ?? "data"), address);
+            else
+                app.Run();
+        }
 
         public static WebApplication Create(string[] args)
         {
@@ -23,6 +31,7 @@ namespace RenroFen.WebApi
             VersionCheck.Map(app, Path.Combine(dataFolder, "versioning.json"));
             DataFiles.Map(app, dataFolder);
             new ProjectStore(dataFolder).Map(app);
+            LinkedFiles.Map(app, dataFolder);
             return app;
         }
 
