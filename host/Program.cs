@@ -25,15 +25,16 @@ namespace RenroFen.Host
     {
         public static int Main(string[] args)
         {
-            return Run(args.Length > 0 ? args[0] : "data", Console.Out, webApiBaseUri: args.Length > 1 ? args[1] : null);
+            return Run(args.Length > 0 ? args[0] : "data", Console.Out, webApiBaseUri: args.Length > 1 ? args[1] : null, openIdBaseUri: args.Length > 2 ? args[2] : null);
         }
 
         /// <summary>
         /// Starts the app with its files under <paramref name="dataFolder"/> and waits until the shown
         /// screen stays the same; returns 1 when an error escaped the app, else 0. A
-        /// <paramref name="webApiBaseUri"/> is written to the app's options first, as its web API and catalogue address.
+        /// <paramref name="webApiBaseUri"/> is written to the app's options first, as its web API and catalogue address,
+        /// and an <paramref name="openIdBaseUri"/> as the address of its sign-in.
         /// </summary>
-        public static int Run(string dataFolder, TextWriter output, int settleMilliseconds = 3000, string webApiBaseUri = null)
+        public static int Run(string dataFolder, TextWriter output, int settleMilliseconds = 3000, string webApiBaseUri = null, string openIdBaseUri = null)
         {
             // Android's personal folder of the app is, on this machine, <home>/Documents.
             var home = Path.GetFullPath(dataFolder);
@@ -45,6 +46,7 @@ namespace RenroFen.Host
                 var options = new OptionRepository(new DataFolderPath());
                 options.InitializeAsync().Wait();
                 options.WebApiBaseUri = options.CatalogApiBaseUri = webApiBaseUri;
+                options.OpenIdBaseUri = openIdBaseUri;
                 options.SaveOptions();
             }
 

@@ -72,9 +72,21 @@ namespace DataLayer.Storage
         }
 
         /// <summary>
-        /// Property <see cref="OpenIdEnvironments"/>
+        /// Property <see cref="OpenIdEnvironments"/>. With an <see cref="OpenIdBaseUri"/> set, the
+        /// environment the app picks signs in there, its key set at {OpenIdBaseUri}/jwks.
         /// </summary>
-        public IEnumerable<OpenIdEnvironment> OpenIdEnvironments => _openIdEnvironments;
+        public IEnumerable<OpenIdEnvironment> OpenIdEnvironments => string.IsNullOrEmpty(OpenIdBaseUri)
+            ? _openIdEnvironments
+            : _openIdEnvironments.Select(environment => new OpenIdEnvironment(environment.Name, OpenIdBaseUri, environment.AndroidClientId, environment.IosClientId, OpenIdBaseUri + "/jwks")).ToList();
+
+        /// <summary>
+        /// Property <see cref="OpenIdBaseUri"/>: a developer's sign-in server, in place of the fixed ones.
+        /// </summary>
+        public string OpenIdBaseUri
+        {
+            get => GetByKey(nameof(OpenIdBaseUri));
+            set => SetByKey(nameof(OpenIdBaseUri), value);
+        }
 
         /// <summary>
         /// Property <see cref="LastInitializedDataPackage"/>

@@ -13,8 +13,8 @@ namespace RenroFen.WebApi
 {
     /// <summary>
     /// Projects (api/v4/projects) are kept as sent, one file per guid in FOLDER/projects, with their
-    /// owner and contributors; users in FOLDER/users.json. Sign-in is not rebuilt: no token is
-    /// checked, the bearer token is taken as the caller's e-mail address, so each one is a user.
+    /// owner and contributors; users in FOLDER/users.json. The caller is the user of the e-mail
+    /// address that the sign-in stand-in's access token carries.
     /// </summary>
     public class ProjectStore
     {
@@ -23,10 +23,12 @@ namespace RenroFen.WebApi
         private readonly object _lock = new object();
         private readonly string _usersFile;
         private readonly string _projectsFolder;
+        private readonly SignIn _signIn;
         private List<User> _users;
 
-        public ProjectStore(string dataFolder)
+        public ProjectStore(string dataFolder, SignIn signIn)
         {
+            _signIn = signIn;
             _usersFile = Path.Combine(dataFolder, "users.json");
             _projectsFolder = Path.Combine(dataFolder, "projects");
         }
@@ -150,14 +152,14 @@ namespace RenroFen.WebApi
         /// <summary>Runs one call for the caller named by the bearer token, with the users loaded and then saved.</summary>
         private IResult Locked(HttpRequest request, Func<User, IResult> call)
         {
-            var authorization = request.Headers.Authorization.ToString();
-            if (!authorization.StartsWith("Bearer ", StringComparison.Ordinal))
+            var signedIn = _signIn.User(request);
+            if (signedIn == null)
                 return Results.Unauthorized();
 
             lock (_lock)
             {
                 _users = File.Exists(_usersFile) ? JsonConvert.DeserializeObject<List<User>>(File.ReadAllText(_usersFile)) : new List<User>();
-                var result = call(Find(authorization.Substring(7), null));
+                var result = call(Find((string)signedIn["email"], null));
                 File.WriteAllText(_usersFile, JsonConvert.SerializeObject(_users, Formatting.Indented));
                 return result;
             }

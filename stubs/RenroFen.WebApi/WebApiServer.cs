@@ -8,8 +8,8 @@ namespace RenroFen.WebApi
 {
     /// <summary>
     /// Started as `RenroFen.WebApi --urls http://127.0.0.1:PORT --data FOLDER`; the app's web API
-    /// and catalogue base URIs are then http://127.0.0.1:PORT/api/. Everything it answers is
-    /// computed from the files of FOLDER.
+    /// and catalogue base URIs are then http://127.0.0.1:PORT/api/, its OpenID base address
+    /// http://127.0.0.1:PORT/signin. Everything it answers is computed from the files of FOLDER.
     /// </summary>
     public static class WebApiServer
     {
@@ -22,7 +22,9 @@ namespace RenroFen.WebApi
             var app = builder.Build();
             VersionCheck.Map(app, Path.Combine(dataFolder, "versioning.json"));
             DataFiles.Map(app, dataFolder);
-            new ProjectStore(dataFolder).Map(app);
+            var signIn = new SignIn(int.Parse(builder.Configuration["tokenLifetime"] ?? "3600"));
+            signIn.Map(app);
+            new ProjectStore(dataFolder, signIn).Map(app);
             return app;
         }
 

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,8 +18,10 @@ using DataLayer.Storage;
 using DataLayer.Storage.Infrastructure;
 using DataLayer.Storage.Installation;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.IdentityModel.Tokens;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Views;
+using Newtonsoft.Json.Linq;
 using RenroFen.Host;
 using RenroFen.Models;
 using RenroFen.Models.MultiUser;
@@ -77,11 +83,17 @@ namespace RenroFen.Tests.WebApi
 
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
-        /// <summary>Stores what a completed sign-in stores and hands the token to the app's HTTP client.</summary>
-        private static void SignIn(string email)
+        /// <summary>Stores what a completed sign-in stores (a token of the sign-in stand-in) and hands it to the app's HTTP client.</summary>
+        private void SignIn(string email)
         {
+            var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(_server.App.Urls.Single()) };
+            var verifier = "verifier-of-" + email;
+            var challenge = Base64UrlEncoder.Encode(SHA256.HashData(Encoding.ASCII.GetBytes(verifier)));
+            var redirect = browser.GetAsync($"/signin/auth?client_id=app&redirect_uri=app:/cb&code_challenge={challenge}&email={email}").Result.Headers.Location.ToString();
+            var code = HttpUtility.ParseQueryString(redirect.Split('#')[1])["code"];
+            var tokens = JObject.Parse(browser.PostAsync("/signin/token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "authorization_code", ["code"] = code, ["code_verifier"] = verifier })).Result.Content.ReadAsStringAsync().Result);
             var options = Resolve<IOptionService>();
-            options.AccessToken = email;
+            options.AccessToken = (string)tokens["access_token"];
             options.AccessTokenExpirationDate = DateTime.UtcNow.AddHours(1);
             options.AuthenticatedUserProfile = new UserProfile { Email = email };
             Resolve<IHttpClientService>().SetUseProxy(false);
