@@ -20,6 +20,9 @@ namespace RenroFen.Droid
         public override void OnCreate()
         {
             base.OnCreate();
+            // The current activity follows the activities as they are created and resumed (the one a
+            // sign-in redirect opens is the page OpenIdService closes).
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Init(this);
             Setup = new Setup();
             Setup.PlatformInitialize(this);
         }

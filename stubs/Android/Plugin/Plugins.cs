@@ -8,22 +8,33 @@ namespace Plugin.CurrentActivity
 	public interface ICurrentActivity
 	{
 		Activity Activity { get; set; }
+		void Init(Application application);
 	}
 
 	public static class CrossCurrentActivity
 	{
 		public static ICurrentActivity Current { get; } = new CurrentActivityImplementation();
 
-		sealed class CurrentActivityImplementation : ICurrentActivity
+		sealed class CurrentActivityImplementation : Java.Lang.Object, ICurrentActivity, Application.IActivityLifecycleCallbacks
 		{
 			Activity _activity;
 
-			/// <summary>The activity last set, or else the activity shown.</summary>
+			/// <summary>The activity last set (or, once initialized, last created or resumed), or else the activity shown.</summary>
 			public Activity Activity
 			{
 				get => _activity ?? ActivityThread.Top;
 				set => _activity = value;
 			}
+
+			public void Init(Application application) => application.RegisterActivityLifecycleCallbacks(this);
+
+			public void OnActivityCreated(Activity activity, Android.OS.Bundle savedInstanceState) => _activity = activity;
+			public void OnActivityResumed(Activity activity) => _activity = activity;
+			public void OnActivityStarted(Activity activity) { }
+			public void OnActivityPaused(Activity activity) { }
+			public void OnActivityStopped(Activity activity) { }
+			public void OnActivitySaveInstanceState(Activity activity, Android.OS.Bundle outState) { }
+			public void OnActivityDestroyed(Activity activity) { }
 		}
 	}
 }
