@@ -34,6 +34,7 @@ namespace RenroFen.WebApi
             signIn.Map(app);
             new ProjectStore(dataFolder, signIn).Map(app);
             LinkedFiles.Map(app, dataFolder);
+            Reports.Map(app, dataFolder);
             return app;
         }
 
