@@ -1,16 +1,19 @@
 using System;
 using Android.App;
 using Android.OS;
+using MiveVik.Android;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using RenroFen.Forms.ResourceDictionaries;
+using RenroFen.Services;
 
 namespace RenroFen.Droid.Views
 {
     /// <summary>
     /// The launcher: it initializes the setup that the application made and runs the app start.
     /// The sign-in page also redirects back to it (see the intent filter in AndroidManifest.xml):
-    /// it then hands the redirect URL to whoever waits for it in OpenIdRedirect.
+    /// it then hands the redirect URL to whoever waits for it in OpenIdRedirect. A tapped push notification
+    /// opens it with its payload, whose deep link it hands to the deeplink service.
     /// </summary>
     [Activity(Name = "renrofen.droid.views.SplashScreenView", MainLauncher = true, Theme = "@style/Theme.AppCompat.Light.NoActionBar.FullScreen", NoHistory = true)]
     public class SplashScreenView : Activity
@@ -28,13 +31,24 @@ namespace RenroFen.Droid.Views
                 return;
             }
 
-            Xamarin.Forms.Forms.Init(this, savedInstanceState);
-            // The Forms application holds the app-wide resources that the pages look up, and a main
-            // page whose height the popups start from.
-            Xamarin.Forms.Application.Current = new Xamarin.Forms.Application { Resources = new GlobalResourceDictionary(), MainPage = new Xamarin.Forms.ContentPage() };
-            MainApplication.Setup.PlatformInitialize(this);
-            MainApplication.Setup.Initialize();
-            Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
+            // A tapped notification opens the launcher again while the app runs: it then comes back as it was.
+            var isRunning = MainApplication.Setup.App != null;
+            if (!isRunning)
+            {
+                Xamarin.Forms.Forms.Init(this, savedInstanceState);
+                // The Forms application holds the app-wide resources that the pages look up, and a main
+                // page whose height the popups start from.
+                Xamarin.Forms.Application.Current = new Xamarin.Forms.Application { Resources = new GlobalResourceDictionary(), MainPage = new Xamarin.Forms.ContentPage() };
+                MainApplication.Setup.PlatformInitialize(this);
+                MainApplication.Setup.Initialize();
+            }
+
+            // The deep link of the tapped notification's payload, handled once the main screen shows.
+            Mvx.IoCProvider.Resolve<IDeeplinkService>().PrepareDeeplink(BatchPushPayload.PayloadFromBundle(Intent?.Extras)?.Deeplink);
+            if (isRunning)
+                Finish();
+            else
+                Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
         }
     }
 }

@@ -295,11 +295,15 @@ namespace Android.App
 			if (activity.State == ActivityState.Resumed)
 				Pause(activity);
 			Stack.Remove(activity);
+			// The one below comes back; it is only paused when the finished one had not yet come up.
 			if (wasTop && Top != null && Top.State == ActivityState.Stopped)
 			{
 				Top.PerformRestart();
 				Top.PerformStart();
 				Top.State = ActivityState.Started;
+			}
+			if (wasTop && Top != null && (Top.State == ActivityState.Started || Top.State == ActivityState.Paused))
+			{
 				Top.PerformResume();
 				Top.State = ActivityState.Resumed;
 			}

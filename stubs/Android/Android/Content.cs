@@ -31,6 +31,8 @@ namespace Android.Content
 
 		public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
+		public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => BroadcastReceiver.Register(this, receiver, filter);
+
 		public virtual object GetSystemService(string name) => SystemServices.Get(this, name);
 
 		public string GetString(int resId) => Resources.GetString(resId);

@@ -52,6 +52,6 @@ namespace AndroidX.Core.App
 
 		public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat();
 
-		public bool AreNotificationsEnabled() => true;
+		public bool AreNotificationsEnabled() => Android.App.NotificationManager.AppNotificationsEnabled;
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for Mono.Android's Java.Interop (Android is not on this machine): the JNI peer members that
-// generated bindings call. There is no Java VM, so every Java call does nothing and returns a default.
+// generated bindings call. There is no Java VM: a call of a Java class that a stand-in implements (the
+// push SDK's, Com/PushSdk.cs) goes to it, any other Java call does nothing and returns a default.
 using System;
+using System.Collections.Generic;
 using Android.Runtime;
 
 namespace Java.Interop
@@ -32,6 +34,53 @@ namespace Java.Interop
 		public JniArgumentValue(float value) { _integral = 0; _floating = value; }
 		public JniArgumentValue(double value) { _integral = 0; _floating = value; }
 		public JniArgumentValue(JniObjectReference value) : this(value.Handle) { }
+
+		/// <summary>The argument as the Java side takes it, by its type in the JNI signature.</summary>
+		internal object Value(char type) => type switch
+		{
+			'Z' => _integral != 0,
+			'I' => (int)_integral,
+			'J' => _integral,
+			'F' or 'D' => _floating,
+			_ => JNIEnv.Lookup((IntPtr)_integral),
+		};
+	}
+
+	/// <summary>The Java classes that a stand-in implements, by JNI name: each takes a call by its encoded
+	/// member ("name.(signature)return", "&lt;init&gt;.(signature)V" for a constructor), the object called
+	/// (null for a static call) and the arguments, and returns a string, a peer, a handle, a value or null.</summary>
+	static class JavaClasses
+	{
+		static readonly Dictionary<string, Func<string, IJavaObject, object[], object>> Classes = Com.Batch.Android.PushSdk.JavaClasses;
+
+		/// <summary>Calls the member of the Java class, if a stand-in implements the class.</summary>
+		internal static unsafe bool TryCall(string jniTypeName, string encodedMember, IJavaPeerable self, JniArgumentValue* parameters, out object result)
+		{
+			result = null;
+			if (!Classes.TryGetValue(jniTypeName, out var call))
+				return false;
+			var signature = encodedMember.Substring(encodedMember.IndexOf('(') + 1);
+			var args = new List<object>();
+			for (var i = 0; signature[i] != ')'; i++)
+			{
+				var type = signature[i];
+				while (signature[i] == '[')
+					i++;
+				if (signature[i] == 'L')
+					i = signature.IndexOf(';', i);
+				args.Add(parameters[args.Count].Value(type));
+			}
+			result = call(encodedMember, self as IJavaObject, args.ToArray());
+			return true;
+		}
+
+		internal static JniObjectReference ToReference(object value) => new JniObjectReference(value switch
+		{
+			null => IntPtr.Zero,
+			IntPtr handle => handle,
+			IJavaObject peer => peer.Handle,
+			_ => JNIEnv.NewHandle(value),
+		});
 	}
 
 	public class JniType
@@ -49,8 +98,8 @@ namespace Java.Interop
 		{
 			JniPeerTypeName = jniPeerTypeName;
 			ManagedPeerType = managedPeerType;
-			InstanceMethods = new JniInstanceMethods();
-			StaticMethods = new JniStaticMethods();
+			InstanceMethods = new JniInstanceMethods(jniPeerTypeName);
+			StaticMethods = new JniStaticMethods(jniPeerTypeName);
 			StaticFields = new JniStaticFields();
 			InstanceFields = new JniInstanceFields();
 		}
@@ -64,18 +113,29 @@ namespace Java.Interop
 		public JniInstanceFields InstanceFields { get; }
 	}
 
-	/// <summary>Java instance calls: the Java side is absent, so a call does nothing and returns the type's
-	/// default; a call that returns an object returns a new Java object (a fresh handle), which GetObject
-	/// wraps in a peer of the expected type.</summary>
+	/// <summary>Java instance calls: they go to the Java class that a stand-in implements; else the Java side
+	/// is absent, so a call does nothing and returns the type's default; a call that returns an object
+	/// returns a new Java object (a fresh handle), which GetObject wraps in a peer of the expected type.</summary>
 	public unsafe class JniInstanceMethods
 	{
+		readonly string _type;
+
+		internal JniInstanceMethods(string jniTypeName) { _type = jniTypeName; }
+
+		object Call(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters)
+			=> JavaClasses.TryCall(_type, encodedMember, self, parameters, out var result) ? result : null;
+
+		JniObjectReference CallObject(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters)
+			=> JavaClasses.TryCall(_type, encodedMember, self, parameters, out var result) ? JavaClasses.ToReference(result) : JniObjectReference.NewObject();
+
 		public JniObjectReference StartCreateInstance(string constructorSignature, Type declaringType, JniArgumentValue* parameters)
 			=> new JniObjectReference(JNIEnv.NewHandle(null));
-		public void FinishCreateInstance(string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters) { }
-		public void InvokeVirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
-		public JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => JniObjectReference.NewObject();
+		public void FinishCreateInstance(string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters)
+			=> Call("<init>." + constructorSignature, self, parameters);
+		public void InvokeVirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => Call(encodedMember, self, parameters);
+		public JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => CallObject(encodedMember, self, parameters);
 		public JniObjectReference InvokeAbstractObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => JniObjectReference.NewObject();
-		public bool InvokeVirtualBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
+		public bool InvokeVirtualBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => Call(encodedMember, self, parameters) is true;
 		public bool InvokeAbstractBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
 		public int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 		public long InvokeVirtualInt64Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
@@ -83,8 +143,13 @@ namespace Java.Interop
 
 	public unsafe class JniStaticMethods
 	{
-		public void InvokeVoidMethod(string encodedMember, JniArgumentValue* parameters) { }
-		public JniObjectReference InvokeObjectMethod(string encodedMember, JniArgumentValue* parameters) => JniObjectReference.NewObject();
+		readonly string _type;
+
+		internal JniStaticMethods(string jniTypeName) { _type = jniTypeName; }
+
+		public void InvokeVoidMethod(string encodedMember, JniArgumentValue* parameters) => JavaClasses.TryCall(_type, encodedMember, null, parameters, out _);
+		public JniObjectReference InvokeObjectMethod(string encodedMember, JniArgumentValue* parameters)
+			=> JavaClasses.TryCall(_type, encodedMember, null, parameters, out var result) ? JavaClasses.ToReference(result) : JniObjectReference.NewObject();
 		public int InvokeInt32Method(string encodedMember, JniArgumentValue* parameters) => 0;
 	}
 
