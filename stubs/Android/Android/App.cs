@@ -296,11 +296,15 @@ namespace Android.App
 			if (activity.State == ActivityState.Resumed)
 				Pause(activity);
 			Stack.Remove(activity);
+			// The one below comes back; it is only paused when the finished one had not yet come up.
 			if (wasTop && Top != null && Top.State == ActivityState.Stopped)
 			{
 				Top.PerformRestart();
 				Top.PerformStart();
 				Top.State = ActivityState.Started;
+			}
+			if (wasTop && Top != null && (Top.State == ActivityState.Started || Top.State == ActivityState.Paused))
+			{
 				Top.PerformResume();
 				Top.State = ActivityState.Resumed;
 			}
@@ -359,13 +363,23 @@ namespace Android.App
 
 		public void SetContentView(View view) => ContentView = view;
 		public void SetCancelable(bool flag) => Cancelable = flag;
-		public virtual void Show() => IsShowing = true;
+
+		/// <summary>The dialog on screen, the last one shown and not dismissed, as a user sees it.</summary>
+		public static Dialog Showing { get; private set; }
+
+		public virtual void Show()
+		{
+			IsShowing = true;
+			Showing = this;
+		}
 
 		public void Dismiss()
 		{
 			if (!IsShowing)
 				return;
 			IsShowing = false;
+			if (Showing == this)
+				Showing = null;
 		}
 
 		public void Cancel()
