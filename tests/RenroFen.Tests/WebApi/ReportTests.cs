@@ -14,8 +14,6 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
-using RenroFen.Forms.CustomControls;
-using RenroFen.Forms.Helpers;
 using RenroFen.Models;
 using RenroFen.Parameters;
 using RenroFen.Results;
@@ -55,10 +53,12 @@ namespace RenroFen.Tests.WebApi
             return project;
         }
 
-        /// <summary>The view model of the screen on top once the app has shown it.</summary>
+        private static Page Page => ((FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments.OfType<PageFragment>().FirstOrDefault()?.Page;
+
+        /// <summary>The view model of the screen on top once the app has shown it with its page.</summary>
         private static async Task<T> ShownAsync<T>() where T : class
         {
-            for (var wait = 0; wait < 200 && !(((IMvxAndroidView)ActivityThread.Top).ViewModel is T); wait++)
+            for (var wait = 0; wait < 200 && !(((IMvxAndroidView)ActivityThread.Top).ViewModel is T && Page != null); wait++)
                 await Task.Delay(50);
             return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
         }
@@ -66,8 +66,6 @@ namespace RenroFen.Tests.WebApi
         /// <summary>The text of the report files of the project downloaded into the app's storage.</summary>
         private string[] Downloaded(string project) =>
             Directory.GetFiles(Path.Combine(_server.AppFolder, "Documents", "pdf")).Select(File.ReadAllText).Where(text => text.Contains($"(Project: {project}) '")).ToArray();
-
-        private static IEnumerable<Element> Tree(Element element) => ((IElementController)element).LogicalChildren.SelectMany(Tree).Prepend(element);
 
         [Fact]
         public async Task TwoChosenDocumentsAreGeneratedListedDownloadedAndOpened()
@@ -107,13 +105,14 @@ namespace RenroFen.Tests.WebApi
             Resolve<IOptionService>().AccessToken = null;
             var project = await OpenProjectAsync("Garage");
             await Resolve<IProjectOpenService>().OpenProjectDistributionBoardNode(project, Resolve<IProjectStateService>().DistributionBoardNode);
-            _ = Resolve<IMvxNavigationService>().Navigate<DistributionBoardMainViewModel, BaseRailedBoardMainParameter>(new BaseRailedBoardMainParameter { IsLabelingMode = true });
-            var boardScreen = await ShownAsync<DistributionBoardMainViewModel>();
+            // The board page reads its enclosure range from the catalogue, which this app has not downloaded, so
+            // its view model is run as the page would run it.
+            var boardScreen = Mvx.IoCProvider.IoCConstruct<DistributionBoardMainViewModel>();
+            boardScreen.Prepare(new BaseRailedBoardMainParameter { IsLabelingMode = true });
+            await boardScreen.Initialize();
+            boardScreen.ViewAppearing();
 
-            var page = ((FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments.OfType<PageFragment>().Single().Page;
-            var printLabels = Tree(page).OfType<MenuItemView>().Single(item => TapHelper.GetCommand(item) == boardScreen.PrintLabelsCommand);
-
-            await ((IMvxAsyncCommand)TapHelper.GetCommand(printLabels)).ExecuteAsync();
+            await ((IMvxAsyncCommand)boardScreen.PrintLabelsCommand).ExecuteAsync();
 
             Assert.Contains(Downloaded("Garage"), text => text.Contains("(Labeling) '") && text.Contains("(    Label Q1: Oven / Kitchen) '"));
             Assert.Equal("application/pdf", ActivityThread.OutsideIntents.Last().Type);
