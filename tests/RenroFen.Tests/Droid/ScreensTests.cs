@@ -1,0 +1,241 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Acr.UserDialogs.Infrastructure;
+using Android.App;
+using Google.Android.Material.BottomNavigation;
+using Message.Portable.Resources;
+using Microsoft.AspNetCore.Builder;
+using MvvmCross;
+using MvvmCross.IoC;
+using RenroFen.Attributes;
+using RenroFen.Droid;
+using RenroFen.Droid.Views;
+using RenroFen.Droid.Views.Login;
+using RenroFen.Droid.Views.Projects;
+using RenroFen.Host;
+using RenroFen.Models;
+using RenroFen.Services;
+using RenroFen.ViewModels;
+using RenroFen.ViewModels.Account;
+using RenroFen.ViewModels.Help;
+using RenroFen.ViewModels.Home;
+using RenroFen.ViewModels.Items;
+using RenroFen.ViewModels.Options;
+using RenroFen.ViewModels.Projects;
+using RenroFen.WebApi;
+using SQLite;
+using Xunit;
+
+namespace RenroFen.Tests.Droid
+{
+    /// <summary>
+    /// The app started against the web API stand-in serving a small hand-made data package, then
+    /// driven by taps on its screens' views and the commands its pages bind.
+    /// </summary>
+    [Collection("Mvx")]
+    public class ScreensTests : IClassFixture<ScreensTests.Server>, IDisposable
+    {
+        public sealed class Server : IDisposable
+        {
+            public readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            public readonly WebApplication App;
+
+            public Server()
+            {
+                App = WebApiServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", Folder });
+                App.StartAsync().Wait();
+                var rows = @"insert into ClientProduct (IdClientProduct, HasDistributionBoardFeature, DefaultNumberModulePerRail, LinkProductSupport) values (1, 1, 12, '" + App.Urls.Single() + @"/support');
+                    insert into ProductGuideNode (IdProductGuideNode, IdProductGuideNodeParent, ""Order"") values (1, 0, 1);
+                    insert into Behavior (IdBehavior, Name) values (1, 'Enclosure');
+                    insert into BehaviorGroup (IdBehaviorGroup, Name) values (1, 'Enclosures');
+                    insert into EnclosureFamilyRange (IdEnclosureFamilyRange, Name, IsDefault, IsVisible) values (1, 'Wall box', 1, 1);
+                    insert into EnclosureFamilyRangeEnclosureFamily (IdEnclosureFamilyRange, IdEnclosureFamily) values (1, 1);
+                    insert into Product (IdProduct, Reference, NumberRow, NumberModule, IdEnclosureFamily, IsEnclosure, IsNormalUsage, IdBehaviorGroup, IdMainBehavior) values (1, 'WB112', 1, 12, 1, 1, 1, 1, 1);
+                    create table RepresentationGroup (Id integer); create table RepresentationGroupRepresentation (Id integer); create table RepresentationGroupVignette (Id integer)";
+                foreach (var culture in new[] { "en-GB", "es-ES" })
+                {
+                    Zip(Database(culture + "/ProductCatalog.db", typeof(global::DataLayer.Storage.Parameter), rows), $"dataPackages/{culture}/2022-07-14/DataPackage.zip");
+                    Zip(Database(culture + "/" + culture + ".sqlite", typeof(global::DataLayer.Valvovan.Catalog.Category), ""), $"catalogues/{culture.Substring(3).Replace("GB", "UK")}-{culture.Substring(0, 2)}.zip");
+                }
+            }
+
+            /// <summary>A database with the tables of the data layer's row classes, as the app reads them.</summary>
+            private string Database(string name, Type rowType, string rows)
+            {
+                var file = Path.Combine(Folder, "build", name);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                using (var connection = new SQLiteConnection(file))
+                {
+                    foreach (var type in rowType.Assembly.GetTypes().Where(t => t.Namespace?.StartsWith(rowType.Namespace) == true && t.IsClass && !t.IsAbstract && !t.IsNested && t.GetConstructor(Type.EmptyTypes) != null && !t.Name.EndsWith("Repository")))
+                    {
+                        try
+                        {
+                            connection.CreateTable(type);
+                        }
+                        catch (Exception)
+                        {
+                            // Interface-typed properties stop sqlite-net; such tables hold the plain columns.
+                            var columns = type.GetProperties().Where(p => p.PropertyType.IsValueType || p.PropertyType == typeof(string)).Select(p => $"\"{p.GetCustomAttribute<ColumnAttribute>()?.Name ?? p.Name}\"").ToList();
+                            if (columns.Count > 0)
+                                connection.Execute($"create table if not exists \"{type.GetCustomAttribute<TableAttribute>()?.Name ?? type.Name}\" ({string.Join(",", columns)})");
+                        }
+                    }
+
+                    foreach (var row in rows.Split(';', StringSplitOptions.RemoveEmptyEntries))
+                        connection.Execute(row);
+                }
+
+                return file;
+            }
+
+            private void Zip(string file, string path)
+            {
+                var zip = Path.Combine(Folder, path);
+                Directory.CreateDirectory(Path.GetDirectoryName(zip));
+                using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+                    archive.CreateEntryFromFile(file, Path.GetFileName(file));
+            }
+
+            public void Dispose()
+            {
+                App.StopAsync().Wait();
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        private readonly string _home = Environment.GetEnvironmentVariable("HOME");
+        private readonly string _appFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly Server _server;
+
+        public ScreensTests(Server server)
+        {
+            _server = server;
+            DialogDriver.Clear();
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("HOME", _home);
+            Directory.Delete(_appFolder, true);
+        }
+
+        /// <summary>A start of the app, as after the process was ended.</summary>
+        private void Start()
+        {
+            Mvx.IoCProvider = new MvxIoCContainer();
+            AppHost.Run(_appFolder, new StringWriter(), 500, _server.App.Urls.Single() + "/api/");
+        }
+
+        /// <summary>Waits for the screen of the given type to come on top and be resumed.</summary>
+        private static T Top<T>() where T : Activity
+        {
+            Until(() => ActivityThread.Top is T { State: ActivityState.Resumed });
+            return (T)ActivityThread.Top;
+        }
+
+        private static void Until(Func<bool> condition)
+        {
+            for (var waited = 0; !condition() && waited < 20000; waited += 50)
+                Thread.Sleep(50);
+            Assert.True(condition());
+        }
+
+        private static void Tap(Activity screen, int id) => screen.Views[id].PerformClick();
+
+        private static TViewModel Tab<TViewModel>(TabType tab) where TViewModel : class
+        {
+            var main = Top<MainView>();
+            ((BottomNavigationView)main.Views[Resource.Id.bottom_navigation]).SelectedItemId = (int)tab;
+            return Assert.IsType<TViewModel>(main.GetViewModel(tab));
+        }
+
+        /// <summary>Picks the entry of the list picker on screen whose label starts so.</summary>
+        private static void Pick(string label)
+        {
+            var picker = (ListPickerViewModel)Top<ListPickerView>().ViewModel;
+            picker.ItemSelectedCommand.Execute(picker.AvailableValues.First(value => value.Label.StartsWith(label)));
+        }
+
+        /// <summary>Data download, terms, notifications: the first start's screens, passed by their buttons.</summary>
+        private void PassTheFirstScreens()
+        {
+            Start();
+            Tap(Top<InitializationView>(), Resource.Id.sign_in_btn);
+            var launch = Top<InitializationAppLaunchView>();
+            Tap(launch, Resource.Id.first_check_box);
+            Tap(launch, Resource.Id.yes_button);
+            Until(() => launch.ViewModel.InitializationStep == InitializationStep.PushNotifications);
+            Tap(launch, Resource.Id.no_button);
+            Top<MainView>();
+        }
+
+        [Fact]
+        public void TheFirstScreensArePassedByTheirButtonsAndTheNextStartOffersSignInOrSkip()
+        {
+            PassTheFirstScreens();
+
+            Start();
+            Tap(Top<InitializationLoginCarouselView>(), Resource.Id.sign_skip_btn);
+            Top<MainView>();
+        }
+
+        [Fact]
+        public void RegionLanguageAndSynchronisationPickedInListsAreKeptAfterARestart()
+        {
+            PassTheFirstScreens();
+            Tab<ProjectsTabViewModel>(TabType.Projects).GoToSettingsCommand.Execute(null);
+            var settings = (ProjectSettingsViewModel)Top<ProjectSettingsView>().ViewModel;
+            settings.Items.OfType<GenericKeyValueCommandItemViewModel>().Single(item => item.KeyLabel == AppResources.OptionScreenLabelSynchronisation).Command.Execute(null);
+            Pick("Option screen synchronisation manual");
+            Top<ProjectSettingsView>().OnBackPressed();
+            Tab<HomeTabViewModel>(TabType.Home).GoToMyAccountCommand.Execute(null);
+            var account = (MyAccountViewModel)Top<MyAccountView>().ViewModel;
+            account.GoToLanguageCommand.Execute(null);
+            Pick("Español");
+            Top<MyAccountView>();
+            account.GoToCountryCommand.Execute(null);
+            DialogDriver.Answers.Enqueue(true);
+            Pick("España");
+            // A new region asks for its data package again.
+            Top<InitializationView>();
+
+            Start();
+            var options = Mvx.IoCProvider.Resolve<IOptionService>();
+            Assert.Equal("ES", options.DataCultureInfo.DataPackageCulture);
+            Assert.Equal("es-ES", $"{options.ApplicationCultureInfo}");
+            Assert.Equal(SynchronisationPreference.Manual, options.SynchronisationPreference);
+        }
+
+        [Fact]
+        public void AProjectCreatedFromTheProjectsTabOpensInItsHomeAfterANameMistake()
+        {
+            PassTheFirstScreens();
+            Tab<ProjectsTabViewModel>(TabType.Projects).CreateProjectCommand.Execute(null);
+            var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
+
+            create.ProjectName = "  ";
+            create.ValidateNewProjectCommand.Execute(null);
+            Assert.False(create.IsProjectNameValid);
+            create.ProjectName = "Kitchen";
+            create.ValidateNewProjectCommand.Execute(null);
+
+            var main = Top<MainView>();
+            Until(() => main.GetViewModel(TabType.Projects) is ProjectHomeViewModel);
+            Assert.Equal("Kitchen", ((ProjectHomeViewModel)main.GetViewModel(TabType.Projects)).ProjectName);
+            Assert.Single(Directory.GetDirectories(Path.Combine(_appFolder, "Documents", "GB", "projects")));
+        }
+
+        [Fact]
+        public void TheHelpTabsProductSupportLinkOpensInTheWebView()
+        {
+            PassTheFirstScreens();
+            Tab<HelpTabViewModel>(TabType.Help).GoToProductsCommand.Execute(null);
+
+            Assert.Equal(_server.App.Urls.Single() + "/support", ((WebViewViewModel)Top<WebViewView>().ViewModel).Url);
+        }
+    }
+}
