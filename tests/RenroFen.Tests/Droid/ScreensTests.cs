@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Acr.UserDialogs.Infrastructure;
 using Android.App;
@@ -27,13 +25,12 @@ using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects;
 using RenroFen.WebApi;
-using SQLite;
 using Xunit;
 
 namespace RenroFen.Tests.Droid
 {
     /// <summary>
-    /// The app started against the web API stand-in serving a small hand-made data package, then
+    /// The app started against the web API stand-in serving the sample data, then
     /// driven by taps on its screens' views and the commands its pages bind.
     /// </summary>
     [Collection("Mvx")]
@@ -48,56 +45,7 @@ namespace RenroFen.Tests.Droid
             {
                 App = WebApiServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", Folder });
                 App.StartAsync().Wait();
-                var rows = @"insert into ClientProduct (IdClientProduct, HasDistributionBoardFeature, DefaultNumberModulePerRail, LinkProductSupport) values (1, 1, 12, '" + App.Urls.Single() + @"/support');
-                    insert into ProductGuideNode (IdProductGuideNode, IdProductGuideNodeParent, ""Order"") values (1, 0, 1);
-                    insert into Behavior (IdBehavior, Name) values (1, 'Enclosure');
-                    insert into BehaviorGroup (IdBehaviorGroup, Name) values (1, 'Enclosures');
-                    insert into EnclosureFamilyRange (IdEnclosureFamilyRange, Name, IsDefault, IsVisible) values (1, 'Wall box', 1, 1);
-                    insert into EnclosureFamilyRangeEnclosureFamily (IdEnclosureFamilyRange, IdEnclosureFamily) values (1, 1);
-                    insert into Product (IdProduct, Reference, NumberRow, NumberModule, IdEnclosureFamily, IsEnclosure, IsNormalUsage, IdBehaviorGroup, IdMainBehavior) values (1, 'WB112', 1, 12, 1, 1, 1, 1, 1);
-                    create table RepresentationGroup (Id integer); create table RepresentationGroupRepresentation (Id integer); create table RepresentationGroupVignette (Id integer)";
-                foreach (var culture in new[] { "en-GB", "es-ES" })
-                {
-                    Zip(Database(culture + "/ProductCatalog.db", typeof(global::DataLayer.Storage.Parameter), rows), $"dataPackages/{culture}/2022-07-14/DataPackage.zip");
-                    Zip(Database(culture + "/" + culture + ".sqlite", typeof(global::DataLayer.Valvovan.Catalog.Category), ""), $"catalogues/{culture.Substring(3).Replace("GB", "UK")}-{culture.Substring(0, 2)}.zip");
-                }
-            }
-
-            /// <summary>A database with the tables of the data layer's row classes, as the app reads them.</summary>
-            private string Database(string name, Type rowType, string rows)
-            {
-                var file = Path.Combine(Folder, "build", name);
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                using (var connection = new SQLiteConnection(file))
-                {
-                    foreach (var type in rowType.Assembly.GetTypes().Where(t => t.Namespace?.StartsWith(rowType.Namespace) == true && t.IsClass && !t.IsAbstract && !t.IsNested && t.GetConstructor(Type.EmptyTypes) != null && !t.Name.EndsWith("Repository")))
-                    {
-                        try
-                        {
-                            connection.CreateTable(type);
-                        }
-                        catch (Exception)
-                        {
-                            // Interface-typed properties stop sqlite-net; such tables hold the plain columns.
-                            var columns = type.GetProperties().Where(p => p.PropertyType.IsValueType || p.PropertyType == typeof(string)).Select(p => $"\"{p.GetCustomAttribute<ColumnAttribute>()?.Name ?? p.Name}\"").ToList();
-                            if (columns.Count > 0)
-                                connection.Execute($"create table if not exists \"{type.GetCustomAttribute<TableAttribute>()?.Name ?? type.Name}\" ({string.Join(",", columns)})");
-                        }
-                    }
-
-                    foreach (var row in rows.Split(';', StringSplitOptions.RemoveEmptyEntries))
-                        connection.Execute(row);
-                }
-
-                return file;
-            }
-
-            private void Zip(string file, string path)
-            {
-                var zip = Path.Combine(Folder, path);
-                Directory.CreateDirectory(Path.GetDirectoryName(zip));
-                using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
-                    archive.CreateEntryFromFile(file, Path.GetFileName(file));
+                SampleBuilder.Build(Folder, App.Urls.Single());
             }
 
             public void Dispose()
@@ -199,13 +147,13 @@ namespace RenroFen.Tests.Droid
             Top<MyAccountView>();
             account.GoToCountryCommand.Execute(null);
             DialogDriver.Answers.Enqueue(true);
-            Pick("España");
+            Pick("Nederland");
             // A new region asks for its data package again.
             Top<InitializationView>();
 
             Start();
             var options = Mvx.IoCProvider.Resolve<IOptionService>();
-            Assert.Equal("ES", options.DataCultureInfo.DataPackageCulture);
+            Assert.Equal("NL", options.DataCultureInfo.DataPackageCulture);
             Assert.Equal("es-ES", $"{options.ApplicationCultureInfo}");
             Assert.Equal(SynchronisationPreference.Manual, options.SynchronisationPreference);
         }
@@ -235,7 +183,7 @@ namespace RenroFen.Tests.Droid
             PassTheFirstScreens();
             Tab<HelpTabViewModel>(TabType.Help).GoToProductsCommand.Execute(null);
 
-            Assert.Equal(_server.App.Urls.Single() + "/support", ((WebViewViewModel)Top<WebViewView>().ViewModel).Url);
+            Assert.Equal(_server.App.Urls.Single() + "/files/pages/product-support.html", ((WebViewViewModel)Top<WebViewView>().ViewModel).Url);
         }
     }
 }
