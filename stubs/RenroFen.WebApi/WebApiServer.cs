@@ -8,12 +8,20 @@ namespace RenroFen.WebApi
 {
     /// <summary>
     /// Started as `RenroFen.WebApi --urls http://127.0.0.1:PORT --data FOLDER`; the app's web API
-    /// and catalogue base URIs are then http://127.0.0.1:PORT/api/. Everything it answers is
-    /// computed from the files of FOLDER.
+    /// and catalogue base URIs are then http://127.0.0.1:PORT/api/, its OpenID base address
+    /// http://127.0.0.1:PORT/signin. Everything it answers is computed from the files of FOLDER.
     /// </summary>
     public static class WebApiServer
     {
-        public static void Main(string[] args) => Create(args).Run();
+        /// <summary>With `--sample ADDRESS`, builds the sample into FOLDER for a server at ADDRESS (SampleBuilder) instead.</summary>
+        public static void Main(string[] args)
+        {
+            var app = Create(args);
+            if (app.Configuration["sample"] is string address)
+                SampleBuilder.Build(Path.GetFullPath(app.Configuration["data"] ?? "data"), address);
+            else
+                app.Run();
+        }
 
         public static WebApplication Create(string[] args)
         {
@@ -22,7 +30,11 @@ namespace RenroFen.WebApi
             var app = builder.Build();
             VersionCheck.Map(app, Path.Combine(dataFolder, "versioning.json"));
             DataFiles.Map(app, dataFolder);
-            new ProjectStore(dataFolder).Map(app);
+            var signIn = new SignIn(int.Parse(builder.Configuration["tokenLifetime"] ?? "3600"));
+            signIn.Map(app);
+            new ProjectStore(dataFolder, signIn).Map(app);
+            LinkedFiles.Map(app, dataFolder);
+            Reports.Map(app, dataFolder);
             return app;
         }
 
