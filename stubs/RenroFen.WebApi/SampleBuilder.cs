@@ -140,7 +140,8 @@ namespace RenroFen.WebApi
                     }
                 }
 
-                declarations.AddRange(table.Columns.Except(mapped).Select(column => $"\"{column}\""));
+                // The SQL names no type: numeric affinity stores numbers as numbers, so they compare as the app's do.
+                declarations.AddRange(table.Columns.Except(mapped).Select(column => $"\"{column}\" numeric"));
                 connection.Execute($"CREATE TABLE \"{table.Name}\" ({string.Join(", ", declarations)})");
                 var insert = $"INSERT INTO \"{table.Name}\" ({string.Join(", ", table.Columns.Select(column => $"\"{column}\""))}) VALUES ({string.Join(", ", table.Columns.Select(column => "?"))})";
                 foreach (var row in table.Rows)
