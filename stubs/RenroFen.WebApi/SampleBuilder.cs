@@ -15,7 +15,7 @@ namespace RenroFen.WebApi
 {
     /// <summary>
     /// Sample/package.txt and Sample/catalogue.txt hold the rows, one `[Table]` section each: a header
-    /// of column names, then rows, cells split by `|`; an empty cell is NULL, `a ~ b ~ c ~ d` gives
+    /// of column names, then rows, cells split by `|`; an empty or missing cell is NULL, `a ~ b ~ c ~ d` gives
     /// the GB, DE, NL and PL text, `{base}` the address the sample is built for. A `[Table:DE]`
     /// section stands for `[Table]` in that region. A table takes its schema from the app's row class
     /// of that table name (005, 003) through sqlite-net; columns of the header that the class lacks,
@@ -102,7 +102,7 @@ namespace RenroFen.WebApi
                     if (table.Columns.Length == 0)
                         table.Columns = cells;
                     else
-                        table.Rows.Add(cells.Select(cell => cell.Length == 0 ? null : Localize(cell, regionIndex).Replace("{base}", address)).ToArray());
+                        table.Rows.Add(table.Columns.Select((column, index) => index >= cells.Length || cells[index].Length == 0 ? null : Localize(cells[index], regionIndex).Replace("{base}", address)).ToArray());
                 }
             }
 
