@@ -31,6 +31,16 @@ namespace RenroFen.WebApi
 
         private const string PackageDate = "2022-07-14";
 
+        /// <summary>The package folders the app reads the images named in these columns from (007 LocalImageService).</summary>
+        private static readonly string[][] ImageFolders =
+        {
+            new[] { "Product", "Photo", "Image/Picture" }, new[] { "ExternalProgram", "IconFileName", "ExternalProgram" },
+            new[] { "MarketingTip", "ImageFileName", "MarketingTip" }, new[] { "Location", "PhotoFileName", "Image/Location" },
+            new[] { "VisionCabinetType", "ImageFileName", "Image/VisionCabinetType" }, new[] { "MechanismFunction", "ImageFileName", "WiringAccessories/Mechanism" },
+            new[] { "PlateRange", "ImageFileName", "WiringAccessories/Plate" }, new[] { "Texture", "RockerPhotoFileName", "WiringAccessories/Texture" },
+            new[] { "Texture", "PlatePhotoFileName", "WiringAccessories/Texture" }
+        };
+
         public static void Build(string folder, string address)
         {
             address = address.TrimEnd('/');
@@ -47,6 +57,12 @@ namespace RenroFen.WebApi
                     var packageRows = Read(Path.Combine(sample, "package.txt"), region[0], index, address);
                     var catalogueRows = Read(Path.Combine(sample, "catalogue.txt"), region[0], index, address);
                     Write(Path.Combine(package, "ProductCatalog.db"), packageRows, typeof(Product).Assembly);
+                    foreach (var images in ImageFolders)
+                    {
+                        foreach (var name in packageRows.Where(table => table.Name == images[0]).SelectMany(table => table.Column(images[1])).Where(name => name != null).Distinct())
+                            Placeholder(Path.Combine(package, images[2], name));
+                    }
+
                     Directory.CreateDirectory(Path.Combine(work, "catalogue"));
                     Write(Path.Combine(work, "catalogue", "valvovan-data.db"), catalogueRows, typeof(ValvovanProduct).Assembly);
                     Zip(package, Path.Combine(folder, "dataPackages", region[1], PackageDate, "DataPackage.zip"));
@@ -185,16 +201,20 @@ namespace RenroFen.WebApi
                         break;
                     case ".png":
                     case ".jpg":
-                        using (var bitmap = new SKBitmap(120, 120))
-                        {
-                            bitmap.Erase(SKColors.LightGray);
-                            using var stream = File.Create(file);
-                            bitmap.Encode(stream, file.EndsWith(".jpg") ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, 80);
-                        }
-
+                        Placeholder(file);
                         break;
                 }
             }
+        }
+
+        /// <summary>A blank image in place of the maker's art.</summary>
+        private static void Placeholder(string file)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using var bitmap = new SKBitmap(120, 120);
+            bitmap.Erase(SKColors.LightGray);
+            using var stream = File.Create(file);
+            bitmap.Encode(stream, file.EndsWith(".jpg") ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, 80);
         }
 
         /// <summary>A one-page PDF showing its title.</summary>
