@@ -117,7 +117,14 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			Timer _timer;
 
-			protected override void EnableTimer() => _timer = new Timer(_ => SendSignals(), null, 16, 16);
+			int _pending;
+
+			/// <summary>The frames tick on the main thread, one after another, as Android's choreographer does.</summary>
+			protected override void EnableTimer() => _timer = new Timer(_ =>
+			{
+				if (Interlocked.Exchange(ref _pending, 1) == 0)
+					ActivityThread.MainThread.Post(__ => { _pending = 0; SendSignals(); }, null);
+			}, null, 16, 16);
 
 			protected override void DisableTimer()
 			{
