@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Media (Android is not on this machine): an audio manager whose
-// properties the device does not report, and an audio recorder of a device that has no microphone, so
-// a recorder never initializes.
+// properties the device does not report, and the recorder of the microphone that the speech recognizer
+// hears through (nothing is recorded).
 namespace Android.Media
 {
 	public class AudioManager : Java.Lang.Object
@@ -48,11 +48,10 @@ namespace Android.Media
 	{
 		public AudioRecord(AudioSource audioSource, int sampleRateInHz, ChannelIn channelConfig, Encoding audioFormat, int bufferSizeInBytes) { }
 
-		/// <summary>No microphone: the recorder stays uninitialized.</summary>
-		public State State => State.Uninitialized;
+		public State State => State.Initialized;
 		public RecordState RecordingState { get; private set; } = RecordState.Stopped;
 
-		public void StartRecording() => throw new Java.Lang.IllegalStateException("startRecording() called on an uninitialized AudioRecord.");
+		public void StartRecording() => RecordingState = RecordState.Recording;
 		public void Stop() => RecordingState = RecordState.Stopped;
 		public void Release() => RecordingState = RecordState.Stopped;
 	}
