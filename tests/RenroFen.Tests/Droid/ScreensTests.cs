@@ -14,6 +14,7 @@ using RenroFen.Droid;
 using RenroFen.Droid.Views;
 using RenroFen.Droid.Views.Login;
 using RenroFen.Droid.Views.Projects;
+using RenroFen.Droid.Views.Projects.DistributionBoard;
 using RenroFen.Host;
 using RenroFen.Models;
 using RenroFen.Services;
@@ -24,6 +25,7 @@ using RenroFen.ViewModels.Home;
 using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects;
+using RenroFen.ViewModels.Projects.DistributionBoard;
 using RenroFen.WebApi;
 using Xunit;
 
@@ -175,6 +177,57 @@ namespace RenroFen.Tests.Droid
             Until(() => main.GetViewModel(TabType.Projects) is ProjectHomeViewModel);
             Assert.Equal("Kitchen", ((ProjectHomeViewModel)main.GetViewModel(TabType.Projects)).ProjectName);
             Assert.Single(Directory.GetDirectories(Path.Combine(_appFolder, "Documents", "GB", "projects")));
+        }
+
+        /// <summary>The first screens, then the Dutch data (a market whose manual boards are railed boards) and a new project.</summary>
+        private ProjectHomeViewModel ADutchProject()
+        {
+            PassTheFirstScreens();
+            Tab<HomeTabViewModel>(TabType.Home).GoToMyAccountCommand.Execute(null);
+            ((MyAccountViewModel)Top<MyAccountView>().ViewModel).GoToCountryCommand.Execute(null);
+            DialogDriver.Answers.Enqueue(true);
+            Pick("Nederland");
+            var download = Top<InitializationView>();
+            Until(() => download.ViewModel.InitializationStep == InitializationStep.DownloadDataPackageAndCatalog);
+            Tap(download, Resource.Id.sign_in_btn);
+            Tab<HomeTabViewModel>(TabType.Home).CreateNewProjectCommand.Execute(null);
+            var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
+            create.ProjectName = "House";
+            create.ValidateNewProjectCommand.Execute(null);
+            var main = Top<MainView>();
+            Until(() => (main.GetViewModel(TabType.Projects) as ProjectHomeViewModel)?.GoToBoardsSummaryCommand != null);
+            return (ProjectHomeViewModel)main.GetViewModel(TabType.Projects);
+        }
+
+        [Fact]
+        public void TheLocationOfABoardsProductIsEditedFromItsPropertiesAfterATooLongName()
+        {
+            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
+            board.GoToProductGuideCommand.Execute(null);
+            var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
+            guide.SelectGroupCommand.Execute(guide.ProductGuideGroupsAndItems[0]);
+            guide.SelectItemCommand.Execute(((ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[0])[0]);
+            Top<DistributionBoardMainView>();
+            Until(() => board.Rails[0].RailProductsGroups.Any(group => group.Product != null));
+            var product = board.Rails[0].RailProductsGroups.First(group => group.Product != null);
+            board.OnProductSelectedCommand.Execute(product);
+            Until(() => board.ProductPropertiesViewModel.CurrentRailProductGroupModel == product);
+            board.ProductPropertiesViewModel.ChangeLocationCommand.Execute(null);
+            var edit = (EditLocationViewModel)Top<EditLocationView>().ViewModel;
+
+            edit.SelectedLocation = new string('x', 51);
+            edit.ValidateCommand.Execute(null);
+            Assert.False(edit.IsLocationValid);
+            edit.SelectedLocation = "";
+            edit.LocationSelectedCommand.Execute(edit.LocationList[0]);
+            edit.LocationSelectedCommand.Execute(edit.LocationList[1]);
+            edit.ValidateCommand.Execute(null);
+
+            Top<DistributionBoardMainView>();
+            Until(() => board.ProductPropertiesViewModel.Location == "Keuken Woonkamer");
+            Until(() => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", "NL", "projects"), "project.json", SearchOption.AllDirectories).Single()).Contains("\"Location\":\"Keuken Woonkamer\""));
         }
 
         [Fact]
