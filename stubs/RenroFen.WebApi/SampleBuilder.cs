@@ -15,7 +15,7 @@ namespace RenroFen.WebApi
 {
     /// <summary>
     /// Sample/package.txt and Sample/catalogue.txt hold the rows, one `[Table]` section each: a header
-    /// of column names, then rows, cells split by `|`; an empty cell is NULL, `a ~ b ~ c ~ d` gives
+    /// of column names, then rows, cells split by `|`; an empty or missing cell is NULL, `a ~ b ~ c ~ d` gives
     /// the GB, DE, NL and PL text, `{base}` the address the sample is built for. A `[Table:DE]`
     /// section stands for `[Table]` in that region. A table takes its schema from the app's row class
     /// of that table name (005, 003) through sqlite-net; columns of the header that the class lacks,
@@ -30,6 +30,16 @@ namespace RenroFen.WebApi
         };
 
         private const string PackageDate = "2022-07-14";
+
+        /// <summary>The package folders the app reads the images named in these columns from (007 LocalImageService).</summary>
+        private static readonly string[][] ImageFolders =
+        {
+            new[] { "Product", "Photo", "Image/Picture" }, new[] { "ExternalProgram", "IconFileName", "ExternalProgram" },
+            new[] { "MarketingTip", "ImageFileName", "MarketingTip" }, new[] { "Location", "PhotoFileName", "Image/Location" },
+            new[] { "VisionCabinetType", "ImageFileName", "Image/VisionCabinetType" }, new[] { "MechanismFunction", "ImageFileName", "WiringAccessories/Mechanism" },
+            new[] { "PlateRange", "ImageFileName", "WiringAccessories/Plate" }, new[] { "Texture", "RockerPhotoFileName", "WiringAccessories/Texture" },
+            new[] { "Texture", "PlatePhotoFileName", "WiringAccessories/Texture" }
+        };
 
         public static void Build(string folder, string address)
         {
@@ -47,6 +57,12 @@ namespace RenroFen.WebApi
                     var packageRows = Read(Path.Combine(sample, "package.txt"), region[0], index, address);
                     var catalogueRows = Read(Path.Combine(sample, "catalogue.txt"), region[0], index, address);
                     Write(Path.Combine(package, "ProductCatalog.db"), packageRows, typeof(Product).Assembly);
+                    foreach (var images in ImageFolders)
+                    {
+                        foreach (var name in packageRows.Where(table => table.Name == images[0]).SelectMany(table => table.Column(images[1])).Where(name => name != null).Distinct())
+                            Placeholder(Path.Combine(package, images[2], name));
+                    }
+
                     Directory.CreateDirectory(Path.Combine(work, "catalogue"));
                     Write(Path.Combine(work, "catalogue", "valvovan-data.db"), catalogueRows, typeof(ValvovanProduct).Assembly);
                     Zip(package, Path.Combine(folder, "dataPackages", region[1], PackageDate, "DataPackage.zip"));
@@ -102,7 +118,7 @@ namespace RenroFen.WebApi
                     if (table.Columns.Length == 0)
                         table.Columns = cells;
                     else
-                        table.Rows.Add(cells.Select(cell => cell.Length == 0 ? null : Localize(cell, regionIndex).Replace("{base}", address)).ToArray());
+                        table.Rows.Add(table.Columns.Select((column, index) => index >= cells.Length || cells[index].Length == 0 ? null : Localize(cells[index], regionIndex).Replace("{base}", address)).ToArray());
                 }
             }
 
@@ -140,7 +156,8 @@ namespace RenroFen.WebApi
                     }
                 }
 
-                declarations.AddRange(table.Columns.Except(mapped).Select(column => $"\"{column}\""));
+                // The SQL names no type: numeric affinity stores numbers as numbers, so they compare as the app's do.
+                declarations.AddRange(table.Columns.Except(mapped).Select(column => $"\"{column}\" numeric"));
                 connection.Execute($"CREATE TABLE \"{table.Name}\" ({string.Join(", ", declarations)})");
                 var insert = $"INSERT INTO \"{table.Name}\" ({string.Join(", ", table.Columns.Select(column => $"\"{column}\""))}) VALUES ({string.Join(", ", table.Columns.Select(column => "?"))})";
                 foreach (var row in table.Rows)
@@ -184,16 +201,20 @@ namespace RenroFen.WebApi
                         break;
                     case ".png":
                     case ".jpg":
-                        using (var bitmap = new SKBitmap(120, 120))
-                        {
-                            bitmap.Erase(SKColors.LightGray);
-                            using var stream = File.Create(file);
-                            bitmap.Encode(stream, file.EndsWith(".jpg") ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, 80);
-                        }
-
+                        Placeholder(file);
                         break;
                 }
             }
+        }
+
+        /// <summary>A blank image in place of the maker's art.</summary>
+        private static void Placeholder(string file)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using var bitmap = new SKBitmap(120, 120);
+            bitmap.Erase(SKColors.LightGray);
+            using var stream = File.Create(file);
+            bitmap.Encode(stream, file.EndsWith(".jpg") ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, 80);
         }
 
         /// <summary>A one-page PDF showing its title.</summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs.Infrastructure;
 using Android.App;
+using AndroidX.Fragment.App;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
 using DataLayer.Storage.Installation;
@@ -20,6 +21,8 @@ using RenroFen.Services;
 using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Projects.DistributionBoard;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace RenroFen.Tests.WebApi
@@ -50,10 +53,12 @@ namespace RenroFen.Tests.WebApi
             return project;
         }
 
-        /// <summary>The view model of the screen on top once the app has shown it.</summary>
+        private static Page Page => ((FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments.OfType<PageFragment>().FirstOrDefault()?.Page;
+
+        /// <summary>The view model of the screen on top once the app has shown it with its page.</summary>
         private static async Task<T> ShownAsync<T>() where T : class
         {
-            for (var wait = 0; wait < 200 && !(((IMvxAndroidView)ActivityThread.Top).ViewModel is T); wait++)
+            for (var wait = 0; wait < 200 && !(((IMvxAndroidView)ActivityThread.Top).ViewModel is T && Page != null); wait++)
                 await Task.Delay(50);
             return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
         }
@@ -100,8 +105,12 @@ namespace RenroFen.Tests.WebApi
             Resolve<IOptionService>().AccessToken = null;
             var project = await OpenProjectAsync("Garage");
             await Resolve<IProjectOpenService>().OpenProjectDistributionBoardNode(project, Resolve<IProjectStateService>().DistributionBoardNode);
-            _ = Resolve<IMvxNavigationService>().Navigate<DistributionBoardMainViewModel, BaseRailedBoardMainParameter>(new BaseRailedBoardMainParameter { IsLabelingMode = true });
-            var boardScreen = await ShownAsync<DistributionBoardMainViewModel>();
+            // The board page reads its enclosure range from the catalogue, which this app has not downloaded, so
+            // its view model is run as the page would run it.
+            var boardScreen = Mvx.IoCProvider.IoCConstruct<DistributionBoardMainViewModel>();
+            boardScreen.Prepare(new BaseRailedBoardMainParameter { IsLabelingMode = true });
+            await boardScreen.Initialize();
+            boardScreen.ViewAppearing();
 
             await ((IMvxAsyncCommand)boardScreen.PrintLabelsCommand).ExecuteAsync();
 
