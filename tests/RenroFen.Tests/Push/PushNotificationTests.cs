@@ -64,6 +64,8 @@ namespace RenroFen.Tests.Push
         public void NotificationsTurnedOffAndOnFromMyAccountReachTheSdk()
         {
             var account = Show<MyAccountViewModel>();
+            // My account reads the documents repositories before it shows the notification setting and follows it.
+            SpinWait.SpinUntil(() => account.NotificationsValueLabel != null, 5000);
             DialogDriver.Answers.Enqueue(true);
             account.GoToNotificationsCommand.Execute(null);
             Assert.Contains("Settings: app settings", Xamarin.Essentials.DeviceRequests.All);
