@@ -99,7 +99,8 @@ namespace RenroFen.Tests.Forms
             Assert.Equal("Kitchen", album.ViewModel.AlbumTitle);
             Tap(album, album.ViewModel.OpenThreeDotsMenuCommand);
             Tap(album, album.ViewModel.RenameAlbumCommand);
-            var prompt = Dialog.Showing.ContentView;
+            var dialog = ActivityThread.Dialogs.Last();
+            var prompt = dialog.ContentView;
             prompt.FindViewById<Android.Widget.EditText>(Resource.Id.popupInput_Et_Input).Text = "Bathroom";
             prompt.FindViewById<Android.Widget.Button>(Resource.Id.popupInput_Bt_Ok).PerformClick();
 
@@ -107,7 +108,7 @@ namespace RenroFen.Tests.Forms
                 Thread.Sleep(100);
             Assert.Equal("Bathroom", album.ViewModel.AlbumTitle);
             Assert.NotNull(Find<Label>(album, label => label.Text == "Bathroom"));
-            Assert.Null(Dialog.Showing);
+            Assert.False(dialog.IsShowing);
         }
     }
 }
