@@ -37,22 +37,33 @@ namespace RenroFen.Tests.Forms
             Directory.Delete(_dataFolder, true);
         }
 
-        private static T Find<T>(Element element, Func<T, bool> match) where T : Element
+        internal static T Find<T>(Element element, Func<T, bool> match) where T : Element
         {
             if (element is T found && match(found))
                 return found;
             return ((IElementController)element).LogicalChildren.Select(child => Find(child, match)).FirstOrDefault(child => child != null);
         }
 
-        private static void Tap(Element page, System.Windows.Input.ICommand command)
+        internal static void WaitFor(Func<bool> done)
         {
+            var wait = 0;
+            while (!done() && ++wait < 100)
+                Thread.Sleep(100);
+            Assert.True(wait < 100);
+        }
+
+        /// <summary>Taps the button of a command once the page's view model has made it (on appearing) and it can run.</summary>
+        internal static void Tap(Element page, Func<System.Windows.Input.ICommand> made)
+        {
+            WaitFor(() => made()?.CanExecute(null) == true);
+            var command = made();
             var button = Find<Button>(page, b => b.Command == command && b.IsVisible);
             Assert.NotNull(button);
             button.Command.Execute(button.CommandParameter);
         }
 
         /// <summary>The page of type T on screen: the top activity's own, or the last pushed into a tab.</summary>
-        private static T Shown<T>() where T : Page
+        internal static T Shown<T>() where T : Page
         {
             for (var i = 0; i < 50; i++, Thread.Sleep(100))
             {
@@ -65,12 +76,33 @@ namespace RenroFen.Tests.Forms
             throw new TimeoutException(typeof(T).Name);
         }
 
+        /// <summary>Taps what holds this text once it shows: the nearest view around it with a tap command or a tap gesture.</summary>
+        internal static void TapText(Element page, string text)
+        {
+            for (var wait = 0; wait < 100; wait++, Thread.Sleep(100))
+            {
+                for (Element tapped = Find<Label>(page, label => label.Text == text && label.IsVisible); tapped != null; tapped = tapped.Parent)
+                {
+                    var gesture = (tapped as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    var command = RenroFen.Forms.Helpers.TapHelper.GetCommand(tapped) ?? gesture?.Command;
+                    var parameter = RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(tapped) ?? gesture?.CommandParameter;
+                    if (command == null)
+                        continue;
+                    if (!command.CanExecute(parameter))
+                        break;
+                    command.Execute(parameter);
+                    return;
+                }
+            }
+            Assert.Fail("nothing to tap: " + text);
+        }
+
         [Fact]
         public void TheHomeTabShowsItsWelcomeMessageAndOffersToCreateAProject()
         {
             var home = Shown<HomeTabPage>();
 
-            Assert.False(string.IsNullOrEmpty(home.ViewModel.WelcomeMessage));
+            WaitFor(() => !string.IsNullOrEmpty(home.ViewModel.WelcomeMessage) && home.ViewModel.CreateNewProjectCommand != null);
             Assert.NotNull(Find<Label>(home, label => label.Text == home.ViewModel.WelcomeMessage && label.IsVisible));
             Assert.NotNull(Find<Button>(home, button => button.Command == home.ViewModel.CreateNewProjectCommand && button.IsVisible));
         }
@@ -80,33 +112,25 @@ namespace RenroFen.Tests.Forms
         {
             ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
             var showroom = Shown<ShowroomTabPage>();
+            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null);
             showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
-            Tap(showroom, showroom.ViewModel.CreateAlbumCommand);
+            Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
             var create = Shown<CreateNewAlbumPage>();
+            WaitFor(() => create.ViewModel.CreateAlbumCommand != null);
             Find<Entry>(create, entry => true).Text = "Kitchen";
-            Tap(create, create.ViewModel.CreateAlbumCommand);
-            var later = Find<Label>(Shown<AddAlbumPicturePage>(), label => label.Text == Message.Portable.Resources.AppResources.AlbumPictureAddPictureLater);
-            for (Element tapped = later; tapped != null; tapped = tapped.Parent)
-            {
-                var command = RenroFen.Forms.Helpers.TapHelper.GetCommand(tapped);
-                if (command == null)
-                    continue;
-                command.Execute(RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(tapped));
-                break;
-            }
+            Tap(create, () => create.ViewModel.CreateAlbumCommand);
+            TapText(Shown<AddAlbumPicturePage>(), Message.Portable.Resources.AppResources.AlbumPictureAddPictureLater);
 
             var album = Shown<AlbumPage>();
             Assert.Equal("Kitchen", album.ViewModel.AlbumTitle);
-            Tap(album, album.ViewModel.OpenThreeDotsMenuCommand);
-            Tap(album, album.ViewModel.RenameAlbumCommand);
+            Tap(album, () => album.ViewModel.OpenThreeDotsMenuCommand);
+            Tap(album, () => album.ViewModel.RenameAlbumCommand);
             var dialog = ActivityThread.Dialogs.Last();
             var prompt = dialog.ContentView;
             prompt.FindViewById<Android.Widget.EditText>(Resource.Id.popupInput_Et_Input).Text = "Bathroom";
             prompt.FindViewById<Android.Widget.Button>(Resource.Id.popupInput_Bt_Ok).PerformClick();
 
-            for (var i = 0; i < 50 && album.ViewModel.AlbumTitle != "Bathroom"; i++)
-                Thread.Sleep(100);
-            Assert.Equal("Bathroom", album.ViewModel.AlbumTitle);
+            WaitFor(() => album.ViewModel.AlbumTitle == "Bathroom");
             Assert.NotNull(Find<Label>(album, label => label.Text == "Bathroom"));
             Assert.False(dialog.IsShowing);
         }
