@@ -1,15 +1,14 @@
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
-using System.Security.Cryptography;
-using System.Text;
 using System.IO;
+using System.Net.Http;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using Acr.UserDialogs.Infrastructure;
 using Android.App;
+using Android.Content;
 using DataLayer.Portable.Helpers;
 using DataLayer.Portable.Infrastructure;
 using DataLayer.Portable.Installation;
@@ -18,15 +17,18 @@ using DataLayer.Storage;
 using DataLayer.Storage.Infrastructure;
 using DataLayer.Storage.Installation;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.IdentityModel.Tokens;
 using MvvmCross;
+using MvvmCross.Commands;
+using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
-using Newtonsoft.Json.Linq;
+using MvvmCross.ViewModels;
+using RenroFen.Droid.Views;
 using RenroFen.Host;
 using RenroFen.Models;
 using RenroFen.Models.MultiUser;
 using RenroFen.Services;
 using RenroFen.ViewModels;
+using RenroFen.ViewModels.Account;
 using RenroFen.WebApi;
 using SQLite;
 using Xunit;
@@ -54,7 +56,7 @@ namespace RenroFen.Tests.WebApi
                     { ""ApplicationType"": ""BrarorenReady"", ""ApplicationPlatform"": ""Android"", ""ApplicationCulture"": ""en"", ""ValidityState"": ""Unsupported"", ""VersionMaximum"": ""1.0"" } ] }");
                 App = WebApiServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", Folder });
                 App.StartAsync().Wait();
-                AppHost.Run(AppFolder, new StringWriter(), 1000, App.Urls.Single() + "/api/");
+                AppHost.Run(AppFolder, new StringWriter(), 1000, App.Urls.Single() + "/api/", App.Urls.Single() + "/signin");
                 StartStep = ((InitializationViewModel)((IMvxAndroidView)ActivityThread.Top).ViewModel).InitializationStep;
             }
 
@@ -83,20 +85,28 @@ namespace RenroFen.Tests.WebApi
 
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
-        /// <summary>Stores what a completed sign-in stores (a token of the sign-in stand-in) and hands it to the app's HTTP client.</summary>
+        /// <summary>Plays the browser the app opened: sends the sign-in form (or Cancel) and hands the redirect back to Android.</summary>
+        private void Browse(string form)
+        {
+            Intent opened = null;
+            Assert.True(SpinWait.SpinUntil(() => (opened = ActivityThread.OutsideIntents.LastOrDefault(intent => intent.Data?.ToString().StartsWith(_server.App.Urls.Single()) == true)) != null, 10000));
+            var page = opened.Data + form;
+            ActivityThread.OutsideIntents.Clear();
+            using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+                Application.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(browser.GetAsync(page).Result.Headers.Location.ToString())));
+        }
+
         private void SignIn(string email)
         {
-            var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(_server.App.Urls.Single()) };
-            var verifier = "verifier-of-" + email;
-            var challenge = Base64UrlEncoder.Encode(SHA256.HashData(Encoding.ASCII.GetBytes(verifier)));
-            var redirect = browser.GetAsync($"/signin/auth?client_id=app&redirect_uri=app:/cb&code_challenge={challenge}&email={email}").Result.Headers.Location.ToString();
-            var code = HttpUtility.ParseQueryString(redirect.Split('#')[1])["code"];
-            var tokens = JObject.Parse(browser.PostAsync("/signin/token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "authorization_code", ["code"] = code, ["code_verifier"] = verifier })).Result.Content.ReadAsStringAsync().Result);
-            var options = Resolve<IOptionService>();
-            options.AccessToken = (string)tokens["access_token"];
-            options.AccessTokenExpirationDate = DateTime.UtcNow.AddHours(1);
-            options.AuthenticatedUserProfile = new UserProfile { Email = email };
-            Resolve<IHttpClientService>().SetUseProxy(false);
+            var login = Resolve<IOpenIdService>().LoginAsync();
+            Browse($"&email={email}&given_name=Ann&family_name=Smith");
+            login.Wait();
+        }
+
+        private static T Show<T>() where T : IMvxViewModel
+        {
+            Resolve<IMvxNavigationService>().Navigate<T>();
+            return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
         }
 
         private static async Task<IProjectHeader> UploadAsync(string name)
@@ -197,6 +207,64 @@ namespace RenroFen.Tests.WebApi
             Assert.Empty(afterRemoval);
             Assert.False(cloudHeader.IsOwner);
             Assert.Equal(("bob@example.test", 1), (cloudHeader.OwnerEmail, cloudHeader.ContributorCount));
+        }
+
+        [Fact]
+        public void LoggingInOnMyAccountStoresTheTokensAndProfileAndShowsTheName()
+        {
+            var account = Show<MyAccountViewModel>();
+
+            var pressed = ((MvxAsyncCommand)account.LoginCommand).ExecuteAsync();
+            Browse("&email=cleo@example.test&given_name=Cleo&family_name=Martin");
+            pressed.Wait();
+
+            var options = Resolve<IOptionService>();
+            Assert.All(new[] { options.AccessToken, options.IdentityToken, options.RefreshToken }, token => Assert.False(string.IsNullOrEmpty(token)));
+            Assert.Equal(("Cleo", "Martin", "cleo@example.test"), (options.AuthenticatedUserProfile.FirstName, options.AuthenticatedUserProfile.LastName, options.AuthenticatedUserProfile.Email));
+            Assert.EndsWith(" Cleo", account.TopMessage);
+            Assert.IsType<MyAccountView>(ActivityThread.Top);
+        }
+
+        [Fact]
+        public void LoggingOutOnMyAccountClearsTheTokensAndProfile()
+        {
+            SignIn("ann@example.test");
+            var account = Show<MyAccountViewModel>();
+
+            DialogDriver.Answers.Enqueue(true);
+            var pressed = ((MvxAsyncCommand)account.LogoutCommand).ExecuteAsync();
+            Browse("");
+            pressed.Wait();
+
+            var options = Resolve<IOptionService>();
+            Assert.Null(options.AuthenticatedUserProfile);
+            Assert.All(new[] { options.AccessToken, options.IdentityToken, options.RefreshToken }, token => Assert.True(string.IsNullOrEmpty(token)));
+            Assert.DoesNotContain("Ann", account.TopMessage);
+        }
+
+        [Fact]
+        public void ASignInRefusedOnTheCreateProjectLoginScreenLeavesItOpenAndTheUserSignedOut()
+        {
+            Resolve<IOpenIdService>().ClearAuthenticationData();
+            var login = Show<CreateNewProjectLoginViewModel>();
+
+            var pressed = ((MvxAsyncCommand)login.LoginCommand).ExecuteAsync();
+            Browse("&error=access_denied");
+            pressed.Wait();
+
+            Assert.False(Resolve<IOpenIdService>().IsAuthenticated);
+            Assert.IsType<CreateNewProjectLoginView>(ActivityThread.Top);
+        }
+
+        [Fact]
+        public async Task AnExpiredAccessTokenIsRefreshedBeforeTheNextCall()
+        {
+            SignIn("ann@example.test");
+            var options = Resolve<IOptionService>();
+            options.AccessTokenExpirationDate = DateTime.UtcNow.AddSeconds(-1);
+
+            Assert.NotNull(await Resolve<IProjectSynchronizationService>().GetHeaderListFromCloudAsync());
+            Assert.True(options.AccessTokenExpirationDate > DateTime.UtcNow);
         }
     }
 }
