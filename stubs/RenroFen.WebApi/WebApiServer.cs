@@ -13,7 +13,15 @@ namespace RenroFen.WebApi
     /// </summary>
     public static class WebApiServer
     {
-        public static void Main(string[] args) => Create(args).Run();
+        /// <summary>With `--sample ADDRESS`, builds the sample into FOLDER for a server at ADDRESS (SampleBuilder) instead.</summary>
+        public static void Main(string[] args)
+        {
+            var app = Create(args);
+            if (app.Configuration["sample"] is string address)
+                SampleBuilder.Build(Path.GetFullPath(app.Configuration["data"] ?? "data"), address);
+            else
+                app.Run();
+        }
 
         public static WebApplication Create(string[] args)
         {
@@ -25,6 +33,8 @@ namespace RenroFen.WebApi
             var signIn = new SignIn(int.Parse(builder.Configuration["tokenLifetime"] ?? "3600"));
             signIn.Map(app);
             new ProjectStore(dataFolder, signIn).Map(app);
+            LinkedFiles.Map(app, dataFolder);
+            Reports.Map(app, dataFolder);
             return app;
         }
 
