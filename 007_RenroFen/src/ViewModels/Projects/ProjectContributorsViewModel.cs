@@ -194,6 +194,16 @@ namespace RenroFen.ViewModels.Projects
 			base.ViewAppearing();
 		}
 
+		protected override void SetupCommands()
+		{
+			LoginCommand = new MvxAsyncCommand(OnLoginCommandAsync, CanExecute);
+			AddContributorCommand = new MvxAsyncCommand(OnAddContributorCommandAsync, CanExecute);
+			DeleteContributorCommand = new MvxAsyncCommand<Contributor>(OnDeleteContributorCommandAsync, CanExecute);
+			TryAgainCommand = new MvxAsyncCommand(Initialize, CanExecute);
+
+			base.SetupCommands();
+		}
+
 		private async Task RemoveContributorFromSingleProjectAsync()
 		{
 			try {
