@@ -204,7 +204,8 @@ namespace Android.App
 		/// <summary>The activity on top, which is shown.</summary>
 		public static Activity Top => Stack.Count > 0 ? Stack[Stack.Count - 1] : null;
 
-		/// <summary>Intents for another app (no app is installed to take them).</summary>
+		/// <summary>Intents for another app (no app is installed to take them): those that name no activity and
+		/// that no intent filter of the app's manifest takes.</summary>
 		public static IList<Intent> OutsideIntents { get; } = new List<Intent>();
 
 		public static event Action<Activity> ActivityStarted;
@@ -225,7 +226,7 @@ namespace Android.App
 
 		public static void StartActivity(Context from, Intent intent)
 		{
-			var type = intent.Component;
+			var type = intent.Component ?? Manifest.Resolve(intent);
 			if (type == null)
 			{
 				OutsideIntents.Add(intent);
@@ -295,11 +296,15 @@ namespace Android.App
 			if (activity.State == ActivityState.Resumed)
 				Pause(activity);
 			Stack.Remove(activity);
+			// The one below comes back; it is only paused when the finished one had not yet come up.
 			if (wasTop && Top != null && Top.State == ActivityState.Stopped)
 			{
 				Top.PerformRestart();
 				Top.PerformStart();
 				Top.State = ActivityState.Started;
+			}
+			if (wasTop && Top != null && (Top.State == ActivityState.Started || Top.State == ActivityState.Paused))
+			{
 				Top.PerformResume();
 				Top.State = ActivityState.Resumed;
 			}
@@ -358,13 +363,23 @@ namespace Android.App
 
 		public void SetContentView(View view) => ContentView = view;
 		public void SetCancelable(bool flag) => Cancelable = flag;
-		public virtual void Show() => IsShowing = true;
+
+		/// <summary>The dialog on screen, the last one shown and not dismissed, as a user sees it.</summary>
+		public static Dialog Showing { get; private set; }
+
+		public virtual void Show()
+		{
+			IsShowing = true;
+			Showing = this;
+		}
 
 		public void Dismiss()
 		{
 			if (!IsShowing)
 				return;
 			IsShowing = false;
+			if (Showing == this)
+				Showing = null;
 		}
 
 		public void Cancel()
