@@ -47,6 +47,7 @@ namespace RenroFen.Host
                 options.InitializeAsync().Wait();
                 options.WebApiBaseUri = options.CatalogApiBaseUri = webApiBaseUri;
                 options.OpenIdBaseUri = openIdBaseUri;
+                options.MailBaseUri = new Uri(webApiBaseUri).GetLeftPart(UriPartial.Authority);
                 options.SaveOptions();
             }
 

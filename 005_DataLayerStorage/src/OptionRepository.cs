@@ -125,6 +125,15 @@ namespace DataLayer.Storage
         }
 
         /// <summary>
+        /// Property <see cref="MailBaseUri"/>: a developer's mail server, in place of the public one.
+        /// </summary>
+        public string MailBaseUri
+        {
+            get => GetByKey(nameof(MailBaseUri));
+            set => SetByKey(nameof(MailBaseUri), value);
+        }
+
+        /// <summary>
         /// Property <see cref="EnvironmentName"/>
         /// </summary>
         public string EnvironmentName

@@ -227,7 +227,7 @@ namespace RenroFen.WebApi
                 ["DataTwoLetterISOCountryCode"] = parameters?["DataTwoLetterISOCountryCode"],
                 ["IsOwner"] = stored.Owner == caller.GuidUser,
                 ["GuidOwner"] = stored.Owner,
-                ["OwnerEmail"] = Find(stored.Owner).Email,
+                ["OwnerEmail"] = stored.Owner == caller.GuidUser ? null : Find(stored.Owner).Email,
                 ["ContributorCount"] = stored.Contributors.Count
             };
         }

@@ -35,6 +35,7 @@ namespace RenroFen.WebApi
             new ProjectStore(dataFolder, signIn).Map(app);
             LinkedFiles.Map(app, dataFolder);
             Reports.Map(app, dataFolder);
+            Mail.Map(app, dataFolder);
             return app;
         }
 

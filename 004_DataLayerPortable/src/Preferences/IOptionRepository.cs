@@ -37,6 +37,11 @@ namespace DataLayer.Portable.Preferences
         string CatalogApiBaseUri { get; set; }
 
         /// <summary>
+        /// Base address of the mail service (SendGrid) when it is not the public one.
+        /// </summary>
+        string MailBaseUri { get; set; }
+
+        /// <summary>
         /// Gets or sets the environment name of the API that should be reached.
         /// </summary>
         string EnvironmentName { get; set; }

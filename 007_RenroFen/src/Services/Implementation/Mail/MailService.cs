@@ -5,6 +5,7 @@ namespace RenroFen.Services.Implementation.Mail
     using System.Threading.Tasks;
     using DataLayer.Portable.Catalog;
     using DataLayer.Portable.Installation;
+    using DataLayer.Portable.Preferences;
     using Message.Portable.Resources;
     using Newtonsoft.Json;
     using SendGrid;
@@ -88,9 +89,11 @@ namespace RenroFen.Services.Implementation.Mail
 
         private readonly IClientProduct _clientProduct;
         private readonly IClientProductRepository _clientProductRepository;
+        private readonly IOptionRepository _optionRepository;
 
-        public MailService(IClientProductRepository clientProductRepository)
+        public MailService(IClientProductRepository clientProductRepository, IOptionRepository optionRepository)
         {
+            _optionRepository = optionRepository;
             _clientProductRepository = clientProductRepository;
             _clientProduct = _clientProductRepository.GetDefaultClientProduct();
         }
@@ -106,7 +109,7 @@ namespace RenroFen.Services.Implementation.Mail
                 apiKey = Environment.GetEnvironmentVariable(ConstantSendGridAPkeyName);
             }
 
-            var client = new SendGridClient(apiKey);
+            var client = new SendGridClient(apiKey, _optionRepository.MailBaseUri);
             var msg = new SendGridMessage();
             // The sender must be an address the SendGrid account is allowed to send from, or the
             // send is rejected.
@@ -156,7 +159,7 @@ namespace RenroFen.Services.Implementation.Mail
                 apiKey = Environment.GetEnvironmentVariable(ConstantSendGridAPkeyName);
             }
 
-            var client = new SendGridClient(apiKey);
+            var client = new SendGridClient(apiKey, _optionRepository.MailBaseUri);
             var msg = new SendGridMessage();
             msg.SetFrom(new EmailAddress(ConstantBrarorenInfoEmail));
             // The mail goes to the signed-in user's own address, which is also passed to the
