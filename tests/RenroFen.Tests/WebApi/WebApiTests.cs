@@ -84,9 +84,9 @@ namespace RenroFen.Tests.WebApi
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
         /// <summary>Stores what a completed sign-in stores (a token of the sign-in stand-in) and hands it to the app's HTTP client.</summary>
-        private void SignIn(string email)
+        internal static void SignIn(WebApplication server, string email)
         {
-            var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(_server.App.Urls.Single()) };
+            var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(server.Urls.Single()) };
             var verifier = "verifier-of-" + email;
             var challenge = Base64UrlEncoder.Encode(SHA256.HashData(Encoding.ASCII.GetBytes(verifier)));
             var redirect = browser.GetAsync($"/signin/auth?client_id=app&redirect_uri=app:/cb&code_challenge={challenge}&email={email}").Result.Headers.Location.ToString();
@@ -99,7 +99,7 @@ namespace RenroFen.Tests.WebApi
             Resolve<IHttpClientService>().SetUseProxy(false);
         }
 
-        private static async Task<IProjectHeader> UploadAsync(string name)
+        internal static async Task<IProjectHeader> UploadAsync(string name)
         {
             var project = new Project
             {
@@ -153,7 +153,7 @@ namespace RenroFen.Tests.WebApi
         [Fact]
         public async Task AnUploadedProjectIsListedUpdatedReadBackAndDeleted()
         {
-            SignIn("owner@example.test");
+            SignIn(_server.App, "owner@example.test");
             var dataPackage = new SQLiteAsyncConnection(Path.Combine(_server.AppFolder, "data.db"));
             await dataPackage.CreateTableAsync<Parameter>();
             await dataPackage.InsertAllAsync(new[] { new Parameter { Key = "TwoLetterISOLanguageName", Value = "en" }, new Parameter { Key = "TwoLetterISOCountryCode", Value = "GB" } });
@@ -169,6 +169,7 @@ namespace RenroFen.Tests.WebApi
             var deleted = await sync.DeleteFromCloudAsync(header.Guid);
 
             Assert.True(listed.IsOwner);
+            Assert.Null(listed.OwnerEmail);
             Assert.Equal(("House", 1), (listed.Name, listed.CloudVersion));
             Assert.Equal(("House 2", 2), (reread.Name, reread.CloudVersion));
             Assert.True(deleted);
@@ -178,7 +179,7 @@ namespace RenroFen.Tests.WebApi
         [Fact]
         public async Task AContributorIsAddedRemovedAndGivenTheOwnership()
         {
-            SignIn("owner@example.test");
+            SignIn(_server.App, "owner@example.test");
             var contributors = Resolve<IContributorService>();
             var header = await UploadAsync("Shop");
 
