@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -17,7 +20,9 @@ using DataLayer.Storage;
 using DataLayer.Storage.Infrastructure;
 using DataLayer.Storage.Installation;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.IdentityModel.Tokens;
 using MvvmCross;
+using Newtonsoft.Json.Linq;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
@@ -109,7 +114,23 @@ namespace RenroFen.Tests.WebApi
             return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
         }
 
-        private static async Task<IProjectHeader> UploadAsync(string name)
+        /// <summary>Stores what a completed sign-in stores (a token of the sign-in stand-in) and hands it to the app's HTTP client.</summary>
+        internal static void SignIn(WebApplication server, string email)
+        {
+            var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(server.Urls.Single()) };
+            var verifier = "verifier-of-" + email;
+            var challenge = Base64UrlEncoder.Encode(SHA256.HashData(Encoding.ASCII.GetBytes(verifier)));
+            var redirect = browser.GetAsync($"/signin/auth?client_id=app&redirect_uri=app:/cb&code_challenge={challenge}&email={email}").Result.Headers.Location.ToString();
+            var code = HttpUtility.ParseQueryString(redirect.Split('#')[1])["code"];
+            var tokens = JObject.Parse(browser.PostAsync("/signin/token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "authorization_code", ["code"] = code, ["code_verifier"] = verifier })).Result.Content.ReadAsStringAsync().Result);
+            var options = Resolve<IOptionService>();
+            options.AccessToken = (string)tokens["access_token"];
+            options.AccessTokenExpirationDate = DateTime.UtcNow.AddHours(1);
+            options.AuthenticatedUserProfile = new UserProfile { Email = email };
+            Resolve<IHttpClientService>().SetUseProxy(false);
+        }
+
+        internal static async Task<IProjectHeader> UploadAsync(string name)
         {
             var project = new Project
             {
@@ -163,7 +184,7 @@ namespace RenroFen.Tests.WebApi
         [Fact]
         public async Task AnUploadedProjectIsListedUpdatedReadBackAndDeleted()
         {
-            SignIn("owner@example.test");
+            SignIn(_server.App, "owner@example.test");
             var dataPackage = new SQLiteAsyncConnection(Path.Combine(_server.AppFolder, "data.db"));
             await dataPackage.CreateTableAsync<Parameter>();
             await dataPackage.InsertAllAsync(new[] { new Parameter { Key = "TwoLetterISOLanguageName", Value = "en" }, new Parameter { Key = "TwoLetterISOCountryCode", Value = "GB" } });
@@ -179,6 +200,7 @@ namespace RenroFen.Tests.WebApi
             var deleted = await sync.DeleteFromCloudAsync(header.Guid);
 
             Assert.True(listed.IsOwner);
+            Assert.Null(listed.OwnerEmail);
             Assert.Equal(("House", 1), (listed.Name, listed.CloudVersion));
             Assert.Equal(("House 2", 2), (reread.Name, reread.CloudVersion));
             Assert.True(deleted);
@@ -188,7 +210,7 @@ namespace RenroFen.Tests.WebApi
         [Fact]
         public async Task AContributorIsAddedRemovedAndGivenTheOwnership()
         {
-            SignIn("owner@example.test");
+            SignIn(_server.App, "owner@example.test");
             var contributors = Resolve<IContributorService>();
             var header = await UploadAsync("Shop");
 
