@@ -122,10 +122,11 @@ namespace RenroFen.Tests.Forms
             TapText(Shown<AddAlbumPicturePage>(), Message.Portable.Resources.AppResources.AlbumPictureAddPictureLater);
 
             var album = Shown<AlbumPage>();
-            Assert.Equal("Kitchen", album.ViewModel.AlbumTitle);
+            WaitFor(() => album.ViewModel.AlbumTitle == "Kitchen");
             Tap(album, () => album.ViewModel.OpenThreeDotsMenuCommand);
             Tap(album, () => album.ViewModel.RenameAlbumCommand);
-            var dialog = ActivityThread.Dialogs.Last();
+            Dialog dialog = null;
+            WaitFor(() => (dialog = ActivityThread.Dialogs.LastOrDefault(shown => shown.IsShowing)) != null);
             var prompt = dialog.ContentView;
             prompt.FindViewById<Android.Widget.EditText>(Resource.Id.popupInput_Et_Input).Text = "Bathroom";
             prompt.FindViewById<Android.Widget.Button>(Resource.Id.popupInput_Bt_Ok).PerformClick();
