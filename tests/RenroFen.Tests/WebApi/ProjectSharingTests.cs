@@ -13,22 +13,25 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
+using Newtonsoft.Json.Linq;
 using RenroFen.Droid;
 using RenroFen.Host;
 using RenroFen.Models.MultiUser;
 using RenroFen.Parameters;
 using RenroFen.Results;
 using RenroFen.Services;
+using RenroFen.Services.Implementation;
 using RenroFen.ViewModels;
+using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Projects;
 using RenroFen.WebApi;
 using Xunit;
 
 namespace RenroFen.Tests.WebApi
 {
-    /// <summary>A project's contributors screen and its add screen, their popups answered as a user would, against the web API stand-in.</summary>
+    /// <summary>Projects synchronised with the web API stand-in, and a project's contributors screen and add screen, their popups answered as a user would.</summary>
     [Collection("Mvx")]
-    public class ContributorsTests : IClassFixture<ContributorsTests.Started>
+    public class ProjectSharingTests : IClassFixture<ProjectSharingTests.Started>
     {
         /// <summary>The stand-in serving the sample, and the app started on it with its data downloaded.</summary>
         public sealed class Started : IDisposable
@@ -61,7 +64,7 @@ namespace RenroFen.Tests.WebApi
 
         private readonly Started _server;
 
-        public ContributorsTests(Started server) => _server = server;
+        public ProjectSharingTests(Started server) => _server = server;
 
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
@@ -85,6 +88,59 @@ namespace RenroFen.Tests.WebApi
             _ = Resolve<IMvxNavigationService>().Navigate<ProjectContributorsViewModel, ProjectContributorsParameter, EmptyResult>(
                 new ProjectContributorsParameter { IdKeyProject = Resolve<INavigationParameterService>().AddParameter(project) });
             return (header.Guid, await ShownAsync<ProjectContributorsViewModel>(screen => screen.Contributors != null));
+        }
+
+        /// <summary>What another device's upload leaves in the server's file of the project.</summary>
+        private void ChangeOnServer(Guid guid, string name, DateTime modificationDate)
+        {
+            var file = Path.Combine(_server.Folder, "projects", guid + ".json");
+            var stored = JObject.Parse(File.ReadAllText(file));
+            stored["Project"]["Name"] = name;
+            stored["Project"]["CloudVersion"] = 2;
+            stored["Project"]["ModificationDate"] = modificationDate;
+            File.WriteAllText(file, stored.ToString());
+        }
+
+        private static async Task<SingleProjectSynchronizationResult> SynchronizeAsync(Guid guid) =>
+            await Resolve<IProjectSynchronizationService>().SynchronizeSingleProjectAsync(
+                await Resolve<IProjectHeaderRepository>().FindProjectHeaderByGuidAsync(guid), await Resolve<IProjectSynchronizationService>().GetProjectHeaderFromCloudAsync(guid), null, true);
+
+        private static async Task<string> LocalNameAsync(Guid guid) => (await Resolve<IProjectRepository>().FindProjectByGuidAsync(guid)).Name;
+
+        [Fact]
+        public async Task AProjectChangedOnTheServerComesDown()
+        {
+            WebApiTests.SignIn(_server.App, "fay@example.test");
+            var guid = (await WebApiTests.UploadAsync("Cabin")).Guid;
+            ChangeOnServer(guid, "Cabin on tablet", DateTime.Now.AddMinutes(1));
+
+            Assert.Equal(SingleProjectSynchronizationResult.Synchronized, await SynchronizeAsync(guid));
+            Assert.Equal("Cabin on tablet", await LocalNameAsync(guid));
+        }
+
+        [Fact]
+        public async Task ProjectsChangedOnBothSidesAreListedAsConflictsAndEachChoiceKeepsItsVersion()
+        {
+            WebApiTests.SignIn(_server.App, "gus@example.test");
+            var guids = new[] { await Resolve<IProjectOpenService>().CreateNewProject("Loft"), await Resolve<IProjectOpenService>().CreateNewProject("Shed") };
+            foreach (var guid in guids)
+            {
+                await Resolve<IProjectSynchronizationService>().FirstTimeUploadProjectInCloudAsync(await Resolve<IProjectHeaderRepository>().FindProjectHeaderByGuidAsync(guid));
+                ChangeOnServer(guid, "on tablet", DateTime.Now.AddMinutes(-1));
+                var project = await Resolve<IProjectRepository>().FindProjectByGuidAsync(guid);
+                project.Name = "on phone";
+                await Resolve<IProjectService>().SaveProjectAsync(project);
+                Assert.Equal(SingleProjectSynchronizationResult.InConflict, await SynchronizeAsync(guid));
+            }
+
+            _ = Resolve<IMvxNavigationService>().Navigate<ProjectConflictListViewModel, ProjectConflictListParameter>(new ProjectConflictListParameter { ConflictProjects = guids.ToList() });
+            var conflicts = await ShownAsync<ProjectConflictListViewModel>(shown => shown.ConflictItems?.Count == 2);
+            await ((IMvxAsyncCommand<ProjectTabItemViewModel>)conflicts.SelectOnlineVersionCommand).ExecuteAsync(conflicts.ConflictItems.Single(item => item.Guid == guids[0]));
+            await ((IMvxAsyncCommand<ProjectTabItemViewModel>)conflicts.SelectLocalVersionCommand).ExecuteAsync(conflicts.ConflictItems.Single());
+
+            Assert.Equal("on tablet", await LocalNameAsync(guids[0]));
+            Assert.Equal("on phone", (await Resolve<IProjectSynchronizationService>().GetProjectFromCloudAsync(guids[1])).Name);
+            Assert.Empty(conflicts.ConflictItems);
         }
 
         [Fact]
