@@ -75,7 +75,7 @@ namespace RenroFen.Tests.WebApi
             return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
         }
 
-        private static T DialogView<T>(int id) where T : View => ((View)Dialog.Showing.ContentView).FindViewById<T>(id);
+        private static T DialogView<T>(int id) where T : View => ((View)ActivityThread.Dialogs.Last(dialog => dialog.IsShowing).ContentView).FindViewById<T>(id);
 
         /// <summary>Signs in, uploads a project and opens its contributors screen from the projects list's parameter.</summary>
         private async Task<(Guid, ProjectContributorsViewModel)> OpenContributorsAsync(string owner, string name, Contributor contributor = null)
