@@ -175,7 +175,7 @@ namespace RenroFen.Tests.WebApi
             var dora = (await Resolve<IContributorService>().AddContributorsAsync(new[] { new ContributorDto { NickName = "Dora", Email = "dora@example.test" } })).Single();
             var (guid, screen) = await OpenContributorsAsync("carl@example.test", "Mill", dora);
 
-            screen.DeleteContributorCommand.Execute(screen.Contributors.Single());
+            await ((IMvxAsyncCommand<Contributor>)screen.DeleteContributorCommand).ExecuteAsync(screen.Contributors.Single());
             DialogView<Button>(Resource.Id.btnOk).PerformClick();
             await ShownAsync<ProjectContributorsViewModel>(shown => !shown.HasContributors);
             WebApiTests.SignIn(_server.App, "dora@example.test");
