@@ -88,10 +88,11 @@ namespace Plugin.Media
 	}
 
 	/// <summary>The device's gallery and camera: the photo picked or taken is the file the run's driver
-	/// puts in NextPhotoPath (taken once); with none the user cancelled.</summary>
+	/// puts in NextPhotoPath (taken once; the device's one photo, also Xamarin.Essentials' MediaPicker's);
+	/// with none the user cancelled.</summary>
 	public sealed class MediaImplementation : IMedia
 	{
-		public static string NextPhotoPath { get; set; }
+		public static string NextPhotoPath { get => Xamarin.Essentials.MediaPicker.NextPhotoPath; set => Xamarin.Essentials.MediaPicker.NextPhotoPath = value; }
 
 		public bool IsCameraAvailable => true;
 

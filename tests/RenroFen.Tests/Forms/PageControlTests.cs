@@ -135,5 +135,27 @@ namespace RenroFen.Tests.Forms
             Assert.NotNull(Find<Label>(album, label => label.Text == "Bathroom"));
             Assert.False(dialog.IsShowing);
         }
+
+        [Fact]
+        public void APhotoLoadedFromThePhoneGoesIntoTheNewAlbum()
+        {
+            ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
+            var showroom = Shown<ShowroomTabPage>();
+            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null);
+            showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
+            Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
+            var create = Shown<CreateNewAlbumPage>();
+            WaitFor(() => create.ViewModel.CreateAlbumCommand != null);
+            Find<Entry>(create, entry => true).Text = "Garden";
+            Tap(create, () => create.ViewModel.CreateAlbumCommand);
+            Xamarin.Essentials.MediaPicker.NextPhotoPath = Path.Combine(_dataFolder, "photo.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(800, 600))
+            using (var file = File.Create(Xamarin.Essentials.MediaPicker.NextPhotoPath))
+                bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 90);
+            TapText(Shown<AddAlbumPicturePage>(), Message.Portable.Resources.AppResources.AlbumPictureLoadFromPhone);
+
+            var album = Shown<AlbumPage>();
+            WaitFor(() => album.ViewModel.AlbumPictureList.Count == 1);
+        }
     }
 }
