@@ -112,7 +112,8 @@ namespace RenroFen.Tests.Forms
         {
             ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
             var showroom = Shown<ShowroomTabPage>();
-            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null);
+            // The tab has read its albums (their sorting is worded) before a new one is written.
+            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null && showroom.ViewModel.AlbumSortingLabel != null);
             showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
             Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
             var create = Shown<CreateNewAlbumPage>();
@@ -141,7 +142,8 @@ namespace RenroFen.Tests.Forms
         {
             ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
             var showroom = Shown<ShowroomTabPage>();
-            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null);
+            // The tab has read its albums (their sorting is worded) before a new one is written.
+            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null && showroom.ViewModel.AlbumSortingLabel != null);
             showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
             Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
             var create = Shown<CreateNewAlbumPage>();
