@@ -26,6 +26,7 @@ using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Projects.DistributionBoard;
+using RenroFen.ViewModels.Projects.VisionConfigurator;
 using RenroFen.WebApi;
 using Xunit;
 
@@ -77,6 +78,8 @@ namespace RenroFen.Tests.Droid
         private void Start()
         {
             Mvx.IoCProvider = new MvxIoCContainer();
+            // As the host runs it: without the test runner's synchronization context.
+            SynchronizationContext.SetSynchronizationContext(null);
             AppHost.Run(_appFolder, new StringWriter(), 500, _server.App.Urls.Single() + "/api/");
         }
 
@@ -228,6 +231,28 @@ namespace RenroFen.Tests.Droid
             Top<DistributionBoardMainView>();
             Until(() => board.ProductPropertiesViewModel.Location == "Keuken Woonkamer");
             Until(() => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", "NL", "projects"), "project.json", SearchOption.AllDirectories).Single()).Contains("\"Location\":\"Keuken Woonkamer\""));
+        }
+
+        [Fact]
+        public void TheSolutionPickedInTheVisionConfiguratorBecomesTheNewBoard()
+        {
+            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).VisionConfiguratorCommand.Execute(null);
+            var vision = (VisionConfiguratorViewModel)Top<VisionConfiguratorView>().ViewModel;
+            var types = (VisionEnclosureTypeViewModel)vision.CurrentStep;
+            Until(() => types.EnclosureList?.Count == 2);
+            types.SelectEnclosureCommand.Execute(types.EnclosureList[0]);
+            vision.SolutionsCommand.Execute(null);
+            var solutions = (VisionSolutionsViewModel)vision.CurrentStep;
+            Until(() => solutions.SolutionList?.Count == 2);
+            solutions.SelectSolutionCommand.Execute(solutions.SolutionList[1]);
+            Until(() => vision.CurrentStep is VisionSolutionViewModel);
+            vision.SelectSolutionCommand.Execute(null);
+
+            // The second solution of the sample is a two-row cabinet.
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
+            Until(() => board.Rails?.Count == 2);
+            Until(() => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", "NL", "projects"), "project.json", SearchOption.AllDirectories).Single()).Contains("\"IdProduct\":41"));
         }
 
         [Fact]
