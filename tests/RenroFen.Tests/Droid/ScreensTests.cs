@@ -15,6 +15,9 @@ using RenroFen.Droid.Views;
 using RenroFen.Droid.Views.Login;
 using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
+using RenroFen.Droid.Views.Projects.WiringAccessories;
+using RenroFen.Forms.Pages.Projects.WiringAccessories;
+using RenroFen.Tests.Forms;
 using RenroFen.Host;
 using RenroFen.Models;
 using RenroFen.Services;
@@ -26,6 +29,7 @@ using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Projects.DistributionBoard;
+using RenroFen.ViewModels.Projects.WiringAccessories;
 using RenroFen.WebApi;
 using Xunit;
 
@@ -177,6 +181,36 @@ namespace RenroFen.Tests.Droid
             Until(() => main.GetViewModel(TabType.Projects) is ProjectHomeViewModel);
             Assert.Equal("Kitchen", ((ProjectHomeViewModel)main.GetViewModel(TabType.Projects)).ProjectName);
             Assert.Single(Directory.GetDirectories(Path.Combine(_appFolder, "Documents", "GB", "projects")));
+        }
+
+        [Fact]
+        public void TheWiringAccessoriesWizardEndsOnTheRoomsOverviewListingTheFirstRoomsAppliances()
+        {
+            PassTheFirstScreens();
+            Tab<ProjectsTabViewModel>(TabType.Projects).CreateProjectCommand.Execute(null);
+            var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
+            create.ProjectName = "Flat";
+            create.ValidateNewProjectCommand.Execute(null);
+            var main = Top<MainView>();
+            Until(() => (main.GetViewModel(TabType.Projects) as ProjectHomeViewModel)?.GoToInventoryCommand != null);
+            ((ProjectHomeViewModel)main.GetViewModel(TabType.Projects)).GoToInventoryCommand.Execute(null);
+            var comfort = (InventoryComfortLevelViewModel)Top<InventoryComfortLevelView>().ViewModel;
+            Until(() => comfort.ComfortLevels?.Any() == true);
+            comfort.SelectComfortLevelCommand.Execute(comfort.ComfortLevels[0]);
+            var wizard = (WizardViewModel)Top<WizardView>().ViewModel;
+            wizard.GoNextCommand.Execute(null);
+            Until(() => wizard.Items.OfType<RoomItemViewModel>().Any());
+            wizard.Items.OfType<RoomItemViewModel>().First().Quantity = 1;
+            wizard.GoNextCommand.Execute(null);
+            wizard.GoNextCommand.Execute(null);
+            Until(() => wizard.CanTerminate);
+            wizard.TerminateCommand.Execute(null);
+
+            var rooms = (InventoryRoomsOverviewViewModel)Top<InventoryRoomsOverviewView>().ViewModel;
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<InventoryRoomsOverviewPage>().FindByName("collectionView");
+            Until(() => (list.ItemsSource as System.Collections.IEnumerable)?.OfType<WiringAccessoriesApplianceItemViewModel>().Count() == 2);
+            rooms.ValidateCommand.Execute(null);
+            Top<MainView>();
         }
 
         /// <summary>The first screens, then the Dutch data (a market whose manual boards are railed boards) and a new project.</summary>
