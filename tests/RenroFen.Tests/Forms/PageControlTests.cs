@@ -112,7 +112,8 @@ namespace RenroFen.Tests.Forms
         {
             ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
             var showroom = Shown<ShowroomTabPage>();
-            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null);
+            // The tab has read its albums (their sorting is worded) before a new one is written.
+            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null && showroom.ViewModel.AlbumSortingLabel != null);
             showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
             Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
             var create = Shown<CreateNewAlbumPage>();
@@ -122,10 +123,11 @@ namespace RenroFen.Tests.Forms
             TapText(Shown<AddAlbumPicturePage>(), Message.Portable.Resources.AppResources.AlbumPictureAddPictureLater);
 
             var album = Shown<AlbumPage>();
-            Assert.Equal("Kitchen", album.ViewModel.AlbumTitle);
+            WaitFor(() => album.ViewModel.AlbumTitle == "Kitchen");
             Tap(album, () => album.ViewModel.OpenThreeDotsMenuCommand);
             Tap(album, () => album.ViewModel.RenameAlbumCommand);
-            var dialog = ActivityThread.Dialogs.Last();
+            Dialog dialog = null;
+            WaitFor(() => (dialog = ActivityThread.Dialogs.LastOrDefault(shown => shown.IsShowing)) != null);
             var prompt = dialog.ContentView;
             prompt.FindViewById<Android.Widget.EditText>(Resource.Id.popupInput_Et_Input).Text = "Bathroom";
             prompt.FindViewById<Android.Widget.Button>(Resource.Id.popupInput_Bt_Ok).PerformClick();
@@ -133,6 +135,29 @@ namespace RenroFen.Tests.Forms
             WaitFor(() => album.ViewModel.AlbumTitle == "Bathroom");
             Assert.NotNull(Find<Label>(album, label => label.Text == "Bathroom"));
             Assert.False(dialog.IsShowing);
+        }
+
+        [Fact]
+        public void APhotoLoadedFromThePhoneGoesIntoTheNewAlbum()
+        {
+            ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
+            var showroom = Shown<ShowroomTabPage>();
+            // The tab has read its albums (their sorting is worded) before a new one is written.
+            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null && showroom.ViewModel.AlbumSortingLabel != null);
+            showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
+            Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
+            var create = Shown<CreateNewAlbumPage>();
+            WaitFor(() => create.ViewModel.CreateAlbumCommand != null);
+            Find<Entry>(create, entry => true).Text = "Garden";
+            Tap(create, () => create.ViewModel.CreateAlbumCommand);
+            Xamarin.Essentials.MediaPicker.NextPhotoPath = Path.Combine(_dataFolder, "photo.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(800, 600))
+            using (var file = File.Create(Xamarin.Essentials.MediaPicker.NextPhotoPath))
+                bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 90);
+            TapText(Shown<AddAlbumPicturePage>(), Message.Portable.Resources.AppResources.AlbumPictureLoadFromPhone);
+
+            var album = Shown<AlbumPage>();
+            WaitFor(() => album.ViewModel.AlbumPictureList.Count == 1);
         }
     }
 }
