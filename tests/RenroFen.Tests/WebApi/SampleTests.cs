@@ -8,6 +8,7 @@ using DataLayer.Portable.Catalog;
 using DataLayer.Valvovan.Repository;
 using Microsoft.AppCenter;
 using MvvmCross;
+using MvvmCross.IoC;
 using MvvmCross.Platforms.Android.Views;
 using RenroFen.Host;
 using RenroFen.ViewModels;
@@ -32,6 +33,8 @@ namespace RenroFen.Tests.WebApi
                 await server.StartAsync();
                 SampleBuilder.Build(folder, server.Urls.Single());
                 var reported = LocalRecord.Entries.Count;
+                Mvx.IoCProvider = new MvxIoCContainer();
+                SynchronizationContext.SetSynchronizationContext(null);
                 AppHost.Run(appFolder, new StringWriter(), 500, server.Urls.Single() + "/api/");
                 var start = (InitializationViewModel)((IMvxAndroidView)ActivityThread.Top).ViewModel;
                 start.ConfirmationCommand.Execute(null);
