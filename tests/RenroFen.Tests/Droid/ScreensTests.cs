@@ -15,6 +15,7 @@ using RenroFen.Droid.Views;
 using RenroFen.Droid.Views.Login;
 using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
+using RenroFen.Droid.Views.Projects.MeterBoard;
 using RenroFen.Host;
 using RenroFen.Models;
 using RenroFen.Services;
@@ -25,7 +26,9 @@ using RenroFen.ViewModels.Home;
 using RenroFen.ViewModels.Items;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects;
+using RenroFen.ViewModels.Projects.ConsumerUnit;
 using RenroFen.ViewModels.Projects.DistributionBoard;
+using RenroFen.ViewModels.Projects.MeterBoard;
 using RenroFen.ViewModels.Projects.VisionConfigurator;
 using RenroFen.WebApi;
 using Xunit;
@@ -183,16 +186,22 @@ namespace RenroFen.Tests.Droid
         }
 
         /// <summary>The first screens, then the Dutch data (a market whose manual boards are railed boards) and a new project.</summary>
-        private ProjectHomeViewModel ADutchProject()
+        private ProjectHomeViewModel ADutchProject() => AProjectIn("Nederland");
+
+        /// <summary>The first screens, then the data of the country picked (none: the first start's, GB) and a new project.</summary>
+        private ProjectHomeViewModel AProjectIn(string country)
         {
             PassTheFirstScreens();
-            Tab<HomeTabViewModel>(TabType.Home).GoToMyAccountCommand.Execute(null);
-            ((MyAccountViewModel)Top<MyAccountView>().ViewModel).GoToCountryCommand.Execute(null);
-            DialogDriver.Answers.Enqueue(true);
-            Pick("Nederland");
-            var download = Top<InitializationView>();
-            Until(() => download.ViewModel.InitializationStep == InitializationStep.DownloadDataPackageAndCatalog);
-            Tap(download, Resource.Id.sign_in_btn);
+            if (country != null)
+            {
+                Tab<HomeTabViewModel>(TabType.Home).GoToMyAccountCommand.Execute(null);
+                ((MyAccountViewModel)Top<MyAccountView>().ViewModel).GoToCountryCommand.Execute(null);
+                DialogDriver.Answers.Enqueue(true);
+                Pick(country);
+                var download = Top<InitializationView>();
+                Until(() => download.ViewModel.InitializationStep == InitializationStep.DownloadDataPackageAndCatalog);
+                Tap(download, Resource.Id.sign_in_btn);
+            }
             Tab<HomeTabViewModel>(TabType.Home).CreateNewProjectCommand.Execute(null);
             var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
             create.ProjectName = "House";
@@ -253,6 +262,40 @@ namespace RenroFen.Tests.Droid
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => board.Rails?.Count == 2);
             Until(() => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", "NL", "projects"), "project.json", SearchOption.AllDirectories).Single()).Contains("\"IdProduct\":41"));
+        }
+
+        private string ProjectFile(string region) => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", region, "projects"), "project.json", SearchOption.AllDirectories).Single());
+
+        [Fact]
+        public void TheManualModeOfAGbBoardGoesThroughTheConsumerUnitQuestionsToTheBoard()
+        {
+            AProjectIn(null).GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            var unit = (ConsumerUnitViewModel)Top<ConsumerUnitView>().ViewModel;
+            Until(() => unit.CurrentStep is ConsumerUnitPage1ViewModel);
+            unit.NextCommand.Execute(null);
+            Until(() => unit.CurrentStep is ConsumerUnitPage2ViewModel);
+            unit.SelectSolutionCommand.Execute(null);
+
+            Top<DistributionBoardMainView>();
+            Until(() => ProjectFile("GB").Contains("\"IdProduct\":31"));
+        }
+
+        [Fact]
+        public void AGermanMeterBoardIsMadeFromItsConfiguratorProjectCodeAfterAWrongCode()
+        {
+            AProjectIn("Deutschland").GoToBoardsSummaryCommand.Execute(null);
+            ((GermanBoardSelectionViewModel)Top<GermanBoardSelectionView>().ViewModel).GoToMeterBoardCommand.Execute(null);
+            var create = (MeterBoardCreateViewModel)Top<MeterBoardCreateView>().ViewModel;
+            create.ProjectCode = "abc";
+            create.SearchZPlanProjectCommand.Execute(null);
+            Assert.False(create.IsProjectCodeValid);
+            create.ProjectCode = "ABCD23XY9Z";
+            create.SearchZPlanProjectCommand.Execute(null);
+
+            var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+            Until(() => summary.Boards.SingleOrDefault() is MeterBoardItemViewModel);
+            Until(() => ProjectFile("DE").Contains("\"IdProduct\":53"));
         }
 
         [Fact]
