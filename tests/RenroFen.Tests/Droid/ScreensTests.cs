@@ -97,7 +97,8 @@ namespace RenroFen.Tests.Droid
             return (T)ActivityThread.Top;
         }
 
-        private static void Until(Func<bool> condition)
+        /// <summary>Waits, as a user looks at the screen, until it shows what is expected (at most 20 s).</summary>
+        internal static void Until(Func<bool> condition)
         {
             for (var waited = 0; !condition() && waited < 20000; waited += 50)
                 Thread.Sleep(50);

@@ -17,6 +17,7 @@ using RenroFen.Results;
 using RenroFen.ViewModels;
 using RenroFen.ViewModels.Account;
 using RenroFen.ViewModels.Settings;
+using RenroFen.Tests.Droid;
 using Xunit;
 
 namespace RenroFen.Tests.Push
@@ -47,13 +48,6 @@ namespace RenroFen.Tests.Push
             return Assert.IsAssignableFrom<T>(((IMvxAndroidView)ActivityThread.Top).ViewModel);
         }
 
-        /// <summary>Waits, as a user looks at the screen, until it shows what is expected (at most 20 s).</summary>
-        private static void Until(Func<bool> shown)
-        {
-            for (var deadline = DateTime.UtcNow.AddSeconds(20); !shown() && DateTime.UtcNow < deadline;)
-                Thread.Sleep(50);
-        }
-
         private static PushNotification Deliver(string deeplink) => PushSdk.Deliver(PushSdk.ApiKey, PushSdk.InstallationId, "Welcome", deeplink);
 
         [Fact]
@@ -62,7 +56,7 @@ namespace RenroFen.Tests.Push
             Assert.Equal("YOUR_BATCH_PROD_API_KEY", PushSdk.ApiKey);
 
             var settings = Show<DeveloperSettingsViewModel>();
-            Until(() => settings.BatchInstallationId != null);
+            ScreensTests.Until(() => settings.BatchInstallationId != null);
 
             Assert.False(string.IsNullOrEmpty(settings.BatchInstallationId));
             Assert.Equal(PushSdk.InstallationId, settings.BatchInstallationId);
@@ -72,18 +66,18 @@ namespace RenroFen.Tests.Push
         public void NotificationsTurnedOffAndOnFromMyAccountReachTheSdk()
         {
             var account = Show<MyAccountViewModel>();
-            Until(() => account.NotificationsValueLabel == AppResources.GlobalOn);
+            ScreensTests.Until(() => account.NotificationsValueLabel == AppResources.GlobalOn);
             DialogDriver.Answers.Enqueue(true);
             account.GoToNotificationsCommand.Execute(null);
             Assert.Contains("Settings: app settings", Xamarin.Essentials.DeviceRequests.All);
 
             NotificationManager.SwitchAppNotifications(false);
-            Until(() => account.NotificationsValueLabel == AppResources.GlobalOff);
+            ScreensTests.Until(() => account.NotificationsValueLabel == AppResources.GlobalOff);
             Assert.Equal(AppResources.GlobalOff, account.NotificationsValueLabel);
             Assert.Null(Deliver(null));
 
             NotificationManager.SwitchAppNotifications(true);
-            Until(() => account.NotificationsValueLabel == AppResources.GlobalOn);
+            ScreensTests.Until(() => account.NotificationsValueLabel == AppResources.GlobalOn);
             Assert.Equal(AppResources.GlobalOn, account.NotificationsValueLabel);
             Assert.NotNull(Deliver(null));
         }
@@ -100,7 +94,7 @@ namespace RenroFen.Tests.Push
 
             Assert.IsType<MainView>(ActivityThread.Top);
             // No sign-in server answers here: the sign-in that the link started reports it.
-            Until(() => DialogDriver.Records.Any(r => r.Title == AppResources.LoginServerErrorTitle));
+            ScreensTests.Until(() => DialogDriver.Records.Any(r => r.Title == AppResources.LoginServerErrorTitle));
             Assert.Contains(DialogDriver.Records, r => r.Title == AppResources.LoginServerErrorTitle);
         }
     }

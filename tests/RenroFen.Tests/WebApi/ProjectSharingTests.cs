@@ -46,7 +46,7 @@ namespace RenroFen.Tests.WebApi
                 App = WebApiServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", Folder });
                 App.StartAsync().Wait();
                 SampleBuilder.Build(Folder, App.Urls.Single());
-                AppHost.Run(AppFolder, new StringWriter(), 500, App.Urls.Single() + "/api/");
+                AppHost.Run(AppFolder, new StringWriter(), 500, App.Urls.Single() + "/api/", App.Urls.Single() + "/signin");
                 var start = (InitializationViewModel)((IMvxAndroidView)ActivityThread.Top).ViewModel;
                 start.ConfirmationCommand.Execute(null);
                 for (var wait = 0; wait < 300 && ((IMvxAndroidView)ActivityThread.Top).ViewModel == start; wait++)
@@ -68,7 +68,8 @@ namespace RenroFen.Tests.WebApi
 
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
-        private static async Task<T> ShownAsync<T>(Func<T, bool> ready = null) where T : class
+        /// <summary>The view model of the screen on top once the app has shown it and it is ready.</summary>
+        internal static async Task<T> ShownAsync<T>(Func<T, bool> ready = null) where T : class
         {
             for (var wait = 0; wait < 200 && !(((IMvxAndroidView)ActivityThread.Top).ViewModel is T shown && (ready?.Invoke(shown) ?? true)); wait++)
                 await Task.Delay(50);

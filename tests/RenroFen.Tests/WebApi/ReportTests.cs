@@ -55,14 +55,6 @@ namespace RenroFen.Tests.WebApi
 
         private static Page Page => ((FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments.OfType<PageFragment>().FirstOrDefault()?.Page;
 
-        /// <summary>The view model of the screen on top once the app has shown it with its page.</summary>
-        private static async Task<T> ShownAsync<T>() where T : class
-        {
-            for (var wait = 0; wait < 200 && !(((IMvxAndroidView)ActivityThread.Top).ViewModel is T && Page != null); wait++)
-                await Task.Delay(50);
-            return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
-        }
-
         /// <summary>The text of the report files of the project downloaded into the app's storage.</summary>
         private string[] Downloaded(string project) =>
             Directory.GetFiles(Path.Combine(_server.AppFolder, "Documents", "pdf")).Select(File.ReadAllText).Where(text => text.Contains($"(Project: {project}) '")).ToArray();
@@ -77,7 +69,7 @@ namespace RenroFen.Tests.WebApi
             Resolve<IHttpClientService>().SetUseProxy(false);
             await OpenProjectAsync("House");
             _ = Resolve<IMvxNavigationService>().Navigate<ProjectDocumentsViewModel, EmptyResult>();
-            var documents = await ShownAsync<ProjectDocumentsViewModel>();
+            var documents = await ProjectSharingTests.ShownAsync<ProjectDocumentsViewModel>(_ => Page != null);
             var generate = (IMvxAsyncCommand)documents.GenerateAndPreviewReportCommand;
             DialogDriver.Clear();
 
@@ -87,7 +79,7 @@ namespace RenroFen.Tests.WebApi
             foreach (var row in documents.Properties.Where(row => row.PropertyType == PropertyType.Labelling || row.PropertyType == PropertyType.MarkingSheet))
                 documents.IsPropertyAvailableCommand.Execute(row);
             _ = generate.ExecuteAsync();
-            var results = await ShownAsync<ProjectGeneratedDocumentsViewModel>();
+            var results = await ProjectSharingTests.ShownAsync<ProjectGeneratedDocumentsViewModel>(_ => Page != null);
             foreach (var item in results.GeneratedDocumentsList)
             {
                 await ((IMvxAsyncCommand<ReportGenerationResultItemViewModel>)results.GoToSelectedCommand).ExecuteAsync(item);

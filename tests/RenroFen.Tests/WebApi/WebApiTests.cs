@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -20,9 +17,7 @@ using DataLayer.Storage;
 using DataLayer.Storage.Infrastructure;
 using DataLayer.Storage.Installation;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.IdentityModel.Tokens;
 using MvvmCross;
-using Newtonsoft.Json.Linq;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
@@ -91,20 +86,21 @@ namespace RenroFen.Tests.WebApi
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
         /// <summary>Plays the browser the app opened: sends the sign-in form (or Cancel) and hands the redirect back to Android.</summary>
-        private void Browse(string form)
+        private static void Browse(WebApplication server, string form)
         {
             Intent opened = null;
-            Assert.True(SpinWait.SpinUntil(() => (opened = ActivityThread.OutsideIntents.LastOrDefault(intent => intent.Data?.ToString().StartsWith(_server.App.Urls.Single()) == true)) != null, 10000));
+            Assert.True(SpinWait.SpinUntil(() => (opened = ActivityThread.OutsideIntents.LastOrDefault(intent => intent.Data?.ToString().StartsWith(server.Urls.Single()) == true)) != null, 10000));
             var page = opened.Data + form;
             ActivityThread.OutsideIntents.Clear();
             using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
                 Application.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(browser.GetAsync(page).Result.Headers.Location.ToString())));
         }
 
-        private void SignIn(string email)
+        /// <summary>Signs in through the app's own login, playing the browser.</summary>
+        internal static void SignIn(WebApplication server, string email)
         {
             var login = Resolve<IOpenIdService>().LoginAsync();
-            Browse($"&email={email}&given_name=Ann&family_name=Smith");
+            Browse(server, $"&email={email}&given_name=Ann&family_name=Smith");
             login.Wait();
         }
 
@@ -112,22 +108,6 @@ namespace RenroFen.Tests.WebApi
         {
             Resolve<IMvxNavigationService>().Navigate<T>();
             return (T)((IMvxAndroidView)ActivityThread.Top).ViewModel;
-        }
-
-        /// <summary>Stores what a completed sign-in stores (a token of the sign-in stand-in) and hands it to the app's HTTP client.</summary>
-        internal static void SignIn(WebApplication server, string email)
-        {
-            var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(server.Urls.Single()) };
-            var verifier = "verifier-of-" + email;
-            var challenge = Base64UrlEncoder.Encode(SHA256.HashData(Encoding.ASCII.GetBytes(verifier)));
-            var redirect = browser.GetAsync($"/signin/auth?client_id=app&redirect_uri=app:/cb&code_challenge={challenge}&email={email}").Result.Headers.Location.ToString();
-            var code = HttpUtility.ParseQueryString(redirect.Split('#')[1])["code"];
-            var tokens = JObject.Parse(browser.PostAsync("/signin/token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "authorization_code", ["code"] = code, ["code_verifier"] = verifier })).Result.Content.ReadAsStringAsync().Result);
-            var options = Resolve<IOptionService>();
-            options.AccessToken = (string)tokens["access_token"];
-            options.AccessTokenExpirationDate = DateTime.UtcNow.AddHours(1);
-            options.AuthenticatedUserProfile = new UserProfile { Email = email };
-            Resolve<IHttpClientService>().SetUseProxy(false);
         }
 
         internal static async Task<IProjectHeader> UploadAsync(string name)
@@ -237,7 +217,7 @@ namespace RenroFen.Tests.WebApi
             var account = Show<MyAccountViewModel>();
 
             var pressed = ((MvxAsyncCommand)account.LoginCommand).ExecuteAsync();
-            Browse("&email=cleo@example.test&given_name=Cleo&family_name=Martin");
+            Browse(_server.App, "&email=cleo@example.test&given_name=Cleo&family_name=Martin");
             pressed.Wait();
 
             var options = Resolve<IOptionService>();
@@ -250,12 +230,12 @@ namespace RenroFen.Tests.WebApi
         [Fact]
         public void LoggingOutOnMyAccountClearsTheTokensAndProfile()
         {
-            SignIn("ann@example.test");
+            SignIn(_server.App, "ann@example.test");
             var account = Show<MyAccountViewModel>();
 
             DialogDriver.Answers.Enqueue(true);
             var pressed = ((MvxAsyncCommand)account.LogoutCommand).ExecuteAsync();
-            Browse("");
+            Browse(_server.App, "");
             pressed.Wait();
 
             var options = Resolve<IOptionService>();
@@ -271,7 +251,7 @@ namespace RenroFen.Tests.WebApi
             var login = Show<CreateNewProjectLoginViewModel>();
 
             var pressed = ((MvxAsyncCommand)login.LoginCommand).ExecuteAsync();
-            Browse("&error=access_denied");
+            Browse(_server.App, "&error=access_denied");
             pressed.Wait();
 
             Assert.False(Resolve<IOpenIdService>().IsAuthenticated);
@@ -281,7 +261,7 @@ namespace RenroFen.Tests.WebApi
         [Fact]
         public async Task AnExpiredAccessTokenIsRefreshedBeforeTheNextCall()
         {
-            SignIn("ann@example.test");
+            SignIn(_server.App, "ann@example.test");
             var options = Resolve<IOptionService>();
             options.AccessTokenExpirationDate = DateTime.UtcNow.AddSeconds(-1);
 
