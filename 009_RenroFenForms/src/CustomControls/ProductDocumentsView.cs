@@ -10,6 +10,8 @@ using RenroFen.Services;
 namespace RenroFen.Forms.CustomControls {
     public partial class ProductDocumentsView : ContentView {
         private sealed partial class DocumentTemplate {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one list row in code: a five-row, three-column grid whose tap opens the
             /// document, with a nested status grid whose tap drives the download command. Each call
@@ -197,14 +199,14 @@ namespace RenroFen.Forms.CustomControls {
             }
 
             /// <summary>
-            /// Resources are looked up first in the parents' dictionaries in order, skipping those
-            /// not yet created so they are not built just for a lookup, then in the application. A
+            /// Resources are looked up first in the parents' dictionaries in order, then in the
+            /// application. A
             /// key found nowhere fails in the application lookup rather than returning null.
             /// </summary>
             private object FindResource(string key) {
                 if (parentValues != null) {
                     foreach (var parent in parentValues) {
-                        if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                        if (parent is VisualElement element && element.Resources.TryGetValue(key, out var value))
                             return value;
                     }
                 }

@@ -8,12 +8,13 @@ namespace RenroFen.Forms.CustomControls
     public partial class ProductDocumentsView : ContentView
     {
         /// <summary>
-        /// Code-behind only builds the XAML tree; all data comes from the inherited binding
-        /// context.
+        /// Builds the XAML tree and gives the list the row template of ProductDocumentsView.cs; all
+        /// data comes from the inherited binding context.
         /// </summary>
         public ProductDocumentsView()
         {
             InitializeComponent();
+            collectionView.ItemTemplate = new DataTemplate(new DocumentTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
     }
 }
