@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Acr.UserDialogs.Infrastructure;
 using Android.App;
+using DataLayer.Portable.Preferences;
 using Google.Android.Material.BottomNavigation;
 using Message.Portable.Resources;
 using Microsoft.AspNetCore.Builder;
@@ -17,6 +18,7 @@ using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
 using RenroFen.Droid.Views.Projects.MeterBoard;
 using RenroFen.Droid.Views.Projects.WiringAccessories;
+using RenroFen.Forms.Pages.Catalog;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.Tests.Forms;
 using RenroFen.Host;
@@ -24,6 +26,7 @@ using RenroFen.Models;
 using RenroFen.Services;
 using RenroFen.ViewModels;
 using RenroFen.ViewModels.Account;
+using RenroFen.ViewModels.Catalog;
 using RenroFen.ViewModels.Help;
 using RenroFen.ViewModels.Home;
 using RenroFen.ViewModels.Items;
@@ -331,6 +334,64 @@ namespace RenroFen.Tests.Droid
             var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
             Until(() => summary.Boards.SingleOrDefault() is MeterBoardItemViewModel);
             Until(() => ProjectFile("DE").Contains("\"IdProduct\":53"));
+        }
+
+        /// <summary>A row of the list as the list makes it: from its own item template, bound to the item.</summary>
+        private static Xamarin.Forms.View Row(Xamarin.Forms.CollectionView list, object item)
+        {
+            var row = (Xamarin.Forms.View)list.ItemTemplate.CreateContent();
+            row.BindingContext = item;
+            row.Parent = list;
+            return row;
+        }
+
+        [Fact]
+        public void AProductsDataSheetIsDownloadedByATapOnItsRowAndOpenedByTheNext()
+        {
+            PassTheFirstScreens();
+            var catalog = Tab<CatalogTabViewModel>(TabType.Catalog);
+            Until(() => catalog.Categories?.Any() == true);
+            catalog.GoToCategoryPageCommand.Execute(catalog.Categories[0]);
+            var distribution = PageControlTests.Shown<CategoryPage>().ViewModel;
+            Until(() => distribution.Categories?.Any() == true);
+            distribution.GoToCategoryPageCommand.Execute(distribution.Categories[0]);
+            var breakers = PageControlTests.Shown<ProductsPage>().ViewModel;
+            Until(() => breakers.Products?.Any() == true);
+            breakers.GoToProductPageCommand.Execute(breakers.Products.Single(product => product.Reference == "MB116").Id);
+            PageControlTests.TapText(PageControlTests.Shown<ValvovanProductPage>(), AppResources.ValvovanProductScreenDocuments);
+            var documents = PageControlTests.Shown<ProductDocumentsPage>();
+            Until(() => documents.ViewModel.DocumentsList.Count == 2);
+            Assert.Equal(new[] { "Data sheet", "Instructions" }, documents.ViewModel.DocumentsList.Select(document => document.Name));
+            var sheet = documents.ViewModel.DocumentsList[0];
+            var row = Row(PageControlTests.Find<Xamarin.Forms.CollectionView>(documents, list => true), sheet);
+
+            PageControlTests.TapText(row, sheet.StatusLabel);
+            Until(() => sheet.DownloadStatus == DownloadStatus.Downloaded && File.Exists(Path.Combine(_appFolder, "Documents", "Downloads", "GB", "mb1xx-datasheet.pdf")));
+            PageControlTests.TapText(row, "Data sheet");
+
+            var viewer = (PdfViewerViewModel)Top<PdfViewerView>().ViewModel;
+            Until(() => viewer.Title == "Data sheet" && viewer.PdfFilePath != null);
+        }
+
+        [Fact]
+        public void AnObsoleteProductFoundBySearchSaysSoAndOpensItsReplacementFromItsAccessories()
+        {
+            PassTheFirstScreens();
+            var catalog = Tab<CatalogTabViewModel>(TabType.Catalog);
+            Until(() => catalog.GoToSearchProductPageCommand != null);
+            catalog.GoToSearchProductPageCommand.Execute(null);
+            var search = PageControlTests.Shown<ProductSearchPage>().ViewModel;
+            Until(() => Mvx.IoCProvider.Resolve<IOptionRepository>().IsFtsPopulated);
+            search.SearchText = "MB016";
+            Until(() => search.SearchResults?.Any() == true);
+            search.ValidateSearchCommand.Execute(null);
+
+            var obsolete = PageControlTests.Shown<ValvovanProductPage>();
+            Until(() => obsolete.ViewModel.Accessories?.Count == 1);
+            Assert.NotNull(PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.Text == AppResources.ValvovanProductObsolete3R && label.IsVisible));
+            var accessories = PageControlTests.Find<Xamarin.Forms.CollectionView>(obsolete, list => list.ItemsSource == obsolete.ViewModel.Accessories);
+            PageControlTests.TapText(Row(accessories, obsolete.ViewModel.Accessories[0]), "MB116");
+            Until(() => PageControlTests.Shown<ValvovanProductPage>().ViewModel.ProductReference == "MB116");
         }
 
         [Fact]
