@@ -92,8 +92,9 @@ namespace RenroFen.WebApi
                 lines.Add("Board: " + board["Name"]);
                 foreach (var rail in board["DistributionRails"] ?? new JArray())
                 {
-                    var groups = rail["RailProductsGroups"] ?? new JArray();
-                    lines.Add($"  Rail {rail["Order"]}: products " + string.Join(", ", groups.SelectMany(group => group["RailProducts"] ?? new JArray()).Select(product => product["IdProduct"])));
+                    // A free position is sent as a group of product 0.
+                    var groups = (rail["RailProductsGroups"] ?? new JArray()).Where(group => group["RailProducts"]?.Any(product => (int?)product["IdProduct"] > 0) == true).ToList();
+                    lines.Add($"  Rail {rail["Order"]}: products " + string.Join(", ", groups.SelectMany(group => group["RailProducts"]).Select(product => product["IdProduct"]).Where(id => (int?)id > 0)));
                     if (documentTypes.Contains(DocumentType.Labeling))
                         lines.AddRange(groups.Select(group => $"    Label {group["MarkingSort"]}{group["MarkingNumber"]}: {group["ApplianceText"]} / {group["Location"]}"));
                 }

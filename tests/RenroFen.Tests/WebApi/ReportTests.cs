@@ -37,7 +37,7 @@ namespace RenroFen.Tests.WebApi
 
         private static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
-        /// <summary>A new project, open in the app, whose board holds a labelled product group.</summary>
+        /// <summary>A new project, open in the app, whose board holds a labelled product group and a free position.</summary>
         private static async Task<IProject> OpenProjectAsync(string name)
         {
             var guid = await Resolve<IProjectOpenService>().CreateNewProject(name);
@@ -49,6 +49,8 @@ namespace RenroFen.Tests.WebApi
             board.LabelingEnclosureModel = new LabelingEnclosureModel { RailCount = 1, ModuleCount = 12 };
             ((IRailedBoard)board.DistributionBoard).DistributionRails[0].RailProductsGroups.Add(
                 new RailProductGroup { MarkingSort = "Q", MarkingNumber = 1, ApplianceText = "Oven", Location = "Kitchen", RailProducts = new List<IRailProduct> { new RailProduct { IdProduct = 7 } } });
+            // A free position, as the board screen keeps it: a group of product 0.
+            ((IRailedBoard)board.DistributionBoard).DistributionRails[0].RailProductsGroups.Add(new RailProductGroup { RailProducts = new List<IRailProduct> { new RailProduct() } });
             await Resolve<IProjectService>().SaveProjectAsync(project);
             return project;
         }
@@ -106,7 +108,7 @@ namespace RenroFen.Tests.WebApi
 
             await ((IMvxAsyncCommand)boardScreen.PrintLabelsCommand).ExecuteAsync();
 
-            Assert.Contains(Downloaded("Garage"), text => text.Contains("(Labeling) '") && text.Contains("(    Label Q1: Oven / Kitchen) '"));
+            Assert.Contains(Downloaded("Garage"), text => text.Contains("(Labeling) '") && text.Contains("(  Rail 1: products 7) '") && text.Contains("(    Label Q1: Oven / Kitchen) '") && !text.Contains("Label 0"));
             Assert.Equal("application/pdf", ActivityThread.OutsideIntents.Last().Type);
         }
     }
