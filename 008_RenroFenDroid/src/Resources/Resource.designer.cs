@@ -15,6 +15,7 @@ namespace RenroFen.Droid
 
 		public partial class Attribute
 		{
+			public const int MvxBind = 2130771968;
 		}
 
 		public partial class Color

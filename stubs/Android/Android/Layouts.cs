@@ -26,6 +26,8 @@ namespace Android.Views
 		public IDictionary<int, string> ViewClasses { get; } = new Dictionary<int, string>();
 		/// <summary>The fragments the layout declares: their id and class name.</summary>
 		public IList<KeyValuePair<int, string>> Fragments { get; } = new List<KeyValuePair<int, string>>();
+		/// <summary>The MvxBind text of each view that has one, by its id (0: the layout's root).</summary>
+		public IList<KeyValuePair<int, string>> Binds { get; } = new List<KeyValuePair<int, string>>();
 
 		public static Layout Get(int layoutId)
 		{
@@ -49,6 +51,8 @@ namespace Android.Views
 			{
 				var idText = (string)element.Attribute(AndroidNs + "id");
 				var id = idText == null ? 0 : ResourceId("Id", idText.Substring(idText.IndexOf('/') + 1));
+				if (element.Attributes().FirstOrDefault(a => a.Name.LocalName == "MvxBind") is XAttribute bind && (id != 0 || element.Parent == null))
+					layout.Binds.Add(new KeyValuePair<int, string>(id, bind.Value));
 				if (id == 0)
 					continue;
 				if (element.Name.LocalName == "fragment" || element.Name.LocalName == "androidx.fragment.app.FragmentContainerView")

@@ -292,6 +292,7 @@ namespace Android.Views
 
 		public class LayoutParams : Java.Lang.Object
 		{
+			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height)
@@ -369,7 +370,8 @@ namespace Android.Views
 
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
-			var view = new InflatedLayout(Context, resource);
+			// A layout inflated for a parent takes the parent's layout parameters, as Android gives it.
+			var view = new InflatedLayout(Context, resource) { LayoutParameters = root == null ? null : new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) };
 			if (attachToRoot && root != null)
 			{
 				root.AddView(view);

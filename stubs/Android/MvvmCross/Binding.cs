@@ -10,7 +10,9 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using MvvmCross.Binding;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Bindings;
 using MvvmCross.Binding.Extensions;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
@@ -41,8 +43,24 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 		public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
 		public LayoutInflater LayoutInflater => LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(Context);
 
+		/// <summary>Inflates the layout and binds each MvxBind of it ("Click Command; Text Label") to this context's DataContext.</summary>
 		public View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
-			=> LayoutInflater.Inflate(resourceId, viewGroup, attachToRoot);
+		{
+			var view = LayoutInflater.Inflate(resourceId, viewGroup, false);
+			foreach (var bind in Layout.Get(resourceId).Binds)
+			{
+				var target = bind.Key == 0 ? view : view.FindViewById(bind.Key);
+				foreach (var description in bind.Value.Split(';', StringSplitOptions.RemoveEmptyEntries))
+				{
+					var parts = description.Trim().Split(' ', 2);
+					RegisterBinding(target, new MvxFluentBinding(target, parts[0], parts[1].Trim(), MvxBindingMode.Default, null, null));
+				}
+			}
+			if (!attachToRoot || viewGroup == null)
+				return view;
+			viewGroup.AddView(view);
+			return viewGroup;
+		}
 	}
 
 	public static class MvxAndroidBindingContextHelpers

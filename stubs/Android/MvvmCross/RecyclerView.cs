@@ -120,7 +120,8 @@ namespace MvvmCross.DroidX.RecyclerView
 
 		public object GetItem(int position) => _itemsSource?.Cast<object>().ElementAtOrDefault(position);
 
-		public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemViewType(GetItem(position));
+		/// <summary>The layout of the item's template: a holder is made for it and inflates it.</summary>
+		public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemLayoutId(ItemTemplateSelector.GetItemViewType(GetItem(position)));
 
 		public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
 		{
@@ -133,7 +134,7 @@ namespace MvvmCross.DroidX.RecyclerView
 		}
 
 		protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
-			=> bindingContext.BindingInflate(ItemTemplateSelector.GetItemLayoutId(viewType), parent, false);
+			=> bindingContext.BindingInflate(viewType, parent, false);
 
 		public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
 		{

@@ -44,6 +44,17 @@ namespace Xamarin.Forms.Platform.Android
 
 		public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
 
+		/// <summary>Takes the element: the renderer follows its property changes from now on.</summary>
+		public void SetElement(TElement element)
+		{
+			var old = Element;
+			if (old != null)
+				old.PropertyChanged -= OnElementPropertyChanged;
+			Element = element;
+			element.PropertyChanged += OnElementPropertyChanged;
+			OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
+		}
+
 		protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) => ElementChanged?.Invoke(this, e);
 
 		protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
@@ -166,6 +177,23 @@ namespace Xamarin.Forms.Platform.Android
 	/// <summary>An effect on Android: its container and control are the element's native views.</summary>
 	public abstract class PlatformEffect : PlatformEffect<global::Android.Views.ViewGroup, AView>
 	{
+	}
+
+	/// <summary>
+	/// The renderers of the elements on screen. Nothing is laid out here, so an element's renderer is made
+	/// when it is first asked for: the one the app exports for the element's type, on the top activity.
+	/// </summary>
+	public static class Platform
+	{
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, AView> Renderers = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, AView>();
+
+		public static AView GetRenderer(VisualElement element) => Renderers.GetValue(element, e =>
+		{
+			var type = Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(e.GetType());
+			var renderer = (AView)Activator.CreateInstance(type, global::Android.App.ActivityThread.Top);
+			type.GetMethod("SetElement").Invoke(renderer, new object[] { e });
+			return renderer;
+		});
 	}
 
 	public static class ColorExtensions

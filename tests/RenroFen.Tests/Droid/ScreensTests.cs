@@ -16,7 +16,9 @@ using RenroFen.Droid.Views.Login;
 using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
 using RenroFen.Droid.Views.Projects.MeterBoard;
+using RenroFen.Droid.Renderers.RoomsOverviewDetails;
 using RenroFen.Droid.Views.Projects.WiringAccessories;
+using RenroFen.Forms.CustomControls.WiringAccessories;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.Tests.Forms;
 using RenroFen.Host;
@@ -193,6 +195,33 @@ namespace RenroFen.Tests.Droid
         [Fact]
         public void TheWiringAccessoriesWizardEndsOnTheRoomsOverviewListingTheFirstRoomsAppliances()
         {
+            var rooms = TheRoomsOverviewOfANewFlat();
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<InventoryRoomsOverviewPage>().FindByName("collectionView");
+            Until(() => (list.ItemsSource as System.Collections.IEnumerable)?.OfType<WiringAccessoriesApplianceItemViewModel>().Count() == 2);
+            rooms.ValidateCommand.Execute(null);
+            Top<MainView>();
+        }
+
+        [Fact]
+        public void TheDetailsTabListsKitchensPlatesAndGangsAndOpensAPlatesOrientation()
+        {
+            TheRoomsOverviewOfANewFlat();
+            var page = PageControlTests.Shown<InventoryRoomsOverviewPage>();
+            PageControlTests.TapText(page, AppResources.RoomsOverviewDetails);
+            var details = (RoomsOverviewDetailsRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(PageControlTests.Find<RoomsOverviewDetailsView>(page, view => view.IsVisible));
+            var rows = (AndroidX.RecyclerView.Widget.RecyclerView)details.Control.GetChildAt(0);
+            MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder[] Rows() => Enumerable.Range(0, rows.GetAdapter().ItemCount)
+                .Select(i => (MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder)rows.FindViewHolderForAdapterPosition(i)).ToArray();
+            // Kitchen's light and three sockets, each a gang on its own plate (the sample offers one mechanism each: no gang has options).
+            Until(() => page.ViewModel.CurrentRoomName == "Kitchen" && Rows().Count(row => row.DataContext is GangItemViewModel) == 4);
+
+            Rows().First(row => row.DataContext is PlateItemViewModel).ItemView.PerformClick();
+            Top<InventoryPlateOptionsView>();
+        }
+
+        /// <summary>A new project's wiring accessories wizard, ended with one room, the first (Kitchen): its rooms overview.</summary>
+        private InventoryRoomsOverviewViewModel TheRoomsOverviewOfANewFlat()
+        {
             PassTheFirstScreens();
             Tab<ProjectsTabViewModel>(TabType.Projects).CreateProjectCommand.Execute(null);
             var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
@@ -212,12 +241,7 @@ namespace RenroFen.Tests.Droid
             wizard.GoNextCommand.Execute(null);
             Until(() => wizard.CanTerminate);
             wizard.TerminateCommand.Execute(null);
-
-            var rooms = (InventoryRoomsOverviewViewModel)Top<InventoryRoomsOverviewView>().ViewModel;
-            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<InventoryRoomsOverviewPage>().FindByName("collectionView");
-            Until(() => (list.ItemsSource as System.Collections.IEnumerable)?.OfType<WiringAccessoriesApplianceItemViewModel>().Count() == 2);
-            rooms.ValidateCommand.Execute(null);
-            Top<MainView>();
+            return (InventoryRoomsOverviewViewModel)Top<InventoryRoomsOverviewView>().ViewModel;
         }
 
         /// <summary>The first screens, then the Dutch data (a market whose manual boards are railed boards) and a new project.</summary>
