@@ -219,6 +219,36 @@ namespace RenroFen.Tests.Droid
             Top<InventoryPlateOptionsView>();
         }
 
+        [Fact]
+        public void APhotoFromTheCameraAndOneFromTheGalleryAreAddedToARoomAndOneIsDeleted()
+        {
+            var photos = TheRoomsOverviewOfANewFlat().PhotosViewModel;
+            var page = PageControlTests.Shown<InventoryRoomsOverviewPage>();
+            PageControlTests.TapText(page, AppResources.RoomsOverviewPhotos);
+            foreach (var (file, format, source) in new[] { ("camera.jpg", SkiaSharp.SKEncodedImageFormat.Jpeg, AppResources.ProjectPicturesTakePhoto), ("gallery.png", SkiaSharp.SKEncodedImageFormat.Png, AppResources.ProjectPicturesLoadDevice) })
+            {
+                Xamarin.Essentials.MediaPicker.NextPhotoPath = Path.Combine(_appFolder, file);
+                using (var bitmap = new SkiaSharp.SKBitmap(800, 600))
+                using (var stream = File.Create(Xamarin.Essentials.MediaPicker.NextPhotoPath))
+                    bitmap.Encode(stream, format, 90);
+                var count = photos.InventoryPicturesList.Count;
+                // The add button of the pictures view's empty state, then the one beside its list.
+                var add = PageControlTests.Find<Xamarin.Forms.View>(page, view => RenroFen.Forms.Helpers.TapHelper.GetCommand(view) == photos.AddPictureCommand && ((Xamarin.Forms.View)view.Parent).IsVisible);
+                RenroFen.Forms.Helpers.TapHelper.GetCommand(add).Execute(null);
+                PageControlTests.TapText(PageControlTests.Shown<InventoryAddPicturePage>(), source);
+                Until(() => photos.InventoryPicturesList.Count == count + 1);
+            }
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Find<RenroFen.Forms.CustomControls.InventoryPicturesView>(page, view => view.IsVisible).FindByName("collectionView");
+            Assert.Equal(2, list.ItemsSource.Cast<InventoryPictureItemViewModel>().Count(picture => File.Exists(picture.ImagePath)));
+
+            var row = (Xamarin.Forms.View)list.ItemTemplate.CreateContent();
+            row.BindingContext = photos.InventoryPicturesList[0];
+            RenroFen.Forms.Effects.LongTapEffect.GetLongTapCommand(row).Execute(RenroFen.Forms.Effects.LongTapEffect.GetLongTapCommandParameter(row));
+            DialogDriver.Answers.Enqueue(true);
+            PageControlTests.Find<RenroFen.Forms.CustomControls.PictureSelectionModeHeaderView>(page, header => header.IsVisible).DeleteCommand.Execute(null);
+            Until(() => list.ItemsSource.Cast<object>().Count() == 1);
+        }
+
         /// <summary>A new project's wiring accessories wizard, ended with one room, the first (Kitchen): its rooms overview.</summary>
         private InventoryRoomsOverviewViewModel TheRoomsOverviewOfANewFlat()
         {
