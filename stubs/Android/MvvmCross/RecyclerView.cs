@@ -89,6 +89,7 @@ namespace MvvmCross.DroidX.RecyclerView
 	public class MvxRecyclerAdapter : AndroidX.RecyclerView.Widget.RecyclerView.Adapter, IMvxRecyclerAdapter
 	{
 		IEnumerable _itemsSource;
+		ICommand _itemClick;
 
 		public MvxRecyclerAdapter(IMvxAndroidBindingContext bindingContext)
 		{
@@ -99,7 +100,17 @@ namespace MvvmCross.DroidX.RecyclerView
 
 		protected IMvxAndroidBindingContext BindingContext { get; }
 		public IMvxTemplateSelector ItemTemplateSelector { get; set; } = new MvxDefaultTemplateSelector();
-		public ICommand ItemClick { get; set; }
+		/// <summary>Android makes the rows at its next layout, after the list is set up: here they are made again with the new command.</summary>
+		public ICommand ItemClick
+		{
+			get => _itemClick;
+			set
+			{
+				_itemClick = value;
+				NotifyDataSetChanged();
+			}
+		}
+
 		public ICommand ItemLongClick { get; set; }
 
 		public IEnumerable ItemsSource

@@ -206,17 +206,41 @@ namespace RenroFen.Tests.Droid
         public void TheDetailsTabListsKitchensPlatesAndGangsAndOpensAPlatesOrientation()
         {
             TheRoomsOverviewOfANewFlat();
+            var rows = TheDetailsTabsRows();
+            // Kitchen's light and three sockets, each a gang on its own plate (the sample offers one mechanism each: no gang has options).
+            Until(() => rows().Count(row => row.DataContext is GangItemViewModel) == 4);
+
+            rows().First(row => row.DataContext is PlateItemViewModel).ItemView.PerformClick();
+            Top<InventoryPlateOptionsView>();
+        }
+
+        [Fact]
+        public void KitchensPlateColourIsChosenInTheCustomisationOpenedFromTheDetailsTabAndApplied()
+        {
+            TheRoomsOverviewOfANewFlat();
+            var rows = TheDetailsTabsRows();
+            Until(() => rows().Any(row => row.DataContext is GenericImageDetailsItemViewModel));
+            rows().First(row => row.DataContext is GenericImageDetailsItemViewModel).ItemView.PerformClick();
+            var customisation = PageControlTests.Shown<InventoryCustomizationPage>();
+            Until(() => customisation.ViewModel.GoToPlateMaterialModificationCommand != null);
+            customisation.ViewModel.GoToPlateMaterialModificationCommand.Execute(null);
+
+            var colours = PageControlTests.Shown<InventoryPlateMaterialModificationPage>();
+            Until(() => PageControlTests.Find<Xamarin.Forms.Grid>(colours, tile => (RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(tile) as WiringAccessoriesMaterialModel)?.Name == "White") != null);
+            PageControlTests.Tap(colours, () => colours.ViewModel.ValidatePlateMaterialCommand);
+            PageControlTests.Tap(PageControlTests.Shown<InventoryCustomizationPage>(), () => customisation.ViewModel.ValidateWiringAccessoryProductCommand);
+            Top<InventoryRoomsOverviewView>();
+        }
+
+        /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
+        private static Func<MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder[]> TheDetailsTabsRows()
+        {
             var page = PageControlTests.Shown<InventoryRoomsOverviewPage>();
             PageControlTests.TapText(page, AppResources.RoomsOverviewDetails);
             var details = (RoomsOverviewDetailsRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(PageControlTests.Find<RoomsOverviewDetailsView>(page, view => view.IsVisible));
             var rows = (AndroidX.RecyclerView.Widget.RecyclerView)details.Control.GetChildAt(0);
-            MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder[] Rows() => Enumerable.Range(0, rows.GetAdapter().ItemCount)
+            return () => Enumerable.Range(0, rows.GetAdapter().ItemCount)
                 .Select(i => (MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder)rows.FindViewHolderForAdapterPosition(i)).ToArray();
-            // Kitchen's light and three sockets, each a gang on its own plate (the sample offers one mechanism each: no gang has options).
-            Until(() => page.ViewModel.CurrentRoomName == "Kitchen" && Rows().Count(row => row.DataContext is GangItemViewModel) == 4);
-
-            Rows().First(row => row.DataContext is PlateItemViewModel).ItemView.PerformClick();
-            Top<InventoryPlateOptionsView>();
         }
 
         [Fact]

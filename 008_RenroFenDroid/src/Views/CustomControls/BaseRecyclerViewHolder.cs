@@ -39,13 +39,13 @@ namespace RenroFen.Droid.Views.CustomControls
         public ICommand ItemClick { get; set; }
 
         /// <summary>
-        /// The base click handling runs first; ItemClick then runs with a null parameter, and only
+        /// The base click handling runs first; ItemClick then runs with the row's item, and only
         /// if it is set.
         /// </summary>
         protected override void OnItemViewClick(object sender, EventArgs e)
         {
             base.OnItemViewClick(sender, e);
-            this.ItemClick?.Execute(null);
+            this.ItemClick?.Execute(DataContext);
         }
     }
 }
