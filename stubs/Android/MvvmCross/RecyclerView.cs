@@ -89,6 +89,7 @@ namespace MvvmCross.DroidX.RecyclerView
 	public class MvxRecyclerAdapter : AndroidX.RecyclerView.Widget.RecyclerView.Adapter, IMvxRecyclerAdapter
 	{
 		IEnumerable _itemsSource;
+		ICommand _itemClick;
 
 		public MvxRecyclerAdapter(IMvxAndroidBindingContext bindingContext)
 		{
@@ -99,7 +100,17 @@ namespace MvvmCross.DroidX.RecyclerView
 
 		protected IMvxAndroidBindingContext BindingContext { get; }
 		public IMvxTemplateSelector ItemTemplateSelector { get; set; } = new MvxDefaultTemplateSelector();
-		public ICommand ItemClick { get; set; }
+		/// <summary>Android makes the rows at its next layout, after the list is set up: here they are made again with the new command.</summary>
+		public ICommand ItemClick
+		{
+			get => _itemClick;
+			set
+			{
+				_itemClick = value;
+				NotifyDataSetChanged();
+			}
+		}
+
 		public ICommand ItemLongClick { get; set; }
 
 		public IEnumerable ItemsSource
@@ -120,7 +131,8 @@ namespace MvvmCross.DroidX.RecyclerView
 
 		public object GetItem(int position) => _itemsSource?.Cast<object>().ElementAtOrDefault(position);
 
-		public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemViewType(GetItem(position));
+		/// <summary>The layout of the item's template: a holder is made for it and inflates it.</summary>
+		public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemLayoutId(ItemTemplateSelector.GetItemViewType(GetItem(position)));
 
 		public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
 		{
@@ -133,7 +145,7 @@ namespace MvvmCross.DroidX.RecyclerView
 		}
 
 		protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
-			=> bindingContext.BindingInflate(ItemTemplateSelector.GetItemLayoutId(viewType), parent, false);
+			=> bindingContext.BindingInflate(viewType, parent, false);
 
 		public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
 		{

@@ -17,7 +17,9 @@ using RenroFen.Droid.Views.Login;
 using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
 using RenroFen.Droid.Views.Projects.MeterBoard;
+using RenroFen.Droid.Renderers.RoomsOverviewDetails;
 using RenroFen.Droid.Views.Projects.WiringAccessories;
+using RenroFen.Forms.CustomControls.WiringAccessories;
 using RenroFen.Forms.Pages.Catalog;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.Tests.Forms;
@@ -196,6 +198,87 @@ namespace RenroFen.Tests.Droid
         [Fact]
         public void TheWiringAccessoriesWizardEndsOnTheRoomsOverviewListingTheFirstRoomsAppliances()
         {
+            var rooms = TheRoomsOverviewOfANewFlat();
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<InventoryRoomsOverviewPage>().FindByName("collectionView");
+            Until(() => (list.ItemsSource as System.Collections.IEnumerable)?.OfType<WiringAccessoriesApplianceItemViewModel>().Count() == 2);
+            rooms.ValidateCommand.Execute(null);
+            Top<MainView>();
+        }
+
+        [Fact]
+        public void TheDetailsTabListsKitchensPlatesAndGangsAndOpensAPlatesOrientation()
+        {
+            TheRoomsOverviewOfANewFlat();
+            var rows = TheDetailsTabsRows();
+            // Kitchen's light and three sockets, each a gang on its own plate (the sample offers one mechanism each: no gang has options).
+            Until(() => rows().Count(row => row.DataContext is GangItemViewModel) == 4);
+
+            rows().First(row => row.DataContext is PlateItemViewModel).ItemView.PerformClick();
+            Top<InventoryPlateOptionsView>();
+        }
+
+        [Fact]
+        public void KitchensPlateColourIsChosenInTheCustomisationOpenedFromTheDetailsTabAndApplied()
+        {
+            TheRoomsOverviewOfANewFlat();
+            var rows = TheDetailsTabsRows();
+            Until(() => rows().Any(row => row.DataContext is GenericImageDetailsItemViewModel));
+            rows().First(row => row.DataContext is GenericImageDetailsItemViewModel).ItemView.PerformClick();
+            var customisation = PageControlTests.Shown<InventoryCustomizationPage>();
+            Until(() => customisation.ViewModel.GoToPlateMaterialModificationCommand != null);
+            customisation.ViewModel.GoToPlateMaterialModificationCommand.Execute(null);
+
+            var colours = PageControlTests.Shown<InventoryPlateMaterialModificationPage>();
+            Until(() => PageControlTests.Find<Xamarin.Forms.Grid>(colours, tile => (RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(tile) as WiringAccessoriesMaterialModel)?.Name == "White") != null);
+            PageControlTests.Tap(colours, () => colours.ViewModel.ValidatePlateMaterialCommand);
+            PageControlTests.Tap(PageControlTests.Shown<InventoryCustomizationPage>(), () => customisation.ViewModel.ValidateWiringAccessoryProductCommand);
+            Top<InventoryRoomsOverviewView>();
+        }
+
+        /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
+        private static Func<MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder[]> TheDetailsTabsRows()
+        {
+            var page = PageControlTests.Shown<InventoryRoomsOverviewPage>();
+            PageControlTests.TapText(page, AppResources.RoomsOverviewDetails);
+            var details = (RoomsOverviewDetailsRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(PageControlTests.Find<RoomsOverviewDetailsView>(page, view => view.IsVisible));
+            var rows = (AndroidX.RecyclerView.Widget.RecyclerView)details.Control.GetChildAt(0);
+            return () => Enumerable.Range(0, rows.GetAdapter().ItemCount)
+                .Select(i => (MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder)rows.FindViewHolderForAdapterPosition(i)).ToArray();
+        }
+
+        [Fact]
+        public void APhotoFromTheCameraAndOneFromTheGalleryAreAddedToARoomAndOneIsDeleted()
+        {
+            var photos = TheRoomsOverviewOfANewFlat().PhotosViewModel;
+            var page = PageControlTests.Shown<InventoryRoomsOverviewPage>();
+            PageControlTests.TapText(page, AppResources.RoomsOverviewPhotos);
+            foreach (var (file, format, source) in new[] { ("camera.jpg", SkiaSharp.SKEncodedImageFormat.Jpeg, AppResources.ProjectPicturesTakePhoto), ("gallery.png", SkiaSharp.SKEncodedImageFormat.Png, AppResources.ProjectPicturesLoadDevice) })
+            {
+                Xamarin.Essentials.MediaPicker.NextPhotoPath = Path.Combine(_appFolder, file);
+                using (var bitmap = new SkiaSharp.SKBitmap(800, 600))
+                using (var stream = File.Create(Xamarin.Essentials.MediaPicker.NextPhotoPath))
+                    bitmap.Encode(stream, format, 90);
+                var count = photos.InventoryPicturesList.Count;
+                // The add button of the pictures view's empty state, then the one beside its list.
+                var add = PageControlTests.Find<Xamarin.Forms.View>(page, view => RenroFen.Forms.Helpers.TapHelper.GetCommand(view) == photos.AddPictureCommand && ((Xamarin.Forms.View)view.Parent).IsVisible);
+                RenroFen.Forms.Helpers.TapHelper.GetCommand(add).Execute(null);
+                PageControlTests.TapText(PageControlTests.Shown<InventoryAddPicturePage>(), source);
+                Until(() => photos.InventoryPicturesList.Count == count + 1);
+            }
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Find<RenroFen.Forms.CustomControls.InventoryPicturesView>(page, view => view.IsVisible).FindByName("collectionView");
+            Assert.Equal(2, list.ItemsSource.Cast<InventoryPictureItemViewModel>().Count(picture => File.Exists(picture.ImagePath)));
+
+            var row = (Xamarin.Forms.View)list.ItemTemplate.CreateContent();
+            row.BindingContext = photos.InventoryPicturesList[0];
+            RenroFen.Forms.Effects.LongTapEffect.GetLongTapCommand(row).Execute(RenroFen.Forms.Effects.LongTapEffect.GetLongTapCommandParameter(row));
+            DialogDriver.Answers.Enqueue(true);
+            PageControlTests.Find<RenroFen.Forms.CustomControls.PictureSelectionModeHeaderView>(page, header => header.IsVisible).DeleteCommand.Execute(null);
+            Until(() => list.ItemsSource.Cast<object>().Count() == 1);
+        }
+
+        /// <summary>A new project's wiring accessories wizard, ended with one room, the first (Kitchen): its rooms overview.</summary>
+        private InventoryRoomsOverviewViewModel TheRoomsOverviewOfANewFlat()
+        {
             PassTheFirstScreens();
             Tab<ProjectsTabViewModel>(TabType.Projects).CreateProjectCommand.Execute(null);
             var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
@@ -215,12 +298,7 @@ namespace RenroFen.Tests.Droid
             wizard.GoNextCommand.Execute(null);
             Until(() => wizard.CanTerminate);
             wizard.TerminateCommand.Execute(null);
-
-            var rooms = (InventoryRoomsOverviewViewModel)Top<InventoryRoomsOverviewView>().ViewModel;
-            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<InventoryRoomsOverviewPage>().FindByName("collectionView");
-            Until(() => (list.ItemsSource as System.Collections.IEnumerable)?.OfType<WiringAccessoriesApplianceItemViewModel>().Count() == 2);
-            rooms.ValidateCommand.Execute(null);
-            Top<MainView>();
+            return (InventoryRoomsOverviewViewModel)Top<InventoryRoomsOverviewView>().ViewModel;
         }
 
         /// <summary>The first screens, then the Dutch data (a market whose manual boards are railed boards) and a new project.</summary>
