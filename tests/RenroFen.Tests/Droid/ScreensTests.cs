@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading;
 using Acr.UserDialogs.Infrastructure;
 using Android.App;
+using DataLayer.Portable.Catalog;
+using DataLayer.Portable.Installation.WiringAccessories;
 using Google.Android.Material.BottomNavigation;
 using Message.Portable.Resources;
 using Microsoft.AspNetCore.Builder;
@@ -17,6 +19,7 @@ using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
 using RenroFen.Droid.Views.Projects.MeterBoard;
 using RenroFen.Droid.Views.Projects.WiringAccessories;
+using RenroFen.Forms.Pages.Projects;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.Tests.Forms;
 using RenroFen.Host;
@@ -119,6 +122,15 @@ namespace RenroFen.Tests.Droid
         {
             var picker = (ListPickerViewModel)Top<ListPickerView>().ViewModel;
             picker.ItemSelectedCommand.Execute(picker.AvailableValues.First(value => value.Label.StartsWith(label)));
+        }
+
+        /// <summary>Taps the row that the list's own item template makes for the item.</summary>
+        private static void TapRow(Xamarin.Forms.CollectionView list, object item)
+        {
+            var row = (Xamarin.Forms.View)Xamarin.Forms.Internals.DataTemplateExtensions.SelectDataTemplate(list.ItemTemplate, item, list).CreateContent();
+            row.BindingContext = item;
+            row.Parent = list;
+            RenroFen.Forms.Helpers.TapHelper.Execute(PageControlTests.Find<Xamarin.Forms.Element>(row, element => RenroFen.Forms.Helpers.TapHelper.GetCommand(element) != null));
         }
 
         /// <summary>Data download, terms, notifications: the first start's screens, passed by their buttons.</summary>
@@ -249,7 +261,7 @@ namespace RenroFen.Tests.Droid
         [Fact]
         public void TheLocationOfABoardsProductIsEditedFromItsPropertiesAfterATooLongName()
         {
-            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
+            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             board.GoToProductGuideCommand.Execute(null);
@@ -314,6 +326,26 @@ namespace RenroFen.Tests.Droid
 
             Top<DistributionBoardMainView>();
             Until(() => ProjectFile("GB").Contains("\"IdProduct\":31"));
+        }
+
+        [Fact]
+        public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheNewBoard()
+        {
+            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).BoardWizardCommand.Execute(null);
+            var wizard = (WizardViewModel)Top<WizardView>().ViewModel;
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<WizardPage>().FindByName("collectionView");
+            Until(() => wizard.Items?.OfType<NetworkTypeItemViewModel>().Count() == 2);
+            TapRow(list, wizard.Items.OfType<NetworkTypeItemViewModel>().Single(item => item.NetworkType == NetworkType.ThreePhaseWithNeutral));
+            wizard.GoNextCommand.Execute(null);
+            Until(() => wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Any());
+            TapRow(list, wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Single(item => item.ConstructionSiteType == ConstructionSiteType.Flat));
+            wizard.TerminateCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+
+            // The sample's three-phase power source is the second; the flat is the building's.
+            Top<DistributionBoardMainView>();
+            Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
         }
 
         [Fact]
