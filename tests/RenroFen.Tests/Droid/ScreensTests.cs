@@ -290,6 +290,30 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void TheBoardsTreeListsItsNodesAndATapSelectsOne()
+        {
+            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
+            board.GoToProductGuideCommand.Execute(null);
+            var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
+            guide.SelectGroupCommand.Execute(guide.ProductGuideGroupsAndItems[0]);
+            guide.SelectItemCommand.Execute(((ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[0])[0]);
+            Top<DistributionBoardMainView>();
+            Until(() => board.Rails[0].RailProductsGroups.Count(group => group.Product?.Reference != null) == 2);
+            board.SelectTreeTabCommand.Execute(null);
+
+            // The main switch under the power supply, the product from the guide under the distribution.
+            var page = PageControlTests.Shown<RenroFen.Forms.Pages.Projects.DistributionBoard.DistributionBoardMainPage>();
+            var tree = (Xamarin.Forms.CollectionView)PageControlTests.Find<RenroFen.Forms.CustomControls.ElectricalTreeView>(page, view => true).FindByName("collectionView");
+            Until(() => (tree.ItemsSource as System.Collections.IEnumerable)?.OfType<TreeNodeModel>().Count() == 2);
+            var node = board.ElectricalTreeViewModel.Items.OfType<TreeNodeModel>().Last();
+            TapRow(tree, node);
+            Assert.Same(node, board.ElectricalTreeViewModel.SelectedItem);
+            Assert.True(node.IsSelected);
+        }
+
+        [Fact]
         public void TheSolutionPickedInTheVisionConfiguratorBecomesTheNewBoard()
         {
             ADutchProject().GoToBoardsSummaryCommand.Execute(null);
