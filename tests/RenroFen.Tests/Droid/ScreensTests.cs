@@ -5,6 +5,8 @@ using System.Threading;
 using Acr.UserDialogs.Infrastructure;
 using Android.App;
 using DataLayer.Portable.Preferences;
+using DataLayer.Portable.Catalog;
+using DataLayer.Portable.Installation.WiringAccessories;
 using Google.Android.Material.BottomNavigation;
 using Message.Portable.Resources;
 using Microsoft.AspNetCore.Builder;
@@ -21,6 +23,7 @@ using RenroFen.Droid.Renderers.RoomsOverviewDetails;
 using RenroFen.Droid.Views.Projects.WiringAccessories;
 using RenroFen.Forms.CustomControls.WiringAccessories;
 using RenroFen.Forms.Pages.Catalog;
+using RenroFen.Forms.Pages.Projects;
 using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.Tests.Forms;
 using RenroFen.Host;
@@ -125,6 +128,19 @@ namespace RenroFen.Tests.Droid
             var picker = (ListPickerViewModel)Top<ListPickerView>().ViewModel;
             picker.ItemSelectedCommand.Execute(picker.AvailableValues.First(value => value.Label.StartsWith(label)));
         }
+
+        /// <summary>A row of the list as the list makes it: from its own item template, bound to the item.</summary>
+        private static Xamarin.Forms.View Row(Xamarin.Forms.CollectionView list, object item)
+        {
+            var row = (Xamarin.Forms.View)Xamarin.Forms.Internals.DataTemplateExtensions.SelectDataTemplate(list.ItemTemplate, item, list).CreateContent();
+            row.BindingContext = item;
+            row.Parent = list;
+            return row;
+        }
+
+        /// <summary>Taps the row that the list's own item template makes for the item.</summary>
+        private static void TapRow(Xamarin.Forms.CollectionView list, object item)
+            => RenroFen.Forms.Helpers.TapHelper.Execute(PageControlTests.Find<Xamarin.Forms.Element>(Row(list, item), element => RenroFen.Forms.Helpers.TapHelper.GetCommand(element) != null));
 
         /// <summary>Data download, terms, notifications: the first start's screens, passed by their buttons.</summary>
         private void PassTheFirstScreens()
@@ -330,7 +346,7 @@ namespace RenroFen.Tests.Droid
         [Fact]
         public void TheLocationOfABoardsProductIsEditedFromItsPropertiesAfterATooLongName()
         {
-            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
+            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             board.GoToProductGuideCommand.Execute(null);
@@ -356,6 +372,30 @@ namespace RenroFen.Tests.Droid
             Top<DistributionBoardMainView>();
             Until(() => board.ProductPropertiesViewModel.Location == "Keuken Woonkamer");
             Until(() => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", "NL", "projects"), "project.json", SearchOption.AllDirectories).Single()).Contains("\"Location\":\"Keuken Woonkamer\""));
+        }
+
+        [Fact]
+        public void TheBoardsTreeListsItsNodesAndATapSelectsOne()
+        {
+            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
+            board.GoToProductGuideCommand.Execute(null);
+            var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
+            guide.SelectGroupCommand.Execute(guide.ProductGuideGroupsAndItems[0]);
+            guide.SelectItemCommand.Execute(((ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[0])[0]);
+            Top<DistributionBoardMainView>();
+            Until(() => board.Rails[0].RailProductsGroups.Count(group => group.Product?.Reference != null) == 2);
+            board.SelectTreeTabCommand.Execute(null);
+
+            // The main switch under the power supply, the product from the guide under the distribution.
+            var page = PageControlTests.Shown<RenroFen.Forms.Pages.Projects.DistributionBoard.DistributionBoardMainPage>();
+            var tree = (Xamarin.Forms.CollectionView)PageControlTests.Find<RenroFen.Forms.CustomControls.ElectricalTreeView>(page, view => true).FindByName("collectionView");
+            Until(() => (tree.ItemsSource as System.Collections.IEnumerable)?.OfType<TreeNodeModel>().Count() == 2);
+            var node = board.ElectricalTreeViewModel.Items.OfType<TreeNodeModel>().Last();
+            TapRow(tree, node);
+            Assert.Same(node, board.ElectricalTreeViewModel.SelectedItem);
+            Assert.True(node.IsSelected);
         }
 
         [Fact]
@@ -398,6 +438,26 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheNewBoard()
+        {
+            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).BoardWizardCommand.Execute(null);
+            var wizard = (WizardViewModel)Top<WizardView>().ViewModel;
+            var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<WizardPage>().FindByName("collectionView");
+            Until(() => wizard.Items?.OfType<NetworkTypeItemViewModel>().Count() == 2);
+            TapRow(list, wizard.Items.OfType<NetworkTypeItemViewModel>().Single(item => item.NetworkType == NetworkType.ThreePhaseWithNeutral));
+            wizard.GoNextCommand.Execute(null);
+            Until(() => wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Any());
+            TapRow(list, wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Single(item => item.ConstructionSiteType == ConstructionSiteType.Flat));
+            wizard.TerminateCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+
+            // The sample's three-phase power source is the second; the flat is the building's.
+            Top<DistributionBoardMainView>();
+            Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
+        }
+
+        [Fact]
         public void AGermanMeterBoardIsMadeFromItsConfiguratorProjectCodeAfterAWrongCode()
         {
             AProjectIn("Deutschland").GoToBoardsSummaryCommand.Execute(null);
@@ -412,15 +472,6 @@ namespace RenroFen.Tests.Droid
             var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
             Until(() => summary.Boards.SingleOrDefault() is MeterBoardItemViewModel);
             Until(() => ProjectFile("DE").Contains("\"IdProduct\":53"));
-        }
-
-        /// <summary>A row of the list as the list makes it: from its own item template, bound to the item.</summary>
-        private static Xamarin.Forms.View Row(Xamarin.Forms.CollectionView list, object item)
-        {
-            var row = (Xamarin.Forms.View)list.ItemTemplate.CreateContent();
-            row.BindingContext = item;
-            row.Parent = list;
-            return row;
         }
 
         [Fact]
