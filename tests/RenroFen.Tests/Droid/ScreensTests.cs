@@ -346,7 +346,7 @@ namespace RenroFen.Tests.Droid
         [Fact]
         public void TheLocationOfABoardsProductIsEditedFromItsPropertiesAfterATooLongName()
         {
-            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
+            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             board.GoToProductGuideCommand.Execute(null);
