@@ -48,6 +48,7 @@ namespace RenroFen.Host
                 options.WebApiBaseUri = options.CatalogApiBaseUri = webApiBaseUri;
                 options.OpenIdBaseUri = openIdBaseUri;
                 options.MailBaseUri = new Uri(webApiBaseUri).GetLeftPart(UriPartial.Authority);
+                options.DeepCatalogBaseUri = options.MailBaseUri + "/media/";
                 options.SaveOptions();
             }
 

@@ -134,6 +134,15 @@ namespace DataLayer.Storage
         }
 
         /// <summary>
+        /// Property <see cref="DeepCatalogBaseUri"/>: a developer's server of the deep catalogue files, in place of the fixed one.
+        /// </summary>
+        public string DeepCatalogBaseUri
+        {
+            get => GetByKey(nameof(DeepCatalogBaseUri));
+            set => SetByKey(nameof(DeepCatalogBaseUri), value);
+        }
+
+        /// <summary>
         /// Property <see cref="EnvironmentName"/>
         /// </summary>
         public string EnvironmentName

@@ -1,6 +1,7 @@
 // Stand-in for the maker's web API (not reachable here): data packages and catalogues, served from the files an operator puts in its data folder.
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -10,7 +11,8 @@ namespace RenroFen.WebApi
     /// <summary>
     /// HEAD/GET api/v2/dataPackages/{path} serves FOLDER/dataPackages/{path} with its date, size and
     /// (on GET) its MD5; GET api/Sqlite/ZipIsoFileInfo and api/Sqlite/ZipIso give the date and size
-    /// of, and serve, FOLDER/catalogues/{countryIsoCode}[-{language}].zip.
+    /// of, and serve, FOLDER/catalogues/{countryIsoCode}[-{language}].zip; GET media/{country}-{language}.zip, where
+    /// a deep catalogue market downloads its catalogue (option DeepCatalogBaseUri), serves the same file.
     /// </summary>
     public static class DataFiles
     {
@@ -27,6 +29,8 @@ namespace RenroFen.WebApi
             });
             app.MapGet("/api/Sqlite/ZipIso", (HttpContext context, string countryIsoCode, string language) =>
                 Send(context, Catalogue(dataFolder, countryIsoCode, language)));
+            app.MapGet("/media/{file}", (HttpContext context, string file) => Send(context,
+                Directory.GetFiles(Path.Combine(dataFolder, "catalogues")).FirstOrDefault(path => string.Equals(Path.GetFileName(path), file, StringComparison.OrdinalIgnoreCase)) ?? file));
         }
 
         private static string Catalogue(string dataFolder, string countryIsoCode, string language) =>

@@ -18,8 +18,9 @@ namespace RenroFen.WebApi
     /// of column names, then rows, cells split by `|`; an empty or missing cell is NULL, `a ~ b ~ c ~ d` gives
     /// the GB, DE, NL and PL text, `{base}` the address the sample is built for. A `[Table:DE]`
     /// section stands for `[Table]` in that region. A table takes its schema from the app's row class
-    /// of that table name (005, 003) through sqlite-net; columns of the header that the class lacks,
-    /// and tables that only the app's SQL reads, take the header's names.
+    /// of that table name (005, 003) through sqlite-net, but for the columns the header names `-Column`
+    /// (last, with no cells: the deep catalogue's Products have no CategoryId); columns of the header that
+    /// the class lacks, and tables that only the app's SQL reads, take the header's names.
     /// </summary>
     public static class SampleBuilder
     {
@@ -90,6 +91,7 @@ namespace RenroFen.WebApi
         {
             public string Name;
             public string[] Columns = new string[0];
+            public string[] Absent = new string[0];
             public List<string[]> Rows = new List<string[]>();
 
             public IEnumerable<string> Column(string name) => Rows.Select(row => row[Array.IndexOf(Columns, name)]);
@@ -116,7 +118,10 @@ namespace RenroFen.WebApi
                 {
                     var cells = line.Split('|').Select(cell => cell.Trim()).ToArray();
                     if (table.Columns.Length == 0)
-                        table.Columns = cells;
+                    {
+                        table.Columns = cells.Where(cell => !cell.StartsWith("-")).ToArray();
+                        table.Absent = cells.Where(cell => cell.StartsWith("-")).Select(cell => cell.Substring(1)).ToArray();
+                    }
                     else
                         table.Rows.Add(table.Columns.Select((column, index) => index >= cells.Length || cells[index].Length == 0 ? null : Localize(cells[index], regionIndex).Replace("{base}", address)).ToArray());
                 }
@@ -142,7 +147,7 @@ namespace RenroFen.WebApi
                 var mapped = new List<string>();
                 if (rowClass != null)
                 {
-                    foreach (var column in new TableMapping(rowClass).Columns)
+                    foreach (var column in new TableMapping(rowClass).Columns.Where(column => !table.Absent.Contains(column.Name)))
                     {
                         try
                         {

@@ -42,6 +42,11 @@ namespace DataLayer.Portable.Preferences
         string MailBaseUri { get; set; }
 
         /// <summary>
+        /// Base address of a deep catalogue market's catalogue files when it is not the fixed one.
+        /// </summary>
+        string DeepCatalogBaseUri { get; set; }
+
+        /// <summary>
         /// Gets or sets the environment name of the API that should be reached.
         /// </summary>
         string EnvironmentName { get; set; }

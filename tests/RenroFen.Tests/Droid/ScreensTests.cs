@@ -373,24 +373,44 @@ namespace RenroFen.Tests.Droid
             Until(() => viewer.Title == "Data sheet" && viewer.PdfFilePath != null);
         }
 
-        [Fact]
-        public void AnObsoleteProductFoundBySearchSaysSoAndOpensItsReplacementFromItsAccessories()
+        /// <summary>The catalogue tab's search for a reference, validated: the page of the product found.</summary>
+        private static ValvovanProductPage Searched(string reference)
         {
-            PassTheFirstScreens();
             var catalog = Tab<CatalogTabViewModel>(TabType.Catalog);
             Until(() => catalog.GoToSearchProductPageCommand != null);
             catalog.GoToSearchProductPageCommand.Execute(null);
             var search = PageControlTests.Shown<ProductSearchPage>().ViewModel;
             Until(() => Mvx.IoCProvider.Resolve<IOptionRepository>().IsFtsPopulated);
-            search.SearchText = "MB016";
+            search.SearchText = reference;
             Until(() => search.SearchResults?.Any() == true);
             search.ValidateSearchCommand.Execute(null);
+            return PageControlTests.Shown<ValvovanProductPage>();
+        }
 
-            var obsolete = PageControlTests.Shown<ValvovanProductPage>();
+        [Fact]
+        public void AnObsoleteProductFoundBySearchSaysSoAndOpensItsReplacementFromItsAccessories()
+        {
+            PassTheFirstScreens();
+            var obsolete = Searched("MB016");
             Until(() => obsolete.ViewModel.Accessories?.Count == 1);
             Assert.NotNull(PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.Text == AppResources.ValvovanProductObsolete3R && label.IsVisible));
             var accessories = PageControlTests.Find<Xamarin.Forms.CollectionView>(obsolete, list => list.ItemsSource == obsolete.ViewModel.Accessories);
             PageControlTests.TapText(Row(accessories, obsolete.ViewModel.Accessories[0]), "MB116");
+            Until(() => PageControlTests.Shown<ValvovanProductPage>().ViewModel.ProductReference == "MB116");
+        }
+
+        [Fact]
+        public void AnObsoleteProductOfADeepCatalogueShowsItsReplacementWhichOpensAndItsLinkWhichOpens()
+        {
+            ADutchProject();
+            var obsolete = Searched("MB016");
+            Until(() => obsolete.ViewModel.HasReplacementOrExpansion);
+            var link = PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.FormattedText?.ToString().Contains("productondersteuning") == true);
+            RenroFen.Forms.Helpers.TapHelper.GetCommand(link).Execute(RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(link));
+            Assert.Equal(_server.App.Urls.Single() + "/files/pages/product-support.html", ((WebViewViewModel)Top<WebViewView>().ViewModel).Url);
+            Top<WebViewView>().OnBackPressed();
+
+            PageControlTests.TapText(PageControlTests.Shown<ValvovanProductPage>(), "MB116");
             Until(() => PageControlTests.Shown<ValvovanProductPage>().ViewModel.ProductReference == "MB116");
         }
 

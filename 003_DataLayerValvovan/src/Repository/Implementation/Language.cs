@@ -1,11 +1,11 @@
 namespace DataLayer.Valvovan.Repository.Implementation
 {
     /// <summary>
-    /// Language ids of the catalogue's text tables. The deep catalogue is searched in English,
-    /// id 1, the id that search starts with before a main language is known.
+    /// Language ids of the catalogue's full-text tables. The deep catalogue is searched in English,
+    /// id 0, the language id that its product rows take, as they are written with none.
     /// </summary>
     public enum Language
     {
-        English = 1
+        English = 0
     }
 }

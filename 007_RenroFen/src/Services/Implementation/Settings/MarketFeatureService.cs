@@ -4,6 +4,7 @@ using System.Linq;
 using DataLayer.Portable.Catalog;
 using DataLayer.Portable.Installation;
 using DataLayer.Portable.Infrastructure;
+using DataLayer.Portable.Preferences;
 using MvvmCross;
 using RenroFen.Models;
 using RenroFen.Models.ShoppingList;
@@ -274,7 +275,9 @@ namespace RenroFen.Services.Implementation.Settings
                 string uri = GetCatalogFileDeepFeatureUri();
                 if (!string.IsNullOrWhiteSpace(uri))
                 {
-                    return uri;
+                    // A developer's server (option DeepCatalogBaseUri) serves the same file, e.g. nl-nl.zip.
+                    string deepCatalogBaseUri = Mvx.IoCProvider.Resolve<IOptionRepository>().DeepCatalogBaseUri;
+                    return string.IsNullOrEmpty(deepCatalogBaseUri) ? uri : deepCatalogBaseUri + uri.Substring(uri.LastIndexOf('/') + 1);
                 }
             }
             return dataPackageService.GetCatalogFileUri();
