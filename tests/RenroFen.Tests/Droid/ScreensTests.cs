@@ -18,6 +18,7 @@ using RenroFen.Droid.Views.Projects;
 using RenroFen.Droid.Views.Projects.DistributionBoard;
 using RenroFen.Droid.Views.Projects.MeterBoard;
 using RenroFen.Droid.Renderers.RoomsOverviewDetails;
+using RenroFen.Droid.Views.CustomControls.WiringAccessories;
 using RenroFen.Droid.Views.Projects.WiringAccessories;
 using RenroFen.Forms.CustomControls.WiringAccessories;
 using RenroFen.Forms.Pages.Catalog;
@@ -210,8 +211,16 @@ namespace RenroFen.Tests.Droid
         {
             TheRoomsOverviewOfANewFlat();
             var rows = TheDetailsTabsRows();
-            // Kitchen's light and three sockets, each a gang on its own plate (the sample offers one mechanism each: no gang has options).
+            // Kitchen's light and three sockets, each a gang on its own plate; a socket has a second mechanism to choose.
             Until(() => rows().Count(row => row.DataContext is GangItemViewModel) == 4);
+            rows().Last(row => row.DataContext is GangItemViewModel).ItemView.PerformClick();
+            Top<MechanismOptionsView>();
+            var options = PageControlTests.Shown<MechanismOptionsPage>();
+            Until(() => options.ViewModel.Items?.Count == 2);
+            PageControlTests.TapText(Row((Xamarin.Forms.CollectionView)options.FindByName("collectionView"), options.ViewModel.Items[1]), "USB socket");
+            PageControlTests.Tap(options, () => options.ViewModel.ValidateCommand);
+            Top<InventoryRoomsOverviewView>();
+            Until(() => rows().Any(row => row is GangViewHolder { ImageFilePath: "socket-usb.png" }));
 
             rows().First(row => row.DataContext is PlateItemViewModel).ItemView.PerformClick();
             Top<InventoryPlateOptionsView>();
@@ -230,9 +239,12 @@ namespace RenroFen.Tests.Droid
 
             var colours = PageControlTests.Shown<InventoryPlateMaterialModificationPage>();
             Until(() => PageControlTests.Find<Xamarin.Forms.Grid>(colours, tile => (RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(tile) as WiringAccessoriesMaterialModel)?.Name == "White") != null);
+            var anthracite = PageControlTests.Find<Xamarin.Forms.Grid>(colours, tile => (RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(tile) as WiringAccessoriesMaterialModel)?.Name == "Anthracite");
+            RenroFen.Forms.Helpers.TapHelper.GetCommand(anthracite).Execute(RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(anthracite));
             PageControlTests.Tap(colours, () => colours.ViewModel.ValidatePlateMaterialCommand);
             PageControlTests.Tap(PageControlTests.Shown<InventoryCustomizationPage>(), () => customisation.ViewModel.ValidateWiringAccessoryProductCommand);
             Top<InventoryRoomsOverviewView>();
+            Until(() => rows().Count(row => (row.DataContext as PlateItemViewModel)?.Color == "Anthracite") == 4);
         }
 
         /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
