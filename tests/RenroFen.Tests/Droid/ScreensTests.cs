@@ -244,7 +244,7 @@ namespace RenroFen.Tests.Droid
             PageControlTests.Tap(colours, () => colours.ViewModel.ValidatePlateMaterialCommand);
             PageControlTests.Tap(PageControlTests.Shown<InventoryCustomizationPage>(), () => customisation.ViewModel.ValidateWiringAccessoryProductCommand);
             Top<InventoryRoomsOverviewView>();
-            Until(() => rows().Count(row => (row.DataContext as PlateItemViewModel)?.Color == "Anthracite") == 4);
+            Until(() => rows().Count(row => (row?.DataContext as PlateItemViewModel)?.Color == "Anthracite") == 4);
         }
 
         /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
