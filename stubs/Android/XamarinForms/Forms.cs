@@ -119,11 +119,32 @@ namespace Xamarin.Forms.Platform.Android
 
 			int _pending;
 
+			/// <summary>Animations may start from any thread here (no call is marshalled to the main thread), so the frames' list is changed and read under one lock.</summary>
+			readonly object _frames = new object();
+
+			public override int Insert(Func<long, bool> timeout)
+			{
+				lock (_frames)
+					return base.Insert(timeout);
+			}
+
+			public override void Remove(int handle)
+			{
+				lock (_frames)
+					base.Remove(handle);
+			}
+
+			public override void Remove(int handle, IDispatcher dispatcher)
+			{
+				lock (_frames)
+					base.Remove(handle, dispatcher);
+			}
+
 			/// <summary>The frames tick on the main thread, one after another, as Android's choreographer does.</summary>
 			protected override void EnableTimer() => _timer = new Timer(_ =>
 			{
 				if (Interlocked.Exchange(ref _pending, 1) == 0)
-					ActivityThread.MainThread.Post(__ => { _pending = 0; SendSignals(); }, null);
+					ActivityThread.MainThread.Post(__ => { _pending = 0; lock (_frames) SendSignals(); }, null);
 			}, null, 16, 16);
 
 			protected override void DisableTimer()

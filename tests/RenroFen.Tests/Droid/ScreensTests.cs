@@ -398,6 +398,8 @@ namespace RenroFen.Tests.Droid
             guide.SelectItemCommand.Execute(((ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[0])[0]);
             Top<DistributionBoardMainView>();
             Until(() => board.Rails[0].RailProductsGroups.Count(group => group.Product?.Reference != null) == 2);
+            // The addition ends by showing the new product's properties: its node is in the tree by then.
+            Until(() => board.IsProductPropertiesVisible);
             board.SelectTreeTabCommand.Execute(null);
 
             // The main switch under the power supply, the product from the guide under the distribution.
@@ -545,7 +547,7 @@ namespace RenroFen.Tests.Droid
         {
             ADutchProject();
             var obsolete = Searched("MB016");
-            Until(() => obsolete.ViewModel.HasReplacementOrExpansion);
+            Until(() => PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.FormattedText?.ToString().Contains("productondersteuning") == true) != null);
             var link = PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.FormattedText?.ToString().Contains("productondersteuning") == true);
             RenroFen.Forms.Helpers.TapHelper.GetCommand(link).Execute(RenroFen.Forms.Helpers.TapHelper.GetCommandParameter(link));
             Assert.Equal(_server.App.Urls.Single() + "/files/pages/product-support.html", ((WebViewViewModel)Top<WebViewView>().ViewModel).Url);
