@@ -355,10 +355,10 @@ namespace RenroFen.Tests.Droid
             return (ProjectHomeViewModel)main.GetViewModel(TabType.Projects);
         }
 
-        [Fact]
-        public void TheLocationOfABoardsProductIsEditedFromItsPropertiesAfterATooLongName()
+        /// <summary>A manual board of the project, given the first product of the products guide's first group.</summary>
+        private static DistributionBoardMainViewModel AManualBoardWithTheGuidesFirstProduct(ProjectHomeViewModel project)
         {
-            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
+            project.GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             board.GoToProductGuideCommand.Execute(null);
@@ -366,6 +366,13 @@ namespace RenroFen.Tests.Droid
             guide.SelectGroupCommand.Execute(guide.ProductGuideGroupsAndItems[0]);
             guide.SelectItemCommand.Execute(((ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[0])[0]);
             Top<DistributionBoardMainView>();
+            return board;
+        }
+
+        [Fact]
+        public void TheLocationOfABoardsProductIsEditedFromItsPropertiesAfterATooLongName()
+        {
+            var board = AManualBoardWithTheGuidesFirstProduct(ADutchProject());
             Until(() => board.Rails[0].RailProductsGroups.Any(group => group.Product != null));
             var product = board.Rails[0].RailProductsGroups.First(group => group.Product != null);
             board.OnProductSelectedCommand.Execute(product);
@@ -389,14 +396,7 @@ namespace RenroFen.Tests.Droid
         [Fact]
         public void TheBoardsTreeListsItsNodesAndATapSelectsOne()
         {
-            AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
-            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
-            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
-            board.GoToProductGuideCommand.Execute(null);
-            var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
-            guide.SelectGroupCommand.Execute(guide.ProductGuideGroupsAndItems[0]);
-            guide.SelectItemCommand.Execute(((ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[0])[0]);
-            Top<DistributionBoardMainView>();
+            var board = AManualBoardWithTheGuidesFirstProduct(AProjectIn("Polsk"));
             Until(() => board.Rails[0].RailProductsGroups.Count(group => group.Product?.Reference != null) == 2);
             // The addition ends by showing the new product's properties: its node is in the tree by then.
             Until(() => board.IsProductPropertiesVisible);
