@@ -304,17 +304,12 @@ namespace RenroFen.Tests.Droid
             Until(() => list.ItemsSource.Cast<object>().Count() == 1);
         }
 
-        /// <summary>A new project's wiring accessories wizard, ended with one room, the first (Kitchen): its rooms overview.</summary>
+        /// <summary>A new project's wiring accessories wizard (the GB sample's), ended with one room, the first (Kitchen): its rooms overview.</summary>
         private InventoryRoomsOverviewViewModel TheRoomsOverviewOfANewFlat()
         {
-            PassTheFirstScreens();
-            Tab<ProjectsTabViewModel>(TabType.Projects).CreateProjectCommand.Execute(null);
-            var create = (CreateNewProjectViewModel)Top<CreateNewProjectView>().ViewModel;
-            create.ProjectName = "Flat";
-            create.ValidateNewProjectCommand.Execute(null);
-            var main = Top<MainView>();
-            Until(() => (main.GetViewModel(TabType.Projects) as ProjectHomeViewModel)?.GoToInventoryCommand != null);
-            ((ProjectHomeViewModel)main.GetViewModel(TabType.Projects)).GoToInventoryCommand.Execute(null);
+            var project = AProjectIn(null);
+            Until(() => project.GoToInventoryCommand != null);
+            project.GoToInventoryCommand.Execute(null);
             var comfort = (InventoryComfortLevelViewModel)Top<InventoryComfortLevelView>().ViewModel;
             Until(() => comfort.ComfortLevels?.Any() == true);
             comfort.SelectComfortLevelCommand.Execute(comfort.ComfortLevels[0]);

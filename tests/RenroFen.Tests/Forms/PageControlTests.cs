@@ -107,8 +107,8 @@ namespace RenroFen.Tests.Forms
             Assert.NotNull(Find<Button>(home, button => button.Command == home.ViewModel.CreateNewProjectCommand && button.IsVisible));
         }
 
-        [Fact]
-        public void AnAlbumIsCreatedAndRenamedByTaps()
+        /// <summary>A new album of the showroom's My albums tab, named by taps on its create screen.</summary>
+        private static void CreateAnAlbum(string name)
         {
             ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
             var showroom = Shown<ShowroomTabPage>();
@@ -118,8 +118,14 @@ namespace RenroFen.Tests.Forms
             Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
             var create = Shown<CreateNewAlbumPage>();
             WaitFor(() => create.ViewModel.CreateAlbumCommand != null);
-            Find<Entry>(create, entry => true).Text = "Kitchen";
+            Find<Entry>(create, entry => true).Text = name;
             Tap(create, () => create.ViewModel.CreateAlbumCommand);
+        }
+
+        [Fact]
+        public void AnAlbumIsCreatedAndRenamedByTaps()
+        {
+            CreateAnAlbum("Kitchen");
             TapText(Shown<AddAlbumPicturePage>(), Message.Portable.Resources.AppResources.AlbumPictureAddPictureLater);
 
             var album = Shown<AlbumPage>();
@@ -140,16 +146,7 @@ namespace RenroFen.Tests.Forms
         [Fact]
         public void APhotoLoadedFromThePhoneGoesIntoTheNewAlbum()
         {
-            ((MainView)ActivityThread.Top).SwitchTab(TabType.Showroom);
-            var showroom = Shown<ShowroomTabPage>();
-            // The tab has read its albums (their sorting is worded) before a new one is written.
-            WaitFor(() => showroom.ViewModel.MyAlbumsTabCommand != null && showroom.ViewModel.AlbumSortingLabel != null);
-            showroom.ViewModel.MyAlbumsTabCommand.Execute(null);
-            Tap(showroom, () => showroom.ViewModel.CreateAlbumCommand);
-            var create = Shown<CreateNewAlbumPage>();
-            WaitFor(() => create.ViewModel.CreateAlbumCommand != null);
-            Find<Entry>(create, entry => true).Text = "Garden";
-            Tap(create, () => create.ViewModel.CreateAlbumCommand);
+            CreateAnAlbum("Garden");
             Xamarin.Essentials.MediaPicker.NextPhotoPath = Path.Combine(_dataFolder, "photo.png");
             using (var bitmap = new SkiaSharp.SKBitmap(800, 600))
             using (var file = File.Create(Xamarin.Essentials.MediaPicker.NextPhotoPath))
