@@ -16,6 +16,9 @@ using RenroFen.Host;
 using RenroFen.Results;
 using RenroFen.ViewModels;
 using RenroFen.ViewModels.Account;
+using RenroFen.ViewModels.Help;
+using RenroFen.ViewModels.Home;
+using RenroFen.ViewModels.Showroom;
 using RenroFen.ViewModels.Settings;
 using RenroFen.Tests.Droid;
 using Xunit;
@@ -96,6 +99,22 @@ namespace RenroFen.Tests.Push
             // No sign-in server answers here: the sign-in that the link started reports it.
             ScreensTests.Until(() => DialogDriver.Records.Any(r => r.Title == AppResources.LoginServerErrorTitle));
             Assert.Contains(DialogDriver.Records, r => r.Title == AppResources.LoginServerErrorTitle);
+        }
+
+        [Fact]
+        public void TappedNotificationsOpenTheTabsTheirLinksNameAndAnUnknownLinkStaysOnHome()
+        {
+            Mvx.IoCProvider.Resolve<IMvxNavigationService>().ReplaceImmediatelyAsync<MainViewModel>().Wait();
+            var main = Assert.IsType<MainView>(ActivityThread.Top);
+
+            foreach (var (link, tab) in new[] { ("go_to_nowhere", typeof(HomeTabViewModel)), ("go_to_support", typeof(HelpTabViewModel)), ("go_to_showroom", typeof(ShowroomTabViewModel)) })
+            {
+                ActivityThread.MoveTaskToBack();
+                Deliver(link).Tap();
+                ScreensTests.Until(() => ActivityThread.Top == main && main.CurrentViewModel?.GetType() == tab);
+            }
+            // The showroom tab has loaded: with no showroom link in this market, it shows the albums.
+            ScreensTests.Until(() => ((ShowroomTabViewModel)main.CurrentViewModel).IsMyAlbumsTabSelected);
         }
     }
 }

@@ -3,6 +3,10 @@ namespace RenroFen.Services.Implementation.Navigation
     using System.Threading.Tasks;
     using MvvmCross.Navigation;
     using RenroFen.Extensions;
+    using RenroFen.ViewModels.Catalog;
+    using RenroFen.ViewModels.Help;
+    using RenroFen.ViewModels.Projects;
+    using RenroFen.ViewModels.Showroom;
 
     public class DeeplinkService : IDeeplinkService
     {
@@ -15,6 +19,7 @@ namespace RenroFen.Services.Implementation.Navigation
 
         private readonly IMvxNavigationService _navigationService;
         private readonly IOpenIdService _openIdService;
+        private readonly IInAppReviewService _inAppReviewService;
         /// <summary>
         /// Holds at most one pending link; a later PrepareDeeplink replaces an unhandled one.
         /// </summary>
@@ -22,10 +27,12 @@ namespace RenroFen.Services.Implementation.Navigation
 
         public DeeplinkService(
             IMvxNavigationService navigationService,
-            IOpenIdService openIdService)
+            IOpenIdService openIdService,
+            IInAppReviewService inAppReviewService)
         {
             _navigationService = navigationService;
             _openIdService = openIdService;
+            _inAppReviewService = inAppReviewService;
         }
 
         public bool IsAppInitialized { get; set; }
@@ -44,11 +51,31 @@ namespace RenroFen.Services.Implementation.Navigation
                 return;
             }
 
-            // Only account creation triggers an action; every other value, including the
-            // navigation constants, is just discarded.
-            if (_deeplink == ConstantCreateAccount)
+            // Account creation starts the sign-in, the navigation constants open their tab and a
+            // store review asks for the in-app review; any other value is just discarded.
+            switch (_deeplink)
             {
-                await _openIdService.LoginAsync();
+                case ConstantCreateAccount:
+                    await _openIdService.LoginAsync();
+                    break;
+                case ConstantGoToProjects:
+                    await _navigationService.Navigate<ProjectsTabViewModel>();
+                    break;
+                case ConstantGoToShowroom:
+                    await _navigationService.Navigate<ShowroomTabViewModel>();
+                    break;
+                case ConstantGoToCatalogue:
+                    await _navigationService.Navigate<CatalogTabViewModel>();
+                    break;
+                case ConstantGoToSupport:
+                    await _navigationService.Navigate<HelpTabViewModel>();
+                    break;
+                case ConstantStoreReview:
+                    if (_inAppReviewService.ShouldDisplayInAppReview())
+                    {
+                        await _inAppReviewService.DisplayInAppReviewAsync();
+                    }
+                    break;
             }
 
             // Cleared after handling so the same link is not acted on twice.
