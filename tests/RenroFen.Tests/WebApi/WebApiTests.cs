@@ -23,10 +23,12 @@ using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.ViewModels;
 using RenroFen.Droid.Views;
+using RenroFen.Forms.Pages;
 using RenroFen.Host;
 using RenroFen.Models;
 using RenroFen.Models.MultiUser;
 using RenroFen.Services;
+using RenroFen.Tests.Forms;
 using RenroFen.ViewModels;
 using RenroFen.ViewModels.Account;
 using RenroFen.WebApi;
@@ -212,7 +214,7 @@ namespace RenroFen.Tests.WebApi
         }
 
         [Fact]
-        public void LoggingInOnMyAccountStoresTheTokensAndProfileAndShowsTheName()
+        public void LoggingInOnMyAccountStoresTheTokensAndProfileAndShowsTheNameWithoutTheLoginButton()
         {
             var account = Show<MyAccountViewModel>();
 
@@ -225,10 +227,11 @@ namespace RenroFen.Tests.WebApi
             Assert.Equal(("Cleo", "Martin", "cleo@example.test"), (options.AuthenticatedUserProfile.FirstName, options.AuthenticatedUserProfile.LastName, options.AuthenticatedUserProfile.Email));
             Assert.EndsWith(" Cleo", account.TopMessage);
             Assert.IsType<MyAccountView>(ActivityThread.Top);
+            Assert.Null(PageControlTests.Find<Xamarin.Forms.Button>(PageControlTests.Shown<MyAccountPage>(), button => button.Command == account.LoginCommand && button.IsVisible));
         }
 
         [Fact]
-        public void LoggingOutOnMyAccountClearsTheTokensAndProfile()
+        public void LoggingOutOnMyAccountClearsTheTokensAndProfileAndLeavesMyAccountOnScreen()
         {
             SignIn(_server.App, "ann@example.test");
             var account = Show<MyAccountViewModel>();
@@ -242,6 +245,7 @@ namespace RenroFen.Tests.WebApi
             Assert.Null(options.AuthenticatedUserProfile);
             Assert.All(new[] { options.AccessToken, options.IdentityToken, options.RefreshToken }, token => Assert.True(string.IsNullOrEmpty(token)));
             Assert.DoesNotContain("Ann", account.TopMessage);
+            Assert.IsType<MyAccountView>(ActivityThread.Top);
         }
 
         [Fact]

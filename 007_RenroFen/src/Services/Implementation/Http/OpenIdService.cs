@@ -215,6 +215,7 @@ namespace RenroFen.Services.Implementation.Http
                 };
 
                 LogoutResult logoutResult = await _client.LogoutAsync(logoutRequest);
+                _closePage.ClosePage();
                 if (!logoutResult.IsError)
                 {
                     // Remove login data
