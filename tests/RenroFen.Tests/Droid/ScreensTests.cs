@@ -213,6 +213,23 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void TheProjectsEditionShowsTheMessagesOfABlankNameAndAWrongClientEmail()
+        {
+            AProjectIn(null).GoToProjectInfoCommand.Execute(null);
+            ((ProjectInfoViewModel)Top<ProjectInfoView>().ViewModel).GoToProjectEditPageCommand.Execute(null);
+            Top<EditProjectInfoView>();
+            var edit = PageControlTests.Shown<EditProjectInfoPage>();
+            Until(() => edit.ViewModel.ProjectName == "House");
+            RenroFen.Forms.CustomControls.GenericEntryView Field(string description) => PageControlTests.Find<RenroFen.Forms.CustomControls.GenericEntryView>(edit, field => field.Description == description);
+            Field(AppResources.EditProjectInfoScreenLabelProjectName).Text = "";
+            Field(AppResources.EditProjectInfoScreenLabelClientEmail).Text = "volt.example";
+            PageControlTests.Tap(edit, () => edit.ViewModel.ValidateCommand);
+
+            Until(() => PageControlTests.Find<Xamarin.Forms.Label>(Field(AppResources.EditProjectInfoScreenLabelProjectName), label => label.Text == "The name must hold 1 to 60 characters." && label.IsVisible) != null);
+            Assert.NotNull(PageControlTests.Find<Xamarin.Forms.Label>(Field(AppResources.EditProjectInfoScreenLabelClientEmail), label => label.Text == AppResources.ProjectPropertiesInfoModificationEmailError && label.IsVisible));
+        }
+
+        [Fact]
         public void TheWiringAccessoriesWizardEndsOnTheRoomsOverviewListingTheFirstRoomsAppliances()
         {
             var rooms = TheRoomsOverviewOfANewFlat();
