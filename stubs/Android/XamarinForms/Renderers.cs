@@ -3,6 +3,7 @@
 // follows the element's property changes; pages are embedded as fragments. Nothing is drawn.
 using System;
 using System.ComponentModel;
+using System.Linq;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
@@ -10,6 +11,8 @@ using AndroidX.Fragment.App;
 using MvvmCross.Forms.Views;
 using MvvmCross.Platforms.Android.Views;
 using AView = Android.Views.View;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.CollectionView), typeof(Xamarin.Forms.Platform.Android.CollectionViewRenderer))]
 
 namespace Xamarin.Forms
 {
@@ -160,9 +163,18 @@ namespace Xamarin.Forms.Platform.Android
 		protected WebViewRenderer Renderer { get; }
 	}
 
+	/// <summary>A list: its header and footer views are its logical children, so they take its binding context.</summary>
 	public class CollectionViewRenderer : VisualElementRenderer<ItemsView>
 	{
 		public CollectionViewRenderer(Context context) : base(context) { }
+
+		protected override void OnElementChanged(ElementChangedEventArgs<ItemsView> e)
+		{
+			if (e.NewElement is StructuredItemsView list)
+				foreach (var view in new[] { list.Header, list.Footer }.OfType<Element>())
+					list.AddLogicalChild(view);
+			base.OnElementChanged(e);
+		}
 
 		public virtual void OnScrollStateChanged(int state) { }
 	}

@@ -230,6 +230,24 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void TheCompanyInformationInTheProjectSettingsHeaderOpensItsPageAndIsSaved()
+        {
+            PassTheFirstScreens();
+            Tab<ProjectsTabViewModel>(TabType.Projects).GoToSettingsCommand.Execute(null);
+            Top<ProjectSettingsView>();
+            var settings = PageControlTests.Shown<ProjectSettingsPage>();
+            // The list on screen, as Android's Forms renders it.
+            Xamarin.Forms.Platform.Android.Platform.GetRenderer(PageControlTests.Find<Xamarin.Forms.CollectionView>(settings, list => true));
+            PageControlTests.TapText(settings, AppResources.ProjectSettingsMyCompanyDetails);
+
+            Top<ProjectCompanyInformationView>();
+            var company = PageControlTests.Shown<RenroFen.Forms.Pages.Settings.ProjectCompanyInformationPage>();
+            PageControlTests.Find<RenroFen.Forms.CustomControls.GenericEntryView>(company, field => field.Description == AppResources.MyInformationScreenName).Text = "Volt & Co";
+            PageControlTests.Tap(company, () => company.ViewModel.SaveCommand);
+            Until(() => File.ReadAllText(Path.Combine(_appFolder, "Documents", "options.json")).Contains("Volt & Co"));
+        }
+
+        [Fact]
         public void TheWiringAccessoriesWizardEndsOnTheRoomsOverviewListingTheFirstRoomsAppliances()
         {
             var rooms = TheRoomsOverviewOfANewFlat();
