@@ -168,7 +168,7 @@ namespace DataLayer.Portable.Catalog
         // Names under which the app refers to this type, beside those above.
         Rocker = Accessory,
         Standard = Associable,
-        Associated = Associable
+        Associated = 3
     }
     /// <summary>
     /// Décrit le type d'un appareil pour la fiche compteur.
