@@ -243,9 +243,9 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
-        public void KitchensPlateColourIsChosenInTheCustomisationOpenedFromTheDetailsTabAndApplied()
+        public void KitchensPlateColourIsChosenInTheCustomisationOpenedFromTheDetailsTabAndAppliedUpToTheProjectsProducts()
         {
-            TheRoomsOverviewOfANewFlat();
+            var overview = TheRoomsOverviewOfANewFlat(1, 1, 2);
             var rows = TheDetailsTabsRows();
             Until(() => rows().Any(row => row.DataContext is GenericImageDetailsItemViewModel));
             rows().First(row => row.DataContext is GenericImageDetailsItemViewModel).ItemView.PerformClick();
@@ -261,6 +261,19 @@ namespace RenroFen.Tests.Droid
             PageControlTests.Tap(PageControlTests.Shown<InventoryCustomizationPage>(), () => customisation.ViewModel.ValidateWiringAccessoryProductCommand);
             Top<InventoryRoomsOverviewView>();
             Until(() => rows().Count(row => (row?.DataContext as PlateItemViewModel)?.Color == "Anthracite") == 4);
+
+            // The flat's 16 plates, Kitchen's 4 anthracite, and a switch for each of its 5 lights: in the rooms overview's CSV and the project's products.
+            var expected = new[] { "12 WP101", "4 WP102", "5 WS101" }.ToHashSet();
+            var opened = ActivityThread.OutsideIntents.Count;
+            PageControlTests.Tap(PageControlTests.Shown<InventoryRoomsOverviewPage>(), () => overview.CSVExportCommand);
+            Until(() => ActivityThread.OutsideIntents.Count > opened);
+            var csv = File.ReadAllLines(Directory.GetFiles(_appFolder, "*.csv", SearchOption.AllDirectories).Single());
+            Assert.Subset(csv.Select(line => string.Join(" ", line.Split(';').Take(2))).ToHashSet(), expected);
+            overview.ValidateCommand.Execute(null);
+            ((ProjectHomeViewModel)Top<MainView>().GetViewModel(TabType.Projects)).GoToProductListCommand.Execute(null);
+            var products = (ProjectProductListViewModel)Top<ProjectProductListView>().ViewModel;
+            Until(() => products.Products?.OfType<ProjectProductItemViewModel>().Any() == true);
+            Assert.Subset(products.Products.OfType<ProjectProductItemViewModel>().Select(product => $"{product.Quantity} {product.Reference}").ToHashSet(), expected);
         }
 
         /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
@@ -304,8 +317,8 @@ namespace RenroFen.Tests.Droid
             Until(() => list.ItemsSource.Cast<object>().Count() == 1);
         }
 
-        /// <summary>A new project's wiring accessories wizard (the GB sample's), ended with one room, the first (Kitchen): its rooms overview.</summary>
-        private InventoryRoomsOverviewViewModel TheRoomsOverviewOfANewFlat()
+        /// <summary>A new project's wiring accessories wizard (the GB sample's), ended with the rooms given (one Kitchen unless told): its rooms overview.</summary>
+        private InventoryRoomsOverviewViewModel TheRoomsOverviewOfANewFlat(int kitchens = 1, int livingRooms = 0, int bedrooms = 0)
         {
             var project = AProjectIn(null);
             Until(() => project.GoToInventoryCommand != null);
@@ -316,7 +329,8 @@ namespace RenroFen.Tests.Droid
             var wizard = (WizardViewModel)Top<WizardView>().ViewModel;
             wizard.GoNextCommand.Execute(null);
             Until(() => wizard.Items.OfType<RoomItemViewModel>().Any());
-            wizard.Items.OfType<RoomItemViewModel>().First().Quantity = 1;
+            var rooms = wizard.Items.OfType<RoomItemViewModel>().ToArray();
+            (rooms[0].Quantity, rooms[1].Quantity, rooms[2].Quantity) = (kitchens, livingRooms, bedrooms);
             wizard.GoNextCommand.Execute(null);
             wizard.GoNextCommand.Execute(null);
             Until(() => wizard.CanTerminate);
@@ -514,15 +528,21 @@ namespace RenroFen.Tests.Droid
         /// <summary>The catalogue tab's search for a reference, validated: the page of the product found.</summary>
         private static ValvovanProductPage Searched(string reference)
         {
+            Search(reference);
+            return PageControlTests.Shown<ValvovanProductPage>();
+        }
+
+        /// <summary>The catalogue tab's search for a text, validated once it has results.</summary>
+        private static void Search(string text)
+        {
             var catalog = Tab<CatalogTabViewModel>(TabType.Catalog);
             Until(() => catalog.GoToSearchProductPageCommand != null);
             catalog.GoToSearchProductPageCommand.Execute(null);
             var search = PageControlTests.Shown<ProductSearchPage>().ViewModel;
             Until(() => Mvx.IoCProvider.Resolve<IOptionRepository>().IsFtsPopulated);
-            search.SearchText = reference;
+            search.SearchText = text;
             Until(() => search.SearchResults?.Any() == true);
             search.ValidateSearchCommand.Execute(null);
-            return PageControlTests.Shown<ValvovanProductPage>();
         }
 
         [Fact]
@@ -538,9 +558,16 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
-        public void AnObsoleteProductOfADeepCatalogueShowsItsReplacementWhichOpensAndItsLinkWhichOpens()
+        public void ADeepCataloguesSearchWordsListTheirProductsAndAnObsoleteProductShowsItsReplacementWhichOpensAndItsLinkWhichOpens()
         {
             ADutchProject();
+            // The deep catalogue's search words list their products.
+            Search("zekering");
+            var found = PageControlTests.Shown<ProductsPage>().ViewModel;
+            Until(() => found.Products?.Any(product => product.Reference == "MB116") == true);
+            // Back past the products and the search to the catalogue tab.
+            Top<MainView>().OnBackPressed();
+            Top<MainView>().OnBackPressed();
             var obsolete = Searched("MB016");
             Until(() => PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.FormattedText?.ToString().Contains("productondersteuning") == true) != null);
             var link = PageControlTests.Find<Xamarin.Forms.Label>(obsolete, label => label.FormattedText?.ToString().Contains("productondersteuning") == true);
