@@ -751,7 +751,7 @@ namespace DataLayer.Portable.Catalog
         RCD = 50,
         ResidualCurrentBreaker = 51,
         ResidualCurrentBreakerOvercurrent = RCBO,
-        ResidualCurrentDevice = 53,
+        ResidualCurrentDevice = RCCB,
         ResidualCurrentRelay = 54,
         ResidualCurrentUnit = 55,
         SufficientRCCB = RCCB,

@@ -484,6 +484,39 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void AGermanBoardsComplianceReportAsksForASecondResidualCurrentDeviceUntilItHasOne()
+        {
+            AProjectIn("Deutschland").GoToBoardsSummaryCommand.Execute(null);
+            ((GermanBoardSelectionViewModel)Top<GermanBoardSelectionView>().ViewModel).GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            string ReportWithAnotherRcd(int count)
+            {
+                var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
+                board.GoToProductGuideCommand.Execute(null);
+                var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
+                var rcds = (ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[1];
+                guide.SelectGroupCommand.Execute(rcds);
+                guide.SelectItemCommand.Execute(rcds[0]);
+                Top<DistributionBoardMainView>();
+                Until(() => board.Rails.SelectMany(rail => rail.RailProductsGroups).Count(group => group.Reference == "CD240") == count);
+                Top<DistributionBoardMainView>().OnBackPressed();
+                var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+                summary.GoToComplianceReportCommand.Execute(summary.Boards.Single());
+                var report = Top<ComplianceReportingView>();
+                var recommended = ((ComplianceReportingViewModel)report.ViewModel).ComplianceReportingRecommandedMessage.ToString();
+                report.OnBackPressed();
+                return recommended;
+            }
+            var rcdLine = string.Format(AppResources.ComplianceReportScreenUnprotectedCircuit, 2, "VDE");
+
+            Assert.Contains(rcdLine, ReportWithAnotherRcd(1));
+            var boards = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+            boards.ViewAndEditBoardCommand.Execute(boards.Boards.Single());
+            Assert.DoesNotContain(rcdLine, ReportWithAnotherRcd(2));
+            Top<BoardsSummaryView>();
+        }
+
+        [Fact]
         public void AProductsDataSheetIsDownloadedByATapOnItsRowAndOpenedByTheNext()
         {
             PassTheFirstScreens();
