@@ -432,7 +432,7 @@ namespace RenroFen.Tests.Droid
         private string ProjectFile(string region) => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", region, "projects"), "project.json", SearchOption.AllDirectories).Single());
 
         [Fact]
-        public void TheManualModeOfAGbBoardGoesThroughTheConsumerUnitQuestionsToTheBoard()
+        public void TheManualModeOfAGbBoardGoesThroughTheConsumerUnitQuestionsToTheBoardWithTheUnitsDevicesOnItsRail()
         {
             AProjectIn(null).GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
@@ -442,9 +442,15 @@ namespace RenroFen.Tests.Droid
             Until(() => unit.CurrentStep is ConsumerUnitPage2ViewModel);
             unit.SelectSolutionCommand.Execute(null);
 
-            Top<DistributionBoardMainView>();
+            // The sample's first unit, CU110.
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("GB").Contains("\"IdProduct\":31"));
+            Until(() => RailReferences(board) == "MB132 MB120 MB116 MB116 CD240 SB240");
         }
+
+        /// <summary>The references of the board's products, rail by rail.</summary>
+        private static string RailReferences(DistributionBoardMainViewModel board) => board.Rails == null ? null
+            : string.Join(" | ", board.Rails.Select(rail => string.Join(" ", rail.RailProductsGroups.Where(group => group.Product?.Reference != null).Select(group => group.Reference))));
 
         [Fact]
         public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheNewBoard()
