@@ -453,7 +453,7 @@ namespace RenroFen.Tests.Droid
             : string.Join(" | ", board.Rails.Select(rail => string.Join(" ", rail.RailProductsGroups.Where(group => group.Product?.Reference != null).Select(group => group.Reference))));
 
         [Fact]
-        public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheNewBoard()
+        public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheBoardWhoseRcdComputingGivesAFourPoleRccb()
         {
             AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).BoardWizardCommand.Execute(null);
@@ -465,11 +465,16 @@ namespace RenroFen.Tests.Droid
             Until(() => wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Any());
             TapRow(list, wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Single(item => item.ConstructionSiteType == ConstructionSiteType.Flat));
             wizard.TerminateCommand.Execute(null);
-            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).RcdComputingCommand.Execute(null);
+            var computing = (ApplianceComputationViewModel)Top<ApplianceComputationView>().ViewModel;
+            Until(() => computing.GroupedAppliances?.Any() == true);
+            computing.GroupedAppliances.SelectMany(group => group).OfType<ApplianceComputingItemViewModel>().First().Quantity = 2;
+            computing.ValidateCommand.Execute(null);
 
             // The sample's three-phase power source is the second; the flat is the building's.
-            Top<DistributionBoardMainView>();
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
+            Until(() => RailReferences(board) == "SB463 SP240 | CE440 | MB116 MB116 MB120");
         }
 
         [Fact]
