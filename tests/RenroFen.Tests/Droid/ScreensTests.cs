@@ -481,7 +481,7 @@ namespace RenroFen.Tests.Droid
         private string ProjectFile(string region) => File.ReadAllText(Directory.GetFiles(Path.Combine(_appFolder, "Documents", region, "projects"), "project.json", SearchOption.AllDirectories).Single());
 
         [Fact]
-        public void TheManualModeOfAGbBoardGoesThroughTheConsumerUnitQuestionsToTheBoard()
+        public void TheManualModeOfAGbBoardGoesThroughTheConsumerUnitQuestionsToTheBoardWithTheUnitsDevicesOnItsRail()
         {
             AProjectIn(null).GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
@@ -491,12 +491,18 @@ namespace RenroFen.Tests.Droid
             Until(() => unit.CurrentStep is ConsumerUnitPage2ViewModel);
             unit.SelectSolutionCommand.Execute(null);
 
-            Top<DistributionBoardMainView>();
+            // The sample's first unit, CU110.
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("GB").Contains("\"IdProduct\":31"));
+            Until(() => RailReferences(board) == "MB132 MB120 MB116 MB116 CD240 SB240");
         }
 
+        /// <summary>The references of the board's products, rail by rail.</summary>
+        private static string RailReferences(DistributionBoardMainViewModel board) => board.Rails == null ? null
+            : string.Join(" | ", board.Rails.Select(rail => string.Join(" ", rail.RailProductsGroups.Where(group => group.Product?.Reference != null).Select(group => group.Reference))));
+
         [Fact]
-        public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheNewBoard()
+        public void ThreePhaseAndAFlatTappedInThePolishBoardWizardReachTheBoardWhoseRcdComputingGivesAFourPoleRccb()
         {
             AProjectIn("Polsk").GoToBoardsSummaryCommand.Execute(null);
             ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).BoardWizardCommand.Execute(null);
@@ -508,11 +514,16 @@ namespace RenroFen.Tests.Droid
             Until(() => wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Any());
             TapRow(list, wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Single(item => item.ConstructionSiteType == ConstructionSiteType.Flat));
             wizard.TerminateCommand.Execute(null);
-            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).RcdComputingCommand.Execute(null);
+            var computing = (ApplianceComputationViewModel)Top<ApplianceComputationView>().ViewModel;
+            Until(() => computing.GroupedAppliances?.Any() == true);
+            computing.GroupedAppliances.SelectMany(group => group).OfType<ApplianceComputingItemViewModel>().First().Quantity = 2;
+            computing.ValidateCommand.Execute(null);
 
             // The sample's three-phase power source is the second; the flat is the building's.
-            Top<DistributionBoardMainView>();
+            var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
+            Until(() => RailReferences(board) == "SB463 SP240 | CE440 | MB116 MB116 MB120");
         }
 
         [Fact]
@@ -530,6 +541,39 @@ namespace RenroFen.Tests.Droid
             var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
             Until(() => summary.Boards.SingleOrDefault() is MeterBoardItemViewModel);
             Until(() => ProjectFile("DE").Contains("\"IdProduct\":53"));
+        }
+
+        [Fact]
+        public void AGermanBoardsComplianceReportAsksForASecondResidualCurrentDeviceUntilItHasOne()
+        {
+            AProjectIn("Deutschland").GoToBoardsSummaryCommand.Execute(null);
+            ((GermanBoardSelectionViewModel)Top<GermanBoardSelectionView>().ViewModel).GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            string ReportWithAnotherRcd(int count)
+            {
+                var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
+                board.GoToProductGuideCommand.Execute(null);
+                var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
+                var rcds = (ProductGuideGroupViewModel)guide.ProductGuideGroupsAndItems[1];
+                guide.SelectGroupCommand.Execute(rcds);
+                guide.SelectItemCommand.Execute(rcds[0]);
+                Top<DistributionBoardMainView>();
+                Until(() => board.Rails.SelectMany(rail => rail.RailProductsGroups).Count(group => group.Reference == "CD240") == count);
+                Top<DistributionBoardMainView>().OnBackPressed();
+                var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+                summary.GoToComplianceReportCommand.Execute(summary.Boards.Single());
+                var report = Top<ComplianceReportingView>();
+                var recommended = ((ComplianceReportingViewModel)report.ViewModel).ComplianceReportingRecommandedMessage.ToString();
+                report.OnBackPressed();
+                return recommended;
+            }
+            var rcdLine = string.Format(AppResources.ComplianceReportScreenUnprotectedCircuit, 2, "VDE");
+
+            Assert.Contains(rcdLine, ReportWithAnotherRcd(1));
+            var boards = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+            boards.ViewAndEditBoardCommand.Execute(boards.Boards.Single());
+            Assert.DoesNotContain(rcdLine, ReportWithAnotherRcd(2));
+            Top<BoardsSummaryView>();
         }
 
         [Fact]
