@@ -193,7 +193,8 @@ namespace Xamarin.Forms.Platform.Android
 
 	/// <summary>
 	/// The renderers of the elements on screen. Nothing is laid out here, so an element's renderer is made
-	/// when it is first asked for: the one the app exports for the element's type, on the top activity.
+	/// when it is first asked for (a list's when its page is shown): the one the app exports for the element's
+	/// type, on the top activity.
 	/// </summary>
 	public static class Platform
 	{
@@ -224,8 +225,13 @@ namespace Xamarin.Forms.Platform.Android
 
 		public Page Page { get; }
 
+		/// <summary>Shows the page: the lists on it that have a renderer get it, as a device lays out a shown page.</summary>
 		public override AView OnCreateView(LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
-			=> new FrameLayout(inflater.Context);
+		{
+			foreach (var list in ((IElementController)Page).Descendants().OfType<ItemsView>().Where(list => Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(list.GetType()) != null))
+				Platform.GetRenderer(list);
+			return new FrameLayout(inflater.Context);
+		}
 
 		public override void OnResume()
 		{

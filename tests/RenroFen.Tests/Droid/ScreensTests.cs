@@ -236,8 +236,6 @@ namespace RenroFen.Tests.Droid
             Tab<ProjectsTabViewModel>(TabType.Projects).GoToSettingsCommand.Execute(null);
             Top<ProjectSettingsView>();
             var settings = PageControlTests.Shown<ProjectSettingsPage>();
-            // The list on screen, as Android's Forms renders it.
-            Xamarin.Forms.Platform.Android.Platform.GetRenderer(PageControlTests.Find<Xamarin.Forms.CollectionView>(settings, list => true));
             PageControlTests.TapText(settings, AppResources.ProjectSettingsMyCompanyDetails);
 
             Top<ProjectCompanyInformationView>();
