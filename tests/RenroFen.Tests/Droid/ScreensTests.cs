@@ -491,10 +491,21 @@ namespace RenroFen.Tests.Droid
             Until(() => unit.CurrentStep is ConsumerUnitPage2ViewModel);
             unit.SelectSolutionCommand.Execute(null);
 
-            // The sample's first unit, CU110.
+            // The sample's first unit, CU110: its main switch leftmost, its RCCB rightmost, then 4 free modules.
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("GB").Contains("\"IdProduct\":31"));
-            Until(() => RailReferences(board) == "MB132 MB120 MB116 MB116 CD240 SB240");
+            Until(() => RailReferences(board) == "SB240 MB132 MB120 MB116 MB116 CD240");
+
+            // An MCB of the guide's circuit breakers goes right of the RCCB, at the rail's end.
+            board.GoToProductGuideCommand.Execute(null);
+            var guide = (ProductsGuideViewModel)Top<ProductsGuideView>().ViewModel;
+            var breakers = guide.ProductGuideGroupsAndItems[0];
+            guide.SelectGroupCommand.Execute(breakers);
+            guide.SelectItemCommand.Execute(breakers[0]);
+            Top<DistributionBoardMainView>();
+            Until(() => RailReferences(board) == "SB240 MB132 MB120 MB116 MB116 CD240 MB116");
+            Until(() => ProjectFile("GB").Contains("\"RailPosition\":192.5"));
+            Assert.DoesNotContain(DialogDriver.Records, dialog => dialog.Kind == DialogKind.Alert);
         }
 
         /// <summary>The references of the board's products, rail by rail.</summary>
