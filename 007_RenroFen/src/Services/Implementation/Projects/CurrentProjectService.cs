@@ -1147,10 +1147,10 @@ namespace RenroFen.Services.Implementation.Projects
 
                 // Root and assembled-product nodes are never detached, so the shape of the tree
                 // survives a rebuild. In the United Kingdom market, pre-equipped nodes are kept as
-                // well.
+                // well, and so are nodes without a rail product group, such as the power supply.
                 if ((treeNodeModel.NodeType != NodeType.RootNode) && (treeNodeModel.NodeType != NodeType.AssembledProductNode))
                 {
-                    if (!_marketFeatureService.IsUnitedKingdomMarket || !treeNodeModel.RailProductGroup.IsPreequipped)
+                    if (!_marketFeatureService.IsUnitedKingdomMarket || treeNodeModel.RailProductGroup?.IsPreequipped == false)
                         treeNodeModel.Parent?.RemoveChild(treeNodeModel);
                 }
             }
