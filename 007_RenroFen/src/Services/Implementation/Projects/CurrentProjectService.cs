@@ -1150,7 +1150,7 @@ namespace RenroFen.Services.Implementation.Projects
                 // well.
                 if ((treeNodeModel.NodeType != NodeType.RootNode) && (treeNodeModel.NodeType != NodeType.AssembledProductNode))
                 {
-                    if (!_marketFeatureService.IsUnitedKingdomMarket || !treeNodeModel.RailProductGroup.IsPreequipped)
+                    if (!_marketFeatureService.IsUnitedKingdomMarket || treeNodeModel.RailProductGroup?.IsPreequipped == false)
                         treeNodeModel.Parent?.RemoveChild(treeNodeModel);
                 }
             }
