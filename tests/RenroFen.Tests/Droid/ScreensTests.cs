@@ -494,7 +494,22 @@ namespace RenroFen.Tests.Droid
             // The sample's first unit, CU110.
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("GB").Contains("\"IdProduct\":31"));
-            Until(() => RailReferences(board) == "MB132 MB120 MB116 MB116 CD240 SB240");
+            Until(() => RailReferences(board) == "SB240 MB132 MB120 MB116 MB116 CD240");
+
+            // A long tap on the unit's breaker left of its RCCB, then Move right: the breaker is
+            // past the RCCB, at its end, and the saved positions are those of the rail.
+            var rail = board.Rails[0].RailProductsGroups;
+            var rccb = rail.Single(group => group.Reference == "CD240");
+            var breaker = rail[rail.IndexOf(rccb) - 1];
+            board.ItemLongTapCommand.Execute(breaker);
+            var move = (MoveProductViewModel)Top<MoveProductView>().ViewModel;
+            Until(() => move.MoveRightCommand.CanExecute(null));
+            move.MoveRightCommand.Execute(null);
+            Until(() => rail.IndexOf(breaker) == rail.IndexOf(rccb) + 1);
+            Assert.Equal(rccb.RailPosition + rccb.Width, breaker.RailPosition);
+            var positions = string.Join(" ", rail.Select(group => group.RailPosition.ToString("0.##")));
+            Until(() => string.Join(" ", Newtonsoft.Json.Linq.JObject.Parse(ProjectFile("GB")).SelectTokens("$..RailProductsGroups[*].RailProducts[0].RailPosition")
+                .Select(position => ((decimal)position).ToString("0.##"))) == positions);
         }
 
         /// <summary>The references of the board's products, rail by rail.</summary>

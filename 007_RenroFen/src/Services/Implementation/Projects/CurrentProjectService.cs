@@ -634,12 +634,13 @@ namespace RenroFen.Services.Implementation.Projects
             }
 
             // In these markets the tree is rebuilt from scratch rather than moving a single node.
-            // The method returns before any sorting, rule validation or saving.
+            // The method saves and returns before any sorting or rule validation.
             if ((_marketFeatureService.IsSwissMarket &&
                     (_optionService.QuickConnectBusbarType == QuickConnectBusbarType.FeedIn || _optionService.QuickConnectBusbarType == QuickConnectBusbarType.Outgoing)) ||
                  _marketFeatureService.IsUnitedKingdomMarket)
             {
                 RebuildElectricalTree();
+                await _projectService.SaveProjectAsync(_projectStateService.Project).ConfigureAwait(false);
                 return;
             }
 

@@ -412,6 +412,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             // so the screen matches the new position even while the save is still running.
             if (_movingAlgorithm.DoMoveRight(SelectedRailProductGroupModel))
             {
+                _currentProjectService.UpdateProductsPositionsOnAllRails();
                 UpdateButtonsFor(SelectedRailProductGroupModel);
                 ProductSelectedInteraction.Raise(SelectedRailProductGroupModel);
                 UpdatePlaceholders();
@@ -431,6 +432,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "MoveLeft", s } });
             if (_movingAlgorithm.DoMoveLeft(SelectedRailProductGroupModel))
             {
+                _currentProjectService.UpdateProductsPositionsOnAllRails();
                 UpdateButtonsFor(SelectedRailProductGroupModel);
                 ProductSelectedInteraction.Raise(SelectedRailProductGroupModel);
                 UpdatePlaceholders();
