@@ -240,9 +240,21 @@ namespace RenroFen.Tests.Droid
 
             Top<ProjectCompanyInformationView>();
             var company = PageControlTests.Shown<RenroFen.Forms.Pages.Settings.ProjectCompanyInformationPage>();
-            PageControlTests.Find<RenroFen.Forms.CustomControls.GenericEntryView>(company, field => field.Description == AppResources.MyInformationScreenName).Text = "Volt & Co";
+            RenroFen.Forms.CustomControls.GenericEntryView Field(string description) => PageControlTests.Find<RenroFen.Forms.CustomControls.GenericEntryView>(company, field => field.Description == description);
+            Assert.False(Field(AppResources.MyInformationScreenEmail).IsErrorMessageVisible);
+            Field(AppResources.MyInformationScreenName).Text = "Volt & Co";
+            Field(AppResources.MyInformationScreenEmail).Text = "not-an-email";
             PageControlTests.Tap(company, () => company.ViewModel.SaveCommand);
-            Until(() => File.ReadAllText(Path.Combine(_appFolder, "Documents", "options.json")).Contains("Volt & Co"));
+            // A refused e-mail shows its field's message, and nothing is saved.
+            Until(() => Field(AppResources.MyInformationScreenEmail).IsErrorMessageVisible);
+            Assert.Equal(AppResources.ProjectPropertiesInfoModificationEmailError, Field(AppResources.MyInformationScreenEmail).ErrorMessage);
+            Assert.False(Field(AppResources.MyInformationScreenName).IsErrorMessageVisible);
+            var options = Path.Combine(_appFolder, "Documents", "options.json");
+            Assert.DoesNotContain("Volt & Co", File.Exists(options) ? File.ReadAllText(options) : "");
+            Field(AppResources.MyInformationScreenEmail).Text = "info@volt.co";
+            PageControlTests.Tap(company, () => company.ViewModel.SaveCommand);
+            Until(() => File.ReadAllText(options).Contains("Volt & Co"));
+            Assert.False(Field(AppResources.MyInformationScreenEmail).IsErrorMessageVisible);
         }
 
         [Fact]
