@@ -48,6 +48,8 @@ namespace Android.Views
 			}
 			var made = (T)Layout.Create(type, context);
 			made.Id = id;
+			// Inflation gives every view its own layout parameters.
+			made.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 			views[id] = made;
 			return made;
 		}

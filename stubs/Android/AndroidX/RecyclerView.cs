@@ -51,9 +51,11 @@ namespace AndroidX.RecyclerView.Widget
 		public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
 		public void ClearOnScrollListeners() => _scrollListeners.Clear();
 
-		/// <summary>Tells the view and its scroll listeners that the list moved by dx, dy, then settled.</summary>
+		/// <summary>Tells the view and its scroll listeners that the list moved by dx, dy, then settled; a zero scroll does nothing.</summary>
 		public void ScrollBy(int dx, int dy)
 		{
+			if (dx == 0 && dy == 0)
+				return;
 			OnScrolled(dx, dy);
 			foreach (var listener in _scrollListeners.ToArray())
 				listener.OnScrolled(this, dx, dy);

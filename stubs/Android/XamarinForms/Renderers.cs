@@ -193,7 +193,7 @@ namespace Xamarin.Forms.Platform.Android
 
 	/// <summary>
 	/// The renderers of the elements on screen. Nothing is laid out here, so an element's renderer is made
-	/// when it is first asked for (a list's when its page is shown): the one the app exports for the element's
+	/// when it is first asked for (when its page is shown): the one the app exports for the element's
 	/// type, on the top activity.
 	/// </summary>
 	public static class Platform
@@ -225,12 +225,14 @@ namespace Xamarin.Forms.Platform.Android
 
 		public Page Page { get; }
 
-		/// <summary>Shows the page: the lists on it that have a renderer get it, as a device lays out a shown page.</summary>
+		/// <summary>Shows the page: each element on it that has a renderer gets it, as a device lays out a shown page,
+		/// and the page's view holds them.</summary>
 		public override AView OnCreateView(LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 		{
-			foreach (var list in ((IElementController)Page).Descendants().OfType<ItemsView>().Where(list => Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(list.GetType()) != null))
-				Platform.GetRenderer(list);
-			return new FrameLayout(inflater.Context);
+			var view = new FrameLayout(inflater.Context);
+			foreach (var element in ((IElementController)Page).Descendants().OfType<VisualElement>().Where(element => Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(element.GetType()) != null))
+				view.AddView(Platform.GetRenderer(element));
+			return view;
 		}
 
 		public override void OnResume()

@@ -326,7 +326,9 @@ namespace RenroFen.Tests.Droid
         {
             var page = PageControlTests.Shown<InventoryRoomsOverviewPage>();
             PageControlTests.TapText(page, AppResources.RoomsOverviewDetails);
-            var details = (RoomsOverviewDetailsRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(PageControlTests.Find<RoomsOverviewDetailsView>(page, view => view.IsVisible));
+            // The renderer that the shown page's fragment made for the visible Details view.
+            var shown = (Android.Views.ViewGroup)PageControlTests.PageFragments().Last(fragment => fragment.Page == page).View;
+            var details = Enumerable.Range(0, shown.ChildCount).Select(shown.GetChildAt).OfType<RoomsOverviewDetailsRenderer>().Single(renderer => renderer.Element.IsVisible);
             var rows = (AndroidX.RecyclerView.Widget.RecyclerView)details.Control.GetChildAt(0);
             return () => Enumerable.Range(0, rows.GetAdapter().ItemCount)
                 .Select(i => (MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder)rows.FindViewHolderForAdapterPosition(i)).ToArray();
@@ -529,8 +531,13 @@ namespace RenroFen.Tests.Droid
             Until(() => rail.IndexOf(breaker) == rail.IndexOf(rccb) + 1);
             Assert.Equal(rccb.RailPosition + rccb.Width, breaker.RailPosition);
             var positions = string.Join(" ", rail.Select(group => group.RailPosition.ToString("0.##")));
-            Until(() => string.Join(" ", Newtonsoft.Json.Linq.JObject.Parse(ProjectFile("GB")).SelectTokens("$..RailProductsGroups[*].RailProducts[0].RailPosition")
-                .Select(position => ((decimal)position).ToString("0.##"))) == positions);
+            // The file is read again while the app may be writing it.
+            string SavedPositions()
+            {
+                try { return string.Join(" ", Newtonsoft.Json.Linq.JObject.Parse(ProjectFile("GB")).SelectTokens("$..RailProductsGroups[*].RailProducts[0].RailPosition").Select(position => ((decimal)position).ToString("0.##"))); }
+                catch (Newtonsoft.Json.JsonReaderException) { return null; }
+            }
+            Until(() => SavedPositions() == positions);
             move.CloseCommand.Execute(null);
             Top<DistributionBoardMainView>();
         }

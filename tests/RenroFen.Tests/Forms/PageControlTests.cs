@@ -67,13 +67,18 @@ namespace RenroFen.Tests.Forms
         {
             for (var i = 0; i < 50; i++, Thread.Sleep(100))
             {
-                var fragments = ((AndroidX.Fragment.App.FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments;
-                var page = fragments.Concat(fragments.SelectMany(tab => tab.ChildFragmentManager.Fragments))
-                    .OfType<Xamarin.Forms.Platform.Android.PageFragment>().Select(fragment => fragment.Page).OfType<T>().LastOrDefault();
+                var page = PageFragments().Select(fragment => fragment.Page).OfType<T>().LastOrDefault();
                 if (page != null)
                     return page;
             }
             throw new TimeoutException(typeof(T).Name);
+        }
+
+        /// <summary>The fragments of the pages on the top activity, and those pushed into its tabs.</summary>
+        internal static System.Collections.Generic.IEnumerable<Xamarin.Forms.Platform.Android.PageFragment> PageFragments()
+        {
+            var fragments = ((AndroidX.Fragment.App.FragmentActivity)ActivityThread.Top).SupportFragmentManager.Fragments;
+            return fragments.Concat(fragments.SelectMany(tab => tab.ChildFragmentManager.Fragments)).OfType<Xamarin.Forms.Platform.Android.PageFragment>();
         }
 
         /// <summary>Taps what holds this text once it shows: the nearest view around it with a tap command or a tap gesture.</summary>
