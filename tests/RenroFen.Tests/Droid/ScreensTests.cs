@@ -661,9 +661,9 @@ namespace RenroFen.Tests.Droid
         {
             var catalog = Tab<CatalogTabViewModel>(TabType.Catalog);
             Until(() => catalog.GoToSearchProductPageCommand != null);
+            Until(() => Mvx.IoCProvider.Resolve<IOptionRepository>().IsFtsPopulated);
             catalog.GoToSearchProductPageCommand.Execute(null);
             var search = PageControlTests.Shown<ProductSearchPage>().ViewModel;
-            Until(() => Mvx.IoCProvider.Resolve<IOptionRepository>().IsFtsPopulated);
             search.SearchText = text;
             Until(() => search.SearchResults?.Any() == true);
             search.ValidateSearchCommand.Execute(null);
