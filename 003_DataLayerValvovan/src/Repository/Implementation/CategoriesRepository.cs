@@ -76,13 +76,13 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
         /// <summary>
         /// Deep form: the excluded statuses are read from StatusRules.SearchOnly by splitting it on
-        /// commas. For example, "A,B" becomes the values A and B. The comma join with StatusRules
-        /// repeats each product row once per rule row.
+        /// commas. For example, "A,B" becomes the values A and B. A product is left out when its
+        /// status is listed by any rule row.
         /// </summary>
         private const string ConstantSubCategoriesProductWithoutObsoleteCountDeepQuery = @"
-            SELECT catPr.ProductId, sr.* from CategoryProduct catPr, StatusRules sr
+            SELECT catPr.ProductId from CategoryProduct catPr
             INNER JOIN Products pr ON catPr.ProductId = pr.Id
-            WHERE CategoryId in (
+            WHERE catPr.CategoryId in (
             WITH RECURSIVE subCategoryProductsCount(n) AS (
 	            VALUES(?)
 	            UNION
@@ -90,7 +90,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
 	            WHERE Categories.ParentId = subCategoryProductsCount.n)
             SELECT Id From Categories
             WHERE Id in subCategoryProductsCount)
-            AND pr.MarketStatus NOT IN(WITH split(value, str) AS(SELECT '', sr.SearchOnly || ',' UNION ALL SELECT substr(str, 0, instr(str, ',')), substr(str, instr(str, ',') + 1) FROM split WHERE str != '') SELECT value FROM split WHERE value!= '')";
+            AND NOT EXISTS (SELECT 1 FROM StatusRules sr WHERE pr.MarketStatus IN(WITH split(value, str) AS(SELECT '', sr.SearchOnly || ',' UNION ALL SELECT substr(str, 0, instr(str, ',')), substr(str, instr(str, ',') + 1) FROM split WHERE str != '') SELECT value FROM split WHERE value!= ''))";
 
         private const string ConstantAllCategoriesNameQuery = @"
             SELECT [CategoryId] as Id, [Value] as Name
