@@ -532,12 +532,11 @@ namespace DataLayer.Valvovan.Repository.Implementation
                         // after this point resumes past a finished batch.
                         _optionRepository.FullFtsProductIteration = ++ftsProductIteration;
 
-                        // A short batch means the source is exhausted, so the counter is reset and
-                        // the loop stops. An exact multiple of the batch size costs one extra
-                        // empty batch.
+                        // A short batch means the source is exhausted, so the counter keeps its
+                        // final value until the run succeeds, and the loop stops. An exact
+                        // multiple of the batch size costs one extra empty batch.
                         if (affectedRows < take)
                         {
-                            _optionRepository.FullFtsProductIteration = 0;
                             ftsProductIteration = -1;
                         }
                         else
