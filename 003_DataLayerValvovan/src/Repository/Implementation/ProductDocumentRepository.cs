@@ -68,9 +68,9 @@ namespace DataLayer.Valvovan.Repository.Implementation
             return (await _connection.QueryAsync<ProductDocument>(ConstantGetDocumentQuery, id)).FirstOrDefault();
         }
 
-        public Task<IEnumerable<ProductDocument>> GetAllAsync()
+        public async Task<IEnumerable<ProductDocument>> GetAllAsync()
         {
-            return GetAllAsync();
+            return await _connection.QueryAsync<ProductDocument>("select * from Documents");
         }
 
         public Task InitializeAsync(SQLiteAsyncConnection connection)
