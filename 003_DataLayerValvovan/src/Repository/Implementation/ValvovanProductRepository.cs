@@ -582,7 +582,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
             var res = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
 
             // The hidden-price statuses come from the first StatusRules row, split on commas.
-            return res.FirstOrDefault().HidePrice.Split(',').ToList();
+            return res?.FirstOrDefault()?.HidePrice?.Split(',').ToList() ?? new List<string>();
         }
         #region Methods - Deep Queries
         async Task<IEnumerable<CategoryProduct>> GetCategoryProductsByCategoryIdAsync(int categoryId)
@@ -620,7 +620,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
             if (res != null)
             {
-                statusRulesSearchOnly = res.FirstOrDefault().SearchOnly.Split(',').ToList();
+                statusRulesSearchOnly = res.FirstOrDefault()?.SearchOnly?.Split(',').ToList() ?? new List<string>();
             }
 
             IList<ValvovanProduct> desiredProducts = new List<ValvovanProduct>();
