@@ -839,37 +839,37 @@ namespace DataLayer.Portable.Catalog
         /// Le fonctionnement est correcte quelque soit la forme du courant de défaut à type alternatif.
         /// </summary>
         [Description("Type AC")]
-        [DataMember(Name = "AC")]
+        [EnumMember(Value = "AC")]
         AC = 1,
         /// <summary>
         /// Le fonctionnement est correcte quelque soit la forme du courant de défaut à type alternatif, pulsé ou pur continu.
         /// </summary>
         [Description("Type A")]
-        [DataMember(Name = "A")]
+        [EnumMember(Value = "A")]
         A = 2,
         /// <summary>
         /// Ce DDR equipé d’immunité renforcée (DDR HI) présente un fonctionnement amélioré vis-à-vis des ondulations de courant haute fréquence.
         /// </summary>
         [Description("Type HI")]
-        [DataMember(Name = "HI")]
+        [EnumMember(Value = "HI")]
         HI = 3,
         /// <summary>
         /// Le fonctionnement est correcte quelque soit la forme du courant de défaut à type alternatif, pulsé ou pur continu.
         /// </summary>
         [Description("Type B")]
-        [DataMember(Name = "B")]
+        [EnumMember(Value = "B")]
         B = 4,
         /// <summary>
         /// Le fonctionnement est correcte quelque soit la forme du courant de défaut à type alternatif, pulsé ou pur continu.
         /// </summary>
         [Description("Type F")]
-        [DataMember(Name = "F")]
+        [EnumMember(Value = "F")]
         F = 5,
         /// <summary>
         /// Le fonctionnement est correcte quelque soit la forme du courant de défaut à type alternatif ou pulsé.
         /// </summary>
         [Description("Type GA")]
-        [DataMember(Name = "GA")]
+        [EnumMember(Value = "GA")]
         GA = 6,
         EV = 7,
         EZ = 8,
@@ -1372,16 +1372,19 @@ namespace DataLayer.Portable.Catalog
         /// Le produit est associable avec la référence appareillage.
         /// </summary>
         [Description("Associables")]
+        [EnumMember]
         Associable = 1,
         /// <summary>
         /// Le produit est le mécanisme final.
         /// </summary>
         [Description("Complétés")]
+        [EnumMember]
         Complete = 2,
         /// <summary>
         /// Le produit est le mécanisme final.
         /// </summary>
         [Description("Autonomes")]
+        [EnumMember]
         Autonomous = 4,
 
         // Names under which the app refers to this type, beside those above.
