@@ -808,12 +808,19 @@ namespace DataLayer.Storage.Catalog
 
                 // Copies the resolved behaviours onto the matching distribution guide instance,
                 // since GetFirstDistributionBoardProduct reads MainBehavior.Name from that list.
-                // Communication box guide instances are not given these links here.
+                // Communication box guide instances are given the same links.
                 var distributionProduct = _distributionProductList.FirstOrDefault(current => current.Id == product.Id);
                 if (distributionProduct is not null)
                 {
                     distributionProduct.BehaviorGroup = product.BehaviorGroup;
                     distributionProduct.MainBehavior = product.MainBehavior;
+                }
+
+                var communicationBoxProduct = _communicationBoxProductList.FirstOrDefault(current => current.Id == product.Id);
+                if (communicationBoxProduct is not null)
+                {
+                    communicationBoxProduct.BehaviorGroup = product.BehaviorGroup;
+                    communicationBoxProduct.MainBehavior = product.MainBehavior;
                 }
             }
         }
