@@ -126,12 +126,14 @@ namespace DataLayer.Storage.Catalog
 			string odataSql = "SELECT DISTINCT rg.IdRepresentationGroup FROM RepresentationGroup rg ";
 			var parameters = new List<object>();
 
+			odataSql = odataSql + "INNER JOIN RepresentationGroupRepresentation rgr ON rg.IdRepresentationGroup = rgr.IdRepresentationGroup AND (0 ";
 			foreach (var r in representations)
 			{
-				odataSql = odataSql + "INNER JOIN RepresentationGroupRepresentation rgr ON rg.IdRepresentationGroup = rgr.IdRepresentationGroup AND rgr.RepresentationQuantity = ? AND rgr.IdRepresentation = ? ";
+				odataSql = odataSql + "OR (rgr.RepresentationQuantity = ? AND rgr.IdRepresentation = ?) ";
 				parameters.Add(r.Value);
 				parameters.Add(r.Key);
 			}
+			odataSql = odataSql + ") ";
 
 			odataSql = odataSql + "GROUP BY rg.IdRepresentationGroup HAVING COUNT(rg.IdRepresentationGroup) = ?";
 			parameters.Add(representations.Keys.Count);
