@@ -65,14 +65,14 @@ namespace DataLayer.Storage.Catalog
 
 		#region Methodes
 		/// <summary>
-		/// Returns the first message whose date window contains the current moment, bounds
-		/// inclusive, or null.
+		/// Returns the first message whose date window contains the current day, bounds
+		/// inclusive, or null. Only the calendar dates are compared, not the time or offset.
 		/// </summary>
 		string GetWelcomeMessageForCurrentDate(DateTimeOffset currentDateTimeOffset, IEnumerable<IWelcomeMessage> welcomeMessages)
         {
 			foreach(var welcomeMessageItem in welcomeMessages)
             {
-				if(currentDateTimeOffset >= welcomeMessageItem.ValidityDateBegin && currentDateTimeOffset <= welcomeMessageItem.ValidityDateEnd)
+				if(currentDateTimeOffset.Date >= welcomeMessageItem.ValidityDateBegin.Date && currentDateTimeOffset.Date <= welcomeMessageItem.ValidityDateEnd.Date)
                 {
 					return welcomeMessageItem.Label;
                 }
