@@ -75,7 +75,10 @@ namespace DataLayer.Storage.Serialization
         /// </summary>
         private static void JsonErrorEventHandler(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
         {
-            Debugger.Break();
+            if (Debugger.IsAttached)
+            {
+                Debugger.Break();
+            }
         }
     }
 }
