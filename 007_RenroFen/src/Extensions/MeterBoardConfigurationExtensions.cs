@@ -167,9 +167,9 @@ namespace RenroFen.Extensions
                         {
                             foreach (var product in rail.RailProductsGroups)
                             {
-                                // Only filled groups of accessory behaviour make the board
-                                // non-empty; other filled products are ignored.
-                                if (!product.IsEmptyProduct() && product.ZPlanBehaviourType == ZPlanBehaviourType.Accessory)
+                                // Filled groups make the board non-empty; groups of
+                                // accessory behaviour are ignored.
+                                if (!product.IsEmptyProduct() && product.ZPlanBehaviourType != ZPlanBehaviourType.Accessory)
                                 {
                                     return false;
                                 }
