@@ -178,7 +178,7 @@ namespace RenroFen.Extensions
 			circuitName.Append($"{railProductGroup.MarkingSort ?? string.Empty}{railProductGroup.MarkingNumber}");
 
 			// If there is a caliber, add it with the separator and the caliber unit
-			if (railProductGroup.GetProduct().Caliber.HasValue)
+			if (railProductGroup.GetProduct()?.Caliber.HasValue == true)
 			{
 				circuitName.Append(separator);
 				circuitName.Append(railProductGroup.GetProduct().CaliberWithUnit);
