@@ -34,11 +34,11 @@ namespace RenroFen.Extensions
 		/// <param name="textB">Text b.</param>
 		public static int CalculateLevenshteinDistance(this string textA, string textB)
 		{
-			// An empty or null side returns 0 instead of the other string's length, so it reads as
-			// an exact match.
+			// An empty or null side returns the other string's length, the cost of inserting all of
+			// it.
 			if (string.IsNullOrEmpty(textA) || string.IsNullOrEmpty(textB))
 			{
-				return 0;
+				return (textA?.Length ?? 0) + (textB?.Length ?? 0);
 			}
 
 			var lhsLength = textA.Length;
