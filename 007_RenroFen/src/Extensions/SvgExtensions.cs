@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using AngleSharp.Dom;
@@ -63,10 +64,9 @@ namespace RenroFen.Extensions
 			// If the order fails, log the report and return false.
 			try
 			{
-				// Sorting uses the second translate value, the vertical offset, as a string, so
-				// lines fill top to bottom only when those values compare correctly as text; a
-				// missing attribute throws and returns false.
-				allTextElements = allTextElements.OrderBy(node => node.GetAttribute("transform").Replace("translate(", string.Empty).Split(' ')[1]);
+				// Sorting uses the second translate value, the vertical offset, as a number, so
+				// lines fill top to bottom; a missing attribute throws and returns false.
+				allTextElements = allTextElements.OrderBy(node => double.Parse(node.GetAttribute("transform").Replace("translate(", string.Empty).Replace(")", string.Empty).Split(' ')[1], CultureInfo.InvariantCulture)).ToList();
 			}
 			catch (Exception exception)
 			{
@@ -95,9 +95,11 @@ namespace RenroFen.Extensions
 				}
 
 				float fontSize = ConstantDefaultFontSize;
-				// TryParse overwrites fontSize with 0 when the attribute is missing or invalid, so
-				// the 9 default does not survive.
-				float.TryParse(xmlTextNode.GetAttribute("font-size"), out fontSize);
+				// When the attribute is missing or invalid, the 9 default is used.
+				if (!float.TryParse(xmlTextNode.GetAttribute("font-size"), out fontSize))
+				{
+					fontSize = ConstantDefaultFontSize;
+				}
 				if (skiaTextMeasure.MeasureText(fontFamilyName, fontSize, text) > maxTextWidth)
 				{
 					var tryToGetMetaWords = text.Split(' ');
@@ -124,9 +126,8 @@ namespace RenroFen.Extensions
 
 								if (!string.IsNullOrEmpty(textPlaced))
 								{
-									// Replace removes every occurrence of the placed words, not
-									// only the leading one.
-									text = text.Replace(textPlaced, string.Empty).Trim();
+									// Only the leading placed words are removed.
+									text = text.Substring(textPlaced.Length).Trim();
 								}
 
 								isBreak = true;
