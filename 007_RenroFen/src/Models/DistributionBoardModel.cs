@@ -145,7 +145,7 @@ namespace RenroFen.Models
         public override void ClearAllRails()
         {
             base.ClearAllRails();
-            _distributionBoard.DistributionRails.Clear();
+            _distributionBoard.DistributionRails?.Clear();
         }
 
         public override void AddRail(DistributionRailModel distributionRail, int insertionIndex = -1, bool isEnclosureUpdateNeeded = true)
