@@ -467,11 +467,15 @@ namespace RenroFen.Models
         //This is done when moving EPSes either inside a rail or from one rail to another.
         public void MoveRailProductGroup(RailProductGroupModel railProductGroup, int positionOfDestinationHalf)
         {
-            // The destination is in half modules, so 5 halves is 5 × 8.75 = 43.75 mm. A group must
-            // start exactly at that position, because it is used below without a null check.
+            // The destination is in half modules, so 5 halves is 5 × 8.75 = 43.75 mm. If no other
+            // group starts exactly at that position, the move does nothing.
             var indexOfTheEps = RailProductsGroups.IndexOf(railProductGroup);
             var destinationInMillimeters = (decimal)positionOfDestinationHalf * ConstantWidthModule / 2;
             var productAtDestination = RailProductsGroups.FirstOrDefault(p => p.RailPosition == destinationInMillimeters);
+            if (productAtDestination == null || productAtDestination == railProductGroup)
+            {
+                return;
+            }
 
             var blankSpacesRequired = railProductGroup.NumberModule * 2;
 
@@ -640,9 +644,8 @@ namespace RenroFen.Models
             {
                 var adjustedIndex = desiredIndex - numberModules + 1;
 
-                // The left check covers numberModules - 1 slots and does not check the desired
-                // index itself again.
-                if (Enumerable.Range(adjustedIndex, numberModules - 1).ToArray().All(index => index >= 0 && _railProductGroupModels[index].IsEmptyProduct()))
+                // The left check covers numberModules slots, ending at the desired index.
+                if (Enumerable.Range(adjustedIndex, numberModules).ToArray().All(index => index >= 0 && _railProductGroupModels[index].IsEmptyProduct()))
                 {
                     startingIndex = adjustedIndex;
                 }
