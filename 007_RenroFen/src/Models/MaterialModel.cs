@@ -43,7 +43,7 @@ namespace RenroFen.Models
       get => _product;
       set
       {
-        // A null value only resets the stored id to 0; the cached product is left as is.
+        // A null value resets the stored id to 0 and clears the cached product.
         if (value != null)
         {
           _product = value;
@@ -51,6 +51,7 @@ namespace RenroFen.Models
         }
         else
         {
+          _product = null;
           _material.IdProduct = 0;
         }
       }
