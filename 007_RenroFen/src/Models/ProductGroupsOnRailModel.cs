@@ -109,8 +109,8 @@ namespace RenroFen.Models
 
     public void RemoveProductAt(int index)
     {
-      // An index outside the stored list is ignored.
-      if (index > _railProducts.Count - 1 || index < 0)
+      // An index outside the stored list, or outside the view when there is no stored list, is ignored.
+      if (index > (_railProducts?.Count ?? Count) - 1 || index < 0)
       {
         return;
       }
@@ -137,7 +137,7 @@ namespace RenroFen.Models
     public void RemoveProduct(RailProductGroupModel railProductGroupModel)
     {
       Remove(railProductGroupModel);
-      _railProducts.Remove(railProductGroupModel.RailProductGroup);
+      _railProducts?.Remove(railProductGroupModel.RailProductGroup);
     }
 
     /// <summary>
