@@ -50,6 +50,7 @@ namespace RenroFen.Models
         private IConsumerUnitProduct _consumerUnitProduct;
         private IProject _project;
         private ProjectDistributionBoardNode _distributionBoardNode;
+        private IList<IMaterial> _storedMaterials;
         private bool _isDisposed;
 
         #endregion
@@ -95,16 +96,17 @@ namespace RenroFen.Models
                 if (Debugger.IsAttached) Debugger.Break();
                 _distributionBoardModel = distributionBoardModelFactory.CreateInstance(project.DistributionBoard);
                 _communicationBoxModel = communicationBoxModelFactory.CreateInstance(project.CommunicationBox);
-                materials = project.Materials ?? new List<IMaterial>();
+                materials = project.Materials ?? (project.Materials = new List<IMaterial>());
             }
             else
             {
                 // Current version, read it from node
                 _distributionBoardModel = distributionBoardModelFactory.CreateInstance(distributionBoardNode.DistributionBoard);
                 _communicationBoxModel = communicationBoxModelFactory.CreateInstance(distributionBoardNode.CommunicationBox);
-                materials = distributionBoardNode.Materials ?? new List<IMaterial>();
+                materials = distributionBoardNode.Materials ?? (distributionBoardNode.Materials = new List<IMaterial>());
             }
 
+            _storedMaterials = materials;
             _materialFactory = materialFactory;
             _materialModelFactory = materialModelFactory;
             _meterBoardConfigurationModelFactory = meterBoardConfigurationModelFactory;
@@ -360,9 +362,15 @@ namespace RenroFen.Models
 
         public EnclosuresRowsPermutation EnclosuresRowsPermutation
         {
-            // The getter follows the project version, but the setter always writes to the node.
+            // The getter and the setter both follow the project version.
             get => (ReadProjectStructureVersion(_project).IsOlderThan420() ? _project.EnclosuresRowsPermutation : _distributionBoardNode.EnclosuresRowsPermutation) as EnclosuresRowsPermutation;
-            set => _distributionBoardNode.EnclosuresRowsPermutation = value;
+            set
+            {
+                if (ReadProjectStructureVersion(_project).IsOlderThan420())
+                    _project.EnclosuresRowsPermutation = value;
+                else
+                    _distributionBoardNode.EnclosuresRowsPermutation = value;
+            }
         }
 
         public DistributionBoardModel DistributionBoard => _distributionBoardModel;
@@ -530,7 +538,7 @@ namespace RenroFen.Models
         #region Project
 
         /// <summary>
-        /// The material is added to the node list and the model list together; adding a
+        /// The material is added to the stored list and the model list together; adding a
         /// communication box material may first create the communication box.
         /// </summary>
         public void AddMaterial(MaterialModel materialModel)
@@ -539,9 +547,9 @@ namespace RenroFen.Models
                 return;
             UpdateCommunicationBox(materialModel);
 
-            // The node's Materials list must be non-null here; the constructor replaces a null
-            // list only locally, not on the node.
-            _distributionBoardNode.Materials.Add(materialModel.Material);
+            // The stored list is the one the materials were loaded from; the constructor
+            // replaces a null list on its owner.
+            _storedMaterials.Add(materialModel.Material);
             Materials.Add(materialModel);
         }
 
@@ -627,7 +635,7 @@ namespace RenroFen.Models
         }
 
         /// <summary>
-        /// Removal matches by material id, not by product id, in both the node list and the model
+        /// Removal matches by material id, not by product id, in both the stored list and the model
         /// list. A missing match passes null to Remove, which then removes nothing.
         /// </summary>
         public void RemoveMaterial(MaterialModel materialModel)
@@ -635,7 +643,7 @@ namespace RenroFen.Models
             if (materialModel == null)
                 return;
 
-            var materials = _distributionBoardNode.Materials;
+            var materials = _storedMaterials;
             var material = materials.FirstOrDefault(m => m.IdMaterial == materialModel.IdMaterial);
             materials.Remove(material);
 
