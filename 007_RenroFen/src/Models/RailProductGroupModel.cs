@@ -409,7 +409,7 @@ namespace RenroFen.Models
             }
 
             if ((OutgoingAppliances != null && (index >= OutgoingAppliances.Count))
-                || (productOutgoingNodeCount != 0 && index >= productOutgoingNodeCount))
+                || (OutgoingAppliances == null && index >= productOutgoingNodeCount))
             {
                 Logger.AddLog($"Something went wrong while updating the appliance for outgoing: index is out of range.", "", false);
                 return;
@@ -476,7 +476,7 @@ namespace RenroFen.Models
                 productOutgoingNodeCount = _compositionElectricalNodeRepository.GetOutgoingNodesCount(Product.Id);
             }
             if ((OutgoingLocations != null && (index >= OutgoingLocations.Count))
-                || (productOutgoingNodeCount != 0 && index >= productOutgoingNodeCount))
+                || (OutgoingLocations == null && index >= productOutgoingNodeCount))
             {
                 Logger.AddLog($"Something went wrong while updating the Location for outgoing: index is out of range.", "", false);
                 return;
