@@ -411,10 +411,15 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                 return applianceComputingItemViewModels.FirstOrDefault();
             }
 
-            // Items are walked back from the end as quantity drops. Example: with 3 items and
-            // quantity 3 the index is 0, and with quantity 1 it is 2. Once quantity falls below
-            // count − (count − 1) the index wraps through Math.Abs.
-            return applianceComputingItemViewModels.ElementAt(Math.Abs(quantity - count));
+            // The remaining quantity counts down from the summed quantity. The number already
+            // placed selects the item whose quantity range covers it.
+            var placed = applianceComputingItemViewModels.Sum(acivm => acivm.Quantity) - quantity;
+            foreach (var applianceComputingItemViewModel in applianceComputingItemViewModels)
+            {
+                if (placed < applianceComputingItemViewModel.Quantity) { return applianceComputingItemViewModel; }
+                placed -= applianceComputingItemViewModel.Quantity;
+            }
+            return applianceComputingItemViewModels.LastOrDefault();
         }
 
         private async Task ComputeRcboProductsAsync()
@@ -805,6 +810,11 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
         {
             // This filter checks Quantity == 1 rather than IsQuantitySet, so an outdoor appliance
             // with a quantity of 1 counts here.
+            // Only when the outdoor quantities sum to 1 is the appliance given an RCBO.
+            if (GetOutdoorAppliancesWithRccb().Sum(acivm => acivm.Quantity) != 1)
+            {
+                return new List<ApplianceComputingItemViewModel>();
+            }
             return _appliances.Where(acivm => acivm.Quantity == 1 && acivm.Appliance.IsOutdoor).ToList();
         }
 
