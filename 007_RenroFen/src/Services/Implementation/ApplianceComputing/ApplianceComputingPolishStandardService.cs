@@ -233,12 +233,13 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
 
 				// Existing rails are reused by position, but the power supply rail is never
 				// filled, so a new rail is created in its place.
+				bool railReady = true;
 				if (index < CurrentProjectService.CurrentRails.Count)
                 {
                     var rail = CurrentProjectService.CurrentRails[index];
                     if (rail.IsPowerSupplyRail)
                     {
-                        CreateNewRail();
+                        railReady = CreateNewRail();
                     }
                     else
                     {
@@ -247,7 +248,13 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                 }
                 else
                 {
-					CreateNewRail();
+					railReady = CreateNewRail();
+				}
+
+				if (!railReady)
+				{
+					index++;
+					continue;
 				}
 
                 decimal railPosition = decimal.Zero;
