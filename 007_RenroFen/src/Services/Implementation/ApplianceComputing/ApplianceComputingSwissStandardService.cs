@@ -140,7 +140,7 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                     // columns line up.
                     var moduleLeft = productsBusbarCompatible2P.Count % 6;
 
-                    if (moduleLeft > 0 && moduleLeft < 3)
+                    if (moduleLeft > 0 && moduleLeft < 3 && productsGroupedByNumberPoleAndCategory.Count >= 3)
                     {
                         // 4P products need to be put between to two columns of 2P
                         var wasAdd3 = productsGroupedByNumberPoleAndCategory.Count == 3;
@@ -290,13 +290,13 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                 }
                 else
                 {
-                    // Walks downward past full rails; index 0 being full too leads to an index of
-                    // -1 on the next pass.
+                    // Walks downward past full rails; index 0 being full too stops the walk at an
+                    // index of -1.
                     do
                     {
                         railIndex--;
                     }
-                    while (Rails[railIndex].RailProductsGroups.Any() &&
+                    while (railIndex >= 0 && Rails[railIndex].RailProductsGroups.Any() &&
                          Rails[railIndex].AvailableSpaceInModules < railProductGroupModel.NumberModule);
                 }
 
