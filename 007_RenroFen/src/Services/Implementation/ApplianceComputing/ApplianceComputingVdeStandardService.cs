@@ -528,7 +528,8 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
 
 		private List<ApplianceComputingItemViewModel> GetAppliancesWithRcbo()
 		{
-			return Appliances.Where(acivm => acivm.IsQuantitySet && IsApplianceWithRcbo(acivm.Appliance)).ToList();
+			// An appliance already given a rail of its own (charging station or lift) gets no RCBO too.
+			return Appliances.Where(acivm => acivm.IsQuantitySet && IsApplianceWithRcbo(acivm.Appliance) && !ProductsGroupedList.Values.Any(groups => groups.Any(rpg => rpg.Appliance?.Id == acivm.Appliance.Id))).ToList();
 		}
 
 		private List<ApplianceComputingItemViewModel> GetElectricalVehicleStationOrLiftAppliances()
