@@ -369,13 +369,14 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                  // Three- and four-pole devices count as three phases, so the same weighted
                  // caliber goes once onto each of L1, L2 and L3; anything else takes one phase.
                  int phaseLoop = GetPhaseNumberForMcb(railProductModel);
+                 var targetPhases = protectedCalibersPerPhases.OrderBy(p => p.Value.Count()).ThenBy(p => p.Key).Take(phaseLoop).ToList();
 
                  for (int index = 0; index < phaseLoop; index++)
                  {
-                     // Each pole goes to the phase holding the fewest loads so far, ties going to
-                     // the lowest phase; three 1-pole loads land on L1, L2, L3, and a fourth goes
-                     // back to L1.
-                     protectedCalibersPerPhases.OrderBy(p => p.Value.Count()).ThenBy(p => p.Key).FirstOrDefault().Value.Add(productCalibrerWithUseFactor);
+                     // Each pole goes to a distinct phase, chosen among those holding the fewest
+                     // loads so far, ties going to the lowest phase; three 1-pole loads land on L1,
+                     // L2, L3, and a fourth goes back to L1.
+                     targetPhases[index].Value.Add(productCalibrerWithUseFactor);
                  }
              }
 
