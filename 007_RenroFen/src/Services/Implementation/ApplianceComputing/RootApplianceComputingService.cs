@@ -139,8 +139,12 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                 }
 
                 // Multi-outgoing is not required here, so only single-outgoing products are
-                // counted; an appliance with none gives a null product and this line throws.
+                // counted; an appliance with none gives a null product and is skipped.
                 IProduct product = GetProductFromAppliance(applianceComputingViewModel.Appliance);
+                if(product == null)
+                {
+                    continue;
+                }
                 applianceSpaceNeeded += product.NumberModule * applianceComputingViewModel.Quantity;
             }
 
