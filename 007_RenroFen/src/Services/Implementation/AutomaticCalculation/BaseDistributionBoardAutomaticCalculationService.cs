@@ -553,16 +553,19 @@ namespace RenroFen.Services.Implementation.AutomaticCalculation
                     railProductGroupModel.MarkingNumber = markingNumber;
                     railProductGroupModel.MarkingSort = markingSort;
                     // When the chosen rail lacks space for the product's modules, the next rail by
-                    // order becomes current, or a new rail is added.
+                    // order becomes current, or a new rail is added; with no rail to add, the chosen
+                    // rail is kept.
+                    DistributionRailModel targetRail = distributionRailModel;
                     if (!_enclosureService.CheckAvailableSpaceOnActiveRail(railProductGroupModel.Product.NumberModule))
                     {
                         await AddNewRail(distributionRailModel).ConfigureAwait(false);
+                        targetRail = _currentProjectService.CurrentRail ?? distributionRailModel;
                     }
 
-                    // Position and placement use the originally matched rail even when a following
-                    // rail was made current.
-                    _projectService.CalculatePositionOnRail(railProductGroupModel, distributionRailModel);
-                    _projectService.AddRailProductGroupToProject(currentProject, railProductGroupModel, distributionRailModel, false, NodeType.Child);
+                    // Position and placement use the rail made current; the tree still follows the
+                    // originally matched rail's lighting group.
+                    _projectService.CalculatePositionOnRail(railProductGroupModel, targetRail);
+                    _projectService.AddRailProductGroupToProject(currentProject, railProductGroupModel, targetRail, false, NodeType.Child);
                     UpdateDistributionTree(distributionRailModel, railProductGroupModel);
                 }
             }
