@@ -697,9 +697,9 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 
                 for (var i = 0; i < endList.Count; i++)
                 {
-                    // Both lists are compared from their ends, so endList is written in natural
-                    // rail order and matched against the tail of mainList.
-                    if (mainList[mainList.Count - 1 - i] != endList[endList.Count - 1 - i])
+                    // mainList is already in reverse rail order, so it is read from its start,
+                    // while endList is written in natural rail order and read from its end.
+                    if (mainList[i] != endList[endList.Count - 1 - i])
                     {
                         return false;
                     }
