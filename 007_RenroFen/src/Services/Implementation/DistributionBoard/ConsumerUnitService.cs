@@ -291,7 +291,12 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                         rccbProducts[rccb] = rccbProducts[rccb].OrderByDescending(item => item.Caliber).ThenBy(item => item.Appliance.Order).ToList();
                         foreach (var product in rccbProducts[rccb])
                         {
-                            rccb.DistributionRailModel.AddRailProductGroupAt(product, GetNextFreeSpace(rccb), true);
+                            var freeSpaceIndex = GetNextFreeSpace(rccb);
+                            if (freeSpaceIndex < 0)
+                            {
+                                continue;
+                            }
+                            rccb.DistributionRailModel.AddRailProductGroupAt(product, freeSpaceIndex, true);
                             AddMarkingText(_projectStateService.DistributionBoardNode, product);
                             _projectService.AddDistributionTreeNodeForProduct(_currentProjectService.CurrentProjectModel, product, rccb.DistributionRailModel);
                         }
@@ -314,12 +319,18 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     var productGroupModel = await GetRailProductGroupModel(appliance, electricalBehaviorType)
                         .ConfigureAwait(false);
 
-                    // This moves on to the next rail once only, and never wraps. A full last rail
-                    // would index past the end.
-                    if (rails[railIndex].AvailableSpaceInModules < productGroupModel.Product.NumberModule)
+                    // This moves on to the first following rail with room, and never wraps. A
+                    // device that fits on no remaining rail is not placed.
+                    var targetRailIndex = railIndex;
+                    while (targetRailIndex < rails.Count && rails[targetRailIndex].AvailableSpaceInModules < productGroupModel.Product.NumberModule)
                     {
-                        railIndex++;
+                        targetRailIndex++;
                     }
+                    if (targetRailIndex >= rails.Count)
+                    {
+                        continue;
+                    }
+                    railIndex = targetRailIndex;
 
                     // The device goes at the position of the last empty filler on the rail. This
                     // is -1 if the rail has no filler.
@@ -338,15 +349,19 @@ namespace RenroFen.Services.Implementation.DistributionBoard
         }
 
         /// <summary>
-        /// Walks left from the RCCB to the nearest empty filler. It does not stop at index 0, so it
-        /// needs a filler somewhere to the left.
+        /// Walks left from the RCCB to the nearest empty filler. It stops at the next RCCB or the
+        /// start of the rail and returns -1 if no filler lies between.
         /// </summary>
         int GetNextFreeSpace(RailProductGroupModel rccb)
         {
             var rccbRail = rccb.DistributionRailModel.RailProductsGroups;
             int nextFreeSpace = rccbRail.IndexOf(rccb) - 1;
-            while (!rccbRail[nextFreeSpace].IsEmptyProduct())
+            while (nextFreeSpace >= 0 && !rccbRail[nextFreeSpace].IsEmptyProduct())
             {
+                if (rccbRail[nextFreeSpace].ElectricalBehavior == ProductElectricalBehaviorType.Rccb)
+                {
+                    return -1;
+                }
                 nextFreeSpace--;
             }
             return nextFreeSpace;
