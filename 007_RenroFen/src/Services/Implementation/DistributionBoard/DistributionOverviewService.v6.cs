@@ -184,6 +184,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 throw new Exception("DistributionOverviewView: CreateDistributionBoardVignetteAsync() was not call.");
             }
 
+            var replacedElements = new List<(IElement, INode)>();
             foreach (var section in _sections)
             {
                 foreach (var element in section.RootElement.Children)
@@ -194,17 +195,29 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     }
 
                     // The caliber text is replaced by the reference that was stored when the
-                    // products were added. This changes the shared section elements, so later
-                    // renders also show the references.
+                    // products were added. The shared section elements are restored once the
+                    // SVG text is built.
                     var textElement = element.Children.FirstOrDefault(item => item.Id == "caliber");
                     if (textElement != null)
                     {
+                        replacedElements.Add((textElement, textElement.Clone(true)));
                         textElement.TextContent = textElement.GetAttribute("reference");
                     }
                 }
             }
 
-            var svgData = GetSvgFromSections();
+            string svgData;
+            try
+            {
+                svgData = GetSvgFromSections();
+            }
+            finally
+            {
+                foreach (var (modified, original) in replacedElements)
+                {
+                    modified.ParentElement?.ReplaceChild(original, modified);
+                }
+            }
 
             using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(svgData)))
             using (var skSvg = new SKSvg())
@@ -357,7 +370,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                             // A slot can be drawn for a rail that has no model, so products are
                             // added only when that index exists. In bottom to top mode the index
                             // can go below 0 when the layout has more rails than the model list.
-                            if (section.Rails.Count > railIndex)
+                            if (railIndex >= 0 && section.Rails.Count > railIndex)
                             {
                                 await AddSvgProductsFromActiveRailsAsync(section, section.Rails[railIndex], translateX + verticalBusbarHorizontalOffset, translateY + verticalBusbarVerticalOffset).ConfigureAwait(false);
                                 if (horizontalBusbars.Any())
@@ -423,7 +436,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     {
                         AddSvgModulePlaceHolder(section, translateX + GetRailNumberContainerWidth(false) + verticalBusbarHorizontalOffset + i * ConstantEmptyRailProductWidth, translateY + verticalBusbarVerticalOffset);
                     }
-                    if (section.Rails.Count > railIndex)
+                    if (railIndex >= 0 && section.Rails.Count > railIndex)
                     {
                         await AddSvgProductsFromActiveRailsAsync(section, section.Rails[railIndex], translateX + verticalBusbarHorizontalOffset, translateY + verticalBusbarVerticalOffset).ConfigureAwait(false);
                         if (horizontalBusbars.Any())
@@ -728,7 +741,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 
                 if (clonedElement.TagName == "defs")
                 {
-                    foreach (var def in clonedElement.Children)
+                    foreach (var def in clonedElement.Children.ToArray())
                     {
                         // Definitions are shared across the whole section and are kept only once
                         // per id, the first occurrence winning.
