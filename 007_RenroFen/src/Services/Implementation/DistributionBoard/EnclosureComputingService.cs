@@ -105,10 +105,9 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     OrderBy(item => item.ModuleCount);
                 if (multicolumnCandidates.Any())
                 {
-                    // The sub-range id of the smallest candidate is used as the key to look up the
-                    // default sub-range.
+                    // The family id is used as the key to look up the default sub-range.
                     defaultSubEnclosureFamilyRange = _enclosureFamilyRangeSubEnclosureFamilyRangeRepository.
-                        GetDefaultSubEnclosureFamilyRange(multicolumnCandidates.First().IdSubEnclosureFamilyRange);
+                        GetDefaultSubEnclosureFamilyRange(defaultEnclosure.EnclosureFamilyRange.Id);
                     // Falls back to the smallest candidate when no candidate belongs to the
                     // default sub-range.
                     var targetMultiColumn = multicolumnCandidates.FirstOrDefault(multiColumnEnclosure => multiColumnEnclosure.IdSubEnclosureFamilyRange == defaultSubEnclosureFamilyRange?.Id)
@@ -250,7 +249,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             {
                 multiColumnEnclosureProduct = groupedMultiColumnEnclosures.FirstOrDefault();
             }
-            return multiColumnEnclosureProduct.Product;
+            return multiColumnEnclosureProduct?.Product;
         }
 
         /// <summary>
@@ -484,7 +483,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             var locks = GetAllLocksForCurrentControlPanels();
             foreach (var controlPanel in GetControlPanelMaterials())
             {
-                foreach (var lockAccessory in controlPanel.Accessories.Where(accessory => accessory.Product.IsLock))
+                foreach (var lockAccessory in controlPanel.Accessories.Where(accessory => accessory.Product.IsLock).ToList())
                 {
                     controlPanel.RemoveAccessory(lockAccessory);
                 }
@@ -813,7 +812,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             }
             if (list.Count() == 1)
                 return 0.0;
-            return Math.Sqrt((sum) / (list.Count() - 1) - avg * avg);
+            return Math.Sqrt((sum) / list.Count() - avg * avg);
         }
 
         /// <summary>
