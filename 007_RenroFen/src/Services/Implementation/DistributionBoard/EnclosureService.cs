@@ -220,7 +220,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             {
                 return distributionBoardNode.GetRails()
                     .FirstOrDefault()
-                    .RailProductsGroups.Sum(product => product.GetProduct().NumberModule);
+                    ?.RailProductsGroups.Sum(product => product.GetProduct().NumberModule) ?? decimal.Zero;
             }
 
             var enclosure = GetFirstEnclosureOf(distributionBoardNode);
@@ -523,8 +523,8 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             // was picked.
             if (railsCount != labelingEnclosureModel.RailCount)
             {
-                // This call is not awaited, so the rail update on the next line may read the
-                // labeling model before the new enclosure has been applied.
+                // The call sets the rail count before its first await, so the rail update on the
+                // next line reads the new enclosure; only the project save runs on.
                 LabelingEnclosureService.SetEnclosureWithBiggerRailCountAsync(labelingEnclosureModel, railsCount);
                 UpdateRailsForLabelingEnclosure(dbNode);
             }
