@@ -72,7 +72,6 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             if (railProductSpacingAlgorithm.CheckSpaceForReplacement(newProduct.NumberModule, railProductGroup.RailProductGroup, railProductGroup.DistributionRailModel.DistributionRail.RailProductsGroups))
             {
                 await ReplaceProductAsync(project, railProductGroup, newProduct);
-                await AdjustAppliancesAndLocationsAsync(railProductGroup, newProduct);
                 return true;
             }
 
@@ -89,10 +88,6 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 
             // true lets the flow fall back to a new rail when no bigger enclosure fits.
             var status = await ConfirmBiggerRailAsync(project, railProductGroup, newProduct, true, isCommunicationBoxUsed);
-            if (status)
-            {
-                await AdjustAppliancesAndLocationsAsync(railProductGroup, newProduct);
-            }
             return status;
         }
 
@@ -115,6 +110,8 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                  railProductGroupModel.MarkingSort == busBarDefaultSort) ||
                 (railProductGroupModel.Product.MainBehavior.DefaultMarkingSort !=
                  productToReplaceWith.MainBehavior.DefaultMarkingSort);
+
+            await AdjustAppliancesAndLocationsAsync(railProductGroupModel, productToReplaceWith);
 
             // With a consumer unit the rail handles the swap itself. Otherwise the product is set
             // directly and the rail is refitted or padded with empty products up to the
