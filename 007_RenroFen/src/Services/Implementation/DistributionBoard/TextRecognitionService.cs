@@ -219,10 +219,13 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     {
                         foreach (var vocalTerm in match.Item2.VocalTerms)
                         {
-                            // Compares the raw, unformalized term and phrase against a min
-                            // computed on formalized strings. min is then recomputed through
+                            // Compares the term's distance, computed as in LevenshteinDistanceForWord,
+                            // against min. min is then recomputed through
                             // LevenshteinDistanceForWord, so min holds only formalized distances.
-                            if (vocalTerm.CalculateLevenshteinDistance(inputPhrase) < min)
+                            var distance = vocalTerm.Formalize().CalculateLevenshteinDistance(inputPhrase.Formalize());
+                            if (inputPhrase.Formalize().Contains(vocalTerm.Formalize()) && type != SpeechTokenType.Caliber)
+                                distance -= vocalTerm.Formalize().Length;
+                            if (distance < min)
                             {
                                 tupleWordString = match;
                                 min = LevenshteinDistanceForWord(match.Item2, inputPhrase, type);
@@ -379,8 +382,8 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 sentenceToIntercept = sentenceToIntercept.Substring(0, sentenceToIntercept.Length - 1);
                 int result = vocalTerm.CalculateLevenshteinDistance(sentenceToIntercept);
 
-                // Returns on the first window within the threshold, even if the ratio test then
-                // fails. A later, closer window is never examined.
+                // Returns true on the first window within the threshold that passes the ratio
+                // test. Otherwise later windows are examined.
                 if (result <= threshold)
                 {
                     string stringToAnalyze = sentenceToIntercept.Length > vocalTerm.Length ? sentenceToIntercept : vocalTerm;
@@ -389,7 +392,8 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     // measured against the longer of window and term. Example: distance 1 over a
                     // 5-character string gives 0.8, accepted; distance 2 over 6 characters gives
                     // about 0.67, rejected.
-                    return (1 - ((double)result / stringToAnalyze.Length)) > _minimumRatio;
+                    if ((1 - ((double)result / stringToAnalyze.Length)) > _minimumRatio)
+                        return true;
                 }
             }
 
