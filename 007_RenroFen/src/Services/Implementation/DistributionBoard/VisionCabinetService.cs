@@ -189,10 +189,10 @@ namespace RenroFen.Services.Implementation.DistributionBoard
 						{
 							if (node.IdAppliance != null)
 							{
-								// Only IdAppliance is checked first, so the Label read that
-								// follows needs the appliance to be found.
+								// Only IdAppliance is checked first; when no appliance is found,
+								// the text is left null.
 								railProductGroupModel.Appliance = _applianceRepository.FindById(node.IdAppliance.Value);
-								railProductGroupModel.ApplianceText = railProductGroupModel.Appliance.Label;
+								railProductGroupModel.ApplianceText = railProductGroupModel.Appliance?.Label;
 							}
 
 							if (node.IdLocation != null)
