@@ -42,7 +42,7 @@ namespace RenroFen.Services.Implementation.DistributionTree
             // The index is taken after Parent is set but before insertion, so the sibling's
             // current position in the parent's Children is used. A sibling with no parent throws
             // here.
-            siblingNode.Parent.InsertChild(siblingNode.Parent.Children.IndexOf(siblingNode), treeNode);
+            siblingNode.Parent.InsertChild(siblingNode.Parent.Children.IndexOf(siblingNode) + 1, treeNode);
         }
 
         public void AddRailProductGroupAfterNode(IRailProductGroup railProductGroup, TreeNodeModel siblingNode)
@@ -59,8 +59,8 @@ namespace RenroFen.Services.Implementation.DistributionTree
                 treeNode.Parent = siblingNode.Parent;
                 treeNode.Depth = siblingNode.Depth;
                 // `index` is the position of each node created for the group. Adding it to the
-                // sibling's index keeps several new nodes in their creation order.
-                siblingNode.Parent.InsertChild(siblingNode.Parent.Children.IndexOf(siblingNode) + index, treeNode);
+                // index just after the sibling keeps several new nodes in their creation order.
+                siblingNode.Parent.InsertChild(siblingNode.Parent.Children.IndexOf(siblingNode) + 1 + index, treeNode);
             }
         }
 
