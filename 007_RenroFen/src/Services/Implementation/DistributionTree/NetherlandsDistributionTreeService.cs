@@ -119,6 +119,8 @@ namespace RenroFen.Services.Implementation.DistributionTree
                 if (treeNodeModel?.Children?.Count != 1)
                 {
                     Logger.AddLog(nameof(NetherlandsDistributionTreeService), "We only expect one, and only one node below the Arrival when we have the Main Switch inside the pre-assembled VisionCabinet.", true);
+                    if ((treeNodeModel?.Children?.Count ?? 0) == 0)
+                        return;
                 }
 
                 // Instead of the Arrival having the Main-Switch, we don't really need the Arrival... there should be NO gap between the arrival-circuit-breakers and the Distributions
