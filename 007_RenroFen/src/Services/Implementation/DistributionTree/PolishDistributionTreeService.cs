@@ -100,13 +100,14 @@ namespace RenroFen.Services.Implementation.DistributionTree
             // in, which may be a different object when the node was reused.
             freeTreeNodeForMainSurgeProtector.RailProductGroup.IdAppliance = applianceSurgeProtector.Id;
             freeTreeNodeForMainSurgeProtector.RailProductGroup.Appliance = applianceSurgeProtector;
+            freeTreeNodeForMainSurgeProtector.NodeType = NodeType.PowerSupply;
 
             // IMPORTANT - This call builds objects one by one - DO NOT USE THIS METHOD FOR COMPOSITION
             AddNodeModelAsLevelZeroNode(freeTreeNodeForMainSurgeProtector, projectModel);
 
-            // The second surge protector follows the same reuse-or-create steps. Here the node
-            // type is set to PowerSupply explicitly, because a reused node keeps whatever type it
-            // had under the supply.
+            // The second surge protector follows the same reuse-or-create steps. As above, the
+            // node type is set to PowerSupply explicitly, because a reused node keeps whatever type
+            // it had under the supply.
             if (secondRailProductGroupModel != null)
             {
                 // Duplicated (even if this isn't possible) or null will both be ignored in getter below 
