@@ -213,9 +213,9 @@ namespace RenroFen.Services.Implementation.Projects
                 _projectService.AddProductToMaterialList(projectModel, computedEnclosure, -1);
             }
 
-            // When the project is the current one, the currently shown rails are refitted.
-            // Otherwise the project's distribution rails are refitted.
-            foreach (DistributionRailModel railModel in ReferenceEquals(CurrentProjectModel, projectModel) ? CurrentRails : projectModel.DistributionRails)
+            // When the project is the current one and the communication box is not shown, the
+            // currently shown rails are refitted. Otherwise the project's distribution rails are refitted.
+            foreach (DistributionRailModel railModel in ReferenceEquals(CurrentProjectModel, projectModel) && !IsCommunicationBoxUsed ? CurrentRails : projectModel.DistributionRails)
             {
                 // Each rail is padded with empty products, or cut down, to the module count per
                 // rail of the new enclosure.
@@ -511,9 +511,9 @@ namespace RenroFen.Services.Implementation.Projects
             CurrentProjectModel.Dispose();
             CurrentRootTreeNode = null;
             CurrentRailProductGroup = null;
-            // The rail is cleared before the communication box flag is reset, so the setter clears
-            // the rail list that was in use.
-            CurrentRail = null;
+            // Both cached rails are cleared.
+            _currentCommunicationBoxRail = null;
+            _currentDistributionRail = null;
             PowerSupplyNode = null;
             CurrentProjectModel = null;
 
@@ -608,7 +608,7 @@ namespace RenroFen.Services.Implementation.Projects
                     }
                     else
                     {
-                        CurrentRail = board.Rails.Last();
+                        CurrentRail = board.Rails.LastOrDefault();
                     }
                 }
             }
@@ -736,19 +736,23 @@ namespace RenroFen.Services.Implementation.Projects
                     // each be re-placed afterwards even though that pass changes the tree.
                     nodePrecedingBlockOfNodes = nodeToMove.Children?.ToList();
 
-                    (await GetElectricalTreeRailProductGroupModels())
+                    foreach (RailProductGroupModel rpgm in (await GetElectricalTreeRailProductGroupModels())
                         .Reverse()
                         .TakeWhile(r => r != railProductGroupModelToMove)
                         .Reverse()
                         .TakeWhile(r => r.ElectricalBehavior != ProductElectricalBehaviorType.PowerSupply)
                         .Where(r => !r.IsEmptyProduct())
-                        .ToList()
-                        .ForEach(async rpgm => await DoElectricalTreeOperationAsync(rpgm));
+                        .ToList())
+                    {
+                        await DoElectricalTreeOperationAsync(rpgm);
+                    }
 
                     if (nodePrecedingBlockOfNodes != null)
                     {
-                        nodePrecedingBlockOfNodes.Select(treeNodeModel => treeNodeModel.RailProductGroupModel)
-                            .ForEach(async rpgm => await DoElectricalTreeOperationAsync(rpgm));
+                        foreach (RailProductGroupModel rpgm in nodePrecedingBlockOfNodes.Select(treeNodeModel => treeNodeModel.RailProductGroupModel).ToList())
+                        {
+                            await DoElectricalTreeOperationAsync(rpgm);
+                        }
                     }
                 }
             }
@@ -877,7 +881,7 @@ namespace RenroFen.Services.Implementation.Projects
                 {
                     _productRepository.GetAccessoriesForProduct(enclosureProduct)?.ForEach(complementForProduct =>
                     {
-                        projectModel.RemoveMaterial(GetMaterialModelForProduct(complementForProduct));
+                        projectModel.RemoveMaterial(projectModel.Materials?.FirstOrDefault(e => e.IdProduct == complementForProduct.Id));
                     });
                 }
                 
