@@ -179,13 +179,13 @@ namespace RenroFen.Services.Implementation.Projects
             }
 
             // Both elements may be next to something, but at least one neighbour of either one
-            // must be an enclosure. Otherwise the lower index is reported. Math.Min is safe here
-            // because the earlier return guarantees that at least one of the two indexes is valid,
-            // and -1 cannot win against it, since it would be reported only when the other element
-            // is missing.
+            // must be an enclosure. Otherwise the lower index of the elements present is reported.
+            // The earlier return guarantees that at least one of the two indexes is valid, and a
+            // missing element's -1 is skipped.
             if (infringementResult == null && !controlPanelPositions.Union(communicationBoxPositions).Any(value => value != ConstantNotFound && IsProductEnclosureAt(value)))
             {
-                infringementResult = new InfringementResult(Math.Min(_communicationBoxIndex, _controlPanelIndex), AppResources.HouseholdTrunkingLayoutInfridgeMessageAdjacently);
+                int reportedIndex = _communicationBoxIndex == ConstantNotFound ? _controlPanelIndex : _controlPanelIndex == ConstantNotFound ? _communicationBoxIndex : Math.Min(_communicationBoxIndex, _controlPanelIndex);
+                infringementResult = new InfringementResult(reportedIndex, AppResources.HouseholdTrunkingLayoutInfridgeMessageAdjacently);
             }
             return infringementResult;
         }
