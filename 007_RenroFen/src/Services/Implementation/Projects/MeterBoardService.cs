@@ -125,12 +125,11 @@ namespace RenroFen.Services.Implementation.Projects
             // yields null and fails here.
             distributionBoard.PowerSource = await SetPowerSourceAsync(productTrees.FirstOrDefault().IncomingSupply.EarthingSystems);
 
-            // The first tree that states a cross-section is used, and the default of 16 applies
-            // only if one tree has an IncomingSupply with a null cross-section. If no tree states
-            // one at all, FirstOrDefault returns null and the member access throws.
+            // The first tree that states a cross-section is used; if no tree states one at all,
+            // the default of 16 applies.
             decimal cableCrossSection = productTrees
                     .FirstOrDefault(pt => pt.IncomingSupply?.CableCrossSection != null)
-                    .IncomingSupply?.CableCrossSection ?? ConstantCableCrossSectionDefault;
+                    ?.IncomingSupply?.CableCrossSection ?? ConstantCableCrossSectionDefault;
 
             distributionBoard.Cable = await SetCableAsync(cableCrossSection);
 
@@ -165,9 +164,8 @@ namespace RenroFen.Services.Implementation.Projects
 
                         meterBoardEnclosure.Kits = new List<IMeterBoardKit>();
                         meterBoardEnclosure.Accessories = new List<IMeterBoardAccessory>();
-                        // Enclosure.Product is used here without a null check, while the line
-                        // below checks it.
-                        meterBoardEnclosure.IdProduct = enc.Product.IdProduct.GetValueOrDefault();
+                        // A missing enclosure product leaves the id at 0.
+                        meterBoardEnclosure.IdProduct = enc.Product?.IdProduct.GetValueOrDefault() ?? 0;
 
                         if (enc.Product?.IdProduct != null)
                         {
@@ -531,7 +529,7 @@ namespace RenroFen.Services.Implementation.Projects
         public MeterBoardOpenProjectErrorType CheckIfIsCompatible(ProductTreeResponse productTreeResponse)
         {
             // check the project type
-            if (!productTreeResponse.Data.Any(item => item.ProjectType == ProjectType.ElectricalMainDistributionBoard))
+            if (!productTreeResponse.Data.Any(item => item != null && item.ProjectType == ProjectType.ElectricalMainDistributionBoard))
             {
                 return MeterBoardOpenProjectErrorType.ProjectNotCompatible;
             }
@@ -883,7 +881,8 @@ namespace RenroFen.Services.Implementation.Projects
 
             if (energyManagementController != null)
             {
-                // With a storage kit, its RCCB is placed first and the controller after it.
+                // With a storage kit, its RCCB is placed first, the controller after it, then
+                // photovoltaic.
                 // Without one, the controller is placed and photovoltaic follows.
                 if (_projectStateService.DistributionBoardNode.MeterBoardConfiguration.EnergyManagementSystem.StorageKitProduct != null)
                 {
@@ -891,6 +890,8 @@ namespace RenroFen.Services.Implementation.Projects
                     rails.Remove(usedRail);
 
                     usedRail = InsertEnergyManagementController(energyManagementController);
+
+                    await InsertProtectionDeviceForPhotovoltaicAsync().ConfigureAwait(false);
                 }
                 else
                 {
