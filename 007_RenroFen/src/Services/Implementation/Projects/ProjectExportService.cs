@@ -964,7 +964,7 @@ namespace RenroFen.Services.Implementation.Projects
         private async Task GenerateMaterialsInProjectAsync(Dictionary<string, CsvContent> materialsInProject, decimal quantity, IProduct product, bool isWithPrice)
         {
             //Recomputing for pro bug 5502
-            if (decimal.Compare(quantity, Decimal.Zero) == 0)
+            if (decimal.Compare(quantity, Decimal.Zero) == 0 || product == null)
             {
                 return;
             }
@@ -972,8 +972,8 @@ namespace RenroFen.Services.Implementation.Projects
             ValvovanProduct valvovanProduct = null;
             if (isWithPrice)
             {
-                // When prices are requested, product must not be null, because its Reference is
-                // read before any check.
+                // When prices are requested, the catalogue entry is looked up by the product
+                // Reference.
                 valvovanProduct = await _valvovanProductRepository.FindByReferenceAsync(product.Reference).ConfigureAwait(false);
                 // Price columns are filled only when the catalogue entry exists and is not
                 // obsolete; otherwise the row stays without prices even though prices were
