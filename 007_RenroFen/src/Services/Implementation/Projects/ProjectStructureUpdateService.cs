@@ -70,13 +70,11 @@ namespace RenroFen.Services.Implementation.Projects
         {
             Version projectStructureVersion;
 
-            // When the stored version cannot be parsed, no list is built this call, so the loop
-            // below uses whatever list this instance kept from an earlier call, or fails on null
-            // on the first call.
+            // The list is rebuilt on every call. When the stored version cannot be parsed, it
+            // stays empty, so the loop below runs no step.
+            _upgradeStructureActions = new List<Func<ProjectModel, ProjectStructureUpdateResult>>();
             if (Version.TryParse(projectModel.Project.ProjectParameters.ProjectStructureVersion, out projectStructureVersion))
             {
-                _upgradeStructureActions = new List<Func<ProjectModel, ProjectStructureUpdateResult>>();
-
                 // A project already stamped with a version can still rerun that version's upgrade
                 // when its data lacks what that version needs. The same pattern repeats for each
                 // version below.
@@ -194,7 +192,7 @@ namespace RenroFen.Services.Implementation.Projects
             // This walks from the end so that RemoveAt does not shift the children still to be
             // visited. Only main incoming device nodes with no rail product group are dropped from
             // the stored tree.
-            for (int i = projectModel.Project.RootTreeNode.Children.Count - 1; i >= 0; i--)
+            for (int i = (projectModel.Project.RootTreeNode?.Children?.Count ?? 0) - 1; i >= 0; i--)
             {
                 ITreeNode treeNode = projectModel.Project.RootTreeNode.Children[i];
 
@@ -733,10 +731,6 @@ namespace RenroFen.Services.Implementation.Projects
                 {
                     _projectService.RemoveProductByQuantityFromMaterialList(projectModel, material.Product, quantityToRemove);
                 }
-                // This returns after the first non-enclosure material it checks, the last one in
-                // the list, so the local catalog pass below runs only when every material is an
-                // enclosure.
-                return null;
             }
             
             // Removing local catalog products not present in Rails if there are no other materials to remove
