@@ -394,13 +394,13 @@ namespace RenroFen.Services.Implementation.Projects
                 catch (Exception ex)
                 {
                     Logger.AddError(ex, "");
+                    return;
                 }
             }
 
             if (localProject == null)
             {
-                // A header whose project cannot be loaded, including after a load failure, is
-                // treated as orphaned and deleted.
+                // A header whose project cannot be found is treated as orphaned and deleted.
                 await _projectHeaderRepository.DeleteAsync(headerLocal);
             }
             else if (localProject.InConflict)
@@ -480,11 +480,14 @@ namespace RenroFen.Services.Implementation.Projects
             headerLocal.CloudVersion++;
 
             var result = await UpdateProjectInCloudAsync(localProject);
-            // A failed update is only logged; the project is still saved locally as InSync with
-            // the raised version.
+            // A failed update is logged, the raised versions are restored and nothing is saved
+            // locally.
             if (!result.IsSuccess)
             {
                 Logger.AddLog("Synchronization service", $"Could not {nameof(UpdateProjectInCloudAsync)}().", true);
+                localProject.CloudVersion--;
+                headerLocal.CloudVersion--;
+                return headerLocal;
             }
 
             await _projectRepository.SaveProjectAsync(localProject, null);
