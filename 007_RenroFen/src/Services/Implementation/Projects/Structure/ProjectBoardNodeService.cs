@@ -86,9 +86,8 @@ namespace RenroFen.Services.Implementation.Projects.Structure
         /// </summary>
         public ISurgeProtectionProduct GetMainSurgeProtectionDevice(ProjectDistributionBoardNode distributionBoardNode)
         {
-            // Reads the power network before the null-conditional chain below, so a node without a
-            // board or power source throws here.
-            PowerNetworkType powerNetworkType = distributionBoardNode.DistributionBoard.PowerSource.PowerNetworkType;
+            // A missing power source or an unset network falls back to the market default.
+            PowerNetworkType powerNetworkType = GetPowerNetworkType(distributionBoardNode);
             PolishBoardWizardSettings wizardSettings = distributionBoardNode?.DistributionBoard?.WizardSettings?.PolishSettings;
 
             if(wizardSettings != null)
