@@ -137,9 +137,11 @@ namespace RenroFen.Services.Implementation.Showroom
 
             string filePath = GetAlbumFilePath(album.Guid.ToString());
 
+            await _albumsRepository.RemoveByGuidAsync(album.Guid).ConfigureAwait(false);
+
             try
             {
-                File.Delete(filePath);
+                Directory.Delete(filePath, true);
             }
             catch
             {
