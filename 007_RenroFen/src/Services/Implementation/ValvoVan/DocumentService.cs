@@ -66,6 +66,10 @@ namespace RenroFen.Services.Implementation.ValvoVan
         /// cannot be queued usefully because ProcessQueueAsync treats it as empty.
         /// </summary>
         private List<int> _downloadQueque = new List<int>();
+        /// <summary>
+        /// Guarded by _syncObject; product reference supplied for each queued document id.
+        /// </summary>
+        private Dictionary<int, string> _downloadProductReferences = new Dictionary<int, string>();
 
         private int _currentDownloadingDocumentId;
         private uint _noOfBackgroundRetries;
@@ -383,10 +387,12 @@ namespace RenroFen.Services.Implementation.ValvoVan
                 {
                     _downloadQueque.Add(documentId);
                 }
+
+                _downloadProductReferences[documentId] = productReference;
             }
 
             // Only one queue worker runs; if one is active the id is just added and reported as
-            // Queued, and productReference of this call is not used by the running worker.
+            // Queued, and the running worker uses the productReference stored for this id.
             if (_downloadTask == null || _downloadTask.IsCompleted)
             {
                 _downloadTask = System.Threading.Tasks.Task.Run(async () => { await ProcessQueueAsync(productReference).ConfigureAwait(false); });
@@ -481,6 +487,11 @@ namespace RenroFen.Services.Implementation.ValvoVan
                     }
 
                     _downloadQueque.Remove(documentId);
+                    if (_downloadProductReferences.TryGetValue(documentId, out var queuedProductReference))
+                    {
+                        productReference = queuedProductReference;
+                        _downloadProductReferences.Remove(documentId);
+                    }
                 }
 
                 var productDocument = await _productDocumentRepository.FindByIdAsync(documentId).ConfigureAwait(false);
