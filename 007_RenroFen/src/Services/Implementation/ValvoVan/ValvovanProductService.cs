@@ -146,12 +146,12 @@ namespace RenroFen.Services.Implementation.ValvoVan
             {
                 var productImage = await _pImageRepository.GetImagesFromDeepAsync(productId);
                 // Distinct drops repeated URLs when several image records share a name.
-                return productImage.Select(image => $"{markerRule.ImageBaseUrl}{image.Name}").Distinct().ToList();
+                return productImage.Select(image => $"{markerRule?.ImageBaseUrl}{image.Name}").Distinct().ToList();
             }
 
             var productImages = await _pImageRepository.GetImagesAsync(productId);
             // Non-deep names have no extension, so ".jpg" is added to point at the large image.
-            return productImages.Select(image => $"{markerRule.ImageBaseUrl}{image.Name}{ConstantExtensionBigImage}").Distinct().ToList();
+            return productImages.Select(image => $"{markerRule?.ImageBaseUrl}{image.Name}{ConstantExtensionBigImage}").Distinct().ToList();
         }
 
         public async Task<bool> IsObsoleteAsync(string marketStatus)
