@@ -2646,7 +2646,7 @@ namespace RenroFen.Services.Implementation.WiringAccessories
                             var backlightProductRanges =
                                 GetBacklightProductsByPlateFunctionRangeAndMountingType(newPlateFunction.Id, plateFunctionItem.IdWiringAccessoriesRange, plateFunctionItem.MountingType)?.ToList();
 
-                            if (backlightProductRanges == null || !backlightProductRanges.Any(backlightProductRange => backlightProductRange.Product != null && backlightProductRange.Id == plateFunctionItem.IdBacklightProduct))
+                            if (backlightProductRanges == null || !backlightProductRanges.Any(backlightProductRange => backlightProductRange.Product != null && backlightProductRange.IdProduct == plateFunctionItem.IdBacklightProduct))
                             {
                                 // If the current backlight does not fit the new plate function, it
                                 // is swapped only when both old and new offer exactly one
