@@ -70,14 +70,20 @@ namespace RenroFen.ViewModels
 
                 // The second repository is asked only when the first reports none, and either
                 // count above zero sets the marker.
-                var num = await _documentsRepository.CheckForNewDocumentsAsync() > 0;
-                if (!num)
+                try
                 {
-                    // async void: an exception thrown by either check is not seen by the caller.
-                    num = await _webViewDocumentsRepository.CheckForNewDocumentsAsync() > 0;
-                }
+                    var num = await _documentsRepository.CheckForNewDocumentsAsync() > 0;
+                    if (!num)
+                    {
+                        num = await _webViewDocumentsRepository.CheckForNewDocumentsAsync() > 0;
+                    }
 
-                HasNewDocuments = num;
+                    HasNewDocuments = num;
+                }
+                catch (Exception)
+                {
+                    // A failed check leaves the marker with its current value.
+                }
             }
         }
 
