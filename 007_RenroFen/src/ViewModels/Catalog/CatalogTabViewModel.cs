@@ -469,7 +469,7 @@ namespace RenroFen.ViewModels.Catalog
                 // initialization title.
                 var regionName = _dataPackageService.AvailableRegions
                     .FirstOrDefault(region => region.CultureInfo.DataPackageCulture == _optionService.DataCultureInfo.DataPackageCulture)
-                    .NativeName;
+                    ?.NativeName;
 
                 NoCatalogTitle = string.Format(Message.Portable.Resources.AppResources.InitializationValvovanTitle, regionName);
                 NoCatalogSubtitle = Message.Portable.Resources.AppResources.CatalogScreenDownloadCatalogMessage;
