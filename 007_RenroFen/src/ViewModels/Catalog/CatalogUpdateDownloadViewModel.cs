@@ -112,13 +112,16 @@ namespace RenroFen.ViewModels.Catalog
                         using (Stream inputStream = await _dataPackageService.DownloadCatalogAsync(URL, stepOneProgress, cancellationTokenSource.Token))
                         {
                             // Cached headers and repository data are reset and the catalogue is
-                            // re-initialised only when unpacking reports success; on a false
-                            // result the code still goes on to save the date and close with
-                            // success.
+                            // re-initialised only when unpacking reports success; a false
+                            // result is treated as a failed download.
                             if (await _dataPackageService.CloseDatabaseAndUnzipPackageAsync(inputStream, Mvx.IoCProvider.Resolve<IDataFolderPath>().ValvoVanFolderPath, stepTwoProgress))
                             {
                                 _dataPackageService.ResetHeadersAndRepositoryData();
                                 await DoRequiredInitializationsForCatalogAsync().ConfigureAwait(continueOnCapturedContext: false);
+                            }
+                            else
+                            {
+                                throw new InvalidOperationException("The catalogue package could not be unpacked.");
                             }
                         }
 
