@@ -109,6 +109,7 @@ namespace RenroFen.ViewModels.Catalog
             var combinedGroup = await _searchProducts.GroupByAsync(async product => await _valvovanProductRepository.GetCategoryByProductAsync(product));
 
             TotalCount = 0;
+            _distinctReferences = new List<string>();
 
             foreach (var list in combinedGroup)
             {
