@@ -340,7 +340,7 @@ namespace RenroFen.ViewModels.Catalog
 
                 try
                 {
-                    suggestions = await _searchService.SuggestWordsAsync(searchText, cancellationToken).ConfigureAwait(false);
+                    suggestions = await _searchService.SuggestWordsAsync(searchText, cancellationToken);
                 }
                 catch (OperationCanceledException)
                 {
