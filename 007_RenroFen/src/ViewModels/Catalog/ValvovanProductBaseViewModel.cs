@@ -714,7 +714,7 @@ namespace RenroFen.ViewModels.Catalog
                 _productReplacementId = referencedProductId; 
                 ReplacementDescription = relationText.Replace(ConstantSimilarArticles, string.Empty);
                 var replacement = await _valvovanProductRepository.FindByIdAsync(_productReplacementId);
-                ProductReplacement = replacement.Reference;
+                ProductReplacement = replacement?.Reference ?? string.Empty;
             }
             else
             {
@@ -730,7 +730,7 @@ namespace RenroFen.ViewModels.Catalog
                 _productReplacementId = referencedProductId;
                 ReplacementDescription = relationText.Replace(ConstantFollowUpArticles, string.Empty);
                 var replacement = await _valvovanProductRepository.FindByIdAsync(_productReplacementId);
-                ProductReplacement = replacement.Reference;
+                ProductReplacement = replacement?.Reference ?? string.Empty;
             }
             else
             {
