@@ -172,7 +172,7 @@ namespace RenroFen.ViewModels
                     }
                     else
                     {
-                        var product = _productsToLayout.FirstOrDefault(e => e.Id == householdTrunkingCoordinate.IdProduct);
+                        var product = _productsToLayout.FirstOrDefault(e => e != null && e.Id == householdTrunkingCoordinate.IdProduct);
                         _layoutItems.Add(new HouseholdTrunkingLayoutItemViewModel(product, householdTrunkingCoordinate.Index));
                     }
                 }
