@@ -100,7 +100,11 @@ namespace RenroFen.ViewModels.Help
         public ObservableCollection<SupportNodeItemViewModel> SupportNodes
         {
             get => _supportNodes;
-            set => SetProperty(ref _supportNodes, value);
+            set
+            {
+                SetProperty(ref _supportNodes, value);
+                RaisePropertyChanged(() => HasHowTosContent);
+            }
         }
 
         public ObservableCollection<SocialMediaAppItemViewModel> SocialGroups
@@ -150,14 +154,17 @@ namespace RenroFen.ViewModels.Help
         public bool HasProductReturnLink
         {
             get => _hasProductReturnLink;
-            set => SetProperty(ref _hasProductReturnLink, value);
+            set
+            {
+                SetProperty(ref _hasProductReturnLink, value);
+                RaisePropertyChanged(() => HasHowTosContent);
+            }
         }
 
         /// <summary>
-        /// Recomputed only when SocialGroups, HasProductsContent or HasSoftwareApplicationContent
-        /// are set, so a change to SupportNodes or HasProductReturnLink alone does not refresh
-        /// bindings to it. SocialGroups takes no part in the value even though its setter raises
-        /// the change.
+        /// Re-announced whenever SocialGroups, SupportNodes, HasProductsContent,
+        /// HasSoftwareApplicationContent or HasProductReturnLink is set. SocialGroups takes no
+        /// part in the value even though its setter raises the change.
         /// </summary>
         public bool HasHowTosContent => HasProductsContent || HasSoftwareApplicationContent || SupportNodes?.Any() == true || HasProductReturnLink;
 
