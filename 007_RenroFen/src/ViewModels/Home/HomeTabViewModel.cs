@@ -1044,11 +1044,13 @@ namespace RenroFen.ViewModels.Home
                     {
                         var project = await _projectRepository.FindProjectByGuidAsync(projectHeader.Guid);
 
+                        if (project == null)
+                            continue;
+
                         var images = new List<string>();
 
-                        // project is used here before its null check further down. A header whose
-                        // project cannot be found makes this throw, and the catch then ends the
-                        // loop.
+                        // A header whose project cannot be found is skipped above, so the
+                        // remaining headers are still shown.
                         var projectPictures = _projectPicturesService.GetProjectPicturesThumbnails(project.Guid, true);
 
                         var projectRooms = _projectRoomService.GetRooms(project).Select(room => room.UniqueId);
