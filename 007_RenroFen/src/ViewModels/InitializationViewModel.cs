@@ -988,10 +988,11 @@ namespace RenroFen.ViewModels
         {
             string url = _marketFeatureService.GetCatalogFileUri();
 
-            // With no catalogue URL for this market, the method returns without navigating, and
-            // the screen stays on its current step.
+            // With no catalogue URL for this market, nothing is downloaded and startup moves on
+            // to the next screen.
             if (string.IsNullOrEmpty(url))
             {
+                await ShowNavigationDataShareStepAsync();
                 return;
             }
 
@@ -1032,9 +1033,10 @@ namespace RenroFen.ViewModels
                 _isCatalogDownloadedAndInstaled = true;
                 await DoRequiredInitializationsForCatalogAsync().ConfigureAwait(false);
 
-                // This assumes the catalogue file info was already fetched by a previous size
-                // check; a null value here falls into the failure path.
-                if (_catalogFileInfo.LastModification != null)
+                // The catalogue file info is fetched here when no previous size check did, so the
+                // modification date is saved on every path.
+                await CheckForCatalogueFileInfoAsync();
+                if (_catalogFileInfo?.LastModification != null)
                 {
                     _dataPackageService.SaveLastCatalogModificationDate(_catalogFileInfo.LastModification.Value);
                 }
