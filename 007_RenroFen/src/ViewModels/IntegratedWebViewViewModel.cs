@@ -134,8 +134,9 @@ namespace RenroFen.ViewModels
             CheckInternetConnectionAsync();
 
             // Subscribed on every appearing and dropped on disappearing, so status toasts only
-            // show while this page is on screen; the token is overwritten, so only the latest
-            // subscription can be removed.
+            // show while this page is on screen; any earlier subscription is removed first, so
+            // only one is active.
+            if (_token != null) _messenger.Unsubscribe<DownloadStatusChangedMessage>(_token);
             _token = _messenger.Subscribe<DownloadStatusChangedMessage>((message) =>
             {
                 OnDownloadStatusChangedMessage(message);
@@ -272,6 +273,7 @@ namespace RenroFen.ViewModels
             // Navigating away runs ViewDisappearing, which unsubscribes, so the subscription is
             // restored here once navigation returns.
             IsPageVisible = true;
+            if (_token != null) _messenger.Unsubscribe<DownloadStatusChangedMessage>(_token);
             _token = _messenger.Subscribe<DownloadStatusChangedMessage>((message) =>
             {
                 OnDownloadStatusChangedMessage(message);
