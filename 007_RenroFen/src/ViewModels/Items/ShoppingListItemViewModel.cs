@@ -122,7 +122,11 @@ namespace RenroFen.ViewModels.Items
         public bool IsEditable
         {
             get => _isEditable;
-            set => SetProperty(ref _isEditable, value);
+            set
+            {
+                SetProperty(ref _isEditable, value);
+                RaisePropertyChanged(() => IsSelected);
+            }
         }
     }
 }
