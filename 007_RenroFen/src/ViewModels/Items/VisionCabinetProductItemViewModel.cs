@@ -88,25 +88,32 @@ namespace RenroFen.ViewModels.Items
 
         private async void AddPrice()
         {
-            // Name is used as the catalogue reference, so it must be set before Price is first
-            // read.
-            var valvovanProduct = await _valvovanProductRepository.FindByReferenceAsync(Name);
+            try
+            {
+                // Name is used as the catalogue reference, so it must be set before Price is first
+                // read.
+                var valvovanProduct = await _valvovanProductRepository.FindByReferenceAsync(Name);
 
-            // With a deep catalogue, the price shows only if it is visible there. Otherwise
-            // obsolete products get no price.
-            if (_marketFeatureService.HasDeepValvovan)
-            {
-                if (valvovanProduct != null && await _valvovanProductService.IsPriceVisibleDeepAsync())
-                    Price = await _valvovanProductService.GetPriceValue(valvovanProduct, false);
+                // With a deep catalogue, the price shows only if it is visible there. Otherwise
+                // obsolete products get no price.
+                if (_marketFeatureService.HasDeepValvovan)
+                {
+                    if (valvovanProduct != null && await _valvovanProductService.IsPriceVisibleDeepAsync())
+                        Price = await _valvovanProductService.GetPriceValue(valvovanProduct, false);
+                    else
+                        Price = string.Empty;
+                }
                 else
-                    Price = string.Empty;
+                {
+                    if (valvovanProduct != null && !await _valvovanProductService.IsObsoleteAsync(valvovanProduct.MarketStatus))
+                        Price = _valvovanProductService.GetThePriceAccordingToMarket(valvovanProduct.Price);
+                    else
+                        Price = string.Empty;
+                }
             }
-            else
+            catch (System.Exception)
             {
-                if (valvovanProduct != null && !await _valvovanProductService.IsObsoleteAsync(valvovanProduct.MarketStatus))
-                    Price = _valvovanProductService.GetThePriceAccordingToMarket(valvovanProduct.Price);
-                else
-                    Price = string.Empty;
+                Price = string.Empty;
             }
         }
     }
