@@ -251,6 +251,7 @@ namespace RenroFen.ViewModels.Projects
             catch (Exception e)
             {
                 UserDialogs.Alert(e.Message);
+                return;
             }
 
             Contributors = new ObservableCollection<SelectableContributorViewModel>(newItems);
