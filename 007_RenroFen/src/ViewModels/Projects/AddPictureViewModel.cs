@@ -125,8 +125,9 @@ namespace RenroFen.ViewModels.Projects
 
                     // The thumbnail has the same file name as the full picture but sits in the
                     // thumbnails folder, so each can be found from the other by name.
-                    thumbnailPath = Path.Combine(thumbnailsFolderPath, fileName); 
-                    _imageFileService.ConvertImage(Path.Combine(projectPicturesFolderPath, fileName), ConstantMaxImageThumbnailSize, ConstantMaxImageThumbnailSize, thumbnailPath, ConstantJpegCompressionQuality);
+                    var thumbnailFilePath = Path.Combine(thumbnailsFolderPath, fileName);
+                    _imageFileService.ConvertImage(Path.Combine(projectPicturesFolderPath, fileName), ConstantMaxImageThumbnailSize, ConstantMaxImageThumbnailSize, thumbnailFilePath, ConstantJpegCompressionQuality);
+                    thumbnailPath = thumbnailFilePath;
                 }
                 catch (Exception exception)
                 {
