@@ -164,6 +164,7 @@ namespace RenroFen.ViewModels.Projects.ConsumerUnit
             {
                 if ((valvovanProduct != null) && await _valvovanProductService.IsPriceVisibleDeepAsync())
                 {
+                    IsPriceVisible = true;
                     EanValue = valvovanProduct.EAN;
                     ConditioningValue = valvovanProduct.GetConditioningText();
                     PriceValue = await _valvovanProductService.GetPriceValue(valvovanProduct, false);
