@@ -375,11 +375,14 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 // is filled. For example, a count of 3 gives [this appliance, null, null], and the
                 // remaining slots stay empty for other appliances.
                 outgoingAppliancedataList = new List<OutgoingApplianceData>(new OutgoingApplianceData[_compositionElectricalNodeRepository.GetOutgoingNodesCount(idProduct)]);
-                outgoingAppliancedataList[0] = new OutgoingApplianceData
+                if (outgoingAppliancedataList.Count > 0)
                 {
-                    IdAppliance = selectedAppliance.Appliance.Id,
-                    ApplianceText = selectedAppliance.Appliance.Label
-                };
+                    outgoingAppliancedataList[0] = new OutgoingApplianceData
+                    {
+                        IdAppliance = selectedAppliance.Appliance.Id,
+                        ApplianceText = selectedAppliance.Appliance.Label
+                    };
+                }
             }
 
             await NavigationService.Close(this, new AddProduct()
