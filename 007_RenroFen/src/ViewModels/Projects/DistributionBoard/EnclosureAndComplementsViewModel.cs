@@ -494,6 +494,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                     .OrderBy(p => p.NumberRow)
                     .FirstOrDefault();
             }
+            if (sampleProductOfNewSubEnclosureFamilyRange == null)
+                return;
             var isMultiColumnEnclosure = sampleProductOfNewSubEnclosureFamilyRange.IsMultiColumnEnclosureProduct;
             await ComputeNewEnclosureProductAsync(sampleProductOfNewSubEnclosureFamilyRange, isMultiColumnEnclosure);
         }
@@ -1296,7 +1298,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
 
             // Locks are offered only when there is a door, whether supplied with the enclosure or
             // chosen, and at least one lock fits.
-            return (firstEnclosure.HasSuppliedDoorFull || firstEnclosure.HasSuppliedDoorTransparent || doorDescription != AppResources.EnclosureDoorNone) &&
+            return (firstEnclosure?.HasSuppliedDoorFull == true || firstEnclosure?.HasSuppliedDoorTransparent == true || doorDescription != AppResources.EnclosureDoorNone) &&
                    _enclosureService.EnclosureComputingService.GetAllLocksForCurrentEnclosures().Any();
         }
     }
