@@ -147,9 +147,11 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Helpers
             }
 
             bool isAnySpaceFilled = false;
-            // The result is ignored. If either cover product is missing, the fields stay null and
-            // are passed to the factory anyway.
-            await GetTheBusbarBlankProductsAsync().ConfigureAwait(false);
+            // If either cover product is missing, nothing is filled.
+            if (!await GetTheBusbarBlankProductsAsync().ConfigureAwait(false))
+            {
+                return false;
+            }
             // Rails are processed in their Order.
             var railAndFillablePositions = railAndFillablePositionsDistionary.OrderBy(pair => pair.Key.Order);
             foreach (var railPositions in railAndFillablePositions)
