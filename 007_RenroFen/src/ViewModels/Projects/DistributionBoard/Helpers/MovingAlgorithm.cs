@@ -492,10 +492,12 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Helpers
 
             var selectedIndex = railProductsGroupsOnRailModel.IndexOf(selected);
 
-            // Shifts the selected device past the pre-equipped neighbour, then brings the swap
-            // target, now at selectedIndex + 2, into the selected device's old index.
-            railProductsGroupsOnRailModel.MoveAnyProductByIndex(selectedIndex, selectedIndex + 1);
-            railProductsGroupsOnRailModel.MoveAnyProductByIndex(selectedIndex + 2, selectedIndex);
+            var swappedIndex = railProductsGroupsOnRailModel.IndexOf(swappedProduct);
+
+            // Shifts the selected device past the pre-equipped devices to the swap target's index,
+            // then brings the swap target, now just before it, into the selected device's old index.
+            railProductsGroupsOnRailModel.MoveAnyProductByIndex(selectedIndex, swappedIndex);
+            railProductsGroupsOnRailModel.MoveAnyProductByIndex(swappedIndex - 1, selectedIndex);
 
             for (var i = toBeMovedItems.Count - 1; i >= 0; --i)
             {
@@ -505,12 +507,12 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Helpers
                     var oldIndex = railProductsGroupsOnRailModel.IndexOf(emptyProductGroup);
                     // Each empty slot is inserted at the same index while walking the list
                     // backwards, so the slots end up in their original order.
-                    railProductsGroupsOnRailModel.MoveAnyProductByIndex(oldIndex, selectedIndex + 2);
+                    railProductsGroupsOnRailModel.MoveAnyProductByIndex(oldIndex, swappedIndex);
                 }
             }
 
             for (var i = firstIndex;
-                i <= (selectedIndex + 2);
+                i <= swappedIndex;
                 ++i)
             {
                 if (i == 0)
@@ -564,10 +566,14 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Helpers
             var selectedIndex = railProductsGroupsOnRailModel.IndexOf(selected);
             var swappedIndex = railProductsGroupsOnRailModel.IndexOf(swapped);
 
-            // Unlike the right-hand variant, positions are not swapped here, so RailPosition
-            // values are left as they were.
-            railProductsGroupsOnRailModel.MoveAnyProductByIndex(selectedIndex, swappedIndex - 1);
-            railProductsGroupsOnRailModel.MoveAnyProductByIndex(swappedIndex, selectedIndex);
+            // As in the right-hand variant, positions are swapped because the widths are equal.
+            var tempRailProductIndex = selected.RailPosition;
+
+            selected.RailPosition = swapped.RailPosition;
+            swapped.RailPosition = tempRailProductIndex;
+
+            railProductsGroupsOnRailModel.MoveAnyProductByIndex(selectedIndex, swappedIndex);
+            railProductsGroupsOnRailModel.MoveAnyProductByIndex(swappedIndex + 1, selectedIndex);
         }
 
         private void SwapWithLargerOnRight(RailProductGroupModel selectedProduct, RailProductGroupModel swappedProduct, List<RailProductGroupModel> toBeMovedItems)
