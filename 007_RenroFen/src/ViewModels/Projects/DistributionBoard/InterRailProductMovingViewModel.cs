@@ -250,7 +250,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                         // entry that ended the run.
                         if (contiguousAvailabilities < railProductGroupModule * 2)
                         {
-                            for (var i = 0; i <= contiguousAvailabilities; i++)
+                            for (var i = 0; i <= contiguousAvailabilities && j - i >= 0; i++)
                             {
                                 moduleAvailabilities[j - i].Availability = ModuleAvailability.NoSpace;
                             }
@@ -336,9 +336,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                             {
                                 if (meterAppliance.ProtectionDevice != null)
                                 {
-                                    // Assumes every protection device here has a group Guid,
-                                    // because .Value throws on a null Guid.
-                                    if (meterAppliance.ProtectionDevice.RailProductGroupGuid.Value ==
+                                    if (meterAppliance.ProtectionDevice.RailProductGroupGuid.HasValue && meterAppliance.ProtectionDevice.RailProductGroupGuid.Value ==
                                         currentRailProductGroup.RailProductGroup.Guid)
                                     {
                                         return meterAppliance;
