@@ -170,8 +170,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             {
                 Logger.AddLog(nameof(MarkingOptionsViewModel), "CurrentRailProductGroupModel was not found after navigation.", true);
 
-                // Returning here leaves _currentRailProductGroupModel null. The commands that
-                // dereference it assume Prepare succeeded.
+                // Returning here leaves _currentRailProductGroupModel null. The commands then
+                // offer no sort and validating just closes the screen.
                 return;
             }
 
@@ -242,7 +242,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             // This check must run before IsAlreadyInUse. _alreadyUsed is filled from every rail
             // group, including the one being edited, so an unchanged marking would otherwise be
             // reported as taken.
-            if ($"{SelectedSort}{SelectedNumber}" == _currentRailProductGroupModel.Marking)
+            if (_currentRailProductGroupModel == null || $"{SelectedSort}{SelectedNumber}" == _currentRailProductGroupModel.Marking)
             {
                 await OnCloseCommandAsync();
 
@@ -359,7 +359,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
 
             // A stored number outside 1..60 is kept as the first option, so the group's current
             // value stays visible and selectable.
-            if (!items.Contains(_currentRailProductGroupModel.MarkingNumber))
+            if (_currentRailProductGroupModel != null && !items.Contains(_currentRailProductGroupModel.MarkingNumber))
             {
                 items.Insert(0, _currentRailProductGroupModel.MarkingNumber);
             }
@@ -369,6 +369,11 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
 
         async Task<List<string>> GetListOfAvailableSortsAsync()
         {
+            if (_currentRailProductGroupModel == null)
+            {
+                return new List<string>();
+            }
+
             List<string> sorts = await _automaticMarkingService.GetListOfAvailableSortsAsync(_currentRailProductGroupModel.RailProductGroup);
 
             // The list is sorted in place with the default string comparer, so the popup lists
