@@ -525,7 +525,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                             {
                                 if (meterAppliance.ProtectionDevice != null)
                                 {
-                                    if (meterAppliance.ProtectionDevice.RailProductGroupGuid.Value == currentRailProductGroup.RailProductGroup.Guid)
+                                    if (meterAppliance.ProtectionDevice.RailProductGroupGuid.HasValue && meterAppliance.ProtectionDevice.RailProductGroupGuid.Value == currentRailProductGroup.RailProductGroup.Guid)
                                     {
                                         return meterAppliance;
                                     }
