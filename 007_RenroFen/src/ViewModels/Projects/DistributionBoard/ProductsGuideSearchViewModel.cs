@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
@@ -29,6 +30,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         private bool _isChangingProductRestricted;
         private ICommand _selectSearchItemCommand;
         private ProductGuideNodeType _productType = ProductGuideNodeType.Product;
+        private int _searchVersion;
 
         #endregion
 
@@ -64,8 +66,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             {
                 SetProperty(ref _searchText, value);
 
-                // The search runs on every keystroke without being awaited, so results from
-                // overlapping searches can arrive out of order and the last one to finish wins.
+                // The search runs on every keystroke without being awaited; only the most recently
+                // started search updates the list.
                 SearchProductsAsync(_searchText);
             }
         }
@@ -131,13 +133,15 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         {
             // ConfigureAwait(false) means the rest of this method, including the SearchProducts
             // assignment, may run off the UI thread.
+            var version = Interlocked.Increment(ref _searchVersion);
             var products = await _productGuideNodeRepository.GetSearchListAsync(_productType).ConfigureAwait(false);
 
             // A null result from the repository shows an empty list rather than leaving the
             // previous results on screen.
             if (products == null)
             {
-                SearchProducts = new ObservableCollection<ProductGuideSearchItemViewModel>();
+                if (version == Volatile.Read(ref _searchVersion))
+                    SearchProducts = new ObservableCollection<ProductGuideSearchItemViewModel>();
                 return;
             }
 
@@ -218,7 +222,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 ? productGuideSearchItems.OrderBy(item => item.Reference).ThenBy(item => item.LocalReference)
                 : productGuideSearchItems.OrderBy(item => item.Reference);
 
-            SearchProducts = new ObservableCollection<ProductGuideSearchItemViewModel>(sortedProductGuideSearchItems);
+            if (version == Volatile.Read(ref _searchVersion))
+                SearchProducts = new ObservableCollection<ProductGuideSearchItemViewModel>(sortedProductGuideSearchItems);
         }
 
         #endregion
