@@ -298,7 +298,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
 
         /// <summary>
         /// IsClosing is raised up front so restarts triggered while matching are suppressed; it is
-        /// reset only on the permission branch.
+        /// reset whenever the screen stays open.
         /// </summary>
         private async Task VoiceControlListeningAsync()
         {
@@ -320,6 +320,14 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                     _textRecognitionService.SpeechService.PropertyChanged -= SpeechService_PropertyChanged;
                     await NavigationService.Close(this);
                 }
+                else
+                {
+                    IsClosing = false;
+                }
+            }
+            else
+            {
+                IsClosing = false;
             }
         }
 
