@@ -234,9 +234,9 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Wizard
         private async Task OnSelectSectionCommandAsync()
         {
             // Update current section if it has changed
-            var previouslySelectedValue = _currentProjectService.CurrentBoard.Cable.Id;
-            // A null result means the picker was dismissed. Choosing the board's current cable
-            // again leaves the wizard's cable untouched.
+            var previouslySelectedValue = BoardWizardLogic.Cable.Id;
+            // A null result means the picker was dismissed. Choosing the wizard's current cable
+            // again leaves it untouched.
             var selectedValue = await BoardTools.SelectBoardSectionsAsync(NavigationService, _currentProjectService, _cableRepository);
 
             if (selectedValue != null && selectedValue.Value != previouslySelectedValue)
