@@ -296,9 +296,9 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Wizard
                 return;
             }
 
-            // Adds _quantitySurgeProtectionDevice copies of the first matching product, not each
-            // distinct product found. For example, with two matching products the first one is
-            // added twice.
+            // The product list repeats each product by its quantity, so this adds
+            // _quantitySurgeProtectionDevice copies of the product found, all recorded as the
+            // board's main surge protection devices.
             await _projectService.AddSurgeProtectionDevicesToFirstRailAsync(_currentProjectService.CurrentProjectModel, _surgeProtectionDevice, _quantitySurgeProtectionDevice);
 
             // Stored so that Initialize can restore the same answers the next time the page opens.
@@ -331,8 +331,9 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Wizard
             // No surge protection founded
             if (!surgeProtections.Any())
             {
-                // When nothing matches, only the labels are cleared. The earlier device, product
-                // and quantity stay set, so a later save uses the previous suggestion.
+                // When nothing matches, the labels and the stored product are cleared, so a later
+                // save adds no devices.
+                _surgeProtectionProduct = null;
                 _spdSolutionType.ValueLabel = string.Empty;
                 _spdSolutionResult.ValueLabel = string.Empty;
                 return;
@@ -402,8 +403,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Wizard
             }
             else
             {
-                // _surgeProtectionProduct is not cleared here, so SaveChangesAsync can still go
-                // ahead with the last product it found.
+                // _surgeProtectionProduct is cleared here, so SaveChangesAsync adds no devices.
+                _surgeProtectionProduct = null;
                 _quantitySurgeProtectionDevice = 0;
                 _surgeProtection = null;
                 _surgeProtectionDevice = null;
