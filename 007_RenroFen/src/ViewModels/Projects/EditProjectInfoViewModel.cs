@@ -47,7 +47,7 @@ namespace RenroFen.ViewModels.Projects
         /// accept empty input before applying it.
         /// </summary>
         private Regex _reguarFiledValidation = new Regex(@"^[^\\\./:\*\?\<>\|]{1}[^\\/:\*\?\<>\|]*$");
-        private Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+        private Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$");
 
         private string _clientEmail;
         private string _clientMobilePhone;
