@@ -26,6 +26,8 @@ namespace RenroFen.ViewModels.Projects.ElectricalTree
                 return false;
 
             var parentNode = selectedItem.Parent;
+            if (parentNode == null)
+                return false;
             var depth = parentNode.Depth;
             // A device under a multi-outgoing product can first hop to the previous outgoing of
             // that product. Outgoing index 0 has no previous one, so it falls through to the
@@ -284,7 +286,7 @@ namespace RenroFen.ViewModels.Projects.ElectricalTree
             else
             {
                 var parent = selectedItem.Parent;
-                var parentIndex = parent.Parent?.Children.IndexOf(parent);
+                var parentIndex = parent.Parent != null ? parent.GetGroupLastIndexInParentListOfChildren() : (int?)null;
                 if (parentIndex != null)
                 {
                     var isAddNeeded = parentIndex.Value == parent.Parent.Children.Count - 1;
