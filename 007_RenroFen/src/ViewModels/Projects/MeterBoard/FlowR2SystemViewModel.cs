@@ -102,6 +102,8 @@ namespace RenroFen.ViewModels.Projects.MeterBoard
                     // The controller is expected to carry a rail product group guid; a null guid
                     // throws here.
                     var valvovanEnergyManagementControllerGroup = _projectService.FindRailProductGroupByGuid(_currentProjectService.CurrentProjectModel, energyManagementSystem.EnergyManagementController.RailProductGroupGuid!.Value);
+                    if (valvovanEnergyManagementControllerGroup == null)
+                        return;
                     // The controller is shown as a single locked item titled from marking sort,
                     // marking number and appliance text, e.g. "Q" + "3" gives "Q3 - ...".
                     EnergyManagementControllerItems = new ObservableCollection<MeterProductItemViewModel>
