@@ -169,12 +169,22 @@ namespace RenroFen.ViewModels.Projects.MeterBoard
 			_projectSynchronizationService.SetUINotification(false);
 			var getHeadersTask = GetMeterBoardProjectHeadersAsync();
 			// RunWithPendingAsync awaits the task, so reading Result below does not block.
-			await RunWithPendingAsync(getHeadersTask);
-			_projectSynchronizationService.SetUINotification(true);
+			try
+			{
+				await RunWithPendingAsync(getHeadersTask);
+			}
+			catch (Exception e)
+			{
+				Logger.AddLog(e.ToString(), string.Empty, false);
+			}
+			finally
+			{
+				_projectSynchronizationService.SetUINotification(true);
+			}
 
 			// A null result means the request failed or was rejected and is shown as an
 			// incompatible project. An empty list goes to the no-projects page.
-			if (getHeadersTask.Result != null)
+			if (getHeadersTask.Status == TaskStatus.RanToCompletion && getHeadersTask.Result != null)
 			{
 				if (getHeadersTask.Result.Any() == false)
 				{
@@ -351,9 +361,14 @@ namespace RenroFen.ViewModels.Projects.MeterBoard
 
 			// The pending indicator stays visible for at least 3 seconds, even when the work
 			// finishes sooner. Example: a 1 s request still shows it for 3 s.
-			await Task.WhenAll(Task.Delay(3000), work).ConfigureAwait(false);
-
-			IsPendingVisible = false;
+			try
+			{
+				await Task.WhenAll(Task.Delay(3000), work).ConfigureAwait(false);
+			}
+			finally
+			{
+				IsPendingVisible = false;
+			}
 		}
 
 		/// <summary>
