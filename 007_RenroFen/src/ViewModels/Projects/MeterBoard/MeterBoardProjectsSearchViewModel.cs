@@ -107,6 +107,7 @@ namespace RenroFen.ViewModels.Projects.MeterBoard {
 
           if (projectDownloadResponse.HasError) {
             await DisplayMessageAsync(projectDownloadResponse.ErrorMessage);
+            IsPendingVisible = false;
             return;
           }
 
@@ -124,6 +125,7 @@ namespace RenroFen.ViewModels.Projects.MeterBoard {
 
               if (configureMeterBoardResponse.HasError) {
                 await UserDialogs.AlertAsync(configureMeterBoardResponse.ErrorMessage);
+                IsPendingVisible = false;
                 return;
               }
 
@@ -151,8 +153,7 @@ namespace RenroFen.ViewModels.Projects.MeterBoard {
         }
       }
 
-      // Not reached after the early returns, so the pending indicator stays visible in those
-      // cases.
+      // Not reached after the early returns, which hide the pending indicator themselves.
       IsPendingVisible = false;
     }
 
