@@ -98,7 +98,7 @@ namespace RenroFen.ViewModels.Projects
 		/// allowed. For example, "St. Paul" passes and ".Paul" or "A/B" fail.
 		/// </summary>
 		Regex _reguarFiledValidation = new Regex(@"^[^\\\./:\*\?\<>\|]{1}[^\\/:\*\?\<>\|]*$");
-        Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+        Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$");
 
         bool _isCompanyNameValid;
 		bool _isCompanyStreetAddressValid;
@@ -351,7 +351,7 @@ namespace RenroFen.ViewModels.Projects
 
 		public bool IsLogoSet
 		{
-			get => String.IsNullOrEmpty(_logoPath);
+			get => !String.IsNullOrEmpty(_logoPath);
 		}
 
 		#endregion
@@ -369,6 +369,7 @@ namespace RenroFen.ViewModels.Projects
 			if (!String.IsNullOrEmpty(AccountLogoPath))
 			{
 				_logoThumbnailPath = Path.Combine(Path.GetDirectoryName(AccountLogoPath), ConstantLogoThumbnailFileName);
+				RaisePropertyChanged(nameof(AccountLogoThumbnailPath));
 			}
 		}
 
@@ -698,6 +699,8 @@ namespace RenroFen.ViewModels.Projects
 				if (!logoIsBigEnough)
 				{
 					await UserDialogs.AlertAsync(AppResources.AccountInformationsModifyLogoTooSmall);
+					File.Delete(file.FullPath);
+					return;
 				}
 
 				var applicationSupportDirectory = _dataFolderPath.ApplicationSupportFolderPath;
