@@ -1103,11 +1103,12 @@ namespace RenroFen.ViewModels.Projects
                             projectPropertiesDocumentSubPropertyItemViewModel.IsSelected;
                         // At least one strip kind must stay selected. Unticking modular strips
                         // while enclosure strips are off turns enclosure strips back on and shows
-                        // the logo option again. That forced value is not written to the project
+                        // the logo option again. That forced value is also written to the project
                         // here.
                         if (!_areModularStripsRequiredViewModel.IsSelected && !_areEnclosureStripsRequiredViewModel.IsSelected)
                         {
                             _areEnclosureStripsRequiredViewModel.IsSelected = true;
+                            _projectStateService.Project.AreEnclosureStripsRequired = true;
                             if (_isLogoPrintedViewModel != null)
                             {
                                 _isLogoPrintedViewModel.IsVisible = true;
@@ -1132,10 +1133,11 @@ namespace RenroFen.ViewModels.Projects
                             }
                         }
                         // Mirror rule: with both strip kinds off, modular strips are turned back
-                        // on in the view but not in the project.
+                        // on in the view and in the project.
                         if (!_areModularStripsRequiredViewModel.IsSelected && !_areEnclosureStripsRequiredViewModel.IsSelected)
                         {
                             _areModularStripsRequiredViewModel.IsSelected = true;
+                            _projectStateService.Project.AreModularStripsRequired = true;
                         }
                         break;
                 }
