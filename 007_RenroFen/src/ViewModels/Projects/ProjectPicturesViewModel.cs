@@ -428,7 +428,7 @@ namespace RenroFen.ViewModels.Projects
 
         private void OnCloseSelectionMode()
         {
-            IsSelectionMode = false;
+            ClearSelection();
         }
 
         /// <summary>
