@@ -329,12 +329,12 @@ namespace RenroFen.ViewModels.Projects
             if (!HasWiringAccessoryFeature && !_hasDistributionBoardFeature)
             {
                 _currentTab = ProjectProductListTabType.Other;
-                CurrentTabInternal = ProjectProductListTabType.Other;
+                CurrentTabInternal ??= ProjectProductListTabType.Other;
             }
             else
             {
                 _currentTab = ProjectProductListTabType.AllProducts;
-                CurrentTabInternal = ProjectProductListTabType.AllProducts;
+                CurrentTabInternal ??= ProjectProductListTabType.AllProducts;
             }
 
             await base.Initialize();
@@ -369,6 +369,7 @@ namespace RenroFen.ViewModels.Projects
 
             if (_projectStateService.Project is null)
             {
+                _viewAppearing = false;
                 return;
             }
 
@@ -455,8 +456,8 @@ namespace RenroFen.ViewModels.Projects
                 return;
             }
 
-            // A missing or unparsable id leaves `productId` at 0, which means no product was
-            // added.
+            // The presenter always sends the id with the tab; an unparsable id leaves `productId`
+            // at 0, which means no product was added.
             int.TryParse(parameters.Data["AddedProductId"], out int productId);
 
             if (productId != 0)
@@ -698,6 +699,11 @@ namespace RenroFen.ViewModels.Projects
             // placeholder instead.
             if (!distributionBoardNodes.Any())
             {
+                _distributionBoardQuantity = 0;
+                _distributionBoardPrice = 0;
+                _meterboardProducts = null;
+                _meterboardQuantity = 0;
+                _meterboardPrice = 0;
                 return;
             }
 
