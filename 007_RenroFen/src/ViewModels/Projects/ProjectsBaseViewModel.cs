@@ -389,9 +389,9 @@ namespace RenroFen.ViewModels.Projects
             {
                 foreach (var item in ProjectsList)
                 {
-                    // Unlike RefreshAsync, being authenticated alone is enough to mark an item
-                    // connected here, even without internet access.
-                    item.IsConnected = Connectivity.NetworkAccess == NetworkAccess.Internet || OpenIdService.IsAuthenticated;
+                    // An item is marked connected here only with internet access and a signed-in
+                    // user.
+                    item.IsConnected = Connectivity.NetworkAccess == NetworkAccess.Internet && OpenIdService.IsAuthenticated;
                 }
             }
         }
@@ -407,8 +407,9 @@ namespace RenroFen.ViewModels.Projects
             List<ProjectTabItemViewModel> projectOnlineOnly = new List<ProjectTabItemViewModel>();
 
             List<IProjectHeader> listOfProjectHeader = null;
-            // A sync is skipped when the period check does not pass, or when the user is signed
-            // out; in that case the else branch below runs a full sync.
+            // IsTimePeriodExceeded is true while the last sync is still within the period: a
+            // signed-in user then gets the cached headers. Otherwise the else branch syncs, which
+            // for a signed-out user only reads the local headers.
             if (_projectSynchronizationService.IsTimePeriodExceeded() && OpenIdService.IsAuthenticated)
             {
                 listOfProjectHeader = new List<IProjectHeader>(await _projectHeaderRepository.GetAllProjectHeadersAsync(OptionService.DataCultureInfo));
@@ -698,14 +699,14 @@ namespace RenroFen.ViewModels.Projects
             currentSelectedProject.UpdateDeleteProjectButtonVisibility();
 
             // Get the current index of "local" project
-            int indexCurrentProject = ProjectsList.IndexOf(currentSelectedProject);
+            int indexCurrentProject = AllProjectsList.IndexOf(currentSelectedProject);
 
             // The element order is only changed when the project is not the first one
             if (indexCurrentProject > 0)
             {
-                for (int i = 0; i < ProjectsList.Count; i++)
+                for (int i = 0; i < AllProjectsList.Count; i++)
                 {
-                    ProjectTabItemViewModel projectTabModel = ProjectsList[i];
+                    ProjectTabItemViewModel projectTabModel = AllProjectsList[i];
 
                     // When inserting the downloaded project first in the list
                     // We need to find another "local" project older than the one we just downloaded
@@ -995,7 +996,10 @@ namespace RenroFen.ViewModels.Projects
                     projectItemViewModel.IsSyncNeeded = false;
 
                     ProjectsList.Add(projectItemViewModel);
-                    AllProjectsList.Add(projectItemViewModel);
+                    if (!AllProjectsList.Contains(projectItemViewModel))
+                    {
+                        AllProjectsList.Add(projectItemViewModel);
+                    }
                 }
             }
 
