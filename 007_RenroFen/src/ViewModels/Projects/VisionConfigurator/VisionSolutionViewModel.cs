@@ -138,7 +138,7 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
 
             var valvovanProduct =  await _valvovanProductRepository.FindByReferenceAsync(solution.Product.Reference);
             // This is the default visibility from the market rule; a missing rule hides the price.
-            // The branches below can only switch it off, never on.
+            // The deep catalog branch below may switch it on; the other branch can only switch it off.
             IsPriceVisible = !(_marketRuleRepository.GetMarketRule()?.HidePrice ?? true);
 
             // With deep catalog data, the service alone decides visibility and the market rule is
@@ -151,6 +151,7 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
                     // EAN, packaging and price are set only together with visible pricing. When
                     // hidden, they keep whatever values they held before, so ClearData is what
                     // resets them.
+                    IsPriceVisible = true;
                     EanValue = valvovanProduct.EAN;
                     ConditioningValue = valvovanProduct.GetConditioningText();
                     PriceValue = await _valvovanProductService.GetPriceValue(valvovanProduct, false);
