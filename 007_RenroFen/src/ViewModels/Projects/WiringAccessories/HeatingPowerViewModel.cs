@@ -128,8 +128,9 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
         private async Task OnValidateAsync()
         {
-            // OfType skips the header row. The first row marked selected supplies the level.
-            int selectedPowerLevel = Items.OfType<PowerLevelItemViewModel>().FirstOrDefault((genericRadioItemViewModel => genericRadioItemViewModel.IsSelected)).PowerLevel;
+            // OfType skips the header row. The first row marked selected supplies the level; with none
+            // selected, the level passed in is kept.
+            int selectedPowerLevel = Items.OfType<PowerLevelItemViewModel>().FirstOrDefault((genericRadioItemViewModel => genericRadioItemViewModel.IsSelected))?.PowerLevel ?? _selectedPowerLevel;
 
             HeatingPowerResult result = new HeatingPowerResult();
             result.PowerLevel = selectedPowerLevel;
