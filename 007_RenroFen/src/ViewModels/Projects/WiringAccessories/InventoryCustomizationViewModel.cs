@@ -666,7 +666,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             // Complete product types hide plate modification through
             // CanGoToPlateMaterialModification, because the plate then follows the rocker texture.
-            HasCompleteProductType = wiringAccessoriesRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Complete);
+            HasCompleteProductType = wiringAccessoriesRange?.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Complete) == true;
             // These loads run after the range branch so the labels and images show the ids and
             // types it may have just replaced.
             LoadPlateTextureData();
