@@ -400,7 +400,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             // A range that offers both mounting types and both product types labels its colour
             // from the room's mounting and product type plus the rocker colour, not from the plate
             // colour.
-            var mechFix = currentWiringAccessoriesRange.AvailableMountingTypes.HasFlag(
+            var mechFix = currentWiringAccessoriesRange != null && currentWiringAccessoriesRange.AvailableMountingTypes.HasFlag(
                               MountingType.Fixation)
                           && currentWiringAccessoriesRange.AvailableMountingTypes.HasFlag(
                               MountingType.Flush)
@@ -555,7 +555,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             // One association with children marks the plate as holding a multi-gang mechanism.
             // Such plates are sized by the combined-mechanism computation rather than by a plain
             // count.
-            var multipleMechanisms = currentPlateItem.WiringAccessoriesItemMechanismAssociations.Any(association => association.Children.Any());
+            var multipleMechanisms = currentPlateItem.WiringAccessoriesItemMechanismAssociations.Any(association => association.Children != null && association.Children.Any());
 
             if (multipleMechanisms && _wiringAccessoriesService.DoesPlateContainMechanismsReplaceableByMultipleMechanisms(currentPlateItem))
             {
