@@ -173,11 +173,12 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
-            base.ViewDestroy();
+            base.ViewDestroy(viewFinishing);
 
-            // Unsubscribing here stops a destroyed screen from still reacting to material
-            // selections.
-            _messenger.Unsubscribe<WiringAccessoriesMaterialSelectedMessage>(_wiringAccessoriesMaterialSelectedSubscriptionToken);
+            // Unsubscribing when the view is finishing stops a destroyed screen from still reacting
+            // to material selections.
+            if (viewFinishing)
+                _messenger.Unsubscribe<WiringAccessoriesMaterialSelectedMessage>(_wiringAccessoriesMaterialSelectedSubscriptionToken);
         }
 
         /// <summary>
@@ -258,7 +259,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             // The radio options are shown only when the range flags include Both. Otherwise the
             // list stays empty and the parameter's value passes through unchanged on validation.
-            if (wiringAccessoriesRange.AvailableMountingTypes.HasFlag(MountingType.Both))
+            if (wiringAccessoriesRange != null &&
+                wiringAccessoriesRange.AvailableMountingTypes.HasFlag(MountingType.Both))
             {
                 IsMountingTypesAvailable = true;
                 MountingTypeOptionsList = new ObservableCollection<GenericRadioItemViewModel<MountingType>>(
@@ -284,7 +286,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             ProductTypeOptionsList = new ObservableCollection<GenericRadioItemViewModel<WiringAccessoriesProductType>>();
 
-            if (wiringAccessoriesRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Both))
+            if (wiringAccessoriesRange != null &&
+                wiringAccessoriesRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.Both))
             {
                 IsProductTypesAvailable = true;
                 ProductTypeOptionsList = new ObservableCollection<GenericRadioItemViewModel<WiringAccessoriesProductType>>(
