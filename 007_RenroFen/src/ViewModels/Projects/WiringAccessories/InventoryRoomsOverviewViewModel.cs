@@ -510,11 +510,11 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
-            base.ViewDestroy();
+            base.ViewDestroy(viewFinishing);
             // The inventory tab is destroyed explicitly because it is not navigated to on its own.
-            InventoryViewModel.ViewDestroy();
+            InventoryViewModel.ViewDestroy(viewFinishing);
             
-            if (_token != null)
+            if (viewFinishing && _token != null)
             {
                 _messenger.Unsubscribe<WiringAccessoriesProductChangeMessage>(_token);
                 _token = null;
@@ -1053,11 +1053,11 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             var previousRoom = CurrentRoom;
             // The list screen may reorder, rename or delete rooms. After returning, the previous
-            // room is found by reference. If it was deleted, IndexOf gives -1, and that is passed
-            // to the index setter.
+            // room is found by reference. If it was deleted, IndexOf gives -1, and the first room
+            // is shown instead.
             await NavigationService.Navigate<InventoryRoomsListViewModel, EmptyResult>();
             LoadRoomsFromProject();
-            CurrentRoomIndex = Rooms.IndexOf(previousRoom);
+            CurrentRoomIndex = Math.Max(0, Rooms.IndexOf(previousRoom));
         }
 
         private async Task OnModifySiteCommand()
