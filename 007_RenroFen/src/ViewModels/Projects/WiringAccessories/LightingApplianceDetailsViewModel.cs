@@ -114,9 +114,12 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 		        return;
 	        }
 
-	        // The list is rebuilt on every appearance, which replaces the quantity item instances.
+	        // The list is built on the first appearance only, so edited counts and selections are kept.
 	        // Only the latest ones are matched in the message handler.
-	        LoadItems();
+	        if (Items == null)
+	        {
+		        LoadItems();
+	        }
 	        base.ViewAppearing();
         }
 
@@ -135,8 +138,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
         {
             // The subscription token is kept in a field; if it is dropped, the messenger
             // subscription can be collected and no more messages arrive.
-            base.ViewDestroy();
-            if (_token != null)
+            base.ViewDestroy(viewFinishing);
+            if (viewFinishing && _token != null)
             {
                 _messenger.Unsubscribe<GenericQuantityItemQuantityChangedMessage>(_token);
             }
