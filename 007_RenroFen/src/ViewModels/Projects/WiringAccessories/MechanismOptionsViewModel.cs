@@ -252,7 +252,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                 // The current choice is obsolete; leaving it means it can no longer be offered, so
                 // it is removed from the list only after confirmation, and cancelling keeps the
                 // old selection.
-                if (previousSelectedItem.IsInformationVisible)
+                if (previousSelectedItem?.IsInformationVisible == true)
                 {
                     bool isConfirmed = await UserDialogs.ConfirmAsync(AppResources.MechanismOptionsScreenObsoleteMessage, AppResources.MechanismOptionsScreenObsoleteProduct, AppResources.GlobalConfirm, AppResources.GlobalCancel);
 
@@ -266,7 +266,10 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                     }
                 }
 
-                previousSelectedItem.IsSelected = false;
+                if (previousSelectedItem != null)
+                {
+                    previousSelectedItem.IsSelected = false;
+                }
                 item.IsSelected = true;
             }
         }
