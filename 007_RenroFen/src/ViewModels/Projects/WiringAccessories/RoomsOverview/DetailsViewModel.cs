@@ -190,8 +190,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
         }
 
         /// <summary>
-        /// Read nowhere in the code shown: a drop onto a new plate goes through
-        /// AddGangToDestinationPlatefunctionItemAsync with its default newPlate of false.
+        /// When set, the drop goes through AddGangToDestinationPlatefunctionItemAsync with newPlate
+        /// true. CleanDraggingParameters resets it.
         /// </summary>
         public bool DraggingToNewPlate { get; set; }
 
@@ -349,11 +349,11 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
                 plateViewModel.IsComplete = plateFunctionItem.ProductType == WiringAccessoriesProductType.Complete && _wiringAccessoriesService.GetCompleteMechanismProduct(plateFunctionItem) != null;
                 plateViewModel.OnDragChangedCommand = OnDragChangedCommand;
                 plateViewModel.OnGoToWiringAccessoriesPlateOrientationCommand = OnGoToWiringAccessoriesPlateOrientationCommand;
-                // plateTexture and rockerTexture are dereferenced without a null check, while
-                // plateProduct is checked.
+                // plateTexture, rockerTexture and plateProduct may be null, so each is
+                // null-checked.
                 plateViewModel.IsObsolete = plateFunction.WiringAccessoriesState == WiringAccessoriesState.Obsolete
-                                            || plateTexture.WiringAccessoriesState == WiringAccessoriesState.Obsolete
-                                            || rockerTexture.WiringAccessoriesState == WiringAccessoriesState.Obsolete
+                                            || plateTexture?.WiringAccessoriesState == WiringAccessoriesState.Obsolete
+                                            || rockerTexture?.WiringAccessoriesState == WiringAccessoriesState.Obsolete
                                             || plateProduct?.WiringAccessoriesState == WiringAccessoriesState.Obsolete;
                 // The gangs are built before the plate row is added, because
                 // GenerateGangItemViewModels may still set IsObsolete on the plate through its
@@ -592,8 +592,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
                 // The order number is appended only from the second instance on. For example
                 // "Kitchen socket" is followed by "Kitchen socket 2".
                 labelGangItem = wiringAccessoriesItemMechanismAssociation.WiringAccesoriesItemOrderNumber > 1
-                    ? wiringAccessoriesItemFromDatabase.Label + " " + wiringAccessoriesItemMechanismAssociation.WiringAccesoriesItemOrderNumber
-                    : wiringAccessoriesItemFromDatabase.Label;
+                    ? wiringAccessoriesItemFromDatabase?.Label + " " + wiringAccessoriesItemMechanismAssociation.WiringAccesoriesItemOrderNumber
+                    : wiringAccessoriesItemFromDatabase?.Label;
             }
 
             if (originalRoom != null)
@@ -783,7 +783,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
             }
             else
             {
-                var newPlateFunctionItem = await AddGangToDestinationPlatefunctionItemAsync();
+                var newPlateFunctionItem = await AddGangToDestinationPlatefunctionItemAsync(DraggingToNewPlate);
                 plateFunctionItem = newPlateFunctionItem;
                 destinationPlateIndex = DraggingDestinationIndex;
             }
@@ -828,6 +828,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
         private void CleanDraggingParameters()
         {
             DraggingToOtherPlateByMoving = false;
+            DraggingToNewPlate = false;
             IsAddingNewPlateEnabled = false;
             IsMovingToOtherPlateEnabled = false;
             IsMovingToOtherRoomEnabled = false;
