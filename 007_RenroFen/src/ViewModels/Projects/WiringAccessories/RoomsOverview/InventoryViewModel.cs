@@ -515,7 +515,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
                 Items.Remove(heatingItemToRemove);
 
                 var heatingItemToRemoveWiringAccessory = Room.WiringAccessoriesItems.
-                    FirstOrDefault(item => item.IdWiringAccessoriesItem == heatingItemToRemove.IdWiringAccessoriesItem );
+                    FirstOrDefault(item => item.IdWiringAccessoriesItem == heatingItemToRemove.IdWiringAccessoriesItem && item.Index == heatingItemToRemove.Index);
 
                 if (heatingItemToRemoveWiringAccessory != null)
                 {
