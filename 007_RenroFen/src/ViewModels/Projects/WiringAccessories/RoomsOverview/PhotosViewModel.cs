@@ -154,9 +154,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
         }
 
         /// <summary>
-        /// LoadItems rebuilds the gallery when the tab is shown. A selection made before the reload
-        /// is kept when selection mode was off, and LoadPictures restores the IsSelected flags from
-        /// it by image path.
+        /// LoadItems rebuilds the gallery when the tab is shown or the room changes. A selection
+        /// made before the reload is dropped, so it never points at another room's pictures.
         /// </summary>
         public override async void LoadItems()
         {
@@ -210,7 +209,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
 
         private void OnCloseSelectionMode()
         {
-            IsSelectionMode = false;
+            ClearSelection();
         }
 
         private async Task RefreshPictures()
