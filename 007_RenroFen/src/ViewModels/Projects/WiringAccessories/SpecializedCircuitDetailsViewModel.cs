@@ -216,7 +216,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             // the value checked is what the list holds at validation time.
             var appliance = Items.OfType<GenericTextItemViewModel>().FirstOrDefault().Text;
             var amperage = Items.OfType<GenericRadioItemViewModel<int>>()
-                .FirstOrDefault(genericRadioItemViewModel => genericRadioItemViewModel.IsSelected).Tag;
+                .FirstOrDefault(genericRadioItemViewModel => genericRadioItemViewModel.IsSelected)?.Tag ?? _amperage;
 
             // A blank or whitespace-only appliance name stops the screen from closing and shows an
             // alert instead.
