@@ -125,9 +125,9 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.Wizard
 						Index = 1,
 						IdPlateTexture = defaultWiringAccessoriesRange?.IdTexturePlateDefault ?? -1,
 						IdRockerTexture = defaultWiringAccessoriesRange?.IdTextureRockerDefault ?? -1,
-						IdWiringAccessoriesRange = defaultWiringAccessoriesRange.Id,
-						MountingType = defaultWiringAccessoriesRange.AvailableMountingTypes.HasFlag(MountingType.Surface) ? MountingType.Surface : MountingType.Flush,
-						ProductType = defaultWiringAccessoriesRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.American) ? WiringAccessoriesProductType.American : WiringAccessoriesProductType.French,
+						IdWiringAccessoriesRange = defaultWiringAccessoriesRange?.Id ?? -1,
+						MountingType = defaultWiringAccessoriesRange?.AvailableMountingTypes.HasFlag(MountingType.Surface) == true ? MountingType.Surface : MountingType.Flush,
+						ProductType = defaultWiringAccessoriesRange?.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.American) == true ? WiringAccessoriesProductType.American : WiringAccessoriesProductType.French,
 						AreTexturesAppliedOnlyForVisiblePlates = item.AreTexturesAppliedOnlyForVisiblePlates
 					});
 				}
@@ -146,9 +146,9 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.Wizard
 							Index = i + 1,
 							IdPlateTexture = defaultWiringAccessoriesRange?.IdTexturePlateDefault ?? -1,
 							IdRockerTexture = defaultWiringAccessoriesRange?.IdTextureRockerDefault ?? -1,
-							IdWiringAccessoriesRange = defaultWiringAccessoriesRange.Id,
-							MountingType = defaultWiringAccessoriesRange.AvailableMountingTypes.HasFlag(MountingType.Surface) ? MountingType.Surface : MountingType.Flush,
-							ProductType = defaultWiringAccessoriesRange.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.American) ? WiringAccessoriesProductType.American : WiringAccessoriesProductType.French,
+							IdWiringAccessoriesRange = defaultWiringAccessoriesRange?.Id ?? -1,
+							MountingType = defaultWiringAccessoriesRange?.AvailableMountingTypes.HasFlag(MountingType.Surface) == true ? MountingType.Surface : MountingType.Flush,
+							ProductType = defaultWiringAccessoriesRange?.AvailableProductTypes.HasFlag(WiringAccessoriesProductType.American) == true ? WiringAccessoriesProductType.American : WiringAccessoriesProductType.French,
 							AreTexturesAppliedOnlyForVisiblePlates = item.AreTexturesAppliedOnlyForVisiblePlates
 						});
 					}
