@@ -128,28 +128,22 @@ namespace RenroFen.ViewModels.Projects
 
         #region Commands
 
-        private void GoToNextStep()
+        private async void GoToNextStep()
         {
             // Bound properties are refreshed only when the logic reports that the step actually
             // changed. A refused move leaves the view showing the current step.
-            _wizardLogic.GoNextAsync().ContinueWith(async isGone =>
-             {
-                 if (await isGone)
-                 {
-                     RaiseProperties();
-                 }
-             });
+            if (await _wizardLogic.GoNextAsync())
+            {
+                RaiseProperties();
+            }
         }
 
-        private void GoToPreviousStep()
+        private async void GoToPreviousStep()
         {
-            _wizardLogic.GoPreviousAsync().ContinueWith(async isGone =>
-             {
-                 if (await isGone)
-                 {
-                     RaiseProperties();
-                 }
-             });
+            if (await _wizardLogic.GoPreviousAsync())
+            {
+                RaiseProperties();
+            }
         }
 
         private async Task TerminateWizardAsync()
