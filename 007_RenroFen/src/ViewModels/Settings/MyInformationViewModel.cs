@@ -416,7 +416,7 @@ namespace RenroFen.ViewModels.Settings
 
 		public string AccountLogoThumbnailPath => _logoThumbnailPath;
 
-		public Boolean IsLogoSet => string.IsNullOrEmpty(_logoPath);
+		public Boolean IsLogoSet => !string.IsNullOrEmpty(_logoPath);
 
 		/// <summary>
 		/// The first character may not be a backslash, dot, slash, colon, *, ?, &lt;, &gt; or |.
@@ -424,7 +424,7 @@ namespace RenroFen.ViewModels.Settings
 		/// and "a/b" fails.
 		/// </summary>
 		private Regex _reguarFiledValidation = new Regex(@"^[^\\\./:\*\?\<>\|]{1}[^\\/:\*\?\<>\|]*$");
-		private Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+		private Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$");
 
 		#endregion
 		#region Init
@@ -716,6 +716,8 @@ namespace RenroFen.ViewModels.Settings
 				if (!validImage)
 				{
 					await UserDialogs.AlertAsync(AppResources.AccountInformationsModifyLogoTooSmall);
+					File.Delete(file.FullPath);
+					return;
 				}
 
 				var tempFolderPath = _dataFolderPath.ApplicationSupportFolderPath;
