@@ -9,6 +9,8 @@ namespace MvvmCross.Commands
     public interface IMvxCommand : ICommand
     {
         void Execute();
+
+        void RaiseCanExecuteChanged();
     }
 
     public interface IMvxCommand<T> : IMvxCommand

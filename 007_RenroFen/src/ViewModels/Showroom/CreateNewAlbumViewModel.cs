@@ -58,6 +58,7 @@ namespace RenroFen.ViewModels.Showroom
                 IsAlbumNameValid = true;
                 SetProperty(ref _albumName, value);
                 RaisePropertyChanged(() => CanCreateAlbum);
+                (CreateAlbumCommand as IMvxCommand)?.RaiseCanExecuteChanged();
             }
         }
 
@@ -148,8 +149,8 @@ namespace RenroFen.ViewModels.Showroom
 
         protected override void SetupCommands()
         {
-            // CanExecute is not raised again when AlbumName changes, so the button state may only
-            // refresh when the UI asks for it again.
+            // CanExecute is raised again from the AlbumName setter, so the button state follows
+            // the name.
             CreateAlbumCommand = new MvxAsyncCommand(DoCreateCommandAsync, () => { return CanCreateAlbum; });
 
             ShowErrorMessageCommand = new MvxCommand(OnShowErrorMessage, CanExecute);
