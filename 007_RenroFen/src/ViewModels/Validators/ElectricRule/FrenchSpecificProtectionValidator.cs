@@ -77,7 +77,8 @@ namespace RenroFen.ViewModels.Validators.ElectricRule
 			RuleFor(x => x)
 				.Must(circuits => CheckSpecificProtection(circuits, circuit => circuit.CircuitBreaker
 						.RailProductGroup.Appliance.IsComputer, CheckRCBTypeAndCaliber, true,
-						treeNodeModel => AppResources.ComplianceReportSpecificProtectionComputer))
+						treeNodeModel => AppResources.ComplianceReportSpecificProtectionComputer, true,
+						rcbCaliberRule.Severity))
 				.WithSeverity(rcbCaliberRule.Severity)
 				.WithMessage((circuits, circuitList) => AppResources.ComplianceReportSpecificProtectionComputer);
 
@@ -85,7 +86,8 @@ namespace RenroFen.ViewModels.Validators.ElectricRule
 				.Must(circuits => CheckSpecificProtection(circuits, circuit => circuit.CircuitBreaker
 						.RailProductGroup.Appliance.IsElectricVehicleChargingStation,
 						CheckVehicleChargingStation, true,
-						treeNodeModel => AppResources.ComplianceReportSpecificProtectionChargingStation))
+						treeNodeModel => AppResources.ComplianceReportSpecificProtectionChargingStation, true,
+						rcbCaliberChargingStationRule.Severity))
 				.WithSeverity(rcbCaliberChargingStationRule.Severity)
 				.WithMessage((circuits, circuitList) =>
 					AppResources.ComplianceReportSpecificProtectionChargingStation);
