@@ -1,3 +1,4 @@
+using System.Linq;
 using DataLayer.Portable.Installation;
 using FluentValidation;
 using Message.Portable.Resources;
@@ -40,12 +41,12 @@ namespace RenroFen.ViewModels.Validators.ElectricRule
         }
 
         /// <summary>
-        /// Passes whenever the array is non-null, even if it is empty.
+        /// Passes when the array is non-null and not empty.
         /// </summary>
         private bool CheckMainSwitchPresence(ProjectDistributionBoardNode distributionBoardNode)
         {
-            // Only a null array counts as missing.
-            return distributionBoardNode.DistributionBoard.GuidMainSurgeProtectionDeviceGroupArray != null;
+            // A null or empty array counts as missing.
+            return distributionBoardNode.DistributionBoard.GuidMainSurgeProtectionDeviceGroupArray?.Any() == true;
         }
     }
 }
