@@ -56,10 +56,11 @@ namespace RenroFen.ViewModels.Validators.ElectricRule
                     {
                         rccbCount++;
                     }
-                    // Lift and charging-station groups are counted on their own here, even if
-                    // their product type is not in the list, and are then subtracted from the
+                    // Lift and charging-station groups whose product type is in the list are
+                    // counted on their own here, and are then subtracted from the
                     // total.
-                    if (_areElectricalCarStationAndLiftExcluded && railProductGroup.Appliance != null)
+                    if (_areElectricalCarStationAndLiftExcluded && railProductGroup.Appliance != null
+                        && _productElectricalBehaviorTypes.Contains(railProductGroup.GetProduct().ElectricalBehavior))
                     {
                         if (railProductGroup.Appliance.IsLift || railProductGroup.Appliance.IsElectricVehicleChargingStation)
                         {
