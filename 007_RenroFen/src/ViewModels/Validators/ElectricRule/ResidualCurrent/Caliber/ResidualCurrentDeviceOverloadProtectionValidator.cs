@@ -99,7 +99,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 		{
 			// A missing use factor counts as 1, so the full caliber is summed and the check leans
 			// towards flagging.
-			return circuit.CircuitBreaker.RailProductGroup.Appliance.UseFactor ?? ConstantDefaultUseFactor;
+			return circuit.CircuitBreaker.RailProductGroup.Appliance?.UseFactor ?? ConstantDefaultUseFactor;
 		}
 	}
 }
