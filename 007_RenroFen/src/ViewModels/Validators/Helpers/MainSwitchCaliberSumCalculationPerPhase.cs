@@ -95,10 +95,9 @@ namespace RenroFen.ViewModels.Validators.Helpers
 
             foreach (var keyValuePair in _protectedCalibersPerPhases)
             {
-                // The count here is the one left by the last group, not the total circuits. For
-                // example, 5 circuits followed by 2 under a new residual breaker gives a lookup
-                // for 2.
-                var calibreUseFactor = GetCircuitUseFactor(_numberOfCircuit);
+                // The count here is the total circuits across all groups. For example, 5 circuits
+                // followed by 2 under a new residual breaker gives a lookup for 7.
+                var calibreUseFactor = GetCircuitUseFactor(_protectedCalibersPerPhases.Values.Sum(l => l.Count));
                 result.Add(keyValuePair.Key, keyValuePair.Value.Sum() * calibreUseFactor);
             }
 
