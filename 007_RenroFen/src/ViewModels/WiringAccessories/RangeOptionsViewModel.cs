@@ -157,7 +157,12 @@ namespace RenroFen.ViewModels.WiringAccessories
         /// </summary>
         private async Task OnValidateAsync()
         {
-            var idSelectedRange = Items.FirstOrDefault(item => item.IsSelected);
+            var idSelectedRange = Items?.FirstOrDefault(item => item.IsSelected);
+            if (idSelectedRange == null)
+            {
+                return;
+            }
+
             var result = new RangesResult { IdWiringAccessoriesRange = idSelectedRange.IdWiringAccessoriesRange };
             await NavigationService.Close(this, result);
         }
