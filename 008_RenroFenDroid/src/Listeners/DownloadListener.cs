@@ -22,9 +22,15 @@ namespace RenroFen.Droid.Listeners
         {
             Android.Net.Uri uri = Android.Net.Uri.Parse(url);
             Intent intent = new Intent(Intent.ActionView, uri);
-            // The context must be able to start an activity; a URL that no app can handle throws
-            // here.
-            _context.StartActivity(intent);
+            // The context must be able to start an activity; a URL that no app can handle is
+            // ignored here.
+            try
+            {
+                _context.StartActivity(intent);
+            }
+            catch (ActivityNotFoundException)
+            {
+            }
         }
     }
 }
