@@ -128,6 +128,7 @@ namespace RenroFen.Droid.Presenters
                         await base.Close(viewModel);
                         await Task.Delay(100);
                     }
+                    _mvxPresentationHint = null;
                     break;
                 case PopToViewModelPresentationHint popToViewModelPresentationHint:
                 {
@@ -207,6 +208,7 @@ namespace RenroFen.Droid.Presenters
                 case PopToViewModelPresentationHint popToViewModelPresentationHint:
                 {
                     CurrentActivity?.OverridePendingTransition(0, 0);
+                    _mvxPresentationHint = null;
 
                     if (viewModel is ProjectProductListViewModel productListViewModel)
                     {
