@@ -43,10 +43,9 @@ namespace RenroFen.Droid.Renderers
                     // release.
                     _rightImage = Control.GetCompoundDrawables()[2]; // Right image
 
-                    // RawX is in screen coordinates while Control.Right is relative to the parent,
-                    // so the hit zone is the icon width measured back from the control's right
-                    // edge.
-                    if (_rightImage != null && motionEvent.RawX < Control.Right - _rightImage.Bounds.Width())
+                    // GetX is relative to the control, so the hit zone is the icon width measured
+                    // back from the control's right edge.
+                    if (_rightImage != null && motionEvent.GetX() < Control.Width - _rightImage.Bounds.Width())
                     {
                         // Not tapping the right image so don't do anything
                         _rightImage = null;
@@ -55,7 +54,7 @@ namespace RenroFen.Droid.Renderers
 
                 case MotionEventActions.Up:
                     // Now check if the right image has been tapped
-                    if (_rightImage != null && motionEvent.RawX >= Control.Right - _rightImage.Bounds.Width())
+                    if (_rightImage != null && motionEvent.GetX() >= Control.Width - _rightImage.Bounds.Width())
                     {
                         // Returning true consumes the Up event so the field does not also move the
                         // cursor for this tap.
