@@ -33,11 +33,13 @@ namespace RenroFen.Droid.Renderers
         }
 
         /// <summary>
-        /// Base handling is not called here, so the frame's other property changes are not applied
+        /// Base handling is called first, so the frame's other property changes are applied
         /// to the native view.
         /// </summary>
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
+
             if (e.PropertyName == RenroFen.Forms.CustomControls.GradientView.StartColorProperty.PropertyName)
             {
                 SetGradient();
