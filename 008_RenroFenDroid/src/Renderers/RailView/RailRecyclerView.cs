@@ -113,6 +113,19 @@ namespace RenroFen.Droid.Renderers.RailView
             base.Dispose(disposing);
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (_messenger == null)
+            {
+                return;
+            }
+
+            // Starts receiving sync messages again when back on screen, without doubling up.
+            _messenger.Unsubscribe<RailScrolledMessage>(_token);
+            _token = _messenger.Subscribe<RailScrolledMessage>(OnRailScrolledMessage);
+        }
+
         protected override void OnDetachedFromWindow()
         {
             base.OnDetachedFromWindow();
