@@ -131,8 +131,8 @@ namespace MvvmCross.DroidX.RecyclerView
 
 		public object GetItem(int position) => _itemsSource?.Cast<object>().ElementAtOrDefault(position);
 
-		/// <summary>The layout of the item's template: a holder is made for it and inflates it.</summary>
-		public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemLayoutId(ItemTemplateSelector.GetItemViewType(GetItem(position)));
+		/// <summary>The item's view type, as its template selector gives it; a holder is made for it.</summary>
+		public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemViewType(GetItem(position));
 
 		public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
 		{
@@ -145,7 +145,7 @@ namespace MvvmCross.DroidX.RecyclerView
 		}
 
 		protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
-			=> bindingContext.BindingInflate(viewType, parent, false);
+			=> bindingContext.BindingInflate(ItemTemplateSelector.GetItemLayoutId(viewType), parent, false);
 
 		public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
 		{

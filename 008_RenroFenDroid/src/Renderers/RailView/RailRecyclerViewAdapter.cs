@@ -32,7 +32,7 @@ namespace RenroFen.Droid.Renderers.RailView
             var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
             var itemView = InflateViewForHolder(parent, viewType, bindingContext);
 
-            if (viewType == Resource.Layout.cell_rail_product)
+            if (ItemTemplateSelector.GetItemLayoutId(viewType) == Resource.Layout.cell_rail_product)
             {
                 return new RailProductViewHolder(itemView, bindingContext, _railView);
             }
