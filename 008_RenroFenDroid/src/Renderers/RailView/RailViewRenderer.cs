@@ -55,6 +55,10 @@ namespace RenroFen.Droid.Renderers.RailView
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
+            if (_recyclerView == null)
+            {
+                return;
+            }
 
             // This and the branches below touch _recyclerView directly, so they run only while
             // CreateView's list is alive.
@@ -121,6 +125,15 @@ namespace RenroFen.Droid.Renderers.RailView
                         });
                     }
                 }
+            }
+        }
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (_recyclerView == null && Element != null)
+            {
+                CreateView(Element);
             }
         }
 
