@@ -50,7 +50,8 @@ namespace RenroFen.Droid.Renderers
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            ((RenroFen.Forms.CustomControls.ScrolledCollectionView)Element).IsScrolling = false;
+            Device.BeginInvokeOnMainThread(() =>
+                ((RenroFen.Forms.CustomControls.ScrolledCollectionView)Element).IsScrolling = false);
         }
     }
 }
