@@ -46,7 +46,8 @@ namespace RenroFen.Droid.Renderers
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            ((Forms.CustomControls.ScrolledCustomCollectionView)Element).IsScrolling = false;
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                ((Forms.CustomControls.ScrolledCustomCollectionView)Element).IsScrolling = false);
         }
     }
 }
