@@ -137,10 +137,12 @@ namespace RenroFen.Droid.Services
             catch (Java.Lang.SecurityException ex)
             {
                 Logger.AddError(ex);
+                _source.TrySetResult(string.Empty);
             }
             catch (Java.Lang.Exception ex)
             {
                 Logger.AddError(ex);
+                _source.TrySetResult(string.Empty);
             }
 
             return _source.Task;
