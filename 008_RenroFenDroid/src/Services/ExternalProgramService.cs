@@ -54,7 +54,10 @@ namespace RenroFen.Droid.Services
 
             // For any non-URL type, Uri is treated as a package name.
             var intent = topActivity.PackageManager.GetLaunchIntentForPackage(program.Uri);
-            topActivity.StartActivity(intent);
+            if (intent != null)
+            {
+                topActivity.StartActivity(intent);
+            }
         }
 
         public void OpenSocialMedia(IExternalProgram program)
@@ -73,7 +76,10 @@ namespace RenroFen.Droid.Services
                 packageManager.GetApplicationInfo(program.Uri, PackageInfoFlags.Activities);
 
                 var intentOpen = packageManager.GetLaunchIntentForPackage(program.Uri);
-                topActivity.StartActivity(intentOpen);
+                if (intentOpen != null)
+                {
+                    topActivity.StartActivity(intentOpen);
+                }
             }
             catch (PackageManager.NameNotFoundException)
             {
