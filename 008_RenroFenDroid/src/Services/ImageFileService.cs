@@ -108,6 +108,15 @@ namespace RenroFen.Droid.Services
                 options.InPurgeable = true;
                 originalBitmap = BitmapFactory.DecodeFile(path, options);
 
+                if (originalBitmap.Width > targetWidth || originalBitmap.Height > targetHeight)
+                {
+                    float scale = Math.Min((float)targetWidth / originalBitmap.Width, (float)targetHeight / originalBitmap.Height);
+                    Bitmap scaledBitmap = Bitmap.CreateScaledBitmap(originalBitmap, Math.Max(1, (int)(originalBitmap.Width * scale)), Math.Max(1, (int)(originalBitmap.Height * scale)), true);
+                    originalBitmap.Recycle();
+                    originalBitmap.Dispose();
+                    originalBitmap = scaledBitmap;
+                }
+
                 var result = ExportBitmapAsJpgFile(originalBitmap, targetPath, jpegCompressionQuality);
                 // Recycle frees the native pixel buffer right away instead of waiting for garbage
                 // collection.

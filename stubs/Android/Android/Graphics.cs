@@ -129,6 +129,9 @@ namespace Android.Graphics
 			_pixels.Dispose();
 		}
 
+		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
+			=> new Bitmap(src._pixels.Resize(new SKImageInfo(dstWidth, dstHeight), new SKSamplingOptions(filter ? SKFilterMode.Linear : SKFilterMode.Nearest, SKMipmapMode.None)));
+
 		/// <summary>Writes the pixels as a JPEG of the quality given.</summary>
 		public bool Compress(CompressFormat format, int quality, Stream stream)
 		{

@@ -25,7 +25,7 @@ namespace RenroFen.Tests.Droid
 
                 using var codec = SKCodec.Create(thumbnail);
                 Assert.Equal(SKEncodedImageFormat.Jpeg, codec.EncodedFormat);
-                Assert.Equal(new SKSizeI(400, 300), codec.Info.Size);
+                Assert.Equal(new SKSizeI(200, 150), codec.Info.Size);
             }
             finally
             {
