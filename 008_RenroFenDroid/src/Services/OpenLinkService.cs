@@ -22,7 +22,14 @@ namespace RenroFen.Droid.Services
             }
 
             var intent = new Intent(Intent.ActionView, uri);
-            GetTopActivity().StartActivity(intent);
+            try
+            {
+                GetTopActivity().StartActivity(intent);
+            }
+            catch (ActivityNotFoundException)
+            {
+                // No installed app handles this link; nothing is opened.
+            }
         }
 
         private Activity GetTopActivity()

@@ -103,6 +103,11 @@ namespace Android.Content
 		ClearTask = 0x00008000,
 	}
 
+	/// <summary>What starting an intent that no activity handles throws on a device.</summary>
+	public class ActivityNotFoundException : Java.Lang.Exception
+	{
+	}
+
 	public class Intent : Java.Lang.Object
 	{
 		public const string ActionView = "android.intent.action.VIEW";
