@@ -24,8 +24,12 @@ namespace RenroFen.Droid.Services
 
         public void ShowMarketingTipDialog(IMarketingTip marketingTip)
         {
-            // Only the last marketing tip dialog is kept, so opening a new one makes the earlier
-            // one unreachable for CloseMarketingTipDialogAsync.
+            // Only the last marketing tip dialog is kept, so an earlier one still showing is closed
+            // before the new one takes its place.
+            if (_marketingTipDialog != null && _marketingTipDialog.IsShowing)
+            {
+                _marketingTipDialog.Dismiss();
+            }
             _marketingTipDialog = MarketingTipDialogBuilder.BuildMarketingTipDialog(marketingTip);
             if (_marketingTipDialog != null)
             {
