@@ -44,7 +44,7 @@ namespace RenroFen.Droid.Services
 
         public IWebProxy GetProxyForClientHandler(bool useSystemProxy)
         {
-            if (useSystemProxy)
+            if (useSystemProxy && !string.IsNullOrEmpty(ProxyAddress))
             {
                 Uri proxyUri;
                 if (ProxyAddress.StartsWith(ConstantHttp))
