@@ -28,6 +28,7 @@ namespace RenroFen.Droid.Views
 
             // The static event handler roots this instance until it is removed, either here on
             // redirect or in TryCancel.
+            SplashScreenView.OpenIdRedirect -= SplashScreenView_OpenIdRedirect;
             SplashScreenView.OpenIdRedirect += SplashScreenView_OpenIdRedirect;
 
             var customTabsIntent = new CustomTabsIntent.Builder()
