@@ -91,7 +91,8 @@ namespace RenroFen.Droid.Views.CustomControls.Popups
             {
                 // Returns null when no dialog was set or it has been collected; an unset reference
                 // also yields null.
-                _weakReference.TryGetTarget(out var result);
+                AlertDialog result = null;
+                _weakReference?.TryGetTarget(out result);
                 return result;
             }
             set => _weakReference = new WeakReference<AlertDialog>(value);
