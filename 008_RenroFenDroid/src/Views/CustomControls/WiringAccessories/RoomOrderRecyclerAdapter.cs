@@ -7,7 +7,7 @@ using AndroidX.RecyclerView.Widget;
 namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
 {
     /// <summary>
-    /// Adapter whose view type is the layout id, so it picks the view holder by layout.
+    /// Adapter that maps each view type to its layout id and picks the view holder by layout.
     /// </summary>
     public class RoomOrderRecyclerAdapter : MvxRecyclerAdapter
     {
@@ -24,7 +24,7 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
 
             var itemView = InflateViewForHolder(parent, viewType, context);
 
-            switch (viewType)
+            switch (ItemTemplateSelector.GetItemLayoutId(viewType))
             {
                 case Resource.Layout.viewholder_label:
                     return new NoRoomItemLabelViewHolder(itemView, context) { ItemClick = ItemClick };
