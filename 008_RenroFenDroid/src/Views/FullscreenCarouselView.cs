@@ -12,7 +12,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared fullscreen carousel page in an activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class FullscreenCarouselView : BaseView
     {
         public override void OnBackPressed()
