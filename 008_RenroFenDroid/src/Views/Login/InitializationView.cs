@@ -152,12 +152,9 @@ namespace RenroFen.Droid.Views.Login
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            // Only forwards to Xamarin.Essentials when there are permissions, since an empty array
-            // comes from a cancelled request.
-            if (permissions.Any())
-            {
-                Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            }
+            // Always forwards to Xamarin.Essentials, since an empty array comes from a cancelled
+            // request that must still complete.
+            Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
@@ -181,9 +178,8 @@ namespace RenroFen.Droid.Views.Login
         {
             base.OnStart();
 
-            // Every start hides the progress area until the IsDownloadStarted binding shows it
-            // again.
-            _downloadProgressContainer.Visibility = ViewStates.Invisible;
+            // Every start shows the progress area only while a download is in progress.
+            _downloadProgressContainer.Visibility = _isDownloadStarted ? ViewStates.Visible : ViewStates.Invisible;
         }
 
         protected override void OnCreate(Bundle bundle)
@@ -283,12 +279,10 @@ namespace RenroFen.Droid.Views.Login
 
             // Binds the label fields directly, so the texts go to the TextViews' default bound
             // property.
-            bindingsSet.Bind<InitializationView>(this)
-                       .For(v => v._mainTitleLabel)
+            bindingsSet.Bind(_mainTitleLabel)
                        .To(vm => vm.InitializationScreenTitle);
 
-            bindingsSet.Bind<InitializationView>(this)
-                       .For(v => v._mainDescriptionLabel)
+            bindingsSet.Bind(_mainDescriptionLabel)
                        .To(vm => vm.InitializationScreenText);
 
             bindingsSet.Apply();
