@@ -120,6 +120,7 @@ namespace RenroFen.Droid.Views.Projects.DistributionBoard
             if (_speechTimeOut != null)
             {
                 _speechTimeOut.Interval = ConstantSpeechTimeout;
+                _speechTimeOut.Elapsed -= SpeechTimeOut_Elapsed;
                 _speechTimeOut.Elapsed += SpeechTimeOut_Elapsed;
                 _speechTimeOut.Start();
 
