@@ -17,7 +17,7 @@ namespace RenroFen.Droid.Views.Projects.WiringAccessories
         public override void OnBackPressed()
         {
             base.OnBackPressed();
-            InventoryComfortLevelViewModel viewModel = ViewModel as InventoryComfortLevelViewModel;
+            InventoryAdditionalAppliancesViewModel viewModel = ViewModel as InventoryAdditionalAppliancesViewModel;
             if (viewModel != null)
             {
                 var command = viewModel.CloseCommand;
