@@ -28,7 +28,7 @@ namespace RenroFen.Droid.Views.Settings
         {
             base.OnBackPressed();
 
-            if (!(base.ViewModel is PrivacyViewModel viewModel))
+            if (!(base.ViewModel is ConfigurationViewModel viewModel))
                 return;
 
             if (viewModel.CloseCommand is ICommand closeCommand && closeCommand.CanExecute(null))
