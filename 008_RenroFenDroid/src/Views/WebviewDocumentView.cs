@@ -56,8 +56,8 @@ namespace RenroFen.Droid.Views
             _webView.Settings.JavaScriptEnabled = true;
             // A plain WebViewClient keeps link navigation inside this WebView.
             _webView.SetWebViewClient(new WebViewClient());
-            // DocumentUrl is appended to the viewer address as it is, with no encoding.
-            _webView.LoadUrl("https://docs.google.com/viewer?url=" + ViewModel.DocumentUrl);
+            // DocumentUrl is encoded before it is appended to the viewer address.
+            _webView.LoadUrl("https://docs.google.com/viewer?url=" + Android.Net.Uri.Encode(ViewModel.DocumentUrl));
         }
     }
 }

@@ -18,6 +18,8 @@ namespace Android.Net
 
 		public static Uri FromFile(Java.IO.File file) => new StringUri("file://" + file.AbsolutePath);
 
+		public static string Encode(string s) => s == null ? null : System.Uri.EscapeDataString(s);
+
 		sealed class StringUri : Uri
 		{
 			readonly string _text;
