@@ -46,7 +46,7 @@ namespace RenroFen.Forms.Behaviors
                 {
                     // On Android the delta arrives in pixels and is divided by screen density into
                     // layout units, for example 30 px at density 3 moves 10.
-                    var absoluteScrollX = Math.Abs(_scrollView.ScrollX + message.DeltaX / DeviceDisplay.MainDisplayInfo.Density);
+                    var absoluteScrollX = Math.Max(_scrollView.ScrollX + message.DeltaX / DeviceDisplay.MainDisplayInfo.Density, 0);
                     
                     _oldScrollX = absoluteScrollX;
 
