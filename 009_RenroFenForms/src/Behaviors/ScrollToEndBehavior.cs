@@ -52,7 +52,9 @@ namespace RenroFen.Forms.Behaviors
                 // later data changes do not jump the user to the end.
                 if (!_hasBeenScrolled
                     && GetIsScrollToEndNeeded(_collectionView)
-                    && _collectionView.Width > 0)
+                    && _collectionView.Width > 0
+                    && _collectionView.ItemsSource != null
+                    && _collectionView.ItemsSource.Count() > 0)
                 {
                     // Deferred to the main thread so the scroll runs after the current layout
                     // pass.
