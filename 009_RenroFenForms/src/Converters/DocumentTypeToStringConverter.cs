@@ -17,9 +17,14 @@ namespace RenroFen.Forms.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // The value must be a List<DocumentType>; any other value, including null, makes res
-            // null and the Count check throws.
+            // null and an empty string is returned.
             var res = value as List<DocumentType>;
             string value2 = string.Empty;
+
+            if (res == null)
+            {
+                return value2;
+            }
 
             if (res.Count == 1)
             {
