@@ -19,8 +19,8 @@ namespace RenroFen.Forms.Converters
                 {
                     case Severity.Warning:
                         return ValidationState.Warning;
-                    // Info is shown as Error state, and Error or any other severity as None.
-                    case Severity.Info:
+                    // Error is shown as Error state, and Info or any other severity as None.
+                    case Severity.Error:
                         return ValidationState.Error;
                     default:
                         return ValidationState.Undefined;
