@@ -20,7 +20,7 @@ namespace RenroFen.Forms.Converters
                 return 1;
             }
 
-            return (int)Math.Floor((double)value / PictureWidth);
+            return Math.Max(1, (int)Math.Floor((double)value / PictureWidth));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
