@@ -116,9 +116,9 @@ namespace RenroFen.Forms.CustomControls
             {
                 case GestureStatus.Running:
                     // ScaleOrigin is proportional from 0 to 1. It is converted here to a point in
-                    // view units.
-                    var pinchX = (float) (e.ScaleOrigin.X * this.Width);
-                    var pinchY = (float) (e.ScaleOrigin.Y * this.Height);
+                    // canvas pixels.
+                    var pinchX = (float) (e.ScaleOrigin.X * this._canvasWidth);
+                    var pinchY = (float) (e.ScaleOrigin.Y * this._canvasHeight);
                     this._newScale =  this._scale * (float) e.Scale;
                     var scaleDelta = this._newScale / this._scale;
                     var vertexX = pinchX - this._canvasTranslateMatrix.TransX;
