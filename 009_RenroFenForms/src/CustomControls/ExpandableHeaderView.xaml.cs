@@ -251,7 +251,7 @@ namespace RenroFen.Forms.CustomControls
                         // The fade step is 1 / (quarter / |delta|), which is |delta| / quarter.
                         // Example: height 300 gives a quarter of 60, so a delta of 15 removes 0.25
                         // opacity.
-                        _searchBar.Opacity -= (1.0 / ((height - ConstantMinimumHeight) / 4) / Math.Abs(translation));
+                        _searchBar.Opacity -= (Math.Abs(translation) / ((height - ConstantMinimumHeight) / 4));
 
                         _searchBar.IsTapEnabled = true;
                     }
@@ -329,7 +329,7 @@ namespace RenroFen.Forms.CustomControls
                             _searchView.TranslationY -= translation;
                             _searchBar.IsVisible = true;
 
-                            _searchBar.Opacity += (1.0 / ((height - ConstantMinimumHeight) / 4) / Math.Abs(translation));
+                            _searchBar.Opacity += (Math.Abs(translation) / ((height - ConstantMinimumHeight) / 4));
 
                             _searchBar.IsTapEnabled = true;
                         }
@@ -351,8 +351,9 @@ namespace RenroFen.Forms.CustomControls
             _expandedTitle.TranslationY = 0;
             _expandedTitle.Scale = 1;
             _boxView.IsVisible = false;
-            // Unlike ExpandHeader at scrollY 0, this does not turn IsTapEnabled back on.
+            // Like ExpandHeader at scrollY 0, this turns IsTapEnabled back on.
             _searchBar.Opacity = 1;
+            _searchBar.IsTapEnabled = true;
         }
         
         /// <summary>
