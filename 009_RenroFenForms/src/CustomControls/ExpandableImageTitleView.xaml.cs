@@ -68,7 +68,7 @@ namespace RenroFen.Forms.CustomControls
         /// </summary>
         public static readonly BindableProperty IsSvgFileProperty =
             BindableProperty.Create(nameof(IsSvgFile), typeof(bool), typeof(ExpandableImageTitleView), true,
-                propertyChanged: null, defaultBindingMode: BindingMode.TwoWay);
+                propertyChanged: (b, o, n) => OnIsImageVisiblePropertyChanged(b, null, ((ExpandableImageTitleView)b).IsImageVisible), defaultBindingMode: BindingMode.TwoWay);
 
         /// <summary>
         /// Gets or sets a value indicating whether the image is an svg file.
@@ -214,19 +214,16 @@ namespace RenroFen.Forms.CustomControls
 
             if (svgCachedImage != null)
             {
-                // The AND only ever turns the image off. Setting the property back to true leaves
-                // a hidden image hidden. The direct assignment may also replace the IsSvgFile
-                // template binding on IsVisible, so later changes to IsSvgFile may no longer show
-                // or hide this image.
-                svgCachedImage.IsVisible = svgCachedImage.IsVisible && (bool)newValue;
+                // The SVG image is shown only while IsSvgFile is true and the image is visible.
+                // IsSvgFile changes call this method again, so the result stays in step with it.
+                svgCachedImage.IsVisible = context.IsSvgFile && (bool)newValue;
             }
 
             if (cachedImage != null)
             {
-                // This is the bitmap counterpart of the SVG case, with the same one-way effect. It
-                // is shown only while IsSvgFile is false, because the template passes that value
-                // through InverseBoolConverter.
-                cachedImage.IsVisible = cachedImage.IsVisible && (bool)newValue;
+                // This is the bitmap counterpart of the SVG case. It is shown only while IsSvgFile
+                // is false, matching the template's InverseBoolConverter.
+                cachedImage.IsVisible = !context.IsSvgFile && (bool)newValue;
             }
         }
     }
