@@ -166,10 +166,15 @@ namespace RenroFen.Forms.CustomControls
             // GenericRadioTemplate; renaming either in the XAML makes these lookups fail.
             _button = (Button)GetTemplateChild("button");
             _boxView = (BoxView)GetTemplateChild("boxView");
+            UpdateViewState();
         }
 
         private void UpdateViewState()
         {
+            if (_button == null || _boxView == null)
+            {
+                return;
+            }
             // Colours come from this control's own Resources, where the merged
             // GlobalResourceDictionary supplies them; if any of the three keys is missing, the
             // whole update is skipped and the previous look stays.
