@@ -90,9 +90,10 @@ namespace RenroFen.Forms.CustomControls
             var maxAvailable = (float)(System.Math.Ceiling((double)value.MaxAvailable / value.Step) * value.Step);
 
             // These are the selectable start and end as fractions of the track. If min equals max,
-            // this divides by zero.
-            _minAvailableXPercentage = (minAvailable - min) / (max - min);
-            _maxAvailableXPercentage = (maxAvailable - min) / (max - min);
+            // a span of 1 is used so that everything sits at the start.
+            var range = max > min ? max - min : 1;
+            _minAvailableXPercentage = (minAvailable - min) / range;
+            _maxAvailableXPercentage = (maxAvailable - min) / range;
             _stepsDictionary = new System.Collections.Generic.Dictionary<float, int>();
 
             for (int i = min; i <= max; i += value.Step)
@@ -101,7 +102,7 @@ namespace RenroFen.Forms.CustomControls
                 // step claims 1.0, so a lookup of the first key at or above a position picks the
                 // nearest step. Example: min 0, max 100, step 10 gives keys 0.05 for 0, 0.15 for
                 // 10, and so on, and 1.0 for 100.
-                var percent = ((i == max ? i : i + value.Step / 2) - min) / (float)(max - min);
+                var percent = ((i == max ? i : i + value.Step / 2) - min) / (float)range;
                 _stepsDictionary.Add(percent, i);
             }
 
