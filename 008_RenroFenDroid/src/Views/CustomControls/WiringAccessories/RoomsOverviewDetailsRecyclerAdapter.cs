@@ -36,10 +36,10 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
 
             var itemView = InflateViewForHolder(parent, viewType, mvxBindingContext);
 
-            switch (viewType)
+            switch (ItemTemplateSelector.GetItemLayoutId(viewType))
             {
-                // These cases must match the layout ids the template selector returns; any other
-                // id yields a null holder.
+                // These cases must match the layout ids the template selector maps view types to;
+                // any other id yields a null holder.
                 case Resource.Layout.rowRoomsOverviewEmptyHeader:
                     return new GenericEmptyHeaderViewHolder(itemView, mvxBindingContext);
                 case Resource.Layout.rowRoomsOverviewSectionHeader:
