@@ -37,10 +37,9 @@ namespace DataLayer.Storage.Catalog
 
         public Task<IEnumerable<ITexture>> GetPlateTexturesByIdWiringAccessoryRangeAsync(int idWiringAccessoryRange)
         {
-            // PlateRange is dereferenced without a null check, so a row whose plate range was not
-            // found at load time throws here. Rows with no texture are dropped, and Distinct
-            // removes repeated textures.
-            var values = _plateRangeProducts.Where(plateRangeProduct => plateRangeProduct.PlateRange.WiringAccessoriesRange.Id == idWiringAccessoryRange).Select(plateRangeProduct => plateRangeProduct.Texture).Where(texture => texture != null).Distinct();
+            // Rows whose plate range or wiring accessories range was not found at load time are
+            // skipped. Rows with no texture are dropped, and Distinct removes repeated textures.
+            var values = _plateRangeProducts.Where(plateRangeProduct => plateRangeProduct.PlateRange?.WiringAccessoriesRange?.Id == idWiringAccessoryRange).Select(plateRangeProduct => plateRangeProduct.Texture).Where(texture => texture != null).Distinct();
 
             return Task.FromResult(values);
         }
