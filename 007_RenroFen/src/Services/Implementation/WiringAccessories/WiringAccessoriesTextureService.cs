@@ -77,7 +77,7 @@ namespace RenroFen.Services.Implementation.WiringAccessories
             // Keeps each texture once even when several plate range products of the range share it
             // and match the filtered plate functions; products without a texture are dropped.
             var plateTextures = (await _plateRangeProductRepository.GetAllAsync().ConfigureAwait(false))
-                .Where(prp => prp.PlateRange.WiringAccessoriesRange.Id == idWiringAccessoryRange &&
+                .Where(prp => prp.PlateRange?.WiringAccessoriesRange?.Id == idWiringAccessoryRange &&
                               prp.Texture != null &&
                               filteredPlateFunctions.Any(pf => pf.Id == prp.PlateRange.IdPlateFunction))
                 .Select(plateRangeProduct => plateRangeProduct.Texture)
