@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DataLayer.Portable;
@@ -6,6 +7,7 @@ using DataLayer.Portable.Installation;
 using DataLayer.Storage;
 using DataLayer.Storage.Catalog;
 using DataLayer.Storage.Infrastructure;
+using DataLayer.Storage.Installation;
 using DataLayer.Valvovan.Catalog;
 using DataLayer.Valvovan.Repository;
 using DataLayer.Valvovan.Repository.Implementation;
@@ -62,6 +64,27 @@ namespace RenroFen.Tests.DataLayer
             var product = await repository.FindByReferenceAsync("MW110");
             Assert.Equal(("ProductDescriptions1", "ProductShortDescriptions1"), (product.Description, product.ShortDescription));
             Assert.Null(await repository.FindByReferenceAsync("MW999"));
+            await connection.CloseAsync();
+        }
+
+        [Fact]
+        public async Task AGroupOfTwoRepresentationsGetsTheVignetteOfThatPair()
+        {
+            using var storage = new TestStorage();
+            var connection = new SQLiteAsyncConnection(storage.PathOf("catalog.db"), true);
+            await connection.CreateTableAsync<Vignette>();
+            await connection.InsertAllAsync(new[] { new Vignette { Id = 1, Name = "rcd2" }, new Vignette { Id = 2, Name = "rcbo" } });
+            await connection.ExecuteAsync("CREATE TABLE RepresentationGroup (IdRepresentationGroup integer)");
+            await connection.ExecuteAsync("CREATE TABLE RepresentationGroupRepresentation (IdRepresentationGroup integer, IdRepresentation integer, RepresentationQuantity integer)");
+            await connection.ExecuteAsync("CREATE TABLE RepresentationGroupVignette (IdRepresentationGroup integer, IdVignette integer)");
+            await connection.ExecuteAsync("INSERT INTO RepresentationGroup VALUES (1), (2)");
+            await connection.ExecuteAsync("INSERT INTO RepresentationGroupRepresentation VALUES (1, 11, 1), (2, 11, 1), (2, 12, 1)");
+            await connection.ExecuteAsync("INSERT INTO RepresentationGroupVignette VALUES (1, 1), (2, 2)");
+            var repository = new VignetteRepository();
+            await repository.InitializeAsync(connection);
+
+            var group = new RailProductGroup { RailProducts = new List<IRailProduct> { new RailProduct { Product = new Product { IdRepresentation = 11 } }, new RailProduct { Product = new Product { IdRepresentation = 12 } } } };
+            Assert.Equal("rcbo", (await repository.FindVignetteAsync(group)).Name);
             await connection.CloseAsync();
         }
 
