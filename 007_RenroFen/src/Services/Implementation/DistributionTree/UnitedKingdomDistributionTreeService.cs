@@ -81,6 +81,8 @@ namespace RenroFen.Services.Implementation.DistributionTree
                 {
                     Logger.AddLog(nameof(UnitedKingdomDistributionTreeService),
                         "We only expect one, and only one modular product node below the Arrival inside the Consumer Unit (except for the case of Multi-Tariff consumer units).", true);
+                    if ((rootNodeModel?.Children?.Count ?? 0) == 0)
+                        return;
                 }
 
                 // Forced case: the supply's existing children are replaced by all top nodes of the
