@@ -70,13 +70,20 @@ namespace RenroFen.ViewModels
                 _token = _messenger.Subscribe<DownloadStatusChangedMessage>((message) => OnDownloadStatusChangedMessage(message));
 
                 // The second repository is queried only when the first reports no new documents.
-                var num = await _documentsRepository.CheckForNewDocumentsAsync() > 0;
-                if (!num)
+                try
                 {
-                    num = await _webViewDocumentsRepository.CheckForNewDocumentsAsync() > 0;
-                }
+                    var num = await _documentsRepository.CheckForNewDocumentsAsync() > 0;
+                    if (!num)
+                    {
+                        num = await _webViewDocumentsRepository.CheckForNewDocumentsAsync() > 0;
+                    }
 
-                HasNewDocuments = num;
+                    HasNewDocuments = num;
+                }
+                catch (Exception)
+                {
+                    // A failed check leaves the marker with its current value.
+                }
             }
         }
 
