@@ -6,6 +6,7 @@ using DataLayer.Storage.Catalog;
 using DataLayer.Storage.Installation;
 using MvvmCross;
 using MvvmCross.IoC;
+using RenroFen.Extensions;
 using RenroFen.Models;
 using RenroFen.Services;
 using RenroFen.Services.Implementation.Projects;
@@ -57,6 +58,34 @@ namespace RenroFen.Tests.Core
             Assert.False(new MaximumCircuitsProtectedValidator(new RuleModel<int> { ExpectedValue = 2 }).Validate(circuits).IsValid);
             Assert.True(infringedRules.HasInfringedRules(upper.RailProductGroup));
             Assert.False(infringedRules.HasInfringedRules(lower.RailProductGroup));
+        }
+
+        [Fact]
+        public void ALiftOnItsOwnBreakerIsNotTakenOffTheResidualCurrentDeviceCount()
+        {
+            var rail = new DistributionRail { RailProductsGroups = new List<IRailProductGroup> { Node(ProductElectricalBehaviorType.ResidualCurrentDevice).RailProductGroup, Node(ProductElectricalBehaviorType.MCB, ApplianceType.Lift).RailProductGroup } };
+            var board = new ProjectDistributionBoardNode { DistributionBoard = new DistributionBoard { DistributionRails = new List<IDistributionRail> { rail } } };
+            var validator = new MinimumRCCBQuantityValidator(new RuleModel<int> { ExpectedValue = 1 }, new[] { ProductElectricalBehaviorType.ResidualCurrentDevice }, new RuleModel<bool> { ExpectedValue = true }, () => "");
+
+            Assert.True(validator.Validate(board).IsValid);
+        }
+
+        [Fact]
+        public void TheMainSwitchLoadIsScaledByTheUseFactorForEveryCircuitOfTheBoard()
+        {
+            TreeNode Breaker(TreeNode rccb)
+            {
+                var breaker = Node(ProductElectricalBehaviorType.MCB, parent: rccb);
+                ((Product)breaker.RailProductGroup.GetProduct()).Caliber = 10;
+                return breaker;
+            }
+            var first = Node(ProductElectricalBehaviorType.RCCB);
+            var second = Node(ProductElectricalBehaviorType.RCCB);
+            var calculator = new MainSwitchCaliberSumCalculationPerPhase(PowerNetworkType.SinglePhaseAndNeutral, new Dictionary<int, decimal> { [3] = 0.5m }, 1m);
+
+            calculator.UpdateCalculator(new[] { first, first, second }.Select(rccb => new Circuit(Breaker(rccb), rccb)).ToList());
+
+            Assert.Equal(15m, calculator.GetCaliberSumPerPhases()[Phase.L1]);
         }
     }
 }
