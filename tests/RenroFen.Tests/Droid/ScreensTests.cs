@@ -565,10 +565,11 @@ namespace RenroFen.Tests.Droid
             computing.GroupedAppliances.SelectMany(group => group).OfType<ApplianceComputingItemViewModel>().First().Quantity = 2;
             computing.ValidateCommand.Execute(null);
 
-            // The sample's three-phase power source is the second; the flat is the building's.
+            // The sample's three-phase power source is the second; the flat is the building's. The
+            // sample's only surge protection device is single-phase, so the wizard adds none.
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
             Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
-            Until(() => RailReferences(board) == "SB463 SP240 | CE440 | MB116 MB116 MB120");
+            Until(() => RailReferences(board) == "SB463 | CE440 | MB116 MB116 MB120");
         }
 
         [Fact]
