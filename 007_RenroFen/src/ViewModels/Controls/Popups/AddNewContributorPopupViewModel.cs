@@ -24,7 +24,7 @@ namespace RenroFen.ViewModels.Controls.Popups
         private string _contributorName;
         private string _contributorEmail;
 
-        private readonly Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+        private readonly Regex _emailFieldValidation = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$");
 
         public AddNewContributorPopupViewModel(IMvxNavigationService navigationService, IUserDialogs userDialogs) : base(navigationService)
         {
