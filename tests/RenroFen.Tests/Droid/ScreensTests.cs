@@ -227,6 +227,12 @@ namespace RenroFen.Tests.Droid
 
             Until(() => PageControlTests.Find<Xamarin.Forms.Label>(Field(AppResources.EditProjectInfoScreenLabelProjectName), label => label.Text == "The name must hold 1 to 60 characters." && label.IsVisible) != null);
             Assert.NotNull(PageControlTests.Find<Xamarin.Forms.Label>(Field(AppResources.EditProjectInfoScreenLabelClientEmail), label => label.Text == AppResources.ProjectPropertiesInfoModificationEmailError && label.IsVisible));
+
+            // An address whose top-level domain is longer than four letters is valid and saved.
+            Field(AppResources.EditProjectInfoScreenLabelProjectName).Text = "House";
+            Field(AppResources.EditProjectInfoScreenLabelClientEmail).Text = "ann@volt.company";
+            PageControlTests.Tap(edit, () => edit.ViewModel.ValidateCommand);
+            Until(() => ProjectFile("GB").Contains("ann@volt.company"));
         }
 
         [Fact]
