@@ -236,6 +236,26 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void UntickingTheLastLabelStripKindInTheDocumentsTurnsTheOtherBackOnInTheSavedProjectToo()
+        {
+            AProjectIn(null).GoToProjectToolDocumentsCommand.Execute(null);
+            var documents = (ProjectDocumentsViewModel)Top<ProjectDocumentsView>().ViewModel;
+            Until(() => documents.Properties?.Any() == true);
+            var strips = documents.Properties.SelectMany(row => row).ToArray();
+            var modular = strips.Single(strip => strip.SubPropertyType == SubPropertyType.AreModularStripsRequired);
+            var enclosure = strips.Single(strip => strip.SubPropertyType == SubPropertyType.AreEnclosureStripsRequired);
+            foreach (var strip in new[] { modular, enclosure }.Where(strip => !strip.IsSelected))
+                documents.IsSubPropertyAvailableCommand.Execute(strip);
+            var project = Mvx.IoCProvider.Resolve<IProjectStateService>().Project;
+
+            documents.IsSubPropertyAvailableCommand.Execute(enclosure);
+            documents.IsSubPropertyAvailableCommand.Execute(modular);
+            Assert.True(enclosure.IsSelected && project.AreEnclosureStripsRequired);
+            documents.IsSubPropertyAvailableCommand.Execute(enclosure);
+            Assert.True(modular.IsSelected && project.AreModularStripsRequired);
+        }
+
+        [Fact]
         public void TheCompanyInformationInTheProjectSettingsHeaderOpensItsPageAndIsSaved()
         {
             PassTheFirstScreens();
