@@ -388,6 +388,15 @@ namespace RenroFen.Tests.Droid
             DialogDriver.Answers.Enqueue(true);
             PageControlTests.Find<RenroFen.Forms.CustomControls.PictureSelectionModeHeaderView>(page, header => header.IsVisible).DeleteCommand.Execute(null);
             Until(() => list.ItemsSource.Cast<object>().Count() == 1);
+
+            // A selection closed by the header's back arrow is not brought back when the tab is shown again.
+            row.BindingContext = photos.InventoryPicturesList[0];
+            RenroFen.Forms.Effects.LongTapEffect.GetLongTapCommand(row).Execute(RenroFen.Forms.Effects.LongTapEffect.GetLongTapCommandParameter(row));
+            PageControlTests.Find<RenroFen.Forms.CustomControls.PictureSelectionModeHeaderView>(page, header => header.IsVisible).BackCommand.Execute(null);
+            var shown = photos.InventoryPicturesList;
+            PageControlTests.TapText(page, AppResources.RoomsOverviewPhotos);
+            Until(() => photos.InventoryPicturesList != shown);
+            Assert.False(((InventoryPictureItemViewModel)photos.InventoryPicturesList.Single()).IsSelected);
         }
 
         /// <summary>A new project's wiring accessories wizard (the GB sample's), ended with the rooms given (one Kitchen unless told): its rooms overview.</summary>
