@@ -119,9 +119,10 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
         public override void ViewDestroy(bool viewFinishing = true)
         {
             base.ViewDestroy(viewFinishing);
-            // Drops the messenger subscription so a destroyed screen no longer reacts to
-            // selections.
-            _messenger.Unsubscribe<WiringAccessoriesMaterialSelectedMessage>(_wiringAccessoriesMaterialSelectedSubscriptionToken);
+            // Drops the messenger subscription when the view is finishing, so a destroyed screen
+            // no longer reacts to selections.
+            if (viewFinishing)
+                _messenger.Unsubscribe<WiringAccessoriesMaterialSelectedMessage>(_wiringAccessoriesMaterialSelectedSubscriptionToken);
         }
 
         /// <summary>
