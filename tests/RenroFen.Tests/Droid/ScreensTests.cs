@@ -347,6 +347,17 @@ namespace RenroFen.Tests.Droid
             Assert.Subset(products.Products.OfType<ProjectProductItemViewModel>().Select(product => $"{product.Quantity} {product.Reference}").ToHashSet(), expected);
         }
 
+        [Fact]
+        public void TheListOfRoomsOpenedFromTheRoomsOverviewHasARowForEachRoom()
+        {
+            TheRoomsOverviewOfANewFlat(1, 1).ListOfRoomCommand.Execute(null);
+            Top<InventoryRoomsListView>();
+            var page = PageControlTests.Shown<InventoryRoomsListPage>();
+            var shown = (Android.Views.ViewGroup)PageControlTests.PageFragments().Last(fragment => fragment.Page == page).View;
+            var rooms = (AndroidX.RecyclerView.Widget.RecyclerView)Enumerable.Range(0, shown.ChildCount).Select(shown.GetChildAt).OfType<RoomsListRenderer>().Single().Control.GetChildAt(0);
+            Until(() => Enumerable.Range(0, rooms.GetAdapter().ItemCount).Count(i => rooms.FindViewHolderForAdapterPosition(i) is RoomOrderViewHolder) == 2);
+        }
+
         /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
         private static Func<MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder[]> TheDetailsTabsRows()
         {
