@@ -15,22 +15,21 @@ using RenroFen.ViewModels.Projects.DistributionBoard.Labeling;
 namespace RenroFen.Droid.Views.Projects.DistributionBoard.Labeling
 {
     /// <summary>
-    /// Labeling screen hosting EnclosurePage; its back handling checks for
-    /// VisionAccessoriesViewModel.
+    /// Labeling screen hosting EnclosurePage; its back handling checks for EnclosureViewModel.
     /// </summary>
     [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation))]
     public class EnclosureView : BaseView
     {
         /// <summary>
-        /// The close command runs only when the view model is a VisionAccessoriesViewModel with a
-        /// command that CanExecute allows.
+        /// The close command runs only when the view model is an EnclosureViewModel with a command
+        /// that CanExecute allows.
         /// </summary>
         public override void OnBackPressed()
         {
             base.OnBackPressed();
-            if (ViewModel is VisionAccessoriesViewModel visionAccessoriesViewModel && visionAccessoriesViewModel.CloseCommand != null)
+            if (ViewModel is EnclosureViewModel enclosureViewModel && enclosureViewModel.CloseCommand != null)
             {
-                var command = visionAccessoriesViewModel.CloseCommand;
+                var command = enclosureViewModel.CloseCommand;
                 if (command.CanExecute(null))
                     command.Execute(null);
             }
