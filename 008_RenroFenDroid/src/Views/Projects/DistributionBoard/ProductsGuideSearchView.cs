@@ -23,21 +23,21 @@ namespace RenroFen.Droid.Views.Projects.DistributionBoard
 {
     /// <summary>
     /// Hosts ProductsGuideSearchPage in a fragment; back runs the close command of a
-    /// ProductsGuideViewModel.
+    /// ProductsGuideSearchViewModel.
     /// </summary>
     [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation))]
     public class ProductsGuideSearchView : BaseView
     {
         /// <summary>
-        /// The close command runs only when the view model is a ProductsGuideViewModel, the command
-        /// is set and CanExecute allows it.
+        /// The close command runs only when the view model is a ProductsGuideSearchViewModel, the
+        /// command is set and CanExecute allows it.
         /// </summary>
         public override void OnBackPressed()
         {
             base.OnBackPressed();
-            if (ViewModel is ProductsGuideViewModel productsGuideViewModel && productsGuideViewModel.CloseCommand != null)
+            if (ViewModel is ProductsGuideSearchViewModel productsGuideSearchViewModel && productsGuideSearchViewModel.CloseCommand != null)
             {
-                var command = productsGuideViewModel.CloseCommand;
+                var command = productsGuideSearchViewModel.CloseCommand;
                 if (command.CanExecute(null))
                     command.Execute(null);
             }
