@@ -10,7 +10,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared consumer unit page in an activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class ConsumerUnitView : BaseView
     {
         /// <summary>
