@@ -10,7 +10,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared page that picks or names the location of a board's products.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class EditLocationView : BaseView
     {
         public override void OnBackPressed()
