@@ -10,7 +10,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared page that names and creates a new project.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class CreateNewProjectView : BaseView
     {
         public override void OnBackPressed()
