@@ -10,7 +10,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared add picture page in an activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class AddPictureView : BaseView
     {
         public override void OnBackPressed()
