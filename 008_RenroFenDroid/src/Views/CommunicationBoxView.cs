@@ -13,7 +13,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared communication box page for a distribution board in an activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class CommunicationBoxView : BaseView
     {
         public override void OnBackPressed()
