@@ -12,7 +12,7 @@ namespace RenroFen.Droid.Views
     /// Hosts the shared login page. Keyboard and orientation changes are handled in place, so those
     /// changes do not recreate the activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class CreateNewProjectLoginView : BaseView
     {
         public override void OnBackPressed()
