@@ -11,7 +11,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared picture details page in an activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class PictureDetailsView : BaseView
     {
         public override void OnBackPressed()
