@@ -10,7 +10,7 @@ namespace RenroFen.Droid.Views
     /// <summary>
     /// Hosts the shared compliance reporting page for a distribution board in an activity.
     /// </summary>
-    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation)]
+    [Activity(Theme = "@style/SchemaAppThemeCompat", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class ComplianceReportingView : BaseView
     {
         public override void OnBackPressed()
