@@ -36,5 +36,22 @@ namespace RenroFen.Tests.Droid
             Assert.Same(signIn, await Task.WhenAny(signIn, Task.Delay(5000)));
             Assert.Equal("com.braroren.renrofen:/oidc/login?code=1", signIn.Result.Response);
         }
+
+        [Fact]
+        public async Task ASignInStartedAgainAfterTheUserLeftTheFirstIsCompletedByTheRedirect()
+        {
+            Mvx.IoCProvider = new MvxIoCContainer();
+            new Setup().InitializePrimary();
+            ActivityThread.StartActivity(null, new Intent(null, typeof(StartTests.Screen)));
+            var browser = new ChromeCustomTabsBrowser();
+            var options = new BrowserOptions("http://127.0.0.1/authorize", "com.braroren.renrofen:/oidc/login");
+
+            _ = browser.InvokeAsync(options);
+            var signIn = browser.InvokeAsync(options);
+            ActivityThread.StartActivity(null, new Intent(Intent.ActionView, Android.Net.Uri.Parse("com.braroren.renrofen:/oidc/login?code=2")));
+
+            Assert.Same(signIn, await Task.WhenAny(signIn, Task.Delay(5000)));
+            Assert.Equal("com.braroren.renrofen:/oidc/login?code=2", signIn.Result.Response);
+        }
     }
 }
