@@ -547,6 +547,12 @@ namespace RenroFen.Tests.Droid
             Until(() => unit.CurrentStep is ConsumerUnitPage1ViewModel);
             unit.NextCommand.Execute(null);
             Until(() => unit.CurrentStep is ConsumerUnitPage2ViewModel);
+            // The sample's two units are both 250 high: the height slider, once drawn, holds 250 and both stay.
+            var height = ((ConsumerUnitPage2ViewModel)unit.CurrentStep).HeightData;
+            var slider = PageControlTests.Find<RenroFen.Forms.CustomControls.GenericSliderView>(PageControlTests.Shown<ConsumerUnitPage>(), view => view.Data == height);
+            slider.Layout(new Xamarin.Forms.Rectangle(0, 0, 328, 60));
+            PageControlTests.Find<SkiaSharp.Views.Forms.SKCanvasView>(slider, canvas => true).Layout(slider.Bounds);
+            Assert.Equal((250, string.Format(AppResources.ConsumerUnitSolutionsPlural, 2)), (height.SelectedValue, unit.SolutionsLabel));
             unit.SelectSolutionCommand.Execute(null);
 
             // The sample's first unit, CU110: its main switch leftmost, its RCCB rightmost, then 4 free modules.
