@@ -55,6 +55,12 @@ namespace RenroFen.Tests.Forms
             Assert.Equal(0d, new NumberModuleToSvgSizeConverter().Convert(null, null, null, null));
         }
 
+        [Fact]
+        public void AWidthNarrowerThanAPictureStillGivesOneColumn()
+        {
+            Assert.Equal(1, new WidthToSpanConverter().Convert(100d, null, null, null));
+        }
+
         [Theory]
         [InlineData(ValidationState.Valid, false)]
         [InlineData(ValidationState.Warning, true)]
