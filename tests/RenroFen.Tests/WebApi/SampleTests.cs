@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using DataLayer.Portable.Catalog;
+using DataLayer.Portable.Preferences;
 using DataLayer.Valvovan.Repository;
 using Microsoft.AppCenter;
 using MvvmCross;
@@ -45,6 +46,10 @@ namespace RenroFen.Tests.WebApi
                 Assert.True(Mvx.IoCProvider.Resolve<IClientProductRepository>().GetDefaultClientProduct().HasReadyPlusFeature);
                 Assert.Equal(2, (await Mvx.IoCProvider.Resolve<IBuildingLevelRepository>().GetAllAsync()).Count());
                 Assert.Equal(2, (await Mvx.IoCProvider.Resolve<ICategoryRepository>().GetTopCategoriesAsync()).Count());
+
+                // The search index is still being filled in the catalogue's folder after the start.
+                for (var wait = 0; wait < 300 && !Mvx.IoCProvider.Resolve<IOptionRepository>().IsFtsPopulated; wait++)
+                    Thread.Sleep(100);
             }
             finally
             {
