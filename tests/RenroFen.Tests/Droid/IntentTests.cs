@@ -27,7 +27,9 @@ namespace RenroFen.Tests.Droid
             new FileOpenService(Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>()).Open(Path.Combine(Path.GetTempPath(), "list.csv"), "text/csv");
             Assert.Equal("text/csv", ActivityThread.OutsideIntents.Last().Type);
 
-            var signIn = new ChromeCustomTabsBrowser().InvokeAsync(new BrowserOptions("http://127.0.0.1/authorize", "com.braroren.renrofen:/oidc/login"));
+            var browser = new ChromeCustomTabsBrowser();
+            var options = new BrowserOptions("http://127.0.0.1/authorize", "com.braroren.renrofen:/oidc/login");
+            var signIn = browser.InvokeAsync(options);
             Assert.Equal("http://127.0.0.1/authorize", ActivityThread.OutsideIntents.Last().Data.ToString());
             // The browser redirects to the app's callback address.
             ActivityThread.StartActivity(null, new Intent(Intent.ActionView, Android.Net.Uri.Parse("com.braroren.renrofen:/oidc/login?code=1")));
@@ -35,21 +37,11 @@ namespace RenroFen.Tests.Droid
             Assert.IsType<SplashScreenView>(ActivityThread.Top);
             Assert.Same(signIn, await Task.WhenAny(signIn, Task.Delay(5000)));
             Assert.Equal("com.braroren.renrofen:/oidc/login?code=1", signIn.Result.Response);
-        }
 
-        [Fact]
-        public async Task ASignInStartedAgainAfterTheUserLeftTheFirstIsCompletedByTheRedirect()
-        {
-            Mvx.IoCProvider = new MvxIoCContainer();
-            new Setup().InitializePrimary();
-            ActivityThread.StartActivity(null, new Intent(null, typeof(StartTests.Screen)));
-            var browser = new ChromeCustomTabsBrowser();
-            var options = new BrowserOptions("http://127.0.0.1/authorize", "com.braroren.renrofen:/oidc/login");
-
+            // A sign-in started again after the user left the first is completed once by the redirect.
             _ = browser.InvokeAsync(options);
-            var signIn = browser.InvokeAsync(options);
+            signIn = browser.InvokeAsync(options);
             ActivityThread.StartActivity(null, new Intent(Intent.ActionView, Android.Net.Uri.Parse("com.braroren.renrofen:/oidc/login?code=2")));
-
             Assert.Same(signIn, await Task.WhenAny(signIn, Task.Delay(5000)));
             Assert.Equal("com.braroren.renrofen:/oidc/login?code=2", signIn.Result.Response);
         }
