@@ -70,7 +70,9 @@ namespace RenroFen.Forms.CustomControls
 			returnType: typeof(bool),
 			declaringType: typeof(GenericSmallHeader),
 			defaultValue: false,
-			defaultBindingMode: BindingMode.OneWay);
+			defaultBindingMode: BindingMode.OneWay,
+			propertyChanged: (bindable, oldValue, newValue) =>
+				((GenericSmallHeader) bindable)._titleField.FadeTo((bool) newValue ? 1 : 0, 0));
 		
 		/// <summary>
 		/// Scroll offset at which the title appears. Its default of 0 means the title shows at any
@@ -179,8 +181,8 @@ namespace RenroFen.Forms.CustomControls
 		/// </summary>
 		public async void HeaderTransformAsync(double scrollY)
 		{
-			// With a fixed title the title stays as ResetHeaderAsync left it, visible, and the
-			// line is not changed by scrolling unless search is enabled.
+			// With a fixed title the title stays visible, as HasFixedTitle and ResetHeaderAsync set
+			// it, and the line is not changed by scrolling unless search is enabled.
 			if (!HasFixedTitle)
 			{
 				if (scrollY < TitleHeight)
