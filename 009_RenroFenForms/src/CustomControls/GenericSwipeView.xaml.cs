@@ -145,9 +145,11 @@ namespace RenroFen.Forms.CustomControls
 
             if (Content != null)
             {
-                // These handlers are attached on every binding-context change and never detached,
-                // so each rebind adds another subscription.
+                // These handlers are detached before being attached on every binding-context change,
+                // so each rebind keeps a single subscription.
+                Content.SizeChanged -= OnPresentedContent_SizeChanged;
                 Content.SizeChanged += OnPresentedContent_SizeChanged;
+                DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
                 DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
             }
 
