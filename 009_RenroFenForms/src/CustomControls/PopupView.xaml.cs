@@ -68,8 +68,8 @@ namespace RenroFen.Forms.CustomControls
 
             IsVisible = false;
             // Starts one page height below its place, so the first TranslateTo(0, 0) slides it up.
-            // MainPage must already exist when this is constructed.
-            TranslationY = Application.Current.MainPage.Height;
+            // Showing sets the offset again once MainPage exists and has been laid out.
+            TranslationY = Application.Current?.MainPage?.Height ?? 0;
         }
 
         protected override void OnApplyTemplate()
@@ -100,6 +100,13 @@ namespace RenroFen.Forms.CustomControls
             if (bindable is ContentView && newValue is bool value && value)
             {
                 var quantityPopupView = (PopupView)bindable;
+
+                if (!quantityPopupView.IsVisible
+                    && Application.Current?.MainPage is Page mainPage
+                    && mainPage.Height > 0)
+                {
+                    quantityPopupView.TranslationY = mainPage.Height;
+                }
 
                 quantityPopupView.IsVisible = true;
                 _ = quantityPopupView.TranslateTo(0, 0, ConstantPopupAppearingDelay);
