@@ -30,14 +30,14 @@ namespace RenroFen.Forms.CustomControls.SkeletonItems
         public SkeletonListViewItem()
         {
             _globalResourceDictionary = new GlobalResourceDictionary();
+            UpdateViewState();
         }
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
 
-            // Only a RepeatCount change rebuilds the content, so a control left at the default
-            // count shows nothing.
+            // After construction, only a RepeatCount change rebuilds the content.
             if (propertyName == RepeatCountProperty.PropertyName)
             {
                 UpdateViewState();
