@@ -31,14 +31,14 @@ namespace RenroFen.Forms.CustomControls.SkeletonItems
         public SkeletonProductListViewItem()
         {
             _globalResourceDictionary = new GlobalResourceDictionary();
+            UpdateViewState();
         }
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
             
-            // Content is built only when RepeatCount changes; the default of 1 alone produces no
-            // view.
+            // Content is built at construction and rebuilt whenever RepeatCount changes.
             if (propertyName == RepeatCountProperty.PropertyName)
             {
                 UpdateViewState();
