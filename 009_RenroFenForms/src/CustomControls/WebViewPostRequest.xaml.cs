@@ -38,7 +38,7 @@ namespace RenroFen.Forms.CustomControls
         /// </summary>
         void GoBackOnNative()
         {
-            GoBackOnNativeEventListener(this, EventArgs.Empty);
+            GoBackOnNativeEventListener?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace RenroFen.Forms.CustomControls
 
         void GoForwardOnNative()
         {
-            GoForwardOnNativeEventListener(this, EventArgs.Empty);
+            GoForwardOnNativeEventListener?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
