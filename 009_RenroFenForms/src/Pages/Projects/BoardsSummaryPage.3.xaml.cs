@@ -94,8 +94,7 @@ namespace RenroFen.Forms.Pages.Projects
                 alphabetComponentOption.IsErrorValid = false;
             }
 
-            else if (alphabetComponentOption.Image1.IsNotNullOrEmpty() &&
-                !alphabetComponentOption.Image1.IsNotNullOrEmpty())
+            else if (!alphabetComponentOption.Image1.IsNotNullOrEmpty())
             {
                 ViewModel.AddToErrorList(this, $"{alphabetComponentOption.Title} Missing Images",
                     "Could not go to next page until image is captured");
