@@ -115,7 +115,7 @@ namespace RenroFen.Forms.Pages.Projects
 				this.ViewModel.ShowAsGrid = !this.ViewModel.ShowAsGrid;
 				// The final flip is in a continuation, so it runs after the current layout pass
 				// rather than within it.
-				Task.Delay(1).ContinueWith(task => this.ViewModel.ShowAsGrid = !this.ViewModel.ShowAsGrid);
+				Task.Delay(1).ContinueWith(task => this.ViewModel.ShowAsGrid = !this.ViewModel.ShowAsGrid, TaskScheduler.FromCurrentSynchronizationContext());
 			}
 		}
 
