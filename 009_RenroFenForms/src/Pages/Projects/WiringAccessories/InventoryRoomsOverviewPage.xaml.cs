@@ -61,8 +61,11 @@ namespace RenroFen.Forms.Pages.Projects.WiringAccessories
                 }
 
                 _unfocusEditorInteraction = value;
-                // The new value is dereferenced without a check, so assigning null here throws.
-                _unfocusEditorInteraction.Requested += UnfocusEditorInteraction_Requested;
+                // A null value leaves the handler detached.
+                if (_unfocusEditorInteraction != null)
+                {
+                    _unfocusEditorInteraction.Requested += UnfocusEditorInteraction_Requested;
+                }
             }
         }
 
@@ -77,7 +80,10 @@ namespace RenroFen.Forms.Pages.Projects.WiringAccessories
                 }
 
                 _roomSelectionViewInteraction = value;
-                _roomSelectionViewInteraction.Requested += RoomSelectionViewInteraction_Requested;
+                if (_roomSelectionViewInteraction != null)
+                {
+                    _roomSelectionViewInteraction.Requested += RoomSelectionViewInteraction_Requested;
+                }
             }
         }
 
@@ -92,7 +98,10 @@ namespace RenroFen.Forms.Pages.Projects.WiringAccessories
                 }
 
                 _calculateShareIconBoundsInteraction = value;
-                _calculateShareIconBoundsInteraction.Requested += CalculateShareIconBoundsInteraction_Requested;
+                if (_calculateShareIconBoundsInteraction != null)
+                {
+                    _calculateShareIconBoundsInteraction.Requested += CalculateShareIconBoundsInteraction_Requested;
+                }
             }
         }
 
