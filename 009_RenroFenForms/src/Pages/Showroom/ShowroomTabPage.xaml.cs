@@ -57,9 +57,11 @@ namespace RenroFen.Forms.Pages.Showroom
                 }
 
                 _interaction = value;
-                // The setter dereferences the new value, so assigning null throws after the old
-                // handler is removed.
-                _interaction.Requested += Interaction_Requested;
+                // A null value leaves no handler attached after the old handler is removed.
+                if (_interaction != null)
+                {
+                    _interaction.Requested += Interaction_Requested;
+                }
             }
         }
 
@@ -74,7 +76,10 @@ namespace RenroFen.Forms.Pages.Showroom
                 }
 
                 _expandedHeaderInteraction = value;
-                _expandedHeaderInteraction.Requested += ExpandHeaderInteraction_Requested;
+                if (_expandedHeaderInteraction != null)
+                {
+                    _expandedHeaderInteraction.Requested += ExpandHeaderInteraction_Requested;
+                }
             }
         }
 
