@@ -16,7 +16,7 @@ namespace RenroFen.Forms.Pages
 
         public static readonly BindableProperty ResetScrollInteractionProperty =
             BindableProperty.Create(nameof(ResetScrollInteraction), typeof(IMvxInteraction),
-                typeof(TabletMyAccountPage), null, BindingMode.OneWayToSource,
+                typeof(TabletMyAccountPage), null, BindingMode.OneWay,
                 propertyChanged: OnInteractionChanged);
 
         #endregion
