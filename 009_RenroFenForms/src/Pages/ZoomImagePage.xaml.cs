@@ -73,7 +73,7 @@ namespace RenroFen.Forms.Pages
 		void SetColumns()
 		{
 			var columns = new ColumnDefinitionCollection();
-			foreach (var width in _images.Values)
+			foreach (var width in ViewModel.ImageSources.Select(source => _images[source]))
 			{
 				// Star widths share space in proportion to pixel width: widths 800 and 400 give
 				// columns of two thirds and one third.
