@@ -18,7 +18,7 @@ namespace RenroFen.Forms.CustomControls {
       // Setup added popup view invisible and outside of window.
       IsVisible = false;
       // Starts below the window so the first show slides up into view.
-      TranslationY = Application.Current.MainPage.Height;
+      TranslationY = Application.Current?.MainPage?.Height ?? 0;
     }
 
     #endregion
