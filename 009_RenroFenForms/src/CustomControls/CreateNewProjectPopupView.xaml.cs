@@ -42,7 +42,7 @@ namespace RenroFen.Forms.CustomControls
 			InitializeComponent();
 			IsVisible = false;
 			// Starts one page height below its place, so the first show slides up from off screen.
-			TranslationY = Application.Current.MainPage.Height;
+			TranslationY = Application.Current?.MainPage?.Height ?? 0;
 		}
 
 		public void SetupListeners()
