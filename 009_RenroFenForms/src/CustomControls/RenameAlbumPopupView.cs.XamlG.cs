@@ -45,7 +45,7 @@ namespace RenroFen.Forms.CustomControls {
             IsVisible = false;
             // Starts one page height below its resting place, so the first show slides up from off
             // screen.
-            TranslationY = Application.Current.MainPage.Height;
+            TranslationY = Application.Current?.MainPage?.Height ?? 0;
         }
         public void SetupListeners()
         {
