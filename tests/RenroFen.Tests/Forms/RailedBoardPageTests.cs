@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using MvvmCross.ViewModels;
+using RenroFen.Forms.Pages;
 using RenroFen.Forms.Pages.Projects.DistributionBoard;
 using RenroFen.Host;
 using Xunit;
@@ -15,8 +16,13 @@ namespace RenroFen.Tests.Forms
             public MvxInteraction<int> ScrollToCurrentRailInteraction { get; set; } = new MvxInteraction<int>();
         }
 
+        public class Account
+        {
+            public MvxInteraction ResetScrollInteraction { get; set; } = new MvxInteraction();
+        }
+
         [Fact]
-        public void TheBoardPageTakesItsViewModelsScrollRequestsAndLeavesThemInPlace()
+        public void TheBoardAndAccountPagesTakeTheirViewModelsScrollRequestsAndLeaveThemInPlace()
         {
             var home = Environment.GetEnvironmentVariable("HOME");
             var dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -30,6 +36,12 @@ namespace RenroFen.Tests.Forms
 
                 Assert.Same(interaction, board.ScrollToCurrentRailInteraction);
                 Assert.Same(interaction, page.Interaction);
+
+                var account = new Account();
+                var reset = account.ResetScrollInteraction;
+                var accountPage = new TabletMyAccountPage { BindingContext = account };
+                Assert.Same(reset, account.ResetScrollInteraction);
+                Assert.Same(reset, accountPage.ResetScrollInteraction);
             }
             finally
             {
