@@ -37,7 +37,8 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
                     _interaction.Requested -= Interaction_Requested;
 
                 _interaction = value;
-                _interaction.Requested += Interaction_Requested;
+                if (_interaction != null)
+                    _interaction.Requested += Interaction_Requested;
             }
         }
 
