@@ -36,7 +36,7 @@ namespace RenroFen.Tests.Core
             var root = Directory.GetCurrentDirectory();
             while (!File.Exists(Path.Combine(root, "RenroFen.sln"))) root = Path.GetDirectoryName(root);
             var wrong = new List<string>();
-            foreach (var file in new[] { "007_RenroFen", "008_RenroFenDroid", "009_RenroFenForms" }.SelectMany(part => Directory.GetFiles(Path.Combine(root, part, "src"), "*.cs", SearchOption.AllDirectories)))
+            foreach (var file in new[] { "RenroFen", "RenroFen.Droid", "RenroFen.Forms" }.SelectMany(part => Directory.GetFiles(Path.Combine(root, "src", part), "*.cs", SearchOption.AllDirectories)))
             {
                 var code = File.ReadAllText(file);
                 foreach (Match call in Regex.Matches(code, @"\b[Ss]tring\.Format\s*\("))

@@ -1,10 +1,10 @@
 #!/bin/sh
-# Regenerates src/Resources/Resource.designer.cs from src/Resources and the manifest, as
+# Regenerates Resources/Resource.designer.cs from Resources and the manifest, as
 # Xamarin's build does: aapt (Debian: apt-get install aapt android-framework-res) gives the ids,
 # values/public.xml pins those that the code uses as numbers. aapt takes file names in lower
 # case only, so the files are copied lower-cased and the designer keeps their own names.
 set -e
-cd "$(dirname "$0")/src"
+cd "$(dirname "$0")"
 tmp=$(mktemp -d); trap 'rm -rf "$tmp"' EXIT
 for f in Resources/*/*.xml; do
 	d=$(basename "$(dirname "$f")"); n=$(basename "$f")
