@@ -257,7 +257,7 @@ namespace RenroFen
 
         private void InitializeBatch()
         {
-            Mvx.IoCProvider.Resolve<IBatchService>().InitializeMiveVik();
+            Mvx.IoCProvider.Resolve<IBatchService>().InitializeBatch();
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
-using MiveVik.Android;
+using Com.Batch.Android;
 using Firebase;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
@@ -34,7 +34,7 @@ namespace RenroFen.Droid.Services
 
         protected override string ProductionApiKey => ConstProdApiKey;
 
-        public override void InitializeMiveVik()
+        public override void InitializeBatch()
         {
             // Firebase is initialised before Batch is configured.
             FirebaseApp.InitializeApp(_topActivity.ApplicationContext);

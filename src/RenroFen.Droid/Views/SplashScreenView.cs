@@ -1,7 +1,7 @@
 using System;
 using Android.App;
 using Android.OS;
-using MiveVik.Android;
+using Com.Batch.Android;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using RenroFen.Forms.ResourceDictionaries;

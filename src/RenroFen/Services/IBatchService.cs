@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 namespace RenroFen.Services
 {
     /// <summary>
-    /// Wraps the MiveVik, used for analytics attributes and push notifications.
+    /// Wraps the Batch SDK, used for analytics attributes and push notifications.
     /// </summary>
     public interface IBatchService
     {
@@ -15,7 +15,7 @@ namespace RenroFen.Services
         /// <summary>
         /// Needs to be in the AppDelegate and the MainActivity
         /// </summary>
-        void InitializeMiveVik();
+        void InitializeBatch();
 
         /// <summary>
         /// Needs to be used when trying to register for notifications

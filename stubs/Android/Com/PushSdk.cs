@@ -1,4 +1,4 @@
-// Stand-in for the push-notification SDK that 001 (MiveVik.Android) binds, and for its push server
+// Stand-in for the push-notification SDK that 001 (Com.Batch.Android) binds, and for its push server
 // (neither is on this machine): the Java side of the calls that the binding makes and the app reaches.
 // It keeps the configuration (the API key), the small icon of the notifications and the user attributes
 // that the app sets; it starts once an activity starts after its configuration and then has an

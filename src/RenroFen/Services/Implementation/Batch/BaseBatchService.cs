@@ -35,7 +35,7 @@ namespace RenroFen.Services.Implementation.Batch
             await Task.CompletedTask;
         }
 
-        public abstract void InitializeMiveVik();
+        public abstract void InitializeBatch();
 
         public abstract void SetAttribute(string key, object value);
 

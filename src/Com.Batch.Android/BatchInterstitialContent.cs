@@ -9,7 +9,7 @@ using Android.Views;
 using Android.Widget;
 using Java.Interop;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
 	/// <summary>
 	/// DoNotGenerateAcw means no Android callable wrapper is generated, so this type only wraps
@@ -60,7 +60,7 @@ namespace MiveVik.Android
 		{
 			// The Java caller still owns native__this, so the wrapper only borrows it with
 			// DoNotTransfer and must not release it.
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The managed string goes back to Java as a new local reference, which the JNI call
 			// frame releases after it returns.
 			return JNIEnv.NewString (__this.Body);
@@ -84,17 +84,17 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetCtas (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The managed list is copied into a Java list, and Java receives it as a local
 			// reference.
-			return JavaList<global::MiveVik.Android.BatchInterstitialContent.CTA>.ToLocalJniHandle (__this.Ctas);
+			return JavaList<global::Com.Batch.Android.BatchInterstitialContent.CTA>.ToLocalJniHandle (__this.Ctas);
 		}
 
-		public virtual unsafe global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInterstitialContent.CTA> Ctas {
+		public virtual unsafe global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInterstitialContent.CTA> Ctas {
 			// The returned java.util.List is wrapped rather than copied, and the wrapper takes
 			// over the local reference.
 			[Register ("getCtas", "()Ljava/util/List;", "GetGetCtasHandler")]
-			get	{ return JavaList<global::MiveVik.Android.BatchInterstitialContent.CTA>.FromJniHandle (_members.InstanceMethods.InvokeVirtualObjectMethod ("getCtas.()Ljava/util/List;", this, null).Handle, JniHandleOwnership.TransferLocalRef); }
+			get	{ return JavaList<global::Com.Batch.Android.BatchInterstitialContent.CTA>.FromJniHandle (_members.InstanceMethods.InvokeVirtualObjectMethod ("getCtas.()Ljava/util/List;", this, null).Handle, JniHandleOwnership.TransferLocalRef); }
 		}
 
 		static Delegate cb_getHeader;
@@ -107,7 +107,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetHeader (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.Header);
 		}
 
@@ -126,7 +126,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetMediaAccessibilityDescription (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.MediaAccessibilityDescription);
 		}
 
@@ -145,7 +145,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetMediaURL (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.MediaURL);
 		}
 
@@ -164,7 +164,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetTitle (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.Title);
 		}
 
@@ -183,7 +183,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetTrackingIdentifier (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.TrackingIdentifier);
 		}
 
@@ -206,7 +206,7 @@ namespace MiveVik.Android
 		/// </summary>
 		static bool n_ShouldShowCloseButton (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchInterstitialContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.ShouldShowCloseButton ();
 		}
 
@@ -265,7 +265,7 @@ namespace MiveVik.Android
 
 			static IntPtr n_GetAction (IntPtr jnienv, IntPtr native__this)
 			{
-				global::MiveVik.Android.BatchInterstitialContent.CTA __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent.CTA> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+				global::Com.Batch.Android.BatchInterstitialContent.CTA __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent.CTA> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 				return JNIEnv.NewString (__this.Action);
 			}
 
@@ -284,7 +284,7 @@ namespace MiveVik.Android
 
 			static IntPtr n_GetArgs (IntPtr jnienv, IntPtr native__this)
 			{
-				global::MiveVik.Android.BatchInterstitialContent.CTA __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent.CTA> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+				global::Com.Batch.Android.BatchInterstitialContent.CTA __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent.CTA> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 				// The JSONObject is passed to Java as a local reference to the same Java object.
 				return JNIEnv.ToLocalJniHandle (__this.Args);
 			}
@@ -306,7 +306,7 @@ namespace MiveVik.Android
 
 			static IntPtr n_GetLabel (IntPtr jnienv, IntPtr native__this)
 			{
-				global::MiveVik.Android.BatchInterstitialContent.CTA __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInterstitialContent.CTA> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+				global::Com.Batch.Android.BatchInterstitialContent.CTA __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInterstitialContent.CTA> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 				return JNIEnv.NewString (__this.Label);
 			}
 

@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchImageContent']"
 	[global::Android.Runtime.Register ("com/batch/android/BatchImageContent", DoNotGenerateAcw=true)]
@@ -66,7 +66,7 @@ namespace MiveVik.Android
 		/// </summary>
 		static int n_GetAutoCloseDelay (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.AutoCloseDelay;
 		}
 #pragma warning restore 0169
@@ -96,21 +96,21 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetGlobalTapAction (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The object is returned to Java as a new local reference, which the JNI caller then
 			// owns.
 			return JNIEnv.ToLocalJniHandle (__this.GlobalTapAction);
 		}
 #pragma warning restore 0169
 
-		public virtual unsafe global::MiveVik.Android.BatchImageContent.Action GlobalTapAction {
+		public virtual unsafe global::Com.Batch.Android.BatchImageContent.Action GlobalTapAction {
 			// The return type in the signature is the nested Java class, so the '$' separator is
 			// required.
 			[global::Android.Runtime.Register ("getGlobalTapAction", "()Lcom/batch/android/BatchImageContent$Action;", "GetGetGlobalTapActionHandler")]
 			get {
 				// TransferLocalRef hands the local reference from the call to the wrapper, which
 				// then takes charge of releasing it.
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent.Action> (_members.InstanceMethods.InvokeVirtualObjectMethod ("getGlobalTapAction.()Lcom/batch/android/BatchImageContent$Action;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent.Action> (_members.InstanceMethods.InvokeVirtualObjectMethod ("getGlobalTapAction.()Lcom/batch/android/BatchImageContent$Action;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
@@ -125,7 +125,7 @@ namespace MiveVik.Android
 
 		static long n_GetGlobalTapDelay (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.GlobalTapDelay;
 		}
 #pragma warning restore 0169
@@ -152,7 +152,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetImageDescription (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Builds a new Java string from the managed value for the JNI caller.
 			return JNIEnv.NewString (__this.ImageDescription);
 		}
@@ -178,7 +178,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetImageSize (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Returns an android.graphics.Point peer. This is a Java object, not a managed value
 			// type.
 			return JNIEnv.ToLocalJniHandle (__this.ImageSize);
@@ -205,7 +205,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetImageURL (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.ImageURL);
 		}
 #pragma warning restore 0169
@@ -228,7 +228,7 @@ namespace MiveVik.Android
 
 		static bool n_IsAllowSwipeToDismiss (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.IsAllowSwipeToDismiss;
 		}
 #pragma warning restore 0169
@@ -254,7 +254,7 @@ namespace MiveVik.Android
 
 		static bool n_IsFullscreen (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchImageContent __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.IsFullscreen;
 		}
 #pragma warning restore 0169

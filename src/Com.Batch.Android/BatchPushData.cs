@@ -4,7 +4,7 @@ using Android.Runtime;
 using Java.Interop;
 
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
     /// <summary>
     /// <para>This class is a wrapper on Android intent extras that are created when a push notification is opened by the user.</para>
@@ -31,7 +31,7 @@ namespace MiveVik.Android
         /// </summary>
         static IntPtr n_GetBigPictureURL (IntPtr jnienv, IntPtr native__this)
         {
-            return JNIEnv.NewString (global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).BigPictureURL);
+            return JNIEnv.NewString (global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).BigPictureURL);
         }
 #pragma warning restore 0169
 
@@ -60,7 +60,7 @@ namespace MiveVik.Android
         /// </summary>
         static IntPtr n_GetCustomLargeIconURL (IntPtr jnienv, IntPtr native__this)
         {
-            return JNIEnv.NewString (global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).CustomLargeIconURL);
+            return JNIEnv.NewString (global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).CustomLargeIconURL);
         }
 #pragma warning restore 0169
 
@@ -86,7 +86,7 @@ namespace MiveVik.Android
         /// </summary>
         static IntPtr n_GetDeeplink (IntPtr jnienv, IntPtr native__this)
         {
-            return JNIEnv.NewString (global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).Deeplink);
+            return JNIEnv.NewString (global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).Deeplink);
         }
 #pragma warning restore 0169
 
@@ -114,7 +114,7 @@ namespace MiveVik.Android
         /// </summary>
         static bool n_HasBigPicture (IntPtr jnienv, IntPtr native__this)
         {
-            return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).HasBigPicture;
+            return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).HasBigPicture;
         }
 #pragma warning restore 0169
 
@@ -137,7 +137,7 @@ namespace MiveVik.Android
 
         static bool n_HasCustomLargeIcon (IntPtr jnienv, IntPtr native__this)
         {
-            return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).HasCustomLargeIcon;
+            return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).HasCustomLargeIcon;
         }
 #pragma warning restore 0169
 
@@ -159,7 +159,7 @@ namespace MiveVik.Android
 
         static bool n_HasDeeplink (IntPtr jnienv, IntPtr native__this)
         {
-            return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).HasDeeplink;
+            return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushData> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer).HasDeeplink;
         }
 #pragma warning restore 0169
 

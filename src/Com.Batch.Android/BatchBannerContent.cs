@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Android.Runtime;
 using Java.Interop;
 
-namespace MiveVik.Android {
+namespace Com.Batch.Android {
 	/// <summary>
 	/// Binds the Java class named in this string. It must match the name in _members, and every
 	/// __id below is looked up by name and JNI signature when called, so a rename on either side
@@ -11,7 +11,7 @@ namespace MiveVik.Android {
 	/// only wraps instances created in Java.
 	/// </summary>
 	[global::Android.Runtime.Register ("com/batch/android/BatchBannerContent", DoNotGenerateAcw=true)]
-	public class BatchBannerContent : global::Java.Lang.Object, global::MiveVik.Android.BatchInAppMessage.IContent {
+	public class BatchBannerContent : global::Java.Lang.Object, global::Com.Batch.Android.BatchInAppMessage.IContent {
 		/// <summary>
 		/// One JNI member cache for this type. Method IDs are resolved from the "name.signature"
 		/// keys below and then reused.
@@ -141,13 +141,13 @@ namespace MiveVik.Android {
 		/// The JNI signature is a raw java.util.List and carries no element type. Only the managed
 		/// side treats the items as CTA wrappers.
 		/// </summary>
-		public virtual unsafe global::System.Collections.Generic.IList<global::MiveVik.Android.BatchBannerContent.CTA> Ctas {
+		public virtual unsafe global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchBannerContent.CTA> Ctas {
 			[global::Android.Runtime.Register ("getCtas", "()Ljava/util/List;", "GetGetCtasHandler")]
 			get {
 				const string __id = "getCtas.()Ljava/util/List;";
 		
 			var __ret = _members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null);
-			return global::Android.Runtime.JavaList<global::MiveVik.Android.BatchBannerContent.CTA>.FromJniHandle (__ret.Handle, JniHandleOwnership.TransferLocalRef);
+			return global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchBannerContent.CTA>.FromJniHandle (__ret.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
@@ -171,13 +171,13 @@ namespace MiveVik.Android {
 		/// The tap action for the whole banner, separate from the button actions in Ctas. Each CTA
 		/// is itself an Action.
 		/// </summary>
-		public virtual unsafe global::MiveVik.Android.BatchBannerContent.Action GlobalTapAction {
+		public virtual unsafe global::Com.Batch.Android.BatchBannerContent.Action GlobalTapAction {
 			[global::Android.Runtime.Register ("getGlobalTapAction", "()Lcom/batch/android/BatchBannerContent$Action;", "GetGetGlobalTapActionHandler")]
 			get {
 				const string __id = "getGlobalTapAction.()Lcom/batch/android/BatchBannerContent$Action;";
 		
 			var __ret = _members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null);
-			return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchBannerContent.Action> (__ret.Handle, JniHandleOwnership.TransferLocalRef);
+			return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchBannerContent.Action> (__ret.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
@@ -408,7 +408,7 @@ namespace MiveVik.Android {
 		/// inherited Action bindings, while Label is looked up through CTA's own cache.
 		/// </summary>
 		[global::Android.Runtime.Register ("com/batch/android/BatchBannerContent$CTA", DoNotGenerateAcw=true)]
-		public class CTA : global::MiveVik.Android.BatchBannerContent.Action {
+		public class CTA : global::Com.Batch.Android.BatchBannerContent.Action {
 			static readonly JniPeerMembers _members = new XAPeerMembers ("com/batch/android/BatchBannerContent$CTA", typeof (BatchBannerContent.CTA));
 
 			/// <summary>

@@ -2,7 +2,7 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']"
 	[global::Android.Runtime.Register ("com/batch/android/BatchInboxFetcher", DoNotGenerateAcw=true)]
@@ -47,7 +47,7 @@ namespace MiveVik.Android
 		}
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/method[@name='getFetchedNotifications' and count(parameter)=0]"
-		public virtual unsafe global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent> FetchedNotifications {
+		public virtual unsafe global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent> FetchedNotifications {
 			[global::Android.Runtime.Register ("getFetchedNotifications", "()Ljava/util/List;", "GetGetFetchedNotificationsHandler")]
 			get {
 				const string __id = "getFetchedNotifications.()Ljava/util/List;";
@@ -57,7 +57,7 @@ namespace MiveVik.Android
 				// TransferLocalRef hands the returned local reference to the list wrapper, which
 				// then releases it. A different ownership value here would leak the reference or
 				// free it twice.
-				return global::Android.Runtime.JavaList<global::MiveVik.Android.BatchInboxNotificationContent>.FromJniHandle (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchInboxNotificationContent>.FromJniHandle (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 			}
 		}
@@ -78,7 +78,7 @@ namespace MiveVik.Android
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/method[@name='fetchNewNotifications' and count(parameter)=1 and parameter[1][@type='com.batch.android.BatchInboxFetcher.OnNewNotificationsFetchedListener']]"
 		[global::Android.Runtime.Register ("fetchNewNotifications", "(Lcom/batch/android/BatchInboxFetcher$OnNewNotificationsFetchedListener;)V", "GetFetchNewNotifications_Lcom_batch_android_BatchInboxFetcher_OnNewNotificationsFetchedListener_Handler")]
-		public virtual unsafe void FetchNewNotifications (global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener? listener)
+		public virtual unsafe void FetchNewNotifications (global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener? listener)
 		{
 			const string __id = "fetchNewNotifications.(Lcom/batch/android/BatchInboxFetcher$OnNewNotificationsFetchedListener;)V";
 			try {
@@ -96,7 +96,7 @@ namespace MiveVik.Android
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/method[@name='fetchNextPage' and count(parameter)=1 and parameter[1][@type='com.batch.android.BatchInboxFetcher.OnNextPageFetchedListener']]"
 		[global::Android.Runtime.Register ("fetchNextPage", "(Lcom/batch/android/BatchInboxFetcher$OnNextPageFetchedListener;)V", "GetFetchNextPage_Lcom_batch_android_BatchInboxFetcher_OnNextPageFetchedListener_Handler")]
-		public virtual unsafe void FetchNextPage (global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener? listener)
+		public virtual unsafe void FetchNextPage (global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener? listener)
 		{
 			const string __id = "fetchNextPage.(Lcom/batch/android/BatchInboxFetcher$OnNextPageFetchedListener;)V";
 			try {
@@ -124,7 +124,7 @@ namespace MiveVik.Android
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/method[@name='markAsDeleted' and count(parameter)=1 and parameter[1][@type='com.batch.android.BatchInboxNotificationContent']]"
 		[global::Android.Runtime.Register ("markAsDeleted", "(Lcom/batch/android/BatchInboxNotificationContent;)V", "GetMarkAsDeleted_Lcom_batch_android_BatchInboxNotificationContent_Handler")]
-		public virtual unsafe void MarkAsDeleted (global::MiveVik.Android.BatchInboxNotificationContent notification)
+		public virtual unsafe void MarkAsDeleted (global::Com.Batch.Android.BatchInboxNotificationContent notification)
 		{
 			const string __id = "markAsDeleted.(Lcom/batch/android/BatchInboxNotificationContent;)V";
 			try {
@@ -141,7 +141,7 @@ namespace MiveVik.Android
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/method[@name='markAsRead' and count(parameter)=1 and parameter[1][@type='com.batch.android.BatchInboxNotificationContent']]"
 		[global::Android.Runtime.Register ("markAsRead", "(Lcom/batch/android/BatchInboxNotificationContent;)V", "GetMarkAsRead_Lcom_batch_android_BatchInboxNotificationContent_Handler")]
-		public virtual unsafe void MarkAsRead (global::MiveVik.Android.BatchInboxNotificationContent notification)
+		public virtual unsafe void MarkAsRead (global::Com.Batch.Android.BatchInboxNotificationContent notification)
 		{
 			const string __id = "markAsRead.(Lcom/batch/android/BatchInboxNotificationContent;)V";
 			try {
@@ -225,8 +225,8 @@ namespace MiveVik.Android
 		{
 			// DoNotTransfer is used because the reference to this object still belongs to the Java
 			// caller and must not be released here.
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
-			return global::Android.Runtime.JavaList<global::MiveVik.Android.BatchInboxNotificationContent>.ToLocalJniHandle (__this.FetchedNotifications);
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			return global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchInboxNotificationContent>.ToLocalJniHandle (__this.FetchedNotifications);
 		}
 		
 		static Delegate? cb_hasMore;
@@ -240,7 +240,7 @@ namespace MiveVik.Android
 
 		static bool n_HasMore (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return __this.HasMore;
 		}
 		
@@ -255,11 +255,11 @@ namespace MiveVik.Android
 
 		static void n_FetchNewNotifications_Lcom_batch_android_BatchInboxFetcher_OnNewNotificationsFetchedListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_listener)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The listener reference still belongs to the Java caller, so DoNotTransfer is used.
 			// If an existing managed peer is found it is reused; otherwise a wrapper is created
 			// for the Java object.
-			global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener? listener = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (native_listener, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener? listener = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (native_listener, JniHandleOwnership.DoNotTransfer)!;
 			__this.FetchNewNotifications (listener);
 		}
 		
@@ -274,8 +274,8 @@ namespace MiveVik.Android
 
 		static void n_FetchNextPage_Lcom_batch_android_BatchInboxFetcher_OnNextPageFetchedListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_listener)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
-			global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener? listener = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (native_listener, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener? listener = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (native_listener, JniHandleOwnership.DoNotTransfer)!;
 			__this.FetchNextPage (listener);
 		}
 		
@@ -290,7 +290,7 @@ namespace MiveVik.Android
 
 		static void n_MarkAllAsRead (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.MarkAllAsRead ();
 		}
 		
@@ -305,9 +305,9 @@ namespace MiveVik.Android
 
 		static void n_MarkAsDeleted_Lcom_batch_android_BatchInboxNotificationContent_ (IntPtr jnienv, IntPtr native__this, IntPtr native_notification)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The notification is wrapped without taking ownership of the caller's reference.
-			global::MiveVik.Android.BatchInboxNotificationContent? notification = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxNotificationContent> (native_notification, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxNotificationContent? notification = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxNotificationContent> (native_notification, JniHandleOwnership.DoNotTransfer)!;
 			__this.MarkAsDeleted (notification);
 		}
 		
@@ -322,8 +322,8 @@ namespace MiveVik.Android
 
 		static void n_MarkAsRead_Lcom_batch_android_BatchInboxNotificationContent_ (IntPtr jnienv, IntPtr native__this, IntPtr native_notification)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
-			global::MiveVik.Android.BatchInboxNotificationContent? notification = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxNotificationContent> (native_notification, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxNotificationContent? notification = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxNotificationContent> (native_notification, JniHandleOwnership.DoNotTransfer)!;
 			__this.MarkAsRead (notification);
 		}
 		
@@ -338,7 +338,7 @@ namespace MiveVik.Android
 
 		static void n_SetFetchLimit_I (IntPtr jnienv, IntPtr native__this, int fetchLimit)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.SetFetchLimit (fetchLimit);
 		}
 		
@@ -353,7 +353,7 @@ namespace MiveVik.Android
 
 		static void n_SetHandlerOverride_Landroid_os_Handler_ (IntPtr jnienv, IntPtr native__this, IntPtr native_handler)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// A null handle from Java gives a null handler here, and that null is passed on to
 			// SetHandlerOverride.
 			global::Android.OS.Handler? handler = global::Java.Lang.Object.GetObject<global::Android.OS.Handler> (native_handler, JniHandleOwnership.DoNotTransfer);
@@ -371,36 +371,36 @@ namespace MiveVik.Android
 
 		static void n_SetMaxPageSize_I (IntPtr jnienv, IntPtr native__this, int maxPageSize)
 		{
-			global::MiveVik.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Batch.Android.BatchInboxFetcher __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.SetMaxPageSize (maxPageSize);
 		}
 
 		// Metadata.xml XPath interface reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/interface[@name='OnNewNotificationsFetchedListener']"
-		[Register ("com/batch/android/BatchInboxFetcher$OnNewNotificationsFetchedListener", "", "MiveVik.Android.BatchInboxFetcher/IOnNewNotificationsFetchedListenerInvoker")]
+		[Register ("com/batch/android/BatchInboxFetcher$OnNewNotificationsFetchedListener", "", "Com.Batch.Android.BatchInboxFetcher/IOnNewNotificationsFetchedListenerInvoker")]
 		public interface IOnNewNotificationsFetchedListener : IJavaObject, IDisposable, IJavaPeerable
 		{
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/interface[@name='OnNewNotificationsFetchedListener']/method[@name='onFetchFailure' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-			[Register ("onFetchFailure", "(Ljava/lang/String;)V", "GetOnFetchFailure_Ljava_lang_String_Handler:MiveVik.Android.BatchInboxFetcher/IOnNewNotificationsFetchedListenerInvoker, MiveVik.Android")]
+			[Register ("onFetchFailure", "(Ljava/lang/String;)V", "GetOnFetchFailure_Ljava_lang_String_Handler:Com.Batch.Android.BatchInboxFetcher/IOnNewNotificationsFetchedListenerInvoker, Com.Batch.Android")]
 			void OnFetchFailure (string? p0);
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/interface[@name='OnNewNotificationsFetchedListener']/method[@name='onFetchSuccess' and count(parameter)=3 and parameter[1][@type='java.util.List&lt;com.batch.android.BatchInboxNotificationContent&gt;'] and parameter[2][@type='boolean'] and parameter[3][@type='boolean']]"
-			[Register ("onFetchSuccess", "(Ljava/util/List;ZZ)V", "GetOnFetchSuccess_Ljava_util_List_ZZHandler:MiveVik.Android.BatchInboxFetcher/IOnNewNotificationsFetchedListenerInvoker, MiveVik.Android")]
-			void OnFetchSuccess (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2);
+			[Register ("onFetchSuccess", "(Ljava/util/List;ZZ)V", "GetOnFetchSuccess_Ljava_util_List_ZZHandler:Com.Batch.Android.BatchInboxFetcher/IOnNewNotificationsFetchedListenerInvoker, Com.Batch.Android")]
+			void OnFetchSuccess (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2);
 		}
 
 		// Metadata.xml XPath interface reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/interface[@name='OnNextPageFetchedListener']"
-		[Register ("com/batch/android/BatchInboxFetcher$OnNextPageFetchedListener", "", "MiveVik.Android.BatchInboxFetcher/IOnNextPageFetchedListenerInvoker")]
+		[Register ("com/batch/android/BatchInboxFetcher$OnNextPageFetchedListener", "", "Com.Batch.Android.BatchInboxFetcher/IOnNextPageFetchedListenerInvoker")]
 		public interface IOnNextPageFetchedListener : IJavaObject, IDisposable, IJavaPeerable
 		{
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/interface[@name='OnNextPageFetchedListener']/method[@name='onFetchFailure' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-			[Register ("onFetchFailure", "(Ljava/lang/String;)V", "GetOnFetchFailure_Ljava_lang_String_Handler:MiveVik.Android.BatchInboxFetcher/IOnNextPageFetchedListenerInvoker, MiveVik.Android")]
+			[Register ("onFetchFailure", "(Ljava/lang/String;)V", "GetOnFetchFailure_Ljava_lang_String_Handler:Com.Batch.Android.BatchInboxFetcher/IOnNextPageFetchedListenerInvoker, Com.Batch.Android")]
 			void OnFetchFailure (string? p0);
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchInboxFetcher']/interface[@name='OnNextPageFetchedListener']/method[@name='onFetchSuccess' and count(parameter)=2 and parameter[1][@type='java.util.List&lt;com.batch.android.BatchInboxNotificationContent&gt;'] and parameter[2][@type='boolean']]"
-			[Register ("onFetchSuccess", "(Ljava/util/List;Z)V", "GetOnFetchSuccess_Ljava_util_List_ZHandler:MiveVik.Android.BatchInboxFetcher/IOnNextPageFetchedListenerInvoker, MiveVik.Android")]
-			void OnFetchSuccess (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1);
+			[Register ("onFetchSuccess", "(Ljava/util/List;Z)V", "GetOnFetchSuccess_Ljava_util_List_ZHandler:Com.Batch.Android.BatchInboxFetcher/IOnNextPageFetchedListenerInvoker, Com.Batch.Android")]
+			void OnFetchSuccess (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1);
 		}
 
 		/// <summary>
@@ -409,7 +409,7 @@ namespace MiveVik.Android
 		/// generated for it.
 		/// </summary>
 		[global::Android.Runtime.Register ("com/batch/android/BatchInboxFetcher$OnNewNotificationsFetchedListener", DoNotGenerateAcw=true)]
-		internal class IOnNewNotificationsFetchedListenerInvoker : global::Java.Lang.Object, global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener {
+		internal class IOnNewNotificationsFetchedListenerInvoker : global::Java.Lang.Object, global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener {
 			static readonly JniPeerMembers _members = new XAPeerMembers ("com/batch/android/BatchInboxFetcher$OnNewNotificationsFetchedListener", typeof (IOnNewNotificationsFetchedListenerInvoker));
 
 			static IntPtr java_class_ref {
@@ -436,9 +436,9 @@ namespace MiveVik.Android
 			/// </summary>
 			IntPtr class_ref;
 
-			public static global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener? GetObject (IntPtr handle, JniHandleOwnership transfer)
+			public static global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener? GetObject (IntPtr handle, JniHandleOwnership transfer)
 			{
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (handle, transfer);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (handle, transfer);
 			}
 
 			/// <summary>
@@ -507,20 +507,20 @@ namespace MiveVik.Android
 			/// </summary>
 			static void n_OnFetchFailure_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 			{
-				global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+				global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 				string? p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 				__this.OnFetchFailure (p0);
 			}
 
 			static Delegate? cb_onFetchSuccess_Ljava_util_List_ZZ;
 			IntPtr id_onFetchSuccess_Ljava_util_List_ZZ;
-			public unsafe void OnFetchSuccess (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2)
+			public unsafe void OnFetchSuccess (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2)
 			{
 				if (id_onFetchSuccess_Ljava_util_List_ZZ == IntPtr.Zero)
 					id_onFetchSuccess_Ljava_util_List_ZZ = JNIEnv.GetMethodID (class_ref, "onFetchSuccess", "(Ljava/util/List;ZZ)V");
 				// The managed list is turned into a Java list local reference, which is deleted
 				// once the call returns.
-				IntPtr native_p0 = global::Android.Runtime.JavaList<global::MiveVik.Android.BatchInboxNotificationContent>.ToLocalJniHandle (p0);
+				IntPtr native_p0 = global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchInboxNotificationContent>.ToLocalJniHandle (p0);
 				JValue* __args = stackalloc JValue [3];
 				__args [0] = new JValue (native_p0);
 				__args [1] = new JValue (p1);
@@ -542,10 +542,10 @@ namespace MiveVik.Android
 			/// </summary>
 			static void n_OnFetchSuccess_Ljava_util_List_ZZ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, bool p1, bool p2)
 			{
-				global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+				global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNewNotificationsFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 				// The wrapper reads through to the Java list rather than taking it over; its
 				// lifetime stays with the caller.
-				global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0 = global::Android.Runtime.JavaList<global::MiveVik.Android.BatchInboxNotificationContent>.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
+				global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0 = global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchInboxNotificationContent>.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
 				__this.OnFetchSuccess (p0, p1, p2);
 			}
 
@@ -575,18 +575,18 @@ namespace MiveVik.Android
 		/// </summary>
 		public class FetchNewNotificationsSuccessEventArgs : global::System.EventArgs {
 
-			global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0;
+			global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0;
 			bool p1;
 			bool p2;
 
-			public FetchNewNotificationsSuccessEventArgs (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2)
+			public FetchNewNotificationsSuccessEventArgs (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2)
 			{
 				this.p0 = p0;
 				this.p1 = p1;
 				this.p2 = p2;
 			}
 
-			public global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? P0 {
+			public global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? P0 {
 				get { return p0; }
 			}
 			public bool P1 {
@@ -618,27 +618,27 @@ namespace MiveVik.Android
 				this.sender = sender;
 			}
 
-			public global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNewNotificationsFailureEventArgs>? OnFetchFailureHandler;
+			public global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNewNotificationsFailureEventArgs>? OnFetchFailureHandler;
 
 			public void OnFetchFailure (string? p0)
 			{
 				// The handler is copied to a local first, so a subscriber removed on another
 				// thread between the check and the call cannot cause a null invocation. With no
 				// subscriber the callback is dropped silently.
-				global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNewNotificationsFailureEventArgs>? __h = OnFetchFailureHandler;
+				global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNewNotificationsFailureEventArgs>? __h = OnFetchFailureHandler;
 				if (__h != null)
-					__h (sender, new global::MiveVik.Android.BatchInboxFetcher.FetchNewNotificationsFailureEventArgs (p0));
+					__h (sender, new global::Com.Batch.Android.BatchInboxFetcher.FetchNewNotificationsFailureEventArgs (p0));
 			}
 
-			public global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNewNotificationsSuccessEventArgs>? OnFetchSuccessHandler;
+			public global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNewNotificationsSuccessEventArgs>? OnFetchSuccessHandler;
 
-			public void OnFetchSuccess (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2)
+			public void OnFetchSuccess (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1, bool p2)
 			{
 				// This uses the same snapshot pattern; a success callback with no subscribers is
 				// ignored.
-				global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNewNotificationsSuccessEventArgs>? __h = OnFetchSuccessHandler;
+				global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNewNotificationsSuccessEventArgs>? __h = OnFetchSuccessHandler;
 				if (__h != null)
-					__h (sender, new global::MiveVik.Android.BatchInboxFetcher.FetchNewNotificationsSuccessEventArgs (p0, p1, p2));
+					__h (sender, new global::Com.Batch.Android.BatchInboxFetcher.FetchNewNotificationsSuccessEventArgs (p0, p1, p2));
 			}
 
 			/// <summary>
@@ -656,7 +656,7 @@ namespace MiveVik.Android
 		/// reference rules as the new-notifications invoker.
 		/// </summary>
 		[global::Android.Runtime.Register ("com/batch/android/BatchInboxFetcher$OnNextPageFetchedListener", DoNotGenerateAcw=true)]
-		internal class IOnNextPageFetchedListenerInvoker : global::Java.Lang.Object, global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener {
+		internal class IOnNextPageFetchedListenerInvoker : global::Java.Lang.Object, global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener {
 			static readonly JniPeerMembers _members = new XAPeerMembers ("com/batch/android/BatchInboxFetcher$OnNextPageFetchedListener", typeof (IOnNextPageFetchedListenerInvoker));
 
 			static IntPtr java_class_ref {
@@ -677,9 +677,9 @@ namespace MiveVik.Android
 
 			IntPtr class_ref;
 
-			public static global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener? GetObject (IntPtr handle, JniHandleOwnership transfer)
+			public static global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener? GetObject (IntPtr handle, JniHandleOwnership transfer)
 			{
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (handle, transfer);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (handle, transfer);
 			}
 
 			static IntPtr Validate (IntPtr handle)
@@ -737,20 +737,20 @@ namespace MiveVik.Android
 
 			static void n_OnFetchFailure_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 			{
-				global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+				global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 				string? p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 				__this.OnFetchFailure (p0);
 			}
 
 			static Delegate? cb_onFetchSuccess_Ljava_util_List_Z;
 			IntPtr id_onFetchSuccess_Ljava_util_List_Z;
-			public unsafe void OnFetchSuccess (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1)
+			public unsafe void OnFetchSuccess (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1)
 			{
 				if (id_onFetchSuccess_Ljava_util_List_Z == IntPtr.Zero)
 					id_onFetchSuccess_Ljava_util_List_Z = JNIEnv.GetMethodID (class_ref, "onFetchSuccess", "(Ljava/util/List;Z)V");
 				// The list's local reference lasts only for this call and is deleted right after
 				// it.
-				IntPtr native_p0 = global::Android.Runtime.JavaList<global::MiveVik.Android.BatchInboxNotificationContent>.ToLocalJniHandle (p0);
+				IntPtr native_p0 = global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchInboxNotificationContent>.ToLocalJniHandle (p0);
 				JValue* __args = stackalloc JValue [2];
 				__args [0] = new JValue (native_p0);
 				__args [1] = new JValue (p1);
@@ -767,10 +767,10 @@ namespace MiveVik.Android
 
 			static void n_OnFetchSuccess_Ljava_util_List_Z (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, bool p1)
 			{
-				global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+				global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchInboxFetcher.IOnNextPageFetchedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 				// The Java list is wrapped without taking ownership; the single flag is passed
 				// through unchanged.
-				global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0 = global::Android.Runtime.JavaList<global::MiveVik.Android.BatchInboxNotificationContent>.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
+				global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0 = global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchInboxNotificationContent>.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
 				__this.OnFetchSuccess (p0, p1);
 			}
 
@@ -795,16 +795,16 @@ namespace MiveVik.Android
 		/// </summary>
 		public class FetchNextPageSuccessEventArgs : global::System.EventArgs {
 
-			global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0;
+			global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0;
 			bool p1;
 
-			public FetchNextPageSuccessEventArgs (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1)
+			public FetchNextPageSuccessEventArgs (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1)
 			{
 				this.p0 = p0;
 				this.p1 = p1;
 			}
 
-			public global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? P0 {
+			public global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? P0 {
 				get { return p0; }
 			}
 			public bool P1 {
@@ -828,24 +828,24 @@ namespace MiveVik.Android
 				this.sender = sender;
 			}
 
-			public global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNextPageFailureEventArgs>? OnFetchFailureHandler;
+			public global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNextPageFailureEventArgs>? OnFetchFailureHandler;
 
 			public void OnFetchFailure (string? p0)
 			{
-				global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNextPageFailureEventArgs>? __h = OnFetchFailureHandler;
+				global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNextPageFailureEventArgs>? __h = OnFetchFailureHandler;
 				if (__h != null)
-					__h (sender, new global::MiveVik.Android.BatchInboxFetcher.FetchNextPageFailureEventArgs (p0));
+					__h (sender, new global::Com.Batch.Android.BatchInboxFetcher.FetchNextPageFailureEventArgs (p0));
 			}
 
-			public global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNextPageSuccessEventArgs>? OnFetchSuccessHandler;
+			public global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNextPageSuccessEventArgs>? OnFetchSuccessHandler;
 
-			public void OnFetchSuccess (global::System.Collections.Generic.IList<global::MiveVik.Android.BatchInboxNotificationContent>? p0, bool p1)
+			public void OnFetchSuccess (global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchInboxNotificationContent>? p0, bool p1)
 			{
 				// The handler is copied to a local before it is invoked, so unsubscribing
 				// concurrently cannot lead to a null call.
-				global::System.EventHandler<global::MiveVik.Android.BatchInboxFetcher.FetchNextPageSuccessEventArgs>? __h = OnFetchSuccessHandler;
+				global::System.EventHandler<global::Com.Batch.Android.BatchInboxFetcher.FetchNextPageSuccessEventArgs>? __h = OnFetchSuccessHandler;
 				if (__h != null)
-					__h (sender, new global::MiveVik.Android.BatchInboxFetcher.FetchNextPageSuccessEventArgs (p0, p1));
+					__h (sender, new global::Com.Batch.Android.BatchInboxFetcher.FetchNextPageSuccessEventArgs (p0, p1));
 			}
 
 			/// <summary>

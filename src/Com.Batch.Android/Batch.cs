@@ -11,8 +11,8 @@ namespace Com.Batch.Android.Json {
 	}
 }
 
-namespace MiveVik.Android {
-	[Register ("com/batch/android/UserActionSource", "", "MiveVik.Android.IUserActionSourceInvoker")]
+namespace Com.Batch.Android {
+	[Register ("com/batch/android/UserActionSource", "", "Com.Batch.Android.IUserActionSourceInvoker")]
 	public interface IUserActionSource : IJavaObject, IDisposable, IJavaPeerable {
 	}
 
@@ -40,7 +40,7 @@ namespace MiveVik.Android {
 	public abstract class BatchInAppMessage : BatchMessage {
 		protected BatchInAppMessage (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-		[Register ("com/batch/android/BatchInAppMessage$Content", "", "MiveVik.Android.BatchInAppMessage/IContentInvoker")]
+		[Register ("com/batch/android/BatchInAppMessage$Content", "", "Com.Batch.Android.BatchInAppMessage/IContentInvoker")]
 		public interface IContent : IJavaObject, IDisposable, IJavaPeerable {
 		}
 	}
@@ -155,7 +155,7 @@ namespace MiveVik.Android {
 				internal Type (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 			}
 
-			[Register ("com/batch/android/Batch$EventDispatcher$Payload", "", "MiveVik.Android.Batch/EventDispatcher/IPayloadInvoker")]
+			[Register ("com/batch/android/Batch$EventDispatcher$Payload", "", "Com.Batch.Android.Batch/EventDispatcher/IPayloadInvoker")]
 			public interface IPayload : IJavaObject, IDisposable, IJavaPeerable {
 			}
 		}

@@ -3,7 +3,7 @@ using System.Text;
 using Android.Runtime;
 using Java.Interop;
 
-namespace MiveVik.Android {
+namespace Com.Batch.Android {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']"
 	[global::Android.Runtime.Register ("com/batch/android/BatchUserDataEditor", DoNotGenerateAcw = true)]
 	public class BatchUserDataEditor : global::Java.Lang.Object {
@@ -71,10 +71,10 @@ namespace MiveVik.Android {
 		{
 			// DoNotTransfer is used because the incoming handles belong to the calling Java frame.
 			// Taking ownership here would delete references the JVM still holds.
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string collection = JNIEnv.GetString (native_collection, JniHandleOwnership.DoNotTransfer);
 			string tag = JNIEnv.GetString (native_tag, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.AddTag (collection, tag);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.AddTag (collection, tag);
 			// The editor returned by the managed override is turned into a fresh local reference
 			// for the Java caller. The Java side owns that reference; this callback never deletes
 			// it.
@@ -84,7 +84,7 @@ namespace MiveVik.Android {
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='addTag' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String']]"
 		[Register ("addTag", "(Ljava/lang/String;Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetAddTag_Ljava_lang_String_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor AddTag (string collection, string tag)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor AddTag (string collection, string tag)
 		{
 			IntPtr native_collection = JNIEnv.NewString (collection);
 			IntPtr native_tag = JNIEnv.NewString (tag);
@@ -102,7 +102,7 @@ namespace MiveVik.Android {
 				// The returned local reference is handed to GetObject with TransferLocalRef, which
 				// takes ownership and frees it. Deleting __rm here as well would free the same
 				// reference twice.
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				// Both strings are deleted in finally so that a Java exception surfacing from the
 				// call cannot leak JNI local references. Repeated calls on one native frame would
@@ -123,21 +123,21 @@ namespace MiveVik.Android {
 
 		static IntPtr n_ClearAttributes (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.ClearAttributes ();
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.ClearAttributes ();
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='clearAttributes' and count(parameter)=0]"
 		[Register ("clearAttributes", "()Lcom/batch/android/BatchUserDataEditor;", "GetClearAttributesHandler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor ClearAttributes ()
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor ClearAttributes ()
 		{
 			const string __id = "clearAttributes.()Lcom/batch/android/BatchUserDataEditor;";
 			// Passing null arguments is valid here because the JNI signature "()" takes no
 			// parameters.
 			var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null);
-			return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+			return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 		}
 
 		static Delegate cb_clearTagCollection_Ljava_lang_String_;
@@ -151,23 +151,23 @@ namespace MiveVik.Android {
 
 		static IntPtr n_ClearTagCollection_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_collection)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string collection = JNIEnv.GetString (native_collection, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.ClearTagCollection (collection);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.ClearTagCollection (collection);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='clearTagCollection' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("clearTagCollection", "(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetClearTagCollection_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor ClearTagCollection (string collection)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor ClearTagCollection (string collection)
 		{
 			IntPtr native_collection = JNIEnv.NewString (collection);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_collection);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("clearTagCollection.(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_collection);
 			}
@@ -184,19 +184,19 @@ namespace MiveVik.Android {
 
 		static IntPtr n_ClearTags (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.ClearTags ();
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.ClearTags ();
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='clearTags' and count(parameter)=0]"
 		[Register ("clearTags", "()Lcom/batch/android/BatchUserDataEditor;", "GetClearTagsHandler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor ClearTags ()
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor ClearTags ()
 		{
 			const string __id = "clearTags.()Lcom/batch/android/BatchUserDataEditor;";
 			var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null);
-			return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+			return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 		}
 
 		static Delegate cb_removeAttribute_Ljava_lang_String_;
@@ -210,23 +210,23 @@ namespace MiveVik.Android {
 
 		static IntPtr n_RemoveAttribute_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_key)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.RemoveAttribute (key);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.RemoveAttribute (key);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='removeAttribute' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("removeAttribute", "(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetRemoveAttribute_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor RemoveAttribute (string key)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor RemoveAttribute (string key)
 		{
 			IntPtr native_key = JNIEnv.NewString (key);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_key);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("removeAttribute.(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_key);
 			}
@@ -243,17 +243,17 @@ namespace MiveVik.Android {
 
 		static IntPtr n_RemoveTag_Ljava_lang_String_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_collection, IntPtr native_tag)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string collection = JNIEnv.GetString (native_collection, JniHandleOwnership.DoNotTransfer);
 			string tag = JNIEnv.GetString (native_tag, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.RemoveTag (collection, tag);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.RemoveTag (collection, tag);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='removeTag' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String']]"
 		[Register ("removeTag", "(Ljava/lang/String;Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetRemoveTag_Ljava_lang_String_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor RemoveTag (string collection, string tag)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor RemoveTag (string collection, string tag)
 		{
 			IntPtr native_collection = JNIEnv.NewString (collection);
 			IntPtr native_tag = JNIEnv.NewString (tag);
@@ -262,7 +262,7 @@ namespace MiveVik.Android {
 				__args [0] = new JniArgumentValue (native_collection);
 				__args [1] = new JniArgumentValue (native_tag);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("removeTag.(Ljava/lang/String;Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_collection);
 				JNIEnv.DeleteLocalRef (native_tag);
@@ -284,7 +284,7 @@ namespace MiveVik.Android {
 		/// </summary>
 		static void n_Save (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.Save ();
 		}
 #pragma warning restore 0169
@@ -310,16 +310,16 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetAttribute_Ljava_lang_String_Z (IntPtr jnienv, IntPtr native__this, IntPtr native_key, bool value)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setAttribute' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='boolean']]"
 		[Register ("setAttribute", "(Ljava/lang/String;Z)Lcom/batch/android/BatchUserDataEditor;", "GetSetAttribute_Ljava_lang_String_ZHandler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetAttribute (string key, bool value)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetAttribute (string key, bool value)
 		{
 			IntPtr native_key = JNIEnv.NewString (key);
 			try {
@@ -329,7 +329,7 @@ namespace MiveVik.Android {
 				// reference and no cleanup in finally.
 				__args [1] = new JniArgumentValue (value);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setAttribute.(Ljava/lang/String;Z)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_key);
 			}
@@ -346,16 +346,16 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetAttribute_Ljava_lang_String_D (IntPtr jnienv, IntPtr native__this, IntPtr native_key, double value)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setAttribute' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='double']]"
 		[Register ("setAttribute", "(Ljava/lang/String;D)Lcom/batch/android/BatchUserDataEditor;", "GetSetAttribute_Ljava_lang_String_DHandler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetAttribute (string key, double value)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetAttribute (string key, double value)
 		{
 			IntPtr native_key = JNIEnv.NewString (key);
 			try {
@@ -363,7 +363,7 @@ namespace MiveVik.Android {
 				__args [0] = new JniArgumentValue (native_key);
 				__args [1] = new JniArgumentValue (value);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setAttribute.(Ljava/lang/String;D)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_key);
 			}
@@ -380,17 +380,17 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetAttribute_Ljava_lang_String_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_key, IntPtr native_value)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
 			string value = JNIEnv.GetString (native_value, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setAttribute' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String']]"
 		[Register ("setAttribute", "(Ljava/lang/String;Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetSetAttribute_Ljava_lang_String_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetAttribute (string key, string value)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetAttribute (string key, string value)
 		{
 			IntPtr native_key = JNIEnv.NewString (key);
 			IntPtr native_value = JNIEnv.NewString (value);
@@ -399,7 +399,7 @@ namespace MiveVik.Android {
 				__args [0] = new JniArgumentValue (native_key);
 				__args [1] = new JniArgumentValue (native_value);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setAttribute.(Ljava/lang/String;Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_key);
 				JNIEnv.DeleteLocalRef (native_value);
@@ -417,19 +417,19 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetAttribute_Ljava_lang_String_Ljava_util_Date_ (IntPtr jnienv, IntPtr native__this, IntPtr native_key, IntPtr native_value)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
 			// The Date arrives as a borrowed handle. GetObject wraps it without taking ownership,
 			// so the Java caller's reference stays intact.
 			global::Java.Util.Date value = global::Java.Lang.Object.GetObject<global::Java.Util.Date> (native_value, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setAttribute' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.util.Date']]"
 		[Register ("setAttribute", "(Ljava/lang/String;Ljava/util/Date;)Lcom/batch/android/BatchUserDataEditor;", "GetSetAttribute_Ljava_lang_String_Ljava_util_Date_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetAttribute (string key, global::Java.Util.Date value)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetAttribute (string key, global::Java.Util.Date value)
 		{
 			IntPtr native_key = JNIEnv.NewString (key);
 			try {
@@ -440,7 +440,7 @@ namespace MiveVik.Android {
 				// is borrowed, not copied, and no local reference is created here.
 				__args [1] = new JniArgumentValue ((value == null) ? IntPtr.Zero : ((global::Java.Lang.Object) value).Handle);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setAttribute.(Ljava/lang/String;Ljava/util/Date;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_key);
 				// Keeps the managed Date wrapper reachable until the Java call has returned.
@@ -461,16 +461,16 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetAttribute_Ljava_lang_String_J (IntPtr jnienv, IntPtr native__this, IntPtr native_key, long value)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetAttribute (key, value);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setAttribute' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='long']]"
 		[Register ("setAttribute", "(Ljava/lang/String;J)Lcom/batch/android/BatchUserDataEditor;", "GetSetAttribute_Ljava_lang_String_JHandler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetAttribute (string key, long value)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetAttribute (string key, long value)
 		{
 			IntPtr native_key = JNIEnv.NewString (key);
 			try {
@@ -478,7 +478,7 @@ namespace MiveVik.Android {
 				__args [0] = new JniArgumentValue (native_key);
 				__args [1] = new JniArgumentValue (value);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setAttribute.(Ljava/lang/String;J)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_key);
 			}
@@ -495,23 +495,23 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetIdentifier_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_identifier)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string identifier = JNIEnv.GetString (native_identifier, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetIdentifier (identifier);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetIdentifier (identifier);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setIdentifier' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setIdentifier", "(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetSetIdentifier_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetIdentifier (string identifier)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetIdentifier (string identifier)
 		{
 			IntPtr native_identifier = JNIEnv.NewString (identifier);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_identifier);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setIdentifier.(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_identifier);
 			}
@@ -528,23 +528,23 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetLanguage_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_language)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string language = JNIEnv.GetString (native_language, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetLanguage (language);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetLanguage (language);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setLanguage' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setLanguage", "(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetSetLanguage_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetLanguage (string language)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetLanguage (string language)
 		{
 			IntPtr native_language = JNIEnv.NewString (language);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_language);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setLanguage.(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_language);
 			}
@@ -561,23 +561,23 @@ namespace MiveVik.Android {
 
 		static IntPtr n_SetRegion_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_region)
 		{
-			global::MiveVik.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchUserDataEditor __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string region = JNIEnv.GetString (native_region, JniHandleOwnership.DoNotTransfer);
-			global::MiveVik.Android.BatchUserDataEditor __ret = __this.SetRegion (region);
+			global::Com.Batch.Android.BatchUserDataEditor __ret = __this.SetRegion (region);
 			return JNIEnv.ToLocalJniHandle (__ret);
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchUserDataEditor']/method[@name='setRegion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setRegion", "(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", "GetSetRegion_Ljava_lang_String_Handler")]
-		public virtual unsafe global::MiveVik.Android.BatchUserDataEditor SetRegion (string region)
+		public virtual unsafe global::Com.Batch.Android.BatchUserDataEditor SetRegion (string region)
 		{
 			IntPtr native_region = JNIEnv.NewString (region);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_region);
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("setRegion.(Ljava/lang/String;)Lcom/batch/android/BatchUserDataEditor;", this, __args);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchUserDataEditor> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_region);
 			}

@@ -2,7 +2,7 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace MiveVik.Android {
+namespace Com.Batch.Android {
 	/// <summary>
 	/// Wraps the Java banner view. Instances only come from Java, through the protected handle
 	/// constructor.

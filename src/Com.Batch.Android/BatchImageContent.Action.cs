@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
 	public partial class BatchImageContent {
 		// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchImageContent.Action']"
@@ -61,7 +61,7 @@ namespace MiveVik.Android
 			/// </summary>
 			static IntPtr n_GetArgs (IntPtr jnienv, IntPtr native__this)
 			{
-				global::MiveVik.Android.BatchImageContent.Action __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent.Action> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+				global::Com.Batch.Android.BatchImageContent.Action __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent.Action> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 				// The JSON object goes back to Java as a new local reference owned by the caller.
 				return JNIEnv.ToLocalJniHandle (__this.Args);
 			}
@@ -90,7 +90,7 @@ namespace MiveVik.Android
 	
 			static IntPtr n_GetAction (IntPtr jnienv, IntPtr native__this)
 			{
-				global::MiveVik.Android.BatchImageContent.Action __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchImageContent.Action> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+				global::Com.Batch.Android.BatchImageContent.Action __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchImageContent.Action> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 				// Creates a fresh Java string from the managed action name.
 				return JNIEnv.NewString (__this.GetAction ());
 			}

@@ -3,7 +3,7 @@ using Android.App.Job;
 using Android.Runtime;
 using Java.Interop;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
     /// <summary>
     /// DoNotGenerateAcw stops a Java wrapper being generated, since the Java class already exists
@@ -27,7 +27,7 @@ namespace MiveVik.Android
         /// </summary>
         static bool n_OnStartJob_Landroid_app_job_JobParameters_(IntPtr jnienv, IntPtr native__this, IntPtr native_jobParameters)
         {
-            var __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushJobService> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushJobService> (jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer);
             var jobParameters = global::Java.Lang.Object.GetObject<global::Android.App.Job.JobParameters> (native_jobParameters, global::Android.Runtime.JniHandleOwnership.DoNotTransfer);
             return __this.OnStartJob (jobParameters);
         }
@@ -64,7 +64,7 @@ namespace MiveVik.Android
         /// </summary>
         static bool n_OnStopJob_Landroid_app_job_JobParameters_(IntPtr jnienv, IntPtr native__this, IntPtr native_jobParameters)
         {
-            var __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushJobService>(jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushJobService>(jnienv, native__this, global::Android.Runtime.JniHandleOwnership.DoNotTransfer);
             var jobParameters = global::Java.Lang.Object.GetObject<global::Android.App.Job.JobParameters>(native_jobParameters, global::Android.Runtime.JniHandleOwnership.DoNotTransfer);
             return __this.OnStopJob(jobParameters);
         }

@@ -2,11 +2,11 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchLandingMessage']"
 	[global::Android.Runtime.Register ("com/batch/android/BatchLandingMessage", DoNotGenerateAcw=true)]
-	public partial class BatchLandingMessage : global::MiveVik.Android.BatchMessage, global::MiveVik.Android.IPushUserActionSource {
+	public partial class BatchLandingMessage : global::Com.Batch.Android.BatchMessage, global::Com.Batch.Android.IPushUserActionSource {
 
 		/// <summary>
 		/// The base class member is hidden on purpose. Each class must report the JNI handle of its
@@ -21,7 +21,7 @@ namespace MiveVik.Android
 		}
 
 		// The following are fields from: com.batch.android.BatchLandingMessage
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchLandingMessage", typeof (global::MiveVik.Android.BatchLandingMessage));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchLandingMessage", typeof (global::Com.Batch.Android.BatchLandingMessage));
 		/// <summary>
 		/// Every member call in this class resolves methods through this table. It names this
 		/// class's Java type, which controls where non-virtual calls land.
@@ -110,7 +110,7 @@ namespace MiveVik.Android
 		{
 			// DoNotTransfer is used because the JNI caller owns native__this. The wrapper only
 			// borrows it, so it must not be released here.
-			global::MiveVik.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Java expects a reference it can own. ToLocalJniHandle makes a new local reference
 			// from the managed result, or zero when the result is null.
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.PushBundle);
@@ -151,7 +151,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_A (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.A ());
 		}
 #pragma warning restore 0169
@@ -181,7 +181,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_B (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.B ());
 		}
 #pragma warning restore 0169
@@ -209,7 +209,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_C (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// A new Java string is built from the managed result. A null result becomes zero,
 			// which Java sees as null.
 			return global::Android.Runtime.JNIEnv.NewString (__this.C ());
@@ -241,7 +241,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_D (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchLandingMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchLandingMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.D ());
 		}
 #pragma warning restore 0169
@@ -265,7 +265,7 @@ namespace MiveVik.Android
 
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage']"
 	[global::Android.Runtime.Register ("com/batch/android/BatchMessage", DoNotGenerateAcw=true)]
-	public abstract partial class BatchMessage : global::Java.Lang.Object, global::MiveVik.Android.IUserActionSource {
+	public abstract partial class BatchMessage : global::Java.Lang.Object, global::Com.Batch.Android.IUserActionSource {
 
 		internal static IntPtr class_ref {
 			get {
@@ -274,7 +274,7 @@ namespace MiveVik.Android
 		}
 
 		// The following are fields from: com.batch.android.BatchMessage
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessage", typeof (global::MiveVik.Android.BatchMessage));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessage", typeof (global::Com.Batch.Android.BatchMessage));
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
@@ -316,7 +316,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_A (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.A ());
 		}
 #pragma warning restore 0169
@@ -336,7 +336,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_B (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.B ());
 		}
 #pragma warning restore 0169
@@ -356,7 +356,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_C (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.NewString (__this.C ());
 		}
 #pragma warning restore 0169
@@ -376,7 +376,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_D (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.D ());
 		}
 #pragma warning restore 0169
@@ -400,19 +400,19 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetFormat (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.GetFormat ());
 		}
 #pragma warning restore 0169
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage']/method[@name='getFormat' and count(parameter)=0]"
 		[global::Android.Runtime.Register ("getFormat", "()Lcom/batch/android/BatchMessage$Format;", "GetGetFormatHandler")]
-		public virtual unsafe global::MiveVik.Android.BatchMessage.Format GetFormat ()
+		public virtual unsafe global::Com.Batch.Android.BatchMessage.Format GetFormat ()
 		{
 			const string __id = "getFormat.()Lcom/batch/android/BatchMessage$Format;";
 			try {
 				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null);
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 			}
 		}
@@ -420,7 +420,7 @@ namespace MiveVik.Android
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage']/method[@name='getMessageForBundle' and count(parameter)=1 and parameter[1][@type='android.os.Bundle']]"
 		[global::Android.Runtime.Register ("getMessageForBundle", "(Landroid/os/Bundle;)Lcom/batch/android/BatchMessage;", "")]
-		public unsafe static global::MiveVik.Android.BatchMessage GetMessageForBundle (global::Android.OS.Bundle bundle)
+		public unsafe static global::Com.Batch.Android.BatchMessage GetMessageForBundle (global::Android.OS.Bundle bundle)
 		{
 			const string __id = "getMessageForBundle.(Landroid/os/Bundle;)Lcom/batch/android/BatchMessage;";
 			try {
@@ -432,7 +432,7 @@ namespace MiveVik.Android
 				// The declared return type is abstract. When no registered wrapper matches the
 				// object's Java class, the runtime wraps it in BatchMessageInvoker. A Java null
 				// comes back as a null reference.
-				return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				global::System.GC.KeepAlive (bundle);
 			}
@@ -453,7 +453,7 @@ namespace MiveVik.Android
 		/// </summary>
 		static void n_WriteToBundle_Landroid_os_Bundle_ (IntPtr jnienv, IntPtr native__this, IntPtr native_bundle)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The bundle reference belongs to the JNI caller, so it is only borrowed here.
 			global::Android.OS.Bundle bundle = global::Java.Lang.Object.GetObject<global::Android.OS.Bundle> (native_bundle, JniHandleOwnership.DoNotTransfer);
 			__this.WriteToBundle (bundle);
@@ -486,7 +486,7 @@ namespace MiveVik.Android
 
 		static void n_WriteToIntent_Landroid_content_Intent_ (IntPtr jnienv, IntPtr native__this, IntPtr native_intent)
 		{
-			global::MiveVik.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessage __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The intent reference belongs to the JNI caller, so it is only borrowed here.
 			global::Android.Content.Intent intent = global::Java.Lang.Object.GetObject<global::Android.Content.Intent> (native_intent, JniHandleOwnership.DoNotTransfer);
 			__this.WriteToIntent (intent);
@@ -513,69 +513,69 @@ namespace MiveVik.Android
 
 			// Metadata.xml XPath field reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/field[@name='ALERT']"
 			[global::Android.Runtime.Register ("ALERT")]
-			public static global::MiveVik.Android.BatchMessage.Format Alert {
+			public static global::Com.Batch.Android.BatchMessage.Format Alert {
 				get {
 					const string __id = "ALERT.Lcom/batch/android/BatchMessage$Format;";
 
 					// Nothing is cached, so each read of a constant makes a fresh static field
 					// lookup through JNI.
 					var __v = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
 			// Metadata.xml XPath field reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/field[@name='BANNER']"
 			[global::Android.Runtime.Register ("BANNER")]
-			public static global::MiveVik.Android.BatchMessage.Format Banner {
+			public static global::Com.Batch.Android.BatchMessage.Format Banner {
 				get {
 					const string __id = "BANNER.Lcom/batch/android/BatchMessage$Format;";
 
 					var __v = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
 			// Metadata.xml XPath field reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/field[@name='FULLSCREEN']"
 			[global::Android.Runtime.Register ("FULLSCREEN")]
-			public static global::MiveVik.Android.BatchMessage.Format Fullscreen {
+			public static global::Com.Batch.Android.BatchMessage.Format Fullscreen {
 				get {
 					const string __id = "FULLSCREEN.Lcom/batch/android/BatchMessage$Format;";
 
 					var __v = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
 			// Metadata.xml XPath field reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/field[@name='IMAGE']"
 			[global::Android.Runtime.Register ("IMAGE")]
-			public static global::MiveVik.Android.BatchMessage.Format Image {
+			public static global::Com.Batch.Android.BatchMessage.Format Image {
 				get {
 					const string __id = "IMAGE.Lcom/batch/android/BatchMessage$Format;";
 
 					var __v = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
 			// Metadata.xml XPath field reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/field[@name='MODAL']"
 			[global::Android.Runtime.Register ("MODAL")]
-			public static global::MiveVik.Android.BatchMessage.Format Modal {
+			public static global::Com.Batch.Android.BatchMessage.Format Modal {
 				get {
 					const string __id = "MODAL.Lcom/batch/android/BatchMessage$Format;";
 
 					var __v = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
 			// Metadata.xml XPath field reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/field[@name='UNKNOWN']"
 			[global::Android.Runtime.Register ("UNKNOWN")]
-			public static global::MiveVik.Android.BatchMessage.Format Unknown {
+			public static global::Com.Batch.Android.BatchMessage.Format Unknown {
 				get {
 					const string __id = "UNKNOWN.Lcom/batch/android/BatchMessage$Format;";
 
 					var __v = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
@@ -586,7 +586,7 @@ namespace MiveVik.Android
 			}
 
 			// The following are fields from: com.batch.android.BatchMessage.Format
-			static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessage$Format", typeof (global::MiveVik.Android.BatchMessage.Format));
+			static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessage$Format", typeof (global::Com.Batch.Android.BatchMessage.Format));
 			public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 				get { return _members; }
 			}
@@ -607,7 +607,7 @@ namespace MiveVik.Android
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 			[global::Android.Runtime.Register ("valueOf", "(Ljava/lang/String;)Lcom/batch/android/BatchMessage$Format;", "")]
-			public static unsafe global::MiveVik.Android.BatchMessage.Format ValueOf (string name)
+			public static unsafe global::Com.Batch.Android.BatchMessage.Format ValueOf (string name)
 			{
 				// This local string reference is owned here. The finally block deletes it even
 				// when the call throws.
@@ -619,7 +619,7 @@ namespace MiveVik.Android
 					// A name that matches no constant, or a null name, makes the Java valueOf
 					// throw. The exception surfaces on this call.
 					var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
-					return global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessage.Format> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessage.Format> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 				} finally {
 					global::Android.Runtime.JNIEnv.DeleteLocalRef (native_name);
 				}
@@ -627,7 +627,7 @@ namespace MiveVik.Android
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage.Format']/method[@name='values' and count(parameter)=0]"
 			[global::Android.Runtime.Register ("values", "()[Lcom/batch/android/BatchMessage$Format;", "")]
-			public static unsafe global::MiveVik.Android.BatchMessage.Format[] Values ()
+			public static unsafe global::Com.Batch.Android.BatchMessage.Format[] Values ()
 			{
 				const string __id = "values.()[Lcom/batch/android/BatchMessage$Format;";
 				try {
@@ -635,7 +635,7 @@ namespace MiveVik.Android
 					// Each call copies the Java array into a new managed array, and the array's
 					// local reference is released. Changing the returned array has no effect on
 					// later calls.
-					return (global::MiveVik.Android.BatchMessage.Format[]) global::Android.Runtime.JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::MiveVik.Android.BatchMessage.Format));
+					return (global::Com.Batch.Android.BatchMessage.Format[]) global::Android.Runtime.JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Com.Batch.Android.BatchMessage.Format));
 				} finally {
 				}
 			}
@@ -645,7 +645,7 @@ namespace MiveVik.Android
 
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.batch.android']/class[@name='BatchMessage']"
 	[global::Android.Runtime.Register ("com/batch/android/BatchMessage", DoNotGenerateAcw=true)]
-	internal partial class BatchMessageInvoker : global::MiveVik.Android.BatchMessage {
+	internal partial class BatchMessageInvoker : global::Com.Batch.Android.BatchMessage {
 
 		/// <summary>
 		/// This wraps Java BatchMessage objects whose concrete class has no managed wrapper of its
@@ -653,7 +653,7 @@ namespace MiveVik.Android
 		/// </summary>
 		public BatchMessageInvoker (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer) {}
 		// The following are fields from: com.batch.android.BatchMessage
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessage", typeof (global::MiveVik.Android.BatchMessageInvoker));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessage", typeof (global::Com.Batch.Android.BatchMessageInvoker));
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
@@ -728,7 +728,7 @@ namespace MiveVik.Android
 		}
 
 		// The following are fields from: com.batch.android.BatchMessageAction
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessageAction", typeof (global::MiveVik.Android.BatchMessageAction));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/batch/android/BatchMessageAction", typeof (global::Com.Batch.Android.BatchMessageAction));
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
@@ -752,7 +752,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetAction (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessageAction __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessageAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessageAction __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessageAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// A null action string becomes a Java null.
 			return global::Android.Runtime.JNIEnv.NewString (__this.Action);
 		}
@@ -782,7 +782,7 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetArgs (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessageAction __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessageAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessageAction __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessageAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.Args);
 		}
 #pragma warning restore 0169
@@ -811,7 +811,7 @@ namespace MiveVik.Android
 
 		static bool n_IsDismissAction (IntPtr jnienv, IntPtr native__this)
 		{
-			global::MiveVik.Android.BatchMessageAction __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchMessageAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Batch.Android.BatchMessageAction __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchMessageAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.IsDismissAction;
 		}
 #pragma warning restore 0169

@@ -5,7 +5,7 @@ using Android.Runtime;
 using Android.OS;
 using Java.Interop;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
     /// <summary>
     /// Binds to an existing Java class, so no Java wrapper class is emitted for it. Java-side calls
@@ -13,7 +13,7 @@ namespace MiveVik.Android
     /// attribute.
     /// </summary>
     [global::Android.Runtime.Register ("com/batch/android/BatchPushPayload", DoNotGenerateAcw=true)]
-    public class BatchPushPayload : global::Java.Lang.Object, global::MiveVik.Android.IPushUserActionSource {
+    public class BatchPushPayload : global::Java.Lang.Object, global::Com.Batch.Android.IPushUserActionSource {
 
         /// <summary>
         /// One member table per bound type. JNI lookups by name and signature go through it and are
@@ -306,12 +306,12 @@ namespace MiveVik.Android
             return JNIEnv.ToLocalJniHandle (GetObject<BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer).LandingMessage);
         }
 #pragma warning restore 0169
-        public virtual unsafe global::MiveVik.Android.BatchMessage LandingMessage {
+        public virtual unsafe global::Com.Batch.Android.BatchMessage LandingMessage {
             [global::Android.Runtime.Register ("getLandingMessage", "()Lcom/batch/android/BatchMessage;", "GetGetLandingMessageHandler")]
             get {
                 // The landing message comes back as a managed peer that takes over the returned
                 // local reference. The result is null when Java returns null.
-                return GetObject<global::MiveVik.Android.BatchMessage> (_members.InstanceMethods.InvokeVirtualObjectMethod ("getLandingMessage.()Lcom/batch/android/BatchMessage;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
+                return GetObject<global::Com.Batch.Android.BatchMessage> (_members.InstanceMethods.InvokeVirtualObjectMethod ("getLandingMessage.()Lcom/batch/android/BatchMessage;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
@@ -404,15 +404,15 @@ namespace MiveVik.Android
         {
             // Converts the managed list into a Java list handle for the Java caller. A managed
             // override may return any IList, not only a wrapped Java list.
-            return global::Android.Runtime.JavaList<global::MiveVik.Android.BatchNotificationAction>.ToLocalJniHandle (GetObject<BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer).Actions);
+            return global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchNotificationAction>.ToLocalJniHandle (GetObject<BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer).Actions);
         }
 #pragma warning restore 0169
-        public virtual unsafe global::System.Collections.Generic.IList<global::MiveVik.Android.BatchNotificationAction> Actions {
+        public virtual unsafe global::System.Collections.Generic.IList<global::Com.Batch.Android.BatchNotificationAction> Actions {
             [global::Android.Runtime.Register ("getActions", "()Ljava/util/List;", "GetGetActionsHandler")]
             get {
                 // Wraps the returned java.util.List as a JavaList. Its elements are turned into
                 // BatchNotificationAction peers as they are read.
-                return global::Android.Runtime.JavaList<global::MiveVik.Android.BatchNotificationAction>.FromJniHandle (_members.InstanceMethods.InvokeVirtualObjectMethod ("getActions.()Ljava/util/List;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Android.Runtime.JavaList<global::Com.Batch.Android.BatchNotificationAction>.FromJniHandle (_members.InstanceMethods.InvokeVirtualObjectMethod ("getActions.()Ljava/util/List;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
@@ -452,7 +452,7 @@ namespace MiveVik.Android
         /// </summary>
         static IntPtr n_GetBigPictureURL_Landroid_content_Context_ (IntPtr jnienv, IntPtr native__this, IntPtr native_context)
         {
-            global::MiveVik.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Batch.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Android.Content.Context context = global::Java.Lang.Object.GetObject<global::Android.Content.Context> (native_context, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.NewString (__this.GetBigPictureURL (context));
         }
@@ -489,7 +489,7 @@ namespace MiveVik.Android
         /// </summary>
         static IntPtr n_GetCustomLargeIconURL_Landroid_content_Context_ (IntPtr jnienv, IntPtr native__this, IntPtr native_context)
         {
-            global::MiveVik.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Batch.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Android.Content.Context context = global::Java.Lang.Object.GetObject<global::Android.Content.Context> (native_context, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.NewString (__this.GetCustomLargeIconURL (context));
         }
@@ -514,7 +514,7 @@ namespace MiveVik.Android
         /// failure behaviour belong to the Java method.
         /// </summary>
         [global::Android.Runtime.Register("payloadFromBundle", "(Landroid/os/Bundle;)Lcom/batch/android/BatchPushPayload;", "")]
-        public static unsafe global::MiveVik.Android.BatchPushPayload PayloadFromBundle (global::Android.OS.Bundle bundle)
+        public static unsafe global::Com.Batch.Android.BatchPushPayload PayloadFromBundle (global::Android.OS.Bundle bundle)
         {
             const string __id = "payloadFromBundle.(Landroid/os/Bundle;)Lcom/batch/android/BatchPushPayload;";
             try {
@@ -522,7 +522,7 @@ namespace MiveVik.Android
                 // A null bundle is passed through as a Java null rather than rejected here.
                 __args [0] = new JniArgumentValue (bundle == null ? IntPtr.Zero : bundle.Handle);
                 // The returned reference is adopted by a managed peer. A Java null gives null.
-                return GetObject<global::MiveVik.Android.BatchPushPayload> (_members.StaticMethods.InvokeObjectMethod (__id, __args).Handle, JniHandleOwnership.TransferLocalRef);
+                return GetObject<global::Com.Batch.Android.BatchPushPayload> (_members.StaticMethods.InvokeObjectMethod (__id, __args).Handle, JniHandleOwnership.TransferLocalRef);
             } finally {
                 // The bundle must outlive the static call so its handle stays valid during it.
                 GC.KeepAlive (bundle);
@@ -534,13 +534,13 @@ namespace MiveVik.Android
         /// receiver extras.
         /// </summary>
         [global::Android.Runtime.Register("payloadFromReceiverExtras", "(Landroid/os/Bundle;)Lcom/batch/android/BatchPushPayload;", "")]
-        public static unsafe global::MiveVik.Android.BatchPushPayload PayloadFromReceiverExtras (global::Android.OS.Bundle extras)
+        public static unsafe global::Com.Batch.Android.BatchPushPayload PayloadFromReceiverExtras (global::Android.OS.Bundle extras)
         {
             const string __id = "payloadFromReceiverExtras.(Landroid/os/Bundle;)Lcom/batch/android/BatchPushPayload;";
             try {
                 JniArgumentValue* __args = stackalloc JniArgumentValue [1];
                 __args [0] = new JniArgumentValue (extras == null ? IntPtr.Zero : extras.Handle);
-                return GetObject<global::MiveVik.Android.BatchPushPayload> (_members.StaticMethods.InvokeObjectMethod (__id, __args).Handle, JniHandleOwnership.TransferLocalRef);
+                return GetObject<global::Com.Batch.Android.BatchPushPayload> (_members.StaticMethods.InvokeObjectMethod (__id, __args).Handle, JniHandleOwnership.TransferLocalRef);
             } finally {
                 GC.KeepAlive (extras);
             }
@@ -551,13 +551,13 @@ namespace MiveVik.Android
         /// null.
         /// </summary>
         [global::Android.Runtime.Register("payloadFromReceiverIntent", "(Landroid/content/Intent;)Lcom/batch/android/BatchPushPayload;", "")]
-        public static unsafe global::MiveVik.Android.BatchPushPayload PayloadFromReceiverIntent (global::Android.Content.Intent intent)
+        public static unsafe global::Com.Batch.Android.BatchPushPayload PayloadFromReceiverIntent (global::Android.Content.Intent intent)
         {
             const string __id = "payloadFromReceiverIntent.(Landroid/content/Intent;)Lcom/batch/android/BatchPushPayload;";
             try {
                 JniArgumentValue* __args = stackalloc JniArgumentValue [1];
                 __args [0] = new JniArgumentValue (intent == null ? IntPtr.Zero : intent.Handle);
-                return GetObject<global::MiveVik.Android.BatchPushPayload> (_members.StaticMethods.InvokeObjectMethod (__id, __args).Handle, JniHandleOwnership.TransferLocalRef);
+                return GetObject<global::Com.Batch.Android.BatchPushPayload> (_members.StaticMethods.InvokeObjectMethod (__id, __args).Handle, JniHandleOwnership.TransferLocalRef);
             } finally {
                 // Keeps the intent peer reachable until the Java call returns.
                 GC.KeepAlive (intent);
@@ -579,7 +579,7 @@ namespace MiveVik.Android
         /// </summary>
         static void n_WriteToBundle_Landroid_os_Bundle_ (IntPtr jnienv, IntPtr native__this, IntPtr native_bundle)
         {
-            global::MiveVik.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Batch.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Android.OS.Bundle bundle = global::Java.Lang.Object.GetObject<global::Android.OS.Bundle> (native_bundle, JniHandleOwnership.DoNotTransfer);
             __this.WriteToBundle (bundle);
         }
@@ -618,7 +618,7 @@ namespace MiveVik.Android
         /// </summary>
         static void n_WriteToIntentExtras_Landroid_content_Intent_ (IntPtr jnienv, IntPtr native__this, IntPtr native_intent)
         {
-            global::MiveVik.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::MiveVik.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Batch.Android.BatchPushPayload __this = global::Java.Lang.Object.GetObject<global::Com.Batch.Android.BatchPushPayload> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Android.Content.Intent intent = global::Java.Lang.Object.GetObject<global::Android.Content.Intent> (native_intent, JniHandleOwnership.DoNotTransfer);
             __this.WriteToIntentExtras (intent);
         }

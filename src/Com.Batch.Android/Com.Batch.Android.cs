@@ -8,7 +8,7 @@ using Android.OS;
 using Android.Content;
 using System.Collections;
 
-namespace MiveVik.Android
+namespace Com.Batch.Android
 {
 	/// <summary>
 	/// Managed mirror of a Java enum. DoNotGenerateAcw means no Java callable wrapper is generated,
@@ -80,7 +80,7 @@ namespace MiveVik.Android
 		}
 
 		[Register ("canLog", "(Lcom/batch/android/LoggerLevel;)Z", "")]
-		public unsafe bool CanLog (MiveVik.Android.LoggerLevel targetLevel)
+		public unsafe bool CanLog (Com.Batch.Android.LoggerLevel targetLevel)
 		{
 			const string __id = "canLog.(Lcom/batch/android/LoggerLevel;)Z";
 			try {
@@ -97,7 +97,7 @@ namespace MiveVik.Android
 			}
 		}
 		[Register ("valueOf", "(Ljava/lang/String;)Lcom/batch/android/LoggerLevel;", "")]
-		public static unsafe MiveVik.Android.LoggerLevel ValueOf (string name)
+		public static unsafe Com.Batch.Android.LoggerLevel ValueOf (string name)
 		{
 			const string __id = "valueOf.(Ljava/lang/String;)Lcom/batch/android/LoggerLevel;";
 			// The name is converted to a Java string whose local reference is released in the
@@ -110,21 +110,21 @@ namespace MiveVik.Android
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				// TransferLocalRef hands the returned local reference to the wrapper, which then
 				// owns and releases it; the result must not be deleted again here.
-				return GetObject<MiveVik.Android.LoggerLevel> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return GetObject<Com.Batch.Android.LoggerLevel> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_name);
 			}
 		}
 
 		[Register ("values", "()[Lcom/batch/android/LoggerLevel;", "")]
-		public static unsafe MiveVik.Android.LoggerLevel[] Values ()
+		public static unsafe Com.Batch.Android.LoggerLevel[] Values ()
 		{
 			const string __id = "values.()[Lcom/batch/android/LoggerLevel;";
 			try {
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, null);
 				// The returned Java array is converted into a new managed array and its local
 				// reference is consumed by the conversion.
-				return (MiveVik.Android.LoggerLevel[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (MiveVik.Android.LoggerLevel));
+				return (Com.Batch.Android.LoggerLevel[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (Com.Batch.Android.LoggerLevel));
 			} finally {
 			}
 		}
@@ -229,7 +229,7 @@ namespace MiveVik.Android
 		}
 
 		[Register ("valueOf", "(Ljava/lang/String;)Lcom/batch/android/PushNotificationType;", "")]
-		public static unsafe MiveVik.Android.PushNotificationType ValueOf (string name)
+		public static unsafe Com.Batch.Android.PushNotificationType ValueOf (string name)
 		{
 			const string __id = "valueOf.(Ljava/lang/String;)Lcom/batch/android/PushNotificationType;";
 			IntPtr native_name = JNIEnv.NewString (name);
@@ -237,19 +237,19 @@ namespace MiveVik.Android
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_name);
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
-				return GetObject<MiveVik.Android.PushNotificationType> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return GetObject<Com.Batch.Android.PushNotificationType> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_name);
 			}
 		}
 
 		[Register ("values", "()[Lcom/batch/android/PushNotificationType;", "")]
-		public static unsafe MiveVik.Android.PushNotificationType[] Values ()
+		public static unsafe Com.Batch.Android.PushNotificationType[] Values ()
 		{
 			const string __id = "values.()[Lcom/batch/android/PushNotificationType;";
 			try {
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, null);
-				return (MiveVik.Android.PushNotificationType[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (MiveVik.Android.PushNotificationType));
+				return (Com.Batch.Android.PushNotificationType[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (Com.Batch.Android.PushNotificationType));
 			} finally {
 			}
 		}
@@ -289,7 +289,7 @@ namespace MiveVik.Android
 		protected UserAction(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		[Register (".ctor", "(Ljava/lang/String;Lcom/batch/android/UserActionRunnable;)V", "")]
-		public unsafe UserAction (string identifier, MiveVik.Android.IUserActionRunnable runnable) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		public unsafe UserAction (string identifier, Com.Batch.Android.IUserActionRunnable runnable) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 			{
 				// A subclass or an earlier activation path may already have bound a Java peer
 				// before this body runs; creating a second instance here would orphan it, so
@@ -334,7 +334,7 @@ namespace MiveVik.Android
 		{
 			// DoNotTransfer because the incoming reference belongs to the JNI caller; the wrapper
 			// must not release it.
-			var __this = global::Java.Lang.Object.GetObject<MiveVik.Android.UserAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<Com.Batch.Android.UserAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Returns a new local reference to Java, which takes ownership of it when the native
 			// method returns.
 			return JNIEnv.NewString (__this.Identifier);
@@ -364,19 +364,19 @@ namespace MiveVik.Android
 
 		static IntPtr n_GetRunnable (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<MiveVik.Android.UserAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<Com.Batch.Android.UserAction> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Converts the managed runnable to a local reference for Java; a null runnable becomes
 			// a Java null.
 			return JNIEnv.ToLocalJniHandle (__this.Runnable);
 		}
 
-		public virtual unsafe MiveVik.Android.IUserActionRunnable Runnable {
+		public virtual unsafe Com.Batch.Android.IUserActionRunnable Runnable {
 			[Register ("getRunnable", "()Lcom/batch/android/UserActionRunnable;", "GetGetRunnableHandler")]
 			get {
 				const string __id = "getRunnable.()Lcom/batch/android/UserActionRunnable;";
 				try {
 					var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null);
-					return GetObject<MiveVik.Android.IUserActionRunnable> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+					return GetObject<Com.Batch.Android.IUserActionRunnable> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 				} finally {
 				}
 			}
@@ -390,30 +390,30 @@ namespace MiveVik.Android
 	/// Callback surface implemented from .NET and invoked by Java; the third Register argument
 	/// names the invoker type used to wrap Java implementations of the interface.
 	/// </summary>
-	[Register ("com/batch/android/BatchAttributesFetchListener", "", "MiveVik.Android.IBatchAttributesFetchListenerInvoker")]
+	[Register ("com/batch/android/BatchAttributesFetchListener", "", "Com.Batch.Android.IBatchAttributesFetchListenerInvoker")]
 	public interface IBatchAttributesFetchListener : IJavaObject, IDisposable, IJavaPeerable {
-		[Register ("onError", "()V", "GetOnErrorHandler:MiveVik.Android.IBatchAttributesFetchListenerInvoker, MiveVik.Android")]
+		[Register ("onError", "()V", "GetOnErrorHandler:Com.Batch.Android.IBatchAttributesFetchListenerInvoker, Com.Batch.Android")]
 		void OnError ();
 
-		[Register ("onSuccess", "(Ljava/util/Map;)V", "GetOnSuccess_Ljava_util_Map_Handler:MiveVik.Android.IBatchAttributesFetchListenerInvoker, MiveVik.Android")]
+		[Register ("onSuccess", "(Ljava/util/Map;)V", "GetOnSuccess_Ljava_util_Map_Handler:Com.Batch.Android.IBatchAttributesFetchListenerInvoker, Com.Batch.Android")]
 		void OnSuccess (System.Collections.Generic.IDictionary<string, BatchUserAttribute> p0);
 
 	}
 
 
-	[Register ("com/batch/android/BatchDeeplinkInterceptor", "", "MiveVik.Android.IBatchDeeplinkInterceptorInvoker")]
+	[Register ("com/batch/android/BatchDeeplinkInterceptor", "", "Com.Batch.Android.IBatchDeeplinkInterceptorInvoker")]
 	public interface IBatchDeeplinkInterceptor : IJavaObject, IDisposable, IJavaPeerable {
 
-		[Register ("getIntent", "(Landroid/content/Context;Ljava/lang/String;)Landroid/content/Intent;", "GetGetIntent_Landroid_content_Context_Ljava_lang_String_Handler:MiveVik.Android.IBatchDeeplinkInterceptorInvoker, MiveVik.Android")]
+		[Register ("getIntent", "(Landroid/content/Context;Ljava/lang/String;)Landroid/content/Intent;", "GetGetIntent_Landroid_content_Context_Ljava_lang_String_Handler:Com.Batch.Android.IBatchDeeplinkInterceptorInvoker, Com.Batch.Android")]
 		Intent GetIntent (global::Android.Content.Context p0, string p1);
 
 	}
 
 
-	[Register ("com/batch/android/BatchEventDispatcher", "", "MiveVik.Android.IBatchEventDispatcherInvoker")]
+	[Register ("com/batch/android/BatchEventDispatcher", "", "Com.Batch.Android.IBatchEventDispatcherInvoker")]
 	public interface IBatchEventDispatcher : IJavaObject, IDisposable, IJavaPeerable {
 
-		[Register ("dispatchEvent", "(Lcom/batch/android/Batch$EventDispatcher$Type;Lcom/batch/android/Batch$EventDispatcher$Payload;)V", "GetDispatchEvent_Lcom_batch_android_Batch_EventDispatcher_Type_Lcom_batch_android_Batch_EventDispatcher_Payload_Handler:MiveVik.Android.IBatchEventDispatcherInvoker, MiveVik.Android")]
+		[Register ("dispatchEvent", "(Lcom/batch/android/Batch$EventDispatcher$Type;Lcom/batch/android/Batch$EventDispatcher$Payload;)V", "GetDispatchEvent_Lcom_batch_android_Batch_EventDispatcher_Type_Lcom_batch_android_Batch_EventDispatcher_Payload_Handler:Com.Batch.Android.IBatchEventDispatcherInvoker, Com.Batch.Android")]
 		void DispatchEvent (Batch.EventDispatcher.Type p0, Batch.EventDispatcher.IPayload p1);
 
 	}
@@ -423,20 +423,20 @@ namespace MiveVik.Android
 	/// Java side how to proceed after a failed opt-out.
 	/// </summary>
 	public delegate BatchOptOutResultListenerErrorPolicy BatchOptOutResultOnErrorHandler ();
-	[Register ("com/batch/android/BatchOptOutResultListener", "", "MiveVik.Android.IBatchOptOutResultListenerInvoker")]
+	[Register ("com/batch/android/BatchOptOutResultListener", "", "Com.Batch.Android.IBatchOptOutResultListenerInvoker")]
 	public interface IBatchOptOutResultListener : IJavaObject, IDisposable, IJavaPeerable {
-		[Register ("onError", "()Lcom/batch/android/BatchOptOutResultListener$ErrorPolicy;", "GetOnErrorHandler:MiveVik.Android.IBatchOptOutResultListenerInvoker, MiveVik.Android")]
+		[Register ("onError", "()Lcom/batch/android/BatchOptOutResultListener$ErrorPolicy;", "GetOnErrorHandler:Com.Batch.Android.IBatchOptOutResultListenerInvoker, Com.Batch.Android")]
 		BatchOptOutResultListenerErrorPolicy OnError ();
 
-		[Register ("onSuccess", "()V", "GetOnSuccessHandler:MiveVik.Android.IBatchOptOutResultListenerInvoker, MiveVik.Android")]
+		[Register ("onSuccess", "()V", "GetOnSuccessHandler:Com.Batch.Android.IBatchOptOutResultListenerInvoker, Com.Batch.Android")]
 		void OnSuccess ();
 
 	}
 
 
-	[Register ("com/batch/android/BatchTagCollectionsFetchListener", "", "MiveVik.Android.IBatchTagCollectionsFetchListenerInvoker")]
+	[Register ("com/batch/android/BatchTagCollectionsFetchListener", "", "Com.Batch.Android.IBatchTagCollectionsFetchListenerInvoker")]
 	public interface IBatchTagCollectionsFetchListener : IJavaObject, IDisposable, IJavaPeerable {
-		[Register ("onError", "()V", "GetOnErrorHandler:MiveVik.Android.IBatchTagCollectionsFetchListenerInvoker, MiveVik.Android")]
+		[Register ("onError", "()V", "GetOnErrorHandler:Com.Batch.Android.IBatchTagCollectionsFetchListenerInvoker, Com.Batch.Android")]
 		void OnError ();
 
 		/// <summary>
@@ -444,56 +444,56 @@ namespace MiveVik.Android
 		/// C# name, decides which Java method is bound, so both must stay in step with the handler
 		/// name.
 		/// </summary>
-		[Register ("onSuccess", "(Ljava/util/Map;)V", "GetFetchSuccess_Ljava_util_Map_Handler:MiveVik.Android.IBatchTagCollectionsFetchListenerInvoker, MiveVik.Android")]
+		[Register ("onSuccess", "(Ljava/util/Map;)V", "GetFetchSuccess_Ljava_util_Map_Handler:Com.Batch.Android.IBatchTagCollectionsFetchListenerInvoker, Com.Batch.Android")]
 		void FetchSuccess (System.Collections.Generic.IDictionary<string, System.Collections.Generic.ICollection<string>> p0);
 
 	}
 
 
-	[Register ("com/batch/android/InAppMessageUserActionSource", "", "MiveVik.Android.IInAppMessageUserActionSourceInvoker")]
+	[Register ("com/batch/android/InAppMessageUserActionSource", "", "Com.Batch.Android.IInAppMessageUserActionSourceInvoker")]
 	public interface IInAppMessageUserActionSource : IUserActionSource, IJavaObject, IDisposable, IJavaPeerable {
 
 		Com.Batch.Android.Json.JSONObject CustomPayload {
-			[Register ("getCustomPayload", "()Lcom/batch/android/json/JSONObject;", "GetGetCustomPayloadHandler:MiveVik.Android.IInAppMessageUserActionSourceInvoker, MiveVik.Android")]
+			[Register ("getCustomPayload", "()Lcom/batch/android/json/JSONObject;", "GetGetCustomPayloadHandler:Com.Batch.Android.IInAppMessageUserActionSourceInvoker, Com.Batch.Android")]
 			get;
 		}
 
 	}
 
 
-	[Register ("com/batch/android/LoggerDelegate", "", "MiveVik.Android.ILoggerDelegateInvoker")]
+	[Register ("com/batch/android/LoggerDelegate", "", "Com.Batch.Android.ILoggerDelegateInvoker")]
 	public interface ILoggerDelegate : IJavaObject, IDisposable, IJavaPeerable {
 
-		[Register ("debug", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetDebug_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:MiveVik.Android.ILoggerDelegateInvoker, MiveVik.Android")]
+		[Register ("debug", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetDebug_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:Com.Batch.Android.ILoggerDelegateInvoker, Com.Batch.Android")]
 		void Debug (string p0, string p1, Java.Lang.Throwable p2);
 
-		[Register ("error", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetError_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:MiveVik.Android.ILoggerDelegateInvoker, MiveVik.Android")]
+		[Register ("error", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetError_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:Com.Batch.Android.ILoggerDelegateInvoker, Com.Batch.Android")]
 		void Error (string p0, string p1, Java.Lang.Throwable p2);
 
-		[Register ("info", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetInfo_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:MiveVik.Android.ILoggerDelegateInvoker, MiveVik.Android")]
+		[Register ("info", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetInfo_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:Com.Batch.Android.ILoggerDelegateInvoker, Com.Batch.Android")]
 		void Info (string p0, string p1, Java.Lang.Throwable p2);
 
-		[Register ("verbose", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetVerbose_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:MiveVik.Android.ILoggerDelegateInvoker, MiveVik.Android")]
+		[Register ("verbose", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetVerbose_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:Com.Batch.Android.ILoggerDelegateInvoker, Com.Batch.Android")]
 		void Verbose (string p0, string p1, Java.Lang.Throwable p2);
 
-		[Register ("warn", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetWarn_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:MiveVik.Android.ILoggerDelegateInvoker, MiveVik.Android")]
+		[Register ("warn", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/Throwable;)V", "GetWarn_Ljava_lang_String_Ljava_lang_String_Ljava_lang_Throwable_Handler:Com.Batch.Android.ILoggerDelegateInvoker, Com.Batch.Android")]
 		void Warn (string p0, string p1, Java.Lang.Throwable p2);
 
 	}
 
 
-	[Register ("com/batch/android/PushUserActionSource", "", "MiveVik.Android.IPushUserActionSourceInvoker")]
+	[Register ("com/batch/android/PushUserActionSource", "", "Com.Batch.Android.IPushUserActionSourceInvoker")]
 	public interface IPushUserActionSource : IUserActionSource, IJavaObject, IDisposable, IJavaPeerable {
 
 		Bundle PushBundle {
-			[Register ("getPushBundle", "()Landroid/os/Bundle;", "GetGetPushBundleHandler:MiveVik.Android.IPushUserActionSourceInvoker, MiveVik.Android")]
+			[Register ("getPushBundle", "()Landroid/os/Bundle;", "GetGetPushBundleHandler:Com.Batch.Android.IPushUserActionSourceInvoker, Com.Batch.Android")]
 			get;
 		}
 
 	}
 
 
-	[Register ("com/batch/android/UserActionRunnable", "", "MiveVik.Android.IUserActionRunnableInvoker")]
+	[Register ("com/batch/android/UserActionRunnable", "", "Com.Batch.Android.IUserActionRunnableInvoker")]
 	public interface IUserActionRunnable : IJavaObject, IDisposable, IJavaPeerable {
 
 		/// <summary>
@@ -501,7 +501,7 @@ namespace MiveVik.Android
 		/// message source, which can be distinguished by testing for IPushUserActionSource or
 		/// IInAppMessageUserActionSource.
 		/// </summary>
-		[Register ("performAction", "(Landroid/content/Context;Ljava/lang/String;Lcom/batch/android/json/JSONObject;Lcom/batch/android/UserActionSource;)V", "GetPerformAction_Landroid_content_Context_Ljava_lang_String_Lcom_batch_android_json_JSONObject_Lcom_batch_android_UserActionSource_Handler:MiveVik.Android.IUserActionRunnableInvoker, MiveVik.Android")]
+		[Register ("performAction", "(Landroid/content/Context;Ljava/lang/String;Lcom/batch/android/json/JSONObject;Lcom/batch/android/UserActionSource;)V", "GetPerformAction_Landroid_content_Context_Ljava_lang_String_Lcom_batch_android_json_JSONObject_Lcom_batch_android_UserActionSource_Handler:Com.Batch.Android.IUserActionRunnableInvoker, Com.Batch.Android")]
 		void PerformAction (global::Android.Content.Context p0, string p1, Com.Batch.Android.Json.JSONObject p2, IUserActionSource p3);
 
 	}
