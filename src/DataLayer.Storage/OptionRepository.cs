@@ -862,10 +862,10 @@ namespace DataLayer.Storage
         {
             get
             {
-                var isFtsUpdated = GetByKey(nameof(IsFtsPopulated));
-                return string.IsNullOrEmpty(isFtsUpdated)
+                var isFtsPopulated = GetByKey(nameof(IsFtsPopulated));
+                return string.IsNullOrEmpty(isFtsPopulated)
                     ? default
-                    : bool.Parse(isFtsUpdated);
+                    : bool.Parse(isFtsPopulated);
             }
             set => SetByKey(nameof(IsFtsPopulated), value);
         }

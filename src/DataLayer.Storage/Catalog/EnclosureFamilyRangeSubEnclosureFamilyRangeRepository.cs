@@ -30,10 +30,10 @@ namespace DataLayer.Storage.Catalog
 
             // Both target repositories must already be initialized, otherwise every link ends up
             // null.
-            foreach (var eFRSEFR in this.Values)
+            foreach (var enclosureFamilyRangeSubEnclosureFamilyRange in this.Values)
             {
-                eFRSEFR.EnclosureFamilyRange = _enclosureFamilyRangeRepository.FindById(eFRSEFR.IdEnclosureFamilyRange);
-                eFRSEFR.SubEnclosureFamilyRange = _subEnclosureFamilyRangeRepository.FindById(eFRSEFR.IdSubEnclosureFamilyRange);
+                enclosureFamilyRangeSubEnclosureFamilyRange.EnclosureFamilyRange = _enclosureFamilyRangeRepository.FindById(enclosureFamilyRangeSubEnclosureFamilyRange.IdEnclosureFamilyRange);
+                enclosureFamilyRangeSubEnclosureFamilyRange.SubEnclosureFamilyRange = _subEnclosureFamilyRangeRepository.FindById(enclosureFamilyRangeSubEnclosureFamilyRange.IdSubEnclosureFamilyRange);
             }
         }
 

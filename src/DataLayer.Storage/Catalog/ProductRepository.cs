@@ -283,7 +283,7 @@ namespace DataLayer.Storage.Catalog
             IProduct product = null;
             // Narrows to main incoming devices of the exact pole count and caliber before the
             // type-specific choice below.
-            var batchProduct = _productList
+            var candidateProducts = _productList
                 .Where(product => product.NumberPole == numberOfPolesForDevice
                 && product.Caliber == caliber
                 && (product.IsMainIncomingBreaker || product.IsMainIncomingSwitch || product.IsMainIncomingRotarySwitch));
@@ -293,18 +293,18 @@ namespace DataLayer.Storage.Catalog
                 case MainIncomingDeviceType.ResidualCurrentCircuitBreaker:
                     // Unlike GetMainIncomingDeviceAsync, only sensitivity is checked here, since
                     // caliber is already fixed by the argument.
-                    product = batchProduct.FirstOrDefault(product => product.IsMainIncomingBreaker
+                    product = candidateProducts.FirstOrDefault(product => product.IsMainIncomingBreaker
                         && product.MainIncomingBreakerSensitivity == ConstantMainIncomingDeviceDefaultSensivity);
                     break;
 
                 case MainIncomingDeviceType.Switch:
-                    product = batchProduct.FirstOrDefault(product => product.IsMainIncomingSwitch);
+                    product = candidateProducts.FirstOrDefault(product => product.IsMainIncomingSwitch);
                     break;
 
                 case MainIncomingDeviceType.RotarySwitch:
                     // Communication box service rotary switches are skipped so the distribution
                     // board does not receive one.
-                    product = batchProduct.FirstOrDefault(product => product.IsMainIncomingRotarySwitch && product.ProductDisplayMode != ProductDisplayMode.CommunicationBoxService);
+                    product = candidateProducts.FirstOrDefault(product => product.IsMainIncomingRotarySwitch && product.ProductDisplayMode != ProductDisplayMode.CommunicationBoxService);
                     break;
 
                 default: // CircuitBreaker
@@ -759,9 +759,9 @@ namespace DataLayer.Storage.Catalog
         public IEnumerable<IProduct> GetComplementsForProduct(IProduct product)
         {
             // Same rule as accessories, using the complement group id.
-            var accessoryProductIds = _productComplementGroups.Where(complementGroup => complementGroup.IdComplementGroup == product.IdComplementGroup && complementGroup.IdProduct != product.Id).Select(complementGroup => complementGroup.IdProduct).Distinct();
+            var complementProductIds = _productComplementGroups.Where(complementGroup => complementGroup.IdComplementGroup == product.IdComplementGroup && complementGroup.IdProduct != product.Id).Select(complementGroup => complementGroup.IdProduct).Distinct();
 
-            return _productList.Join(accessoryProductIds, joinedProduct => joinedProduct.Id, complementGroup => complementGroup, (joinedProduct, complementGroup) => joinedProduct);
+            return _productList.Join(complementProductIds, joinedProduct => joinedProduct.Id, complementGroup => complementGroup, (joinedProduct, complementGroup) => joinedProduct);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace DataLayer.Storage.Catalog
         {
             var supportContacts = await connection
                 .Table<SupportContact>()
-                .OrderBy(supportNode => supportNode.Order)
+                .OrderBy(supportContact => supportContact.Order)
                 .ToListAsync();
 
             // Replaces the whole list. Results handed out earlier keep reading the previous list.

@@ -48,22 +48,22 @@ namespace DataLayer.Storage.Catalog
 			// One inner join is appended per wanted representation, each requiring that
 			// representation with that exact quantity. Because every join reuses the alias rgr,
 			// the pairing of joins and parameters depends on how SQLite resolves it.
-			string odataSql = "SELECT DISTINCT rg.IdRepresentationGroup FROM RepresentationGroup rg ";
+			string sql = "SELECT DISTINCT rg.IdRepresentationGroup FROM RepresentationGroup rg ";
 			var parameters = new List<object>();
 
 			foreach (var r in representations)
 			{
-				odataSql = odataSql + "INNER JOIN RepresentationGroupRepresentation rgr ON rg.IdRepresentationGroup = rgr.IdRepresentationGroup AND rgr.RepresentationQuantity = ? AND rgr.IdRepresentation = ? ";
+				sql = sql + "INNER JOIN RepresentationGroupRepresentation rgr ON rg.IdRepresentationGroup = rgr.IdRepresentationGroup AND rgr.RepresentationQuantity = ? AND rgr.IdRepresentation = ? ";
 				parameters.Add(r.Value);
 				parameters.Add(r.Key);
 			}
 
 			// Groups are kept only when the joined row count equals the number of distinct
 			// representations wanted.
-			odataSql = odataSql + "GROUP BY rg.IdRepresentationGroup HAVING COUNT(rg.IdRepresentationGroup) = ?";
+			sql = sql + "GROUP BY rg.IdRepresentationGroup HAVING COUNT(rg.IdRepresentationGroup) = ?";
 			parameters.Add(representations.Keys.Count);
 
-			List<RepresentationResult> results = await _connection.QueryAsync<RepresentationResult>(odataSql, parameters.ToArray());
+			List<RepresentationResult> results = await _connection.QueryAsync<RepresentationResult>(sql, parameters.ToArray());
 			// Zero means no group matched; the lookup below then finds no row, ExecuteScalarAsync
 			// yields 0, and FindByIdAsync returns null unless a vignette has Id 0.
 			int idRepresentationGroup = 0;
@@ -123,23 +123,23 @@ namespace DataLayer.Storage.Catalog
 			}
 
 
-			string odataSql = "SELECT DISTINCT rg.IdRepresentationGroup FROM RepresentationGroup rg ";
+			string sql = "SELECT DISTINCT rg.IdRepresentationGroup FROM RepresentationGroup rg ";
 			var parameters = new List<object>();
 
-			odataSql = odataSql + "INNER JOIN RepresentationGroupRepresentation rgr ON rg.IdRepresentationGroup = rgr.IdRepresentationGroup AND (0 ";
+			sql = sql + "INNER JOIN RepresentationGroupRepresentation rgr ON rg.IdRepresentationGroup = rgr.IdRepresentationGroup AND (0 ";
 			foreach (var r in representations)
 			{
-				odataSql = odataSql + "OR (rgr.RepresentationQuantity = ? AND rgr.IdRepresentation = ?) ";
+				sql = sql + "OR (rgr.RepresentationQuantity = ? AND rgr.IdRepresentation = ?) ";
 				parameters.Add(r.Value);
 				parameters.Add(r.Key);
 			}
-			odataSql = odataSql + ") ";
+			sql = sql + ") ";
 
-			odataSql = odataSql + "GROUP BY rg.IdRepresentationGroup HAVING COUNT(rg.IdRepresentationGroup) = ?";
+			sql = sql + "GROUP BY rg.IdRepresentationGroup HAVING COUNT(rg.IdRepresentationGroup) = ?";
 			parameters.Add(representations.Keys.Count);
 
 
-			List<RepresentationResult> results = await _connection.QueryAsync<RepresentationResult>(odataSql, parameters.ToArray());
+			List<RepresentationResult> results = await _connection.QueryAsync<RepresentationResult>(sql, parameters.ToArray());
 			int idRepresentationGroup = 0;
 			if (results.Count == 1)
 				idRepresentationGroup = results.FirstOrDefault().IdRepresentationGroup;

@@ -49,10 +49,10 @@ namespace DataLayer.Storage.Catalog
         public async Task InitializeAsync(SQLiteAsyncConnection connection)
         {
             _wiringAccessoriesItemChildren = await connection.Table<WiringAccessoriesItemChildren>().ToListAsync();
-            foreach (IWiringAccessoriesItemChildren l in _wiringAccessoriesItemChildren)
+            foreach (IWiringAccessoriesItemChildren itemChildren in _wiringAccessoriesItemChildren)
             {
-                l.Parent = _wiringAccessoriesItemRepository.FindById(l.IdWiringAccessoriesItemParent);
-                l.Child = _wiringAccessoriesItemRepository.FindById(l.IdWiringAccessoriesItemChild);
+                itemChildren.Parent = _wiringAccessoriesItemRepository.FindById(itemChildren.IdWiringAccessoriesItemParent);
+                itemChildren.Child = _wiringAccessoriesItemRepository.FindById(itemChildren.IdWiringAccessoriesItemChild);
             }
         }
         #endregion

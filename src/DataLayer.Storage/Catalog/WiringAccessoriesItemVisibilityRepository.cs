@@ -49,10 +49,10 @@ namespace DataLayer.Storage.Catalog
         public async Task InitializeAsync(SQLiteAsyncConnection connection)
         {
             _wiringAccessoriesItemsVisibility = await connection.Table<WiringAccessoriesItemVisibility>().ToListAsync();
-            foreach (IWiringAccessoriesItemVisibility result in _wiringAccessoriesItemsVisibility)
+            foreach (IWiringAccessoriesItemVisibility visibility in _wiringAccessoriesItemsVisibility)
             {
-                result.Item = _wiringAccessoriesItemRepository.FindById(result.IdWiringAccessoriesItem);
-                result.Required = _wiringAccessoriesItemRepository.FindById(result.IdWiringAccessoriesItemRequired);
+                visibility.Item = _wiringAccessoriesItemRepository.FindById(visibility.IdWiringAccessoriesItem);
+                visibility.Required = _wiringAccessoriesItemRepository.FindById(visibility.IdWiringAccessoriesItemRequired);
             }
         }
         #endregion

@@ -29,7 +29,7 @@ namespace DataLayer.Storage.Helpers
 
         /// <summary>
         /// Production takes its name and base URI from the shared default settings, and is flagged
-        /// as a default.
+        /// as production.
         /// </summary>
         private static ApiEnvironment CreateProductionEnvironment()
         {
@@ -38,7 +38,7 @@ namespace DataLayer.Storage.Helpers
                 apiUri: ApiEnvironmentDefaultSettings.ProductionWebApiBaseUri,
                 clientId: ApiEnvironmentDefaultSettings.ClientId,
                 clientSecret: ApiEnvironmentDefaultSettings.DefaultClientSecret,
-                isDefault: true);
+                isProduction: true);
         }
 
         /// <summary>
@@ -52,11 +52,11 @@ namespace DataLayer.Storage.Helpers
                 apiUri: "https://api-staging.planner.example/api/",
                 clientId: ApiEnvironmentDefaultSettings.ClientId,
                 clientSecret: ApiEnvironmentDefaultSettings.DefaultClientSecret,
-                isDefault: true);
+                isProduction: true);
         }
 
         /// <summary>
-        /// The beta, development and staging variants below are never flagged as default and use
+        /// The beta, development and staging variants below are never flagged as production and use
         /// their own secret value.
         /// </summary>
         private static ApiEnvironment CreateBetaEnvironment()
@@ -66,7 +66,7 @@ namespace DataLayer.Storage.Helpers
                 apiUri: "https://api-beta.planner.example/api/",
                 clientId: ApiEnvironmentDefaultSettings.ClientId,
                 clientSecret: "CLIENT_SECRET_PLACEHOLDER",
-                isDefault: false);
+                isProduction: false);
         }
 
         private static ApiEnvironment CreateBetaStagingEnvironment()
@@ -76,7 +76,7 @@ namespace DataLayer.Storage.Helpers
                 apiUri: "https://api-beta-staging.planner.example/api/",
                 clientId: ApiEnvironmentDefaultSettings.ClientId,
                 clientSecret: "CLIENT_SECRET_PLACEHOLDER",
-                isDefault: false);
+                isProduction: false);
         }
 
         private static ApiEnvironment CreateDevelopmentEnvironment()
@@ -86,7 +86,7 @@ namespace DataLayer.Storage.Helpers
                 apiUri: "https://api-dev.planner.example/api/",
                 clientId: ApiEnvironmentDefaultSettings.ClientId,
                 clientSecret: "CLIENT_SECRET_PLACEHOLDER",
-                isDefault: false);
+                isProduction: false);
         }
 
         private static ApiEnvironment CreateDevelopmentStagingEnvironment()
@@ -96,7 +96,7 @@ namespace DataLayer.Storage.Helpers
                 apiUri: "https://api-dev-staging.planner.example/api/",
                 clientId: ApiEnvironmentDefaultSettings.ClientId,
                 clientSecret: "CLIENT_SECRET_PLACEHOLDER",
-                isDefault: false);
+                isProduction: false);
         }
     }
 }

@@ -78,13 +78,13 @@ namespace DataLayer.Storage.Installation
             newProject.OwnerUserProfile = _optionRepository.AuthenticatedUserProfile;
             newProject.UserId = _optionRepository.AuthenticatedUserProfile?.IdUserMyBraroren;
 
-            SharingInfo so = new SharingInfo
+            SharingInfo sharingInfo = new SharingInfo
             {
                 IsOwner = true
             };
 
             // The copy's header is written with the caller as owner.
-            await SaveProjectAsync(newProject, so);
+            await SaveProjectAsync(newProject, sharingInfo);
 
             return newProject;
         }
@@ -627,12 +627,12 @@ namespace DataLayer.Storage.Installation
                         if (hasMultiOutgoing && hasMultiOutgoingFeature)
                         {
                             var output = $"{productGroup.MarkingSort}{productGroup.MarkingNumber}";
-                            var intput = 0;
+                            var index = 0;
                             if (productGroup.OutgoingAppliances?.Any() == true)
                             {
                                 foreach (var outgoing in productGroup.OutgoingAppliances)
                                 {
-                                    output = output + Environment.NewLine + $"\t" + $"index=[{intput}] : appliance id= {outgoing.IdAppliance}, appliance text = {outgoing.ApplianceText}";
+                                    output = output + Environment.NewLine + $"\t" + $"index=[{index}] : appliance id= {outgoing.IdAppliance}, appliance text = {outgoing.ApplianceText}";
                                 }
                             }
                         }
@@ -647,12 +647,12 @@ namespace DataLayer.Storage.Installation
         [Conditional("DEBUG_DEVELOPERS")]
         private void DebugOnly_WriteOpenFolderPath(string folderPath)
         {
-            var onMac = folderPath.StartsWith("/data/");
+            var isOnDevice = folderPath.StartsWith("/data/");
             var filePath = "\"" + folderPath + "/" + ConstantProjectFileName + "\"";
 
-            if(!onMac)
+            if(!isOnDevice)
             {
-                var osp = "open -a \"Firefox\" " + filePath;
+                var openCommand = "open -a \"Firefox\" " + filePath;
             }
         }
     }

@@ -39,9 +39,9 @@ namespace DataLayer.Storage.Serialization
         {
             // "typeId" must be present and convertible to WiringAccessoriesObjectType. New enum
             // values need a case below.
-            var projectNodeType = jObject["typeId"].ToObject<WiringAccessoriesObjectType>();
+            var objectType = jObject["typeId"].ToObject<WiringAccessoriesObjectType>();
 
-            switch (projectNodeType)
+            switch (objectType)
             {
                 case WiringAccessoriesObjectType.Group:
                     return new WiringAccessoriesItemGroup();

@@ -171,9 +171,9 @@ namespace DataLayer.Valvovan.Repository.Implementation
             {
                 // This checks the mode on every call, so it follows the latest SetupRepository
                 // value.
-                var queryResult = _isDeepValvovan ? queryDeep : query;
+                var selectedQuery = _isDeepValvovan ? queryDeep : query;
                 productTableIds.AddRange(
-                    await _connection.QueryAsync<ProductTableId>(queryResult, category.Id));
+                    await _connection.QueryAsync<ProductTableId>(selectedQuery, category.Id));
             }
 
             return productTableIds.Select(product => product.Id);
@@ -205,10 +205,10 @@ namespace DataLayer.Valvovan.Repository.Implementation
         {
             const string query = ConstantSubCategoriesProductWithoutObsoleteCountQuery;
             const string queryDeep = ConstantSubCategoriesProductWithoutObsoleteCountDeepQuery;
-            var queryResult = _isDeepValvovan ? queryDeep : query;
+            var selectedQuery = _isDeepValvovan ? queryDeep : query;
             // Counts the rows returned, not distinct products. The deep query can return more than
             // one row per product.
-            var products = await _connection.QueryAsync<int>(queryResult, category.Id);
+            var products = await _connection.QueryAsync<int>(selectedQuery, category.Id);
             return products.Count();
         }
 

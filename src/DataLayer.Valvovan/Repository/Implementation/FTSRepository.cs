@@ -338,7 +338,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
             try
             {
-                var cateogries = await _connection.QueryWithNamesAsync<ProductOrCategoryMatchResult>(@"           
+                var categories = await _connection.QueryWithNamesAsync<ProductOrCategoryMatchResult>(@"           
             SELECT substr(offsets(FTSCategory),1,1) [Order], fts.CategoryId [Id], c.ParentId, fts.CategoryName [Name], c.Level
             FROM FTSCategory fts
             INNER JOIN Categories c on fts.CategoryId=c.Id
@@ -353,10 +353,10 @@ namespace DataLayer.Valvovan.Repository.Implementation
                 })
                 .ConfigureAwait(false);
 
-                if (cateogries != null
-                    && cateogries.Any())
+                if (categories != null
+                    && categories.Any())
                 {
-                    resultList.AddRange(cateogries);
+                    resultList.AddRange(categories);
                 }
             }
             catch (Exception)
@@ -798,8 +798,8 @@ namespace DataLayer.Valvovan.Repository.Implementation
         /// </summary>
         private string GetSearchPatternForFts(string terms)
         {
-            var arr = terms.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
-            return string.Join("* ", arr) + "*";
+            var words = terms.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
+            return string.Join("* ", words) + "*";
         }
 
         private static string GetProductDescriptionSourceTable(bool useShortDescription)

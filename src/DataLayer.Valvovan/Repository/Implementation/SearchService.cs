@@ -97,7 +97,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
             // Word suggestions are grouped case-insensitively on the word plus its service word,
             // with a null service word treated as empty; for example "Cable" and "cable " become
             // one entry.
-            var datSearchItems = suggestionItems.Where(s => s.MatchingWord != null).GroupBy(
+            var groupedWordSuggestions = suggestionItems.Where(s => s.MatchingWord != null).GroupBy(
                     sr => new Tuple<string, string>(sr.MatchingWord, sr.ServiceMatchingWord),
                     (key, group) => new
                     {
@@ -115,7 +115,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
             // after them.
             var finalResult = suggestionItems.Where(s => s.ProductId.HasValue || (s.ProductIds != null && s.ProductIds.Any())).ToList();
 
-            finalResult.AddRange(datSearchItems.Select(g => new SearchResult
+            finalResult.AddRange(groupedWordSuggestions.Select(g => new SearchResult
             {
                 ProductId =
                     g.Key != null
@@ -154,10 +154,10 @@ namespace DataLayer.Valvovan.Repository.Implementation
             // row has text; otherwise all rows are kept.
             if (result.Count > 1)
             {
-                var fullIds = result.Where(p => !string.IsNullOrWhiteSpace(p.Text)).ToList();
-                if (fullIds.Count > 0)
+                var resultsWithText = result.Where(p => !string.IsNullOrWhiteSpace(p.Text)).ToList();
+                if (resultsWithText.Count > 0)
                 {
-                    result = fullIds;
+                    result = resultsWithText;
                 }
             }
 

@@ -380,8 +380,8 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
         public async Task<IEnumerable<ValvovanProduct>> GetRelatedProductsAsync(int productId)
         {
-            var productReference = await FindByIdAsync(productId);
-            var categoryId = await GetCategoryByProductAsync(productReference);
+            var product = await FindByIdAsync(productId);
+            var categoryId = await GetCategoryByProductAsync(product);
             // The ids are ints, so formatting them straight into the SQL keeps it numeric. 9999999
             // is the category returned when a product has no CategoryProduct row. Excluding it
             // stops every uncategorised product from being listed as related to every other one.
@@ -438,31 +438,31 @@ namespace DataLayer.Valvovan.Repository.Implementation
                 }
             }
 
-            IEnumerable<ValvovanProduct> pList = new List<ValvovanProduct>();
+            IEnumerable<ValvovanProduct> referenceMatches = new List<ValvovanProduct>();
 
-            pList = _productsSearchInfos.Where(product => (product.Reference != null) && product.Reference.ToLower().Contains(searchText.ToLower()));
+            referenceMatches = _productsSearchInfos.Where(product => (product.Reference != null) && product.Reference.ToLower().Contains(searchText.ToLower()));
 
-            IEnumerable<ValvovanProduct> pList2 = new List<ValvovanProduct>();
-            IEnumerable<ValvovanProduct> pList3 = new List<ValvovanProduct>();
+            IEnumerable<ValvovanProduct> descriptionMatches = new List<ValvovanProduct>();
+            IEnumerable<ValvovanProduct> eNumberMatches = new List<ValvovanProduct>();
 
             if (useShortDescription)
             {
-                pList2 = _productsSearchInfos.Where(product => (product.ShortDescription != null) && product.ShortDescription.ToLower().Contains(searchText.ToLower()));
+                descriptionMatches = _productsSearchInfos.Where(product => (product.ShortDescription != null) && product.ShortDescription.ToLower().Contains(searchText.ToLower()));
             }
             else
             {
-                pList2 = _productsSearchInfos.Where(product => (product.Description != null) && product.Description.ToLower().Contains(searchText.ToLower()));
+                descriptionMatches = _productsSearchInfos.Where(product => (product.Description != null) && product.Description.ToLower().Contains(searchText.ToLower()));
             }
 
             if (useENumber)
             {
-                pList3 = _productsSearchInfos.Where(product => (product.ENumber != null) && product.ENumber.ToLower().Contains(searchText.ToLower()));
+                eNumberMatches = _productsSearchInfos.Where(product => (product.ENumber != null) && product.ENumber.ToLower().Contains(searchText.ToLower()));
             }
             // The matches are combined before grouping. GroupBy keeps the order in which each Id
             // first appears, so description matches come first, then reference matches, then
             // ENumber matches. Each Id appears once, and the row with the lowest Reference is kept
             // for it.
-            return await Task.FromResult(pList2.Concat(pList).Concat(pList2).Concat(pList3).GroupBy(x => x.Id, (key, g) => g.OrderBy(e => e.Reference).First()));
+            return await Task.FromResult(descriptionMatches.Concat(referenceMatches).Concat(descriptionMatches).Concat(eNumberMatches).GroupBy(x => x.Id, (key, g) => g.OrderBy(e => e.Reference).First()));
         }
 
         public async Task<List<DuplicateSearchResult>> GetInfoForDuplicateProducts(List<int> productIds, bool shortDescription)
@@ -561,11 +561,11 @@ namespace DataLayer.Valvovan.Repository.Implementation
         #endregion
         public async Task<bool> IsObsoleteDeepAsync(string marketStatus)
         {
-            var res = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
+            var statusRules = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
 
-            if (res != null && res.Any())
+            if (statusRules != null && statusRules.Any())
             {
-                var model = res.FirstOrDefault();
+                var model = statusRules.FirstOrDefault();
 
                 // Only the first StatusRules row is read. A status counts as obsolete only on an
                 // exact, case-sensitive match with one of its comma-separated entries.
@@ -579,10 +579,10 @@ namespace DataLayer.Valvovan.Repository.Implementation
         }
         public async Task<List<string>> GetHidePriceStatusRulesAsync()
         {
-            var res = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
+            var statusRules = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
 
             // The hidden-price statuses come from the first StatusRules row, split on commas.
-            return res?.FirstOrDefault()?.HidePrice?.Split(',').ToList() ?? new List<string>();
+            return statusRules?.FirstOrDefault()?.HidePrice?.Split(',').ToList() ?? new List<string>();
         }
         #region Methods - Deep Queries
         async Task<IEnumerable<CategoryProduct>> GetCategoryProductsByCategoryIdAsync(int categoryId)
@@ -614,13 +614,13 @@ namespace DataLayer.Valvovan.Repository.Implementation
         async Task<IEnumerable<ValvovanProduct>> GetOrderedProductsByCategoryIdForDeepAsync(int categoryId)
         {
             // Only the first StatusRules row supplies the search-only statuses.
-            var res = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
+            var statusRules = await _connection.QueryAsync<StatusRules>(ConstantStatusRulesSearchOnlyDeepQuery);
 
             List<string> statusRulesSearchOnly = new List<string> { };
 
-            if (res != null)
+            if (statusRules != null)
             {
-                statusRulesSearchOnly = res.FirstOrDefault()?.SearchOnly?.Split(',').ToList() ?? new List<string>();
+                statusRulesSearchOnly = statusRules.FirstOrDefault()?.SearchOnly?.Split(',').ToList() ?? new List<string>();
             }
 
             IList<ValvovanProduct> desiredProducts = new List<ValvovanProduct>();

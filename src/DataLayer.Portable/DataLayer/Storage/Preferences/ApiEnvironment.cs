@@ -9,13 +9,13 @@ namespace DataLayer.Storage.Preferences
 	/// </summary>
 	public class ApiEnvironment : IEquatable<ApiEnvironment>
 	{
-		public ApiEnvironment(string name, string apiUri, string clientId, string clientSecret, bool isDefault)
+		public ApiEnvironment(string name, string apiUri, string clientId, string clientSecret, bool isProduction)
 		{
 			Name = name;
 			WebApiBaseUri = apiUri;
 			ClientId = clientId;
 			ClientSecret = clientSecret;
-			IsProduction = isDefault;
+			IsProduction = isProduction;
 		}
 
 		public string Name { get; private set; }

@@ -32,15 +32,15 @@ namespace DataLayer.Portable.Catalog
         public IEnclosureFamilyRange GetEnclosureFamilyRange(int idEnclosureFamily)
         {
             // Only the first link is used if a family appears in more than one range.
-            IEnclosureFamilyRangeEnclosureFamily tmpRangeEnclosureFamily =
+            IEnclosureFamilyRangeEnclosureFamily rangeEnclosureFamily =
                 _enclosureFamilyRangeEnclosureFamilies.FirstOrDefault(
                     enclosureFamilyRange => enclosureFamilyRange.IdEnclosureFamily == idEnclosureFamily);
 
-            if (tmpRangeEnclosureFamily != null)
+            if (rangeEnclosureFamily != null)
             {
                 // Can still return null when the linked range id is missing from the range
                 // repository or it is not yet initialized.
-                return _enclosureFamilyRangeRepository.FindById(tmpRangeEnclosureFamily.IdEnclosureFamilyRange);
+                return _enclosureFamilyRangeRepository.FindById(rangeEnclosureFamily.IdEnclosureFamilyRange);
             }
 
             return null;

@@ -147,10 +147,10 @@ namespace DataLayer.Portable.Helpers
 
         public string CreateReportFileUri(string projectGuid, string fileName)
         {
-            string progressConstructedUrl = string.Format(ConstantGeneratedReportURL, projectGuid, fileName);
+            string constructedUrl = string.Format(ConstantGeneratedReportURL, projectGuid, fileName);
             // Reports are fetched from the v3 base while they are generated against v4, so the two
             // URIs differ in version segment.
-            return Path.Combine(ReportsBaseUri, progressConstructedUrl);
+            return Path.Combine(ReportsBaseUri, constructedUrl);
         }
 
         public string GetContributorsForProjectUri(string projectGuid)
