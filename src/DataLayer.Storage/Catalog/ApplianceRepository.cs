@@ -43,8 +43,7 @@ namespace DataLayer.Storage.Catalog
         /// </summary>
         public async Task InitializeAsync(SQLiteAsyncConnection connection)
         {
-            List<Appliance> appliances = await connection.Table<Appliance>().OrderBy(appliance => appliance.Order).ToListAsync();
-            _appliances = appliances;
+            _appliances = await connection.Table<Appliance>().OrderBy(appliance => appliance.Order).ToListAsync();
             List<ApplianceProduct> productsToFind = await connection.Table<ApplianceProduct>().ToListAsync();
             foreach (Appliance appliance in _appliances)
             {

@@ -23,8 +23,7 @@ namespace DataLayer.Storage.Catalog
         public async Task InitializeAsync(SQLiteAsyncConnection connection)
         {
             // Sorting happens in the SQL query; the in-memory list is never re-sorted afterwards.
-            List<BuildingLevel> buildingLevels = await connection.Table<BuildingLevel>().OrderBy(item => item.Order).ToListAsync();
-            _buildingLevels = buildingLevels;
+            _buildingLevels = await connection.Table<BuildingLevel>().OrderBy(item => item.Order).ToListAsync();
         }
     }
 }

@@ -45,7 +45,7 @@ namespace DataLayer.Storage.Catalog
         {
             return this.Values
                 .Where(enclosureFamilyRangeSubEnclosureFamilyRange => enclosureFamilyRangeSubEnclosureFamilyRange.IdEnclosureFamilyRange == idEnclosureFamilyRange)
-                .OrderBy(enclosureFamilyRangeSubEnclosureFamilyRange => (int)enclosureFamilyRangeSubEnclosureFamilyRange.Order)
+                .OrderBy(enclosureFamilyRangeSubEnclosureFamilyRange => enclosureFamilyRangeSubEnclosureFamilyRange.Order)
                 .Select(enclosureFamilyRangeSubEnclosureFamilyRange => enclosureFamilyRangeSubEnclosureFamilyRange.SubEnclosureFamilyRange);
         }
 

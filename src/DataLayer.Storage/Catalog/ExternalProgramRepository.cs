@@ -29,9 +29,7 @@ namespace DataLayer.Storage.Catalog
         public async Task InitializeAsync(SQLiteAsyncConnection connection)
         {
             // Sorting here lets every later filter keep Order without sorting again.
-            List<ExternalProgram> result = (await connection.Table<ExternalProgram>().OrderBy(program => program.Order).ToListAsync());
-
-            _programs = result;
+            _programs = await connection.Table<ExternalProgram>().OrderBy(program => program.Order).ToListAsync();
         }
 
         /// <summary>
@@ -43,11 +41,9 @@ namespace DataLayer.Storage.Catalog
             var programs = await GetAllAsync();
 
             // Any platform that is not Touch takes the Droid branch.
-            IEnumerable<IExternalProgram> filteredPrograms = (applicationPlatform == ApplicationPlatform.Touch) ?
+            return (applicationPlatform == ApplicationPlatform.Touch) ?
                 programs.Where(program => program.Type != ExternalProgramType.Droid && program.Type != ExternalProgramType.SocialMedia) :
                 programs.Where(program => program.Type != ExternalProgramType.Touch && program.Type != ExternalProgramType.SocialMedia);
-
-            return filteredPrograms;
         }
 
         /// <summary>
@@ -57,9 +53,7 @@ namespace DataLayer.Storage.Catalog
         {
             var programs = await GetAllAsync();
 
-            IEnumerable<IExternalProgram> filteredSocialMediaGroups = programs.Where(program => program.Type == ExternalProgramType.SocialMedia);
-
-            return filteredSocialMediaGroups;
+            return programs.Where(program => program.Type == ExternalProgramType.SocialMedia);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace DataLayer.Storage.Catalog
         {
             // Only products whose range is linked to a wiring accessories range are matched;
             // products without a texture are dropped, and each texture is returned once.
-            return Task.FromResult(Values.Where(mechanismRangeProduct => mechanismRangeProduct.MechanismRange?.WiringAccessoriesRange?.Id == idWiringAccessoryRange).Select(mechanismRangeProduct => mechanismRangeProduct.Texture).Where(texture => texture !=null).Distinct() as IEnumerable<ITexture>);
+            return Task.FromResult(Values.Where(mechanismRangeProduct => mechanismRangeProduct.MechanismRange?.WiringAccessoriesRange?.Id == idWiringAccessoryRange).Select(mechanismRangeProduct => mechanismRangeProduct.Texture).Where(texture => texture !=null).Distinct());
             
         }
 

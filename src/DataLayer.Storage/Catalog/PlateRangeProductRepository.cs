@@ -52,8 +52,7 @@ namespace DataLayer.Storage.Catalog
         {
             // Rows are ordered by Id, so FirstOrDefault in FindByIdAsync returns the lowest Id if
             // ids repeat.
-            var tableQuery = await connection.Table<PlateRangeProduct>().OrderBy(item => item.Id).ToListAsync();
-            _plateRangeProducts = tableQuery;
+            _plateRangeProducts = await connection.Table<PlateRangeProduct>().OrderBy(item => item.Id).ToListAsync();
             foreach (var plateRangeProduct in _plateRangeProducts)
             {
                 plateRangeProduct.PlateRange = _plateRangeRepository.FindById(plateRangeProduct.IdPlateRange);

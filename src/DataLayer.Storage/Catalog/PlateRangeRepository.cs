@@ -47,8 +47,7 @@ namespace DataLayer.Storage.Catalog
         {
             // Sorting by Id makes FindById and the FirstOrDefault lookups below return the
             // lowest-Id match.
-            var tableQuery = await connection.Table<PlateRange>().OrderBy(item => item.Id).ToListAsync();
-            _plateRanges = tableQuery;
+            _plateRanges = await connection.Table<PlateRange>().OrderBy(item => item.Id).ToListAsync();
             foreach (var plateRange in _plateRanges)
             {
                 plateRange.PlateFunction = _plateFunctionRepository.FindById(plateRange.IdPlateFunction);

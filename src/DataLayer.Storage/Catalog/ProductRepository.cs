@@ -385,7 +385,7 @@ namespace DataLayer.Storage.Catalog
 
             // With a sub range id only that sub range is kept; without one, products of every sub
             // range in the range qualify. The result is materialised once.
-            return _productList.Where(idSubEnclosureFamilyRange != null ? whereClauseWithSubEnclosureFamilyRange : (Func<Product, bool>)whereClause).OrderBy(product => product.NumberModule / product.NumberRow).ToList();
+            return _productList.Where(idSubEnclosureFamilyRange != null ? whereClauseWithSubEnclosureFamilyRange : whereClause).OrderBy(product => product.NumberModule / product.NumberRow).ToList();
         }
 
         /// <summary>

@@ -41,9 +41,7 @@ namespace DataLayer.Storage.Catalog
 
         public async Task InitializeAsync(SQLiteAsyncConnection connection)
         {
-            var listItems = await connection.Table<SurgeProtection>().ToListAsync();
-
-            _listItems = listItems;
+            _listItems = await connection.Table<SurgeProtection>().ToListAsync();
         }
         #endregion
 

@@ -91,8 +91,7 @@ namespace DataLayer.Storage.Installation
 
         public async Task<IEnumerable<IProject>> GetAllAsync()
         {
-            var result = await this.LoadProjectsAsync();
-            return result;
+            return await this.LoadProjectsAsync();
         }
 
         public async Task<IProject> FindProjectByGuidAsync(Guid guid)
@@ -117,12 +116,10 @@ namespace DataLayer.Storage.Installation
         {
             var projects = await this.LoadProjectsAsync();
 
-            var result = projects.FirstOrDefault((project) => 
+            return projects.FirstOrDefault((project) => 
             {
                 return project.Id == id;
             });
-
-            return result;
         }
 
         public Task<IProject> CreateNewAsync()

@@ -85,13 +85,11 @@ namespace DataLayer.Storage.Installation
             };
 
             // RailProductGroup.
-            var railProductGroup = new RailProductGroup
+            return new RailProductGroup
             {
                 Id = id,
                 RailProducts = railProducts
             };
-
-            return railProductGroup;
         }
 
         #endregion

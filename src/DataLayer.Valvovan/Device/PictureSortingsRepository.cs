@@ -63,8 +63,7 @@ namespace DataLayer.Valvovan.Device
 
         public async Task<IEnumerable<PictureSorting>> GetAllAsync()
         {
-            var result = await _connection.Table<PictureSorting>().ToListAsync();
-            return result;
+            return await _connection.Table<PictureSorting>().ToListAsync();
         }
 
         public async Task<PictureSorting> FindByIdAsync(int id)

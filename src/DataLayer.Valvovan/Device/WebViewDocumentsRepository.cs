@@ -45,9 +45,7 @@ namespace DataLayer.Valvovan.Device
         {
             // Counts unopened documents, e.g. three stored with one opened gives 2; an empty table
             // gives 0.
-            int newDocumentsCount = await _connection.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM WebViewDocuments WHERE IsOpened = 0");
-
-            return newDocumentsCount;
+            return await _connection.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM WebViewDocuments WHERE IsOpened = 0");
         }
 
         public async Task<WebViewDeviceDocument> FindByIdAsync(int id)
@@ -59,8 +57,7 @@ namespace DataLayer.Valvovan.Device
 
         public async Task<IEnumerable<WebViewDeviceDocument>> GetAllAsync()
         {
-            var result = await _connection.Table<WebViewDeviceDocument>().ToListAsync();
-            return result;
+            return await _connection.Table<WebViewDeviceDocument>().ToListAsync();
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
         public Task<IEnumerable<Accessory>> GetAllAsync()
         {
             // Hands out the cached list itself, not a copy.
-            return Task.FromResult((IEnumerable<Accessory>)_accessories);
+            return Task.FromResult(_accessories);
         }
 
         public async Task InitializeAsync(SQLiteAsyncConnection connection)

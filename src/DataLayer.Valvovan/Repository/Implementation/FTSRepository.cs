@@ -436,15 +436,13 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
             try
             {
-                int result = await _connection.ExecuteScalarAsync<int>(@"           
+                return await _connection.ExecuteScalarAsync<int>(@"           
             SELECT count(*)
             FROM FTSProduct fts
             WHERE FTSProduct match @term and language = @language",
                     pattern,
                     _isDeepValvovan ? (int) Language.English : language)
                     .ConfigureAwait(false);
-
-                return result;
             }
             catch (Exception)
             {

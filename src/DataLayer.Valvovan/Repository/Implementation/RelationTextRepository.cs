@@ -18,8 +18,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
         public Task<RelationText> FindByIdAsync(int id)
         {
-            var relationText = _relationTexts.FirstOrDefault(relationText1 => relationText1.Id == id);
-            return Task.FromResult(relationText);
+            return Task.FromResult(_relationTexts.FirstOrDefault(relationText => relationText.Id == id));
         }
 
         public Task<IEnumerable<RelationText>> GetAllAsync()

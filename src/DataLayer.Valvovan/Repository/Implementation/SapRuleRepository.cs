@@ -20,8 +20,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
 
         public Task<SapRule> FindByIdAsync(int id)
         {
-            var funcTreeType = _rules.FirstOrDefault(rule => rule.Id == id);
-            return Task.FromResult(funcTreeType);
+            return Task.FromResult(_rules.FirstOrDefault(rule => rule.Id == id));
         }
 
         public SapRule GetRuleForCode(string code)

@@ -345,8 +345,7 @@ namespace DataLayer.Valvovan.Repository.Implementation
             WHERE pr.CategoryId = ?";
 
             var queryContent = await _connection.QueryAsync<ValvovanProduct>(query, id);
-            int length = queryContent.Count;
-            return length;
+            return queryContent.Count;
         }
 
         public async Task<IEnumerable<ValvovanProduct>> GetByCategoryIdAsync(int id)
@@ -401,14 +400,12 @@ namespace DataLayer.Valvovan.Repository.Implementation
                 if (useShortDescription)
                 {
                     string shortDescriptionQuery = _isDeepValvovan ? ConstantGetAllSuggestionsInfosWithShortDescriptionDeepQuery : ConstantGetAllSuggestionsInfosWithShortDescriptionQuery;
-                    var query1 = await _connection.QueryAsync<Suggestion>(shortDescriptionQuery);
-                    _suggestionsSearchInfos = query1;
+                    _suggestionsSearchInfos = await _connection.QueryAsync<Suggestion>(shortDescriptionQuery);
                 }
                 else
                 {
                     string descriptionQuery = _isDeepValvovan ? ConstantGetAllSuggestionsInfosWithDescriptionDeepQuery : ConstantGetAllSuggestionsInfosWithDescriptionQuery;
-                    var query2 = await _connection.QueryAsync<Suggestion>(descriptionQuery);
-                    _suggestionsSearchInfos = query2;
+                    _suggestionsSearchInfos = await _connection.QueryAsync<Suggestion>(descriptionQuery);
                 }
             }
 
@@ -427,14 +424,12 @@ namespace DataLayer.Valvovan.Repository.Implementation
                 if (useShortDescription)
                 {
                     string shortDescriptionQuery = _isDeepValvovan ? ConstantGetAllProductInfosWithShortDescriptionDeepQuery : ConstantGetAllProductInfosWithShortDescriptionQuery;
-                    var query1 = await _connection.QueryAsync<ValvovanProduct>(shortDescriptionQuery);
-                    _productsSearchInfos = query1;
+                    _productsSearchInfos = await _connection.QueryAsync<ValvovanProduct>(shortDescriptionQuery);
                 }
                 else
                 {
                     string descriptionQuery = _isDeepValvovan ? ConstantGetAllProductInfosWithDescriptionDeepQuery : ConstantGetAllProductInfosWithDescriptionQuery;
-                    var query2 = await _connection.QueryAsync<ValvovanProduct>(descriptionQuery);
-                    _productsSearchInfos = query2;
+                    _productsSearchInfos = await _connection.QueryAsync<ValvovanProduct>(descriptionQuery);
                 }
             }
 
