@@ -56,7 +56,7 @@ namespace DataLayer.Storage.Catalog {
 
             // Kept as a deferred query over allNodes, so every later enumeration (FindByIdAsync,
             // GetAllAsync, the Order lookups) re-filters the loaded list rather than a snapshot.
-            _levelZeroNodes = allNodes.Where(n => n.IdProductGuideNodeParent == 0);
+            _levelZeroNodes = allNodes.Where(n => n.IdProductGuideNodeParent == ConstantNoParent);
 
             var levelZeroIds = _levelZeroNodes.Select(item => item.Id);
 
@@ -83,12 +83,12 @@ namespace DataLayer.Storage.Catalog {
 
             // Throws if no top-level node has Order 1, because First is used; the distribution
             // branch is required, while Order 2 (communication boxes) is optional below.
-            var distributionTop = _levelZeroNodes.First(n => n.Order == 1).Id;
+            var distributionTop = _levelZeroNodes.First(n => n.Order == (int)ProductGuideNodeType.Distribution).Id;
 
             _distributionNodes = firstLevelNodes.Where(n => n.IdProductGuideNodeParent == distributionTop).ToList();
 		    _distributionSearchProducts = _productRepository.GetDistributionBoardProducts();
 
-		    var communicationBoxTopNode = _levelZeroNodes.FirstOrDefault(n => n.Order == 2);
+		    var communicationBoxTopNode = _levelZeroNodes.FirstOrDefault(n => n.Order == (int)ProductGuideNodeType.CommunicationBox);
 
 		    if (communicationBoxTopNode != null)
 		    {

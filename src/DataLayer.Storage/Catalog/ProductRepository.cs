@@ -61,7 +61,7 @@ namespace DataLayer.Storage.Catalog
         /// </summary>
         private static readonly IProduct _emptySpacingProduct = new Product
         {
-            Id = 0,
+            Id = ConstantEmptyProductId,
             ModuleWidth = ConstantEmptyProductWidth,
             NumberModule = ConstantEmptyProductModuleWidth
         };
@@ -785,7 +785,7 @@ namespace DataLayer.Storage.Catalog
             // The distribution guide and communication box guide lists are separate Product
             // instances from _productList, so behaviour links set below on _productList do not
             // reach them by themselves.
-            _distributionProductList = await _connection.QueryAsync<Product>(FilteredProductQuery, 1);
+            _distributionProductList = await _connection.QueryAsync<Product>(FilteredProductQuery, (int)ProductGuideNodeType.Distribution);
             _communicationBoxProductList = await _connection.QueryAsync<Product>(FilteredProductQuery, (int)ProductGuideNodeType.CommunicationBox);
             _productAccessoriesGroups = await _connection.Table<ProductAccessoryGroup>().ToListAsync();
             _productComplementGroups = await _connection.Table<ProductComplementGroup>().ToListAsync();
