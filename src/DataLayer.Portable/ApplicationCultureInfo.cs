@@ -222,10 +222,10 @@ namespace DataLayer.Portable
 
 		public override bool Equals(object second)
 		{
-			var m = second as ApplicationCultureInfo;
+			var other = second as ApplicationCultureInfo;
 			// Compares against the other object's ToString, which is its raw culture string. The
 			// comparison is case-sensitive, so "fr-fr" and "fr-FR" differ.
-			return m != null && this._culture == m.ToString();
+			return other != null && this._culture == other.ToString();
 		}
 
 		public override string ToString()

@@ -30,14 +30,14 @@ namespace DataLayer.Portable.Extensions
                 cancellationToken.ThrowIfCancellationRequested();
                 // The query runs on the raw synchronous connection under its lock, so it is
                 // serialized with other users of the same connection.
-                SQLiteConnectionWithLock productiveConnection = conn.GetConnection();
+                SQLiteConnectionWithLock connectionWithLock = conn.GetConnection();
                 List<T> result = null;
-                using (productiveConnection.Lock())
+                using (connectionWithLock.Lock())
                 {
                     // Checked again after the lock is taken, because waiting for the lock may have
                     // taken a while.
                     cancellationToken.ThrowIfCancellationRequested();
-                    result = productiveConnection.Query<T>(revised.Item1, revised.Item2);
+                    result = connectionWithLock.Query<T>(revised.Item1, revised.Item2);
                 }
                 // A cancellation that arrives during the query discards the result that was
                 // already read.
