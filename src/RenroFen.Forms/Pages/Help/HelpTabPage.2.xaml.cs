@@ -1,8 +1,0 @@
-using RenroFen.ViewModels.Help;
-
-namespace RenroFen.Forms.Pages.Help
-{
-	public partial class HelpTabPage : BasePage<HelpTabViewModel>
-    {
-	}
-}

@@ -1,8 +1,0 @@
-using RenroFen.ViewModels.Settings;
-
-namespace RenroFen.Forms.Pages.Settings
-{
-    public partial class MyInformationPage : BasePage<MyInformationViewModel>
-    {
-    }
-}
