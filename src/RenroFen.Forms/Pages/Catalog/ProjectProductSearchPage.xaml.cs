@@ -29,7 +29,7 @@ namespace RenroFen.Forms.Pages.Catalog
         /// Builds one search result row, as ProductSearchPage does: the page's search text and
         /// validate command are reached through collectionView, the row's context being its item.
         /// </summary>
-        private sealed class fw
+        private sealed class SearchResultTemplate
         {
             internal object[] parentValues;
 
@@ -152,7 +152,7 @@ namespace RenroFen.Forms.Pages.Catalog
             var resultsView = new CollectionView();
             resultsView.SetBinding(ItemsView.ItemsSourceProperty, "SearchResults");
             var resultTemplate = new DataTemplate();
-            ((IDataTemplate)resultTemplate).LoadTemplate = new ProjectProductSearchPage.fw
+            ((IDataTemplate)resultTemplate).LoadTemplate = new ProjectProductSearchPage.SearchResultTemplate
             {
                 parentValues = new object[]
                 {

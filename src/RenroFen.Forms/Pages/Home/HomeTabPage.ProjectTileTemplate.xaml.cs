@@ -11,7 +11,7 @@ namespace RenroFen.Forms.Pages.Home
 {
 	public partial class HomeTabPage : BasePage<HomeTabViewModel>
     {
-        private sealed partial class ez
+        private sealed partial class ProjectTileTemplate
         {
             internal object[] parentValues;
 

@@ -15,7 +15,7 @@ namespace RenroFen.Forms.Pages.Home
         public HomeTabPage()
         {
             InitializeComponent();
-            projectsTemplateSelector.RegularProjectItemDataTemplate = new DataTemplate(() => new ez { parentValues = new object[] { this } }.LoadDataTemplate());
+            projectsTemplateSelector.RegularProjectItemDataTemplate = new DataTemplate(() => new ProjectTileTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             projectsTemplateSelector.StartNewProjectItemDataTemplate = new DataTemplate(LoadCreateNewProjectTemplate);
             documentsCollectionView.ItemTemplate = LoadDataTemplate();
         }

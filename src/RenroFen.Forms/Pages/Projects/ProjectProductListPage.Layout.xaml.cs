@@ -35,7 +35,7 @@ namespace RenroFen.Forms.Pages.Projects
             var pageResources = new ResourceDictionary();
             pageResources.MergedDictionaries.Add(new GlobalResourceDictionary());
 
-            var productItemTemplate = new DataTemplate(new cj { parentValues = new object[] { this } }.LoadDataTemplate);
+            var productItemTemplate = new DataTemplate(new ProductItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             var genericLabelItemTemplate = CreateGroupHeaderTemplate();
             var collapsibleGroupItemTemplate = CreateExpandableProductsContentTemplate();
             var wiringEmptyProjectItemTemplate = CreateToolInventoryTemplate();

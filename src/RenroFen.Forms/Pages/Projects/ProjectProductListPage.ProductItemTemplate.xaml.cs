@@ -11,7 +11,7 @@ namespace RenroFen.Forms.Pages.Projects
 {
 	public partial class ProjectProductListPage : BasePage<RenroFen.ViewModels.Projects.ProjectProductListViewModel>
 	{
-		private sealed partial class cj
+		private sealed partial class ProductItemTemplate
 		{
 			internal object[] parentValues;
 

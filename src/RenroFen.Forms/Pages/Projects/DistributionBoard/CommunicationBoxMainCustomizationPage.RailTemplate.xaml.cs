@@ -11,7 +11,7 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 {
     public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMainPage<RenroFen.ViewModels.Projects.DistributionBoard.CommunicationBoxMainCustomizationViewModel>
     {
-        private sealed partial class dt
+        private sealed partial class RailItemTemplate
         {
             internal object[] parentValues;
 

@@ -94,7 +94,7 @@ public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMain
         NameScope.SetNameScope(this, new NameScope());
         ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
         var railTemplate = new DataTemplate();
-        var railTemplateLoader = new dt();
+        var railTemplateLoader = new RailItemTemplate();
         railTemplateLoader.parentValues = new object[] { railTemplate, collectionView, railsGrid, mainScrollView, mainGrid, rootGrid, this };
         railTemplateLoader.root = this;
         ((IDataTemplate)railTemplate).LoadTemplate = railTemplateLoader.LoadDataTemplate;
