@@ -60,11 +60,11 @@ namespace RenroFen.Forms.Pages.Projects
             try
             {
                 // The recipient list holds exactly the one address from the view model.
-                List<string> ls = new List<string>(1);
-                ls.Add(this.ViewModel.Email);
+                List<string> recipients = new List<string>(1);
+                recipients.Add(this.ViewModel.Email);
                 // ConfigureAwait(false) lets the rest of this handler run off the UI thread, so
                 // any alert shown after the await may not be on the UI thread.
-                await Email.ComposeAsync(new EmailMessage { To = ls }).ConfigureAwait(false);
+                await Email.ComposeAsync(new EmailMessage { To = recipients }).ConfigureAwait(false);
             }
             catch (FeatureNotSupportedException)
             {

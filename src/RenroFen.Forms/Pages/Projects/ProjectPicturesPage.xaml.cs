@@ -21,12 +21,12 @@ namespace RenroFen.Forms.Pages.Projects
 		/// </summary>
 		private void Image_BindingContextChanged(object sender, EventArgs e)
 		{
-			var obj = sender as CachedImage;
+			var image = sender as CachedImage;
 			// The context can be null before data arrives; the image is left unchanged then.
-			if (obj?.BindingContext != null)
+			if (image?.BindingContext != null)
 			{
-				var imgItem = obj.BindingContext as GenericPictureItemViewModel;
-				obj.Source = imgItem.ImagePath;
+				var imgItem = image.BindingContext as GenericPictureItemViewModel;
+				image.Source = imgItem.ImagePath;
 			}
 		}
 	}

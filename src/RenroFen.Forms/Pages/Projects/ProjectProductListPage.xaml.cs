@@ -47,17 +47,17 @@ namespace RenroFen.Forms.Pages.Projects
                 // Stops a running fade so a second notice restarts cleanly instead of racing the
                 // first.
                 toastGrid.CancelAnimations();
-                var s = String.Format(CultureInfo.CurrentCulture, AppResources.ValvovanProductAddedToProject, tuple.Item1, tuple.Item2);
+                var toastText = String.Format(CultureInfo.CurrentCulture, AppResources.ValvovanProductAddedToProject, tuple.Item1, tuple.Item2);
                 // Assumes the formatted resource begins with the product name: the first
                 // Item1.Length characters become the bold span. For product "Drill" and text
                 // "Drill was added to Site A", "Drill" is bold and the rest is plain.
                 var titleLengthPos = tuple.Item1.Length;
-                var titlePart = new Span { Text = s.Substring(0, titleLengthPos), FontAttributes = FontAttributes.Bold, FontSize = 16 };
-                var messagePart = new Span { Text = s.Substring(titleLengthPos, s.Length - titleLengthPos), FontSize = 16 };
-                var fs = new FormattedString();
-                fs.Spans.Add(titlePart);
-                fs.Spans.Add(messagePart);
-                toastTitleLabel.FormattedText = fs;
+                var titlePart = new Span { Text = toastText.Substring(0, titleLengthPos), FontAttributes = FontAttributes.Bold, FontSize = 16 };
+                var messagePart = new Span { Text = toastText.Substring(titleLengthPos, toastText.Length - titleLengthPos), FontSize = 16 };
+                var formattedToast = new FormattedString();
+                formattedToast.Spans.Add(titlePart);
+                formattedToast.Spans.Add(messagePart);
+                toastTitleLabel.FormattedText = formattedToast;
                 // Fade in over 500 ms, hold for 3000 ms, then fade out over 500 ms.
                 await toastGrid.FadeTo(0.9999999, 500, Easing.CubicInOut).ConfigureAwait(true);
                 await toastGrid.FadeTo(1, 3000, Easing.CubicInOut).ConfigureAwait(true);

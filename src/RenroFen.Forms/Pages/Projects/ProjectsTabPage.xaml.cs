@@ -18,10 +18,10 @@ namespace RenroFen.Forms.Pages.Projects
             InitializeComponent();
             collectionView.ItemTemplate = LoadDataTemplate();
             
-            headerView.PropertyChanged += HeaderView2_PropertyChanged;
+            headerView.PropertyChanged += HeaderView_PropertyChanged;
         }
 
-        private void HeaderView2_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void HeaderView_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == HeightProperty.PropertyName ||
                 e.PropertyName == TranslationYProperty.PropertyName)

@@ -208,16 +208,16 @@ namespace RenroFen.Forms.Pages.Projects.WiringAccessories
         {
             // TranslationY is rounded to a whole number before the comparisons. For example, -0.4
             // becomes 0, so the bar counts as fully shown and no return animation starts.
-            var smth = Convert.ToInt32(RoomSelectionView.TranslationY);
+            var roundedTranslationY = Convert.ToInt32(RoomSelectionView.TranslationY);
 
             // Scrolling down (positive delta) pushes the bar up by the same amount while it is not
             // yet fully hidden. The check happens before the move, so one large delta can carry it
             // past -Height.
-            if (smth > -RoomSelectionView.Height && e.VerticalDelta > 0)
+            if (roundedTranslationY > -RoomSelectionView.Height && e.VerticalDelta > 0)
             {
                 RoomSelectionView.TranslationY += -e.VerticalDelta;
             }
-            else if (smth != 0 && e.VerticalDelta < 0)
+            else if (roundedTranslationY != 0 && e.VerticalDelta < 0)
             {
                 // Any upward scroll while the bar is offset animates it back to 0 over 200 ms
                 // instead of following the finger.
