@@ -82,7 +82,7 @@ namespace RenroFen.Forms.Pages
             }
             else
             {
-                var vm = ViewModel as WebViewPostRequestViewModel;
+                var vm = ViewModel;
 
                 // Closing is skipped when the view model is missing, has no close command, or the
                 // command refuses to run.

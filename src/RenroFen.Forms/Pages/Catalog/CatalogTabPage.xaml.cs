@@ -73,7 +73,7 @@ namespace RenroFen.Forms.Pages.Catalog
             stackLayout = new StackLayout { Spacing = 0 };
             // The category templates find stackLayout by name.
             NameScope.SetNameScope(this, new NameScope());
-            ((INameScope)NameScope.GetNameScope(this)).RegisterName("stackLayout", stackLayout);
+            NameScope.GetNameScope(this).RegisterName("stackLayout", stackLayout);
             bottomContentView = new ContentView();
             headerView = new GenericSmallHeader();
 

@@ -76,7 +76,7 @@ namespace RenroFen.Forms.Pages.Projects
             var checkImage = new SvgCachedImage
             {
                 StyleId = "CheckImage",
-                Source = (ImageSource)new ImageExtension { ImageName = "Check" }.ProvideValue(null),
+                Source = new ImageExtension { ImageName = "Check" }.ProvideValue(null),
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.EndAndExpand,
                 Margin = new Thickness(0, 0, 10, 10),

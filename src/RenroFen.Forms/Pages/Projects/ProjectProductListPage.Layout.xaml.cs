@@ -67,7 +67,7 @@ namespace RenroFen.Forms.Pages.Projects
             mainGrid = new Grid { RowSpacing = 0 };
             // The product template finds mainGrid by name.
             NameScope.SetNameScope(this, new NameScope());
-            ((INameScope)NameScope.GetNameScope(this)).RegisterName("mainGrid", mainGrid);
+            NameScope.GetNameScope(this).RegisterName("mainGrid", mainGrid);
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });

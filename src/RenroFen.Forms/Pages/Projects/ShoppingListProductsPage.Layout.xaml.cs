@@ -65,7 +65,7 @@ namespace RenroFen.Forms.Pages.Projects
             collectionView = new CollectionView { StyleId = "collectionView" };
             // The obsolete product row finds collectionView by name.
             NameScope.SetNameScope(this, new NameScope());
-            ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
+            NameScope.GetNameScope(this).RegisterName("collectionView", collectionView);
             Grid.SetRow(collectionView, 2);
             collectionView.SetBinding(ItemsView.ItemsSourceProperty, "Products");
             collectionView.ItemTemplate = (DataTemplate)resources["ShoppingListProductDataTemplateSelector"];

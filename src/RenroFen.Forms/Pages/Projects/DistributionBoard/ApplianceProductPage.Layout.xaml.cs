@@ -61,7 +61,7 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
             Grid.SetRow(collectionView, 1);
             // The appliance template finds collectionView by name.
             NameScope.SetNameScope(this, new NameScope());
-            ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
+            NameScope.GetNameScope(this).RegisterName("collectionView", collectionView);
             collectionView.SetBinding(ItemsView.ItemsSourceProperty, "Appliances");
             grid.Children.Add(collectionView);
 

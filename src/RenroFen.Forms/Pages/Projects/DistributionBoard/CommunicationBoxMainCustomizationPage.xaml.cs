@@ -92,7 +92,7 @@ public partial class CommunicationBoxMainCustomizationPage : BaseRailedBoardMain
         collectionView.VerticalOptions = LayoutOptions.FillAndExpand;
         // The rail template finds collectionView by name.
         NameScope.SetNameScope(this, new NameScope());
-        ((INameScope)NameScope.GetNameScope(this)).RegisterName("collectionView", collectionView);
+        NameScope.GetNameScope(this).RegisterName("collectionView", collectionView);
         var railTemplate = new DataTemplate();
         var railTemplateLoader = new RailItemTemplate();
         railTemplateLoader.parentValues = new object[] { railTemplate, collectionView, railsGrid, mainScrollView, mainGrid, rootGrid, this };
