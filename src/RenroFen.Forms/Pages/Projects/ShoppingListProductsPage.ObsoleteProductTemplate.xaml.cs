@@ -17,7 +17,7 @@ namespace RenroFen.Forms.Pages.Projects
     {
       // The factory runs once per row the list creates, so every row gets its own views; nothing
       // built here is shared between rows.
-      DataTemplate template = new DataTemplate (() => 
+      return new DataTemplate (() => 
       {
         Grid grid = new Grid()
         {
@@ -170,8 +170,6 @@ namespace RenroFen.Forms.Pages.Projects
 
         return grid;
       });
-
-      return template;
     }
 	}
 

@@ -23,12 +23,11 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard {
     		// group item carries.
     		label.SetBinding (Label.TextProperty, "Text");
 
-    		var grid = new Grid () {
+    		return new Grid () {
     			Children = {
     				label,
     			},
     		};
-    		return grid;
     	}
     }
 }
