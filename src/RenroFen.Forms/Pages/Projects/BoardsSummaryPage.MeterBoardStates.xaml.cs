@@ -113,7 +113,7 @@ namespace RenroFen.Forms.Pages.Projects
         /// For the tenant cases, index carries the tenant's position as text. If it does not parse
         /// as an integer, the event is ignored.
         /// </summary>
-        private void ViewModel_OnStateChanged(Status obj, string index = "")
+        private void ViewModel_OnStateChanged(Status status, string index = "")
         {
             if (ViewModel == null)
                 return;
@@ -122,7 +122,7 @@ namespace RenroFen.Forms.Pages.Projects
             // uses it.
             var Shed = ViewModel.GetViewModel<ShedViewModel>();
 
-            switch (obj)
+            switch (status)
             {
                 #region Meter Boards
 

@@ -40,7 +40,7 @@ namespace RenroFen.Forms.Pages.Projects
 
             ProjectPicturesListView.GroupHeaderTemplate= new DataTemplate(() =>
             {
-                var sl =new StackLayout
+                var headerLayout =new StackLayout
                 {
                     BackgroundColor = Color.Transparent
                 };
@@ -48,7 +48,7 @@ namespace RenroFen.Forms.Pages.Projects
                 // The header's command is found by walking up to the enclosing CollectionView and
                 // reading its BindingContext, because the header's own BindingContext is the
                 // group, not the page view model.
-                sl.SetBinding(TapHelper.CommandProperty,
+                headerLayout.SetBinding(TapHelper.CommandProperty,
                     new Binding{Source = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor,typeof(CollectionView)),Path = "BindingContext.GroupHeaderPicturesCommand"});
 
                 var label = new Label
@@ -62,9 +62,9 @@ namespace RenroFen.Forms.Pages.Projects
                 // header stays blank.
                 label.SetBinding(Label.TextProperty,new Binding("Name"));
 
-                sl.Children.Add(label);
+                headerLayout.Children.Add(label);
 
-                return sl;
+                return headerLayout;
             });
         }
 

@@ -119,7 +119,7 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
 
                 foreach (var product in products)
                 {
-                    var myFrame = new FrameExpanded
+                    var productCard = new FrameExpanded
                     {
                         Padding = CalculateUIHelper.CalculatePadding(32, 16, 32, 16),
                         BackgroundColor = Color.White,
@@ -175,8 +175,8 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
                         // found" card, it leaves SelectionMode unchanged.
                         await ViewModel.FieldSelectorViewModel.CloseCommand.ExecuteAsync();
                     };
-                    myFrame.GestureRecognizers.Add(tapGestureRecognizer);
-                    productsStackLayout.Children.Add(myFrame);
+                    productCard.GestureRecognizers.Add(tapGestureRecognizer);
+                    productsStackLayout.Children.Add(productCard);
                 }
 
                 productsScrollView.IsVisible = true;
@@ -190,7 +190,7 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
         /// </summary>
         private void MakeNoElementsMessage()
         {
-            var myFrame = new FrameExpanded
+            var nothingFoundCard = new FrameExpanded
             {
                 Padding = CalculateUIHelper.CalculatePadding(32, 16, 32, 16),
                 BackgroundColor = Color.White,
@@ -240,9 +240,9 @@ namespace RenroFen.Forms.Pages.Projects.DistributionBoard
                 await ViewModel.FieldSelectorViewModel.CloseCommand.ExecuteAsync();
 
             };
-            myFrame.GestureRecognizers.Add(tapGestureRecognizer);
+            nothingFoundCard.GestureRecognizers.Add(tapGestureRecognizer);
 
-            productsStackLayout.Children.Add(myFrame);
+            productsStackLayout.Children.Add(nothingFoundCard);
 
             placeholderScrollView.IsVisible = true;
         }
