@@ -52,22 +52,22 @@ namespace RenroFen.Droid.Resources
         {
             // The integers are resource ids handed to ContextCompat. An id that no longer exists
             // throws at lookup.
-            StateLightGrey = ContextCompat.GetColorStateList(context, 2131034206);
-            StateSmokeGrey = ContextCompat.GetColorStateList(context, 2131034283);
-            StateMediumGrey = ContextCompat.GetColorStateList(context, 2131034219);
-            StateDarkGrey = ContextCompat.GetColorStateList(context, 2131034173);
-            StateDarkBlue = ContextCompat.GetColorStateList(context, 2131034172);
-            StateRed = ContextCompat.GetColorStateList(context, 2131034276);
-            StateWhite = ContextCompat.GetColorStateList(context, 2131034293);
+            StateLightGrey = ContextCompat.GetColorStateList(context, Resource.Color.light_grey);
+            StateSmokeGrey = ContextCompat.GetColorStateList(context, Resource.Color.smoke_grey);
+            StateMediumGrey = ContextCompat.GetColorStateList(context, Resource.Color.medium_grey);
+            StateDarkGrey = ContextCompat.GetColorStateList(context, Resource.Color.dark_grey);
+            StateDarkBlue = ContextCompat.GetColorStateList(context, Resource.Color.dark_blue);
+            StateRed = ContextCompat.GetColorStateList(context, Resource.Color.red);
+            StateWhite = ContextCompat.GetColorStateList(context, Resource.Color.white);
 
-            LightGrey = new Color(ContextCompat.GetColor(context, 2131034206));
-            SmokeGrey = new Color(ContextCompat.GetColor(context, 2131034283));
-            MediumGrey = new Color(ContextCompat.GetColor(context, 2131034219));
-            DarkGrey = new Color(ContextCompat.GetColor(context, 2131034173));
-            Red = new Color(ContextCompat.GetColor(context, 2131034276));
-            White = new Color(ContextCompat.GetColor(context, 2131034293));
+            LightGrey = new Color(ContextCompat.GetColor(context, Resource.Color.light_grey));
+            SmokeGrey = new Color(ContextCompat.GetColor(context, Resource.Color.smoke_grey));
+            MediumGrey = new Color(ContextCompat.GetColor(context, Resource.Color.medium_grey));
+            DarkGrey = new Color(ContextCompat.GetColor(context, Resource.Color.dark_grey));
+            Red = new Color(ContextCompat.GetColor(context, Resource.Color.red));
+            White = new Color(ContextCompat.GetColor(context, Resource.Color.white));
             // LightBlue has a plain color only, with no matching state list.
-            LightBlue = new Color(ContextCompat.GetColor(context, 2131034205));
+            LightBlue = new Color(ContextCompat.GetColor(context, Resource.Color.light_blue));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace RenroFen.Droid.Views
 
             var fragment = currentPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction()
-                                  .Replace(2131230880, fragment)
+                                  .Replace(Resource.Id.frame, fragment)
                                   .Commit();
         }
 
@@ -43,7 +43,7 @@ namespace RenroFen.Droid.Views
             base.OnViewModelSet();
 
             // The layout must be set before OnCreate looks up the fragment container id.
-            SetContentView(2131427490);
+            SetContentView(Resource.Layout.BaseView);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace RenroFen.Droid.Views
             // OnViewModelSet.
             var pictureFragment = currentPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction()
-                                  .Replace(2131230880, pictureFragment)
+                                  .Replace(Resource.Id.frame, pictureFragment)
                                   .Commit();
         }
 
@@ -53,7 +53,7 @@ namespace RenroFen.Droid.Views
         {
             base.OnViewModelSet();
 
-            SetContentView(2131427490);
+            SetContentView(Resource.Layout.BaseView);
         }
     }
 }

@@ -43,14 +43,14 @@ namespace RenroFen.Droid.Views
             // The page is placed in the fragment container from the layout set in OnViewModelSet.
             var currentPageFragment = currentPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction()
-                                  .Replace(2131230880, currentPageFragment)
+                                  .Replace(Resource.Id.frame, currentPageFragment)
                                   .Commit();
         }
 
         protected override void OnViewModelSet()
         {
             base.OnViewModelSet();
-            SetContentView(2131427490);
+            SetContentView(Resource.Layout.BaseView);
         }
     }
 }

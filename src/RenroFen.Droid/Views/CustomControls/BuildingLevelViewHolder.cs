@@ -1,6 +1,7 @@
 using System;
 using Android.Util;
 using Android.Views;
+using AndroidX.RecyclerView.Widget;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using RenroFen.Droid.Views.Helpers;
 using RenroFen.ViewModels.Items;
@@ -60,7 +61,7 @@ namespace RenroFen.Droid.Views.CustomControls
                         break;
 
                     _isDraggedViewInBounds = true;
-                    if (DataContext is BuildingLevelItemViewModel && AdapterPosition != -1)
+                    if (DataContext is BuildingLevelItemViewModel && AdapterPosition != RecyclerView.NoPosition)
                         ViewModel?.OnDragChangedCommand.Execute(new DragItemViewModel<RoomOrderItemViewModel> { DraggingRowIndex = AdapterPosition });
 
                     break;

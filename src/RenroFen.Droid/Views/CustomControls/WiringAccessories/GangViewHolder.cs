@@ -1,5 +1,6 @@
 using System;
 using Android.Views;
+using AndroidX.RecyclerView.Widget;
 using DataLayer.Portable.Infrastructure;
 using FFImageLoading.Svg.Platform;
 using FFImageLoading.Views;
@@ -143,7 +144,7 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
                     _isDraggedViewInBounds = true;
                     // AdapterPosition is -1 while the row is being laid out or removed, and such a
                     // row cannot be a target.
-                    if (DataContext is GangItemViewModel gangItemViewModel && AdapterPosition != -1)
+                    if (DataContext is GangItemViewModel gangItemViewModel && AdapterPosition != RecyclerView.NoPosition)
                         gangItemViewModel.OnDragChangedCommand.Execute(new DragGangItemViewModel { DraggingRowIndex = AdapterPosition });
 
                     break;
@@ -172,7 +173,7 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
             var view = sender as View;
             // StartDragAndDrop exists only from API 24; older devices use the obsolete StartDrag
             // with the same arguments.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 24)
+            if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.N)
                 view.StartDrag(null, new CustomDragShadowBuilder(view), null, 512);
             else
                 view.StartDragAndDrop(null, new CustomDragShadowBuilder(view), null, 512);

@@ -2,6 +2,7 @@ using System;
 using Android.Util;
 using Android.Views;
 using Android.Views.Animations;
+using AndroidX.RecyclerView.Widget;
 using FFImageLoading.Svg.Platform;
 using FFImageLoading.Views;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
@@ -74,7 +75,7 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
                     // slots and are ignored.
                     if (_isDraggedViewInBounds == true ||
                         DataContext is GenericSectionItemViewModel ||
-                        AdapterPosition == -1)
+                        AdapterPosition == RecyclerView.NoPosition)
                         break;
 
                     _isDraggedViewInBounds = true;
@@ -104,7 +105,7 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
             var view = sender as View;
             var customShadow = new CustomDragShadowBuilder(view);
             // StartDragAndDrop requires API 24; StartDrag is the older equivalent.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 24)
+            if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.N)
                 view.StartDrag(null, customShadow, null, 512);
             else
                 view.StartDragAndDrop(null, customShadow, null, 512);
