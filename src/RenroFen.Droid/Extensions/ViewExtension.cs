@@ -11,9 +11,7 @@ namespace RenroFen.Droid.Extensions
         /// </summary>
         public static InputMethodManager GetInputMethodManager(this View self)
         {
-            InputMethodManager inputMethodManager = (InputMethodManager)self.Context.GetSystemService(Context.InputMethodService);
-
-            return inputMethodManager;
+            return (InputMethodManager)self.Context.GetSystemService(Context.InputMethodService);
         }
 
         public static void ShowSoftInput(this View self)

@@ -58,7 +58,7 @@ namespace RenroFen.Droid.Renderers.RailView
                     scrolledX += _childSizes[i];
                 }
             }
-            return (int)scrolledX;
+            return scrolledX;
         }
 
         public override void OnLayoutCompleted(RecyclerView.State state)

@@ -90,7 +90,7 @@ namespace RenroFen.Droid.Renderers.RoomsOverviewDetails
             if (index != 0)
             {
                 var smoothScroller = new CenterSmoothScroller(_recyclerView.Context) {TargetPosition = index};
-                var layoutManager = _recyclerView.GetLayoutManager() as RecyclerView.LayoutManager;
+                var layoutManager = _recyclerView.GetLayoutManager();
                 // The casts assume a LinearLayoutManager; a different manager would throw here
                 // before the null check below is reached.
                 var firstVisibleItem = ((LinearLayoutManager)layoutManager).FindFirstCompletelyVisibleItemPosition();

@@ -134,7 +134,7 @@ namespace RenroFen.Droid.Renderers.RoomsOverviewDetails
             if (index != 0)
             {
                 var smoothScroller = new CenterSmoothScroller(_recyclerView.Context) {TargetPosition = index};
-                var layoutManager = _recyclerView.GetLayoutManager() as RecyclerView.LayoutManager;
+                var layoutManager = _recyclerView.GetLayoutManager();
                 var firstVisibleItem = ((LinearLayoutManager)layoutManager).FindFirstCompletelyVisibleItemPosition();
                 var lastVisibleItem = ((LinearLayoutManager)layoutManager).FindLastCompletelyVisibleItemPosition();
 
