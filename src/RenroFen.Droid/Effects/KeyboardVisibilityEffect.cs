@@ -75,7 +75,7 @@ namespace RenroFen.Droid.Effects
                 _control.RootView.GetWindowVisibleDisplayFrame(rectVisibleArea);
 
                 // The height of the hidden part of the root container is the difference between the total height and the visible height of the content.
-                int availableHeight = _control.RootView.Height - rectVisibleArea.Height();
+                int hiddenHeight = _control.RootView.Height - rectVisibleArea.Height();
 
                 int extraHeight = 0;
 
@@ -83,21 +83,21 @@ namespace RenroFen.Droid.Effects
 
                 if (_extraScreenHeight < 0)
                 {
-                    _extraScreenHeight = availableHeight;
+                    _extraScreenHeight = hiddenHeight;
                 }
                 else
                 {
                     // A smaller or equal hidden height lowers the baseline, for example after
                     // system bars hide, and is treated as closed.
-                    if (availableHeight <= _extraScreenHeight)
+                    if (hiddenHeight <= _extraScreenHeight)
                     {
-                        _extraScreenHeight = availableHeight;
+                        _extraScreenHeight = hiddenHeight;
                         isKeyboardOpen = false;
                     }
-                    else if (availableHeight > _extraScreenHeight)
+                    else if (hiddenHeight > _extraScreenHeight)
                     {
                         // Keyboard height in pixels above the baseline, e.g. 900 - 100 = 800.
-                        extraHeight = (availableHeight - _extraScreenHeight);
+                        extraHeight = (hiddenHeight - _extraScreenHeight);
                         isKeyboardOpen = true;
                     }
                 }

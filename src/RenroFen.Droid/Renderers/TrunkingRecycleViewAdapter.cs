@@ -25,14 +25,14 @@ namespace RenroFen.Droid.Renderers
 
             if (viewType == Resource.Layout.item_trunking_rectangle_layout)
             {
-                var displayMetrics = parent.Context.Resources.DisplayMetrics.Density;
+                var density = parent.Context.Resources.DisplayMetrics.Density;
                 // Width is taken from the shorter screen side less 60 dp, split over the columns.
                 // Example: 1080 px at density 3 gives (1080 - 180) / 5 = 180 px for five columns.
                 var width = ((parent.Context.Resources.DisplayMetrics.WidthPixels < parent.Context.Resources.DisplayMetrics.HeightPixels
                              ? parent.Context.Resources.DisplayMetrics.WidthPixels
-                             : parent.Context.Resources.DisplayMetrics.HeightPixels) - (int)(60 * displayMetrics)) / _trunkingGridView.LayoutColumnCount;
+                             : parent.Context.Resources.DisplayMetrics.HeightPixels) - (int)(60 * density)) / _trunkingGridView.LayoutColumnCount;
                 // Cell height is fixed at 45 dp.
-                itemView.LayoutParameters = new ViewGroup.LayoutParams(width, (int)(45 * displayMetrics));
+                itemView.LayoutParameters = new ViewGroup.LayoutParams(width, (int)(45 * density));
                 return new HouseholdTrunkingRectangleItemViewHolder(itemView, context, _trunkingGridView);
             }
             // Any other template gives no holder.

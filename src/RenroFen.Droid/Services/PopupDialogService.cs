@@ -91,12 +91,12 @@ namespace RenroFen.Droid.Services
             // The dialog window exists only once it is shown, so SetLayout has to come after Show.
             dialog.Show();
 
-            // Despite the name, this value is in dp: 300 dp at density 2.0 becomes 600 px, rounded
+            // This value is in dp: 300 dp at density 2.0 becomes 600 px, rounded
             // up.
-            int pixelWidth = 300;
+            int widthInDp = 300;
 
             Android.Content.Res.Resources resources = dialog.Context.Resources;
-            int dialogWidth = (int)System.Math.Ceiling(Android.Util.TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, pixelWidth, resources.DisplayMetrics));
+            int dialogWidth = (int)System.Math.Ceiling(Android.Util.TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, widthInDp, resources.DisplayMetrics));
             dialog.Window.SetLayout(dialogWidth, Android.Views.ViewGroup.LayoutParams.WrapContent);
         }
     }

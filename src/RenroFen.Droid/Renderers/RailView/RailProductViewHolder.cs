@@ -163,8 +163,8 @@ namespace RenroFen.Droid.Renderers.RailView
                 // Each module is 60 dp wide, so 1.5 modules give 90 dp, which is 270 px at density
                 // 3.
                 var width = 60f * (float)NumberModule;
-                var dp = TypedValue.ApplyDimension(ComplexUnitType.Dip, width, ItemView.Context.Resources.DisplayMetrics);
-                imageParams.Width = (int)Math.Round(dp);
+                var widthInPixels = TypedValue.ApplyDimension(ComplexUnitType.Dip, width, ItemView.Context.Resources.DisplayMetrics);
+                imageParams.Width = (int)Math.Round(widthInPixels);
                 _railProduct.LayoutParameters = imageParams;
                 _canvasView.Invalidate();
             }

@@ -86,8 +86,8 @@ namespace RenroFen.Droid.Renderers.RailView
             // On idle a zero delta goes out, so other rails get a message without moving.
             if (state == RecyclerView.ScrollStateIdle)
             {
-                var dx = ComputeHorizontalScrollOffset();
-                Log.Debug("SYNC ________", "scroll state cahgned to IDLE " + dx);
+                var scrollOffset = ComputeHorizontalScrollOffset();
+                Log.Debug("SYNC ________", "scroll state cahgned to IDLE " + scrollOffset);
 
                 _messenger.Publish(new RailScrolledMessage(this)
                 {

@@ -16,18 +16,18 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
     public class RoomsOverviewDetailsRecyclerAdapter : MvxRecyclerAdapter
     {
         private readonly RoomsOverviewDetailsView _roomsOverviewDetailsView;
-        private readonly double _genericEmptySpaceHeadearHeightInDp;
-        private readonly double _extraEmptySpaceHeightInDp;
+        private readonly double _genericEmptyHeaderHeightInPixels;
+        private readonly double _extraEmptySpaceHeightInPixels;
 
         public RoomsOverviewDetailsRecyclerAdapter(IMvxAndroidBindingContext bindingContext,
             RoomsOverviewDetailsView roomsOverviewDetailsView,
-            double genericEmptySpaceHeadearHeightInDp,
-            double extraEmptySpaceHeightInDp)
+            double genericEmptyHeaderHeightInPixels,
+            double extraEmptySpaceHeightInPixels)
                 : base(bindingContext)
         {
             _roomsOverviewDetailsView = roomsOverviewDetailsView;
-            _genericEmptySpaceHeadearHeightInDp = genericEmptySpaceHeadearHeightInDp;
-            _extraEmptySpaceHeightInDp = extraEmptySpaceHeightInDp;
+            _genericEmptyHeaderHeightInPixels = genericEmptyHeaderHeightInPixels;
+            _extraEmptySpaceHeightInPixels = extraEmptySpaceHeightInPixels;
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
@@ -62,11 +62,11 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
         {
             base.OnBindViewHolder(holder, position);
 
-            if (holder is GenericEmptyHeaderViewHolder emptyHeaderViewHolder && emptyHeaderViewHolder.DataContext is GenericEmptyHeaderItemViewModel vmEmptyHeaderViewHolder)
+            if (holder is GenericEmptyHeaderViewHolder emptyHeaderViewHolder && emptyHeaderViewHolder.DataContext is GenericEmptyHeaderItemViewModel emptyHeaderViewModel)
             {
                 // Empty header rows share one layout, so their height is set on every bind from
-                // the view model flag. Both values are already in pixels despite the field names.
-                holder.ItemView.LayoutParameters.Height = vmEmptyHeaderViewHolder.IsExtraSpace ? (int)_extraEmptySpaceHeightInDp : (int)_genericEmptySpaceHeadearHeightInDp;                
+                // the view model flag. Both values are in pixels.
+                holder.ItemView.LayoutParameters.Height = emptyHeaderViewModel.IsExtraSpace ? (int)_extraEmptySpaceHeightInPixels : (int)_genericEmptyHeaderHeightInPixels;                
             }
         }
     }
