@@ -38,9 +38,9 @@ namespace RenroFen.Droid.Views.Catalog
 
             // The hosted page supplies its own header, so the action bar is hidden.
             SupportActionBar.Hide();
-            var view = new CatalogUpdateDownloadPage() { ViewModel = ViewModel as CatalogUpdateDownloadViewModel };
-            var frag = view.CreateSupportFragment(this);
-            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, frag).Commit();
+            var page = new CatalogUpdateDownloadPage() { ViewModel = ViewModel as CatalogUpdateDownloadViewModel };
+            var fragment = page.CreateSupportFragment(this);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
         }
 
         protected override void OnViewModelSet()

@@ -46,9 +46,9 @@ namespace RenroFen.Droid.Views.Catalog
             SupportActionBar.Hide();
             // The Xamarin.Forms page is hosted as a support fragment inside the frame of the base
             // layout.
-            var view = new ProductSearchPage() { ViewModel = ViewModel as ProductSearchViewModel };
-            var frag = view.CreateSupportFragment(this);
-            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, frag).Commit();
+            var page = new ProductSearchPage() { ViewModel = ViewModel as ProductSearchViewModel };
+            var fragment = page.CreateSupportFragment(this);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
         }
 
         protected override void OnViewModelSet()

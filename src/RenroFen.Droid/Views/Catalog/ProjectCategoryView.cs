@@ -45,9 +45,9 @@ namespace RenroFen.Droid.Views.Catalog
             SupportActionBar.Hide();
             // The view model is passed on only if it is of the matching type; otherwise the page
             // gets null.
-            var view = new ProjectCategoryPage() { ViewModel = ViewModel as ProjectCategoryViewModel };
-            var frag = view.CreateSupportFragment(this);
-            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, frag).Commit();
+            var page = new ProjectCategoryPage() { ViewModel = ViewModel as ProjectCategoryViewModel };
+            var fragment = page.CreateSupportFragment(this);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
         }
 
         protected override void OnViewModelSet()

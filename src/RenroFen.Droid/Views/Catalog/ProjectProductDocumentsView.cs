@@ -45,9 +45,9 @@ namespace RenroFen.Droid.Views.Catalog
             SupportActionBar.Hide();
             // The Forms page is wrapped in a support fragment and placed in the frame from the
             // base layout.
-            var view = new ProjectProductDocumentsPage() { ViewModel = ViewModel as ProjectProductDocumentsViewModel };
-            var frag = view.CreateSupportFragment(this);
-            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, frag).Commit();
+            var page = new ProjectProductDocumentsPage() { ViewModel = ViewModel as ProjectProductDocumentsViewModel };
+            var fragment = page.CreateSupportFragment(this);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
         }
 
         protected override void OnViewModelSet()

@@ -44,9 +44,9 @@ namespace RenroFen.Droid.Views.Catalog
 
             SupportActionBar.Hide();
             // The page gets null as its view model if the type does not match.
-            var view = new ProjectProductSearchPage() { ViewModel = ViewModel as ProjectProductSearchViewModel };
-            var frag = view.CreateSupportFragment(this);
-            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, frag).Commit();
+            var page = new ProjectProductSearchPage() { ViewModel = ViewModel as ProjectProductSearchViewModel };
+            var fragment = page.CreateSupportFragment(this);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
         }
 
         protected override void OnViewModelSet()

@@ -45,9 +45,9 @@ namespace RenroFen.Droid.Views.Catalog
 
             SupportActionBar.Hide();
             // The Forms page is hosted as a fragment inside the frame of the base layout.
-            var view = new ProjectProductsPage() { ViewModel = ViewModel as ProjectProductsViewModel };
-            var frag = view.CreateSupportFragment(this);
-            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, frag).Commit();
+            var page = new ProjectProductsPage() { ViewModel = ViewModel as ProjectProductsViewModel };
+            var fragment = page.CreateSupportFragment(this);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
         }
 
         protected override void OnViewModelSet()

@@ -36,8 +36,8 @@ namespace RenroFen.Droid.Views.Showroom
             
             // The page is bound to the view model before it is turned into a fragment and placed
             // in Resource.Id.content.
-            var myshowroomCreateArticlePage = new AddAlbumPicturePage(){ViewModel = base.ViewModel as AddAlbumPictureViewModel};
-            var fragment = myshowroomCreateArticlePage.CreateSupportFragment(this);
+            var addAlbumPicturePage = new AddAlbumPicturePage(){ViewModel = base.ViewModel as AddAlbumPictureViewModel};
+            var fragment = addAlbumPicturePage.CreateSupportFragment(this);
             SupportFragmentManager
                 .BeginTransaction()
                 .Replace(Resource.Id.content, fragment)

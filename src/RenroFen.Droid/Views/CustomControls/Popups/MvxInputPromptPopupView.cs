@@ -125,13 +125,13 @@ namespace RenroFen.Droid.Views.CustomControls.Popups
 		{
 			// The context must also implement IMvxLayoutInflaterHolder, or this cast throws.
 			BindingContext = new MvxAndroidBindingContext(this.Context, (IMvxLayoutInflaterHolder)this.Context, null);
-			var gridViewHolder = this.BindingInflate(Resource.Layout.fragment_mvx_input_prompt_popup, this, true);
+			var view = this.BindingInflate(Resource.Layout.fragment_mvx_input_prompt_popup, this, true);
 
-			_title = gridViewHolder.FindViewById<TextView>(Resource.Id.popupInput_Tv_Title);
-			_subTitle = gridViewHolder.FindViewById<TextView>(Resource.Id.popupInput_Tv_SubTitle);
-			_input = gridViewHolder.FindViewById<EditText>(Resource.Id.popupInput_Et_Input);
-			_cancelButton = gridViewHolder.FindViewById<Button>(Resource.Id.popupInput_Bt_Cancel);
-			_okButton = gridViewHolder.FindViewById<Button>(Resource.Id.popupInput_Bt_Ok);
+			_title = view.FindViewById<TextView>(Resource.Id.popupInput_Tv_Title);
+			_subTitle = view.FindViewById<TextView>(Resource.Id.popupInput_Tv_SubTitle);
+			_input = view.FindViewById<EditText>(Resource.Id.popupInput_Et_Input);
+			_cancelButton = view.FindViewById<Button>(Resource.Id.popupInput_Bt_Cancel);
+			_okButton = view.FindViewById<Button>(Resource.Id.popupInput_Bt_Ok);
 		}
 
 		/// <summary>

@@ -186,11 +186,11 @@ namespace RenroFen.Droid.Views.Projects.DistributionBoard
             SupportActionBar.Hide();
 
 
-            var householdTrunkingPage = new InterRailProductMovingPage
+            var interRailProductMovingPage = new InterRailProductMovingPage
             {
                 ViewModel = ViewModel as InterRailProductMovingViewModel
             };
-            var fragment = householdTrunkingPage.CreateSupportFragment(this);
+            var fragment = interRailProductMovingPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentLayout, fragment).Commit();
         }
 
@@ -331,11 +331,11 @@ namespace RenroFen.Droid.Views.Projects.DistributionBoard
 
             SupportActionBar.Hide();
 
-            var accessoryScreenPage = new ApplianceComputationPage
+            var applianceComputationPage = new ApplianceComputationPage
             {
                 ViewModel = ViewModel as ApplianceComputationViewModel
             };
-            var fragment = accessoryScreenPage.CreateSupportFragment(this);
+            var fragment = applianceComputationPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentLayout, fragment).Commit();
         }
 

@@ -30,9 +30,9 @@ namespace RenroFen.Droid.Views.Projects.DistributionBoard
         public override void OnBackPressed()
         {
             base.OnBackPressed();
-            if (ViewModel is EnclosureAndComplementsViewModel powerSourceViewModel && powerSourceViewModel.CloseCommand != null)
+            if (ViewModel is EnclosureAndComplementsViewModel enclosureAndComplementsViewModel && enclosureAndComplementsViewModel.CloseCommand != null)
             {
-                var command = powerSourceViewModel.CloseCommand;
+                var command = enclosureAndComplementsViewModel.CloseCommand;
                 if (command.CanExecute(null))
                     command.Execute(null);
             }

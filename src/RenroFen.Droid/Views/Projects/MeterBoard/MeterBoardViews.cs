@@ -80,11 +80,11 @@ namespace RenroFen.Droid.Views.Projects.MeterBoard
             SupportActionBar.Hide();
 
 
-            var householdTrunkingPage = new MeterProductsPage
+            var meterProductsPage = new MeterProductsPage
             {
                 ViewModel = ViewModel as MeterProductsViewModel
             };
-            var fragment = householdTrunkingPage.CreateSupportFragment(this);
+            var fragment = meterProductsPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentLayout, fragment).Commit();
 
             // This is set after the page is built and only when the cast succeeds, so the close
@@ -124,11 +124,11 @@ namespace RenroFen.Droid.Views.Projects.MeterBoard
             SupportActionBar.Hide();
 
 
-            var householdTrunkingPage = new MeterBoardProjectsPage
+            var meterBoardProjectsPage = new MeterBoardProjectsPage
             {
                 ViewModel = ViewModel as MeterBoardProjectsViewModel
             };
-            var fragment = householdTrunkingPage.CreateSupportFragment(this);
+            var fragment = meterBoardProjectsPage.CreateSupportFragment(this);
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentLayout, fragment).Commit();
         }
 
