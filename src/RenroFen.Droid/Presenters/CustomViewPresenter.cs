@@ -115,9 +115,9 @@ namespace RenroFen.Droid.Presenters
                 case MultipleBackStepsPresentationHint multipleBackStepsPresentationHint:
                     // ClearTop with SingleTop brings the existing activity of this type forward
                     // and finishes the activities above it rather than starting a new one.
-                    var i = new Intent(CurrentActivity, multipleBackStepsPresentationHint.AndroidBackLimitViewType);
-                    i.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
-                    CurrentActivity.StartActivity(i);
+                    var intent = new Intent(CurrentActivity, multipleBackStepsPresentationHint.AndroidBackLimitViewType);
+                    intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
+                    CurrentActivity.StartActivity(intent);
                     CurrentActivity.OverridePendingTransition(Resource.Animation.slide_in_left, Resource.Animation.slide_out_right);
                     break;
                 case CloseViewModelsPresentationHint closeViewModelsPresentationHint:
@@ -156,11 +156,11 @@ namespace RenroFen.Droid.Presenters
         public override Task<bool> Close(IMvxViewModel viewModel)
         {
             if (viewModel == null) return Task.FromResult(true);
-            var tabTypeAtrr = viewModel.GetType().GetCustomAttribute<TabTypeAttribute>();
+            var tabTypeAttribute = viewModel.GetType().GetCustomAttribute<TabTypeAttribute>();
 
             // A tab view model is closed inside the tab and returns early, so none of the handling
             // below runs for it while MainView is the current activity.
-            if (tabTypeAtrr != null)
+            if (tabTypeAttribute != null)
             {
                 // closing of a viewmodel which is located in a tab
                 if (CurrentActivity is MainView mainView)

@@ -11,7 +11,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Resource = RenroFen.Droid.Resource;
-using AndroidEntry = Xamarin.Forms.Entry;
+using FormsEntry = Xamarin.Forms.Entry;
 using AndroidColor = Android.Graphics.Color;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(RenroFen.Droid.Renderers.CustomEntryRenderer))]
@@ -69,7 +69,7 @@ namespace RenroFen.Droid.Renderers
         }
         #endregion
 
-        protected override void OnElementChanged(ElementChangedEventArgs<AndroidEntry> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<FormsEntry> e)
         {
             base.OnElementChanged(e);
 
@@ -92,7 +92,7 @@ namespace RenroFen.Droid.Renderers
 
             // The icon is rebuilt on every text or focus change, so it disappears as soon as the
             // field is empty or loses focus.
-            if (e.PropertyName == AndroidEntry.TextProperty.PropertyName || e.PropertyName == InputView.IsFocusedProperty.PropertyName)
+            if (e.PropertyName == FormsEntry.TextProperty.PropertyName || e.PropertyName == InputView.IsFocusedProperty.PropertyName)
             {
                 Drawable rightImage = null;
 
@@ -108,7 +108,7 @@ namespace RenroFen.Droid.Renderers
                 Control.SetCompoundDrawables(null, null, rightImage, null);
             }
 
-            if (e.PropertyName == AndroidEntry.IsPasswordProperty.PropertyName)
+            if (e.PropertyName == FormsEntry.IsPasswordProperty.PropertyName)
             {
                 // When the field is not a password, visible-password input disables suggestions
                 // and autocorrect.

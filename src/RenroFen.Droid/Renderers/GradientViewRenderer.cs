@@ -4,7 +4,7 @@ using RenroFen.Droid.Extensions;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using AndroidFrame = Xamarin.Forms.Frame;
+using FormsFrame = Xamarin.Forms.Frame;
 using AndroidColor = Android.Graphics.Color;
 using GradientOrientation = RenroFen.Forms.CustomControls.GradientOrientation;
 
@@ -22,7 +22,7 @@ namespace RenroFen.Droid.Renderers
         {
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<AndroidFrame> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<FormsFrame> e)
         {
             base.OnElementChanged(e);
 

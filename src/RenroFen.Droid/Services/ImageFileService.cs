@@ -32,7 +32,7 @@ namespace RenroFen.Droid.Services
 
         public Task<bool> CheckImageMinimumSizeAsync(string sourceImagePath, int minWidth, int minHeight)
         {
-            bool res = false;
+            bool hasMinimumSize = false;
 
             var options = new BitmapFactory.Options();
             // Only the image header is read, so no pixel memory is allocated; an unreadable file
@@ -44,10 +44,10 @@ namespace RenroFen.Droid.Services
 
             if (options.OutWidth >= minWidth && options.OutHeight >= minHeight)
             {
-                res = true;
+                hasMinimumSize = true;
             }
 
-            return Task.FromResult(res);
+            return Task.FromResult(hasMinimumSize);
         }
 
         public Stream GetSvgStream(string fileName)

@@ -11,16 +11,16 @@ namespace RenroFen.Droid.Services
     {
         public bool CheckMicroAvailability()
         {
-            bool res = false;
+            bool isRecorderInitialized = false;
 
             var isMicroAvailable = true;
             // 44100 is the default used when the device does not report a native output sample
             // rate.
             var validSampleRate = 44100;
-            var alternativessampleRates = new int[] { 22050, 11025, 16000, 8000 };
+            var alternativeSampleRates = new int[] { 22050, 11025, 16000, 8000 };
 
-            AudioManager am = (AudioManager)Application.Context.GetSystemService(Android.Content.Context.AudioService);
-            if (am != null && int.TryParse(am.GetProperty(AudioManager.PropertyOutputSampleRate), out int nativeSampleRate))
+            AudioManager audioManager = (AudioManager)Application.Context.GetSystemService(Android.Content.Context.AudioService);
+            if (audioManager != null && int.TryParse(audioManager.GetProperty(AudioManager.PropertyOutputSampleRate), out int nativeSampleRate))
             {
                 System.Diagnostics.Debug.WriteLine("Sample rate supported by the SoundPortBuffer of the device: " + nativeSampleRate);
                 validSampleRate = nativeSampleRate;
@@ -33,17 +33,17 @@ namespace RenroFen.Droid.Services
             {
                 // Fallback rates are tried in order and the first recorder that initializes is
                 // used.
-                foreach (var rate in alternativessampleRates)
+                foreach (var rate in alternativeSampleRates)
                 {
                     audiorecorder = new AudioRecord(AudioSource.Mic, rate, ChannelIn.Mono, Android.Media.Encoding.Default, 44100);
                     if (audiorecorder.State == Android.Media.State.Initialized)
                     {
-                        res = true;
+                        isRecorderInitialized = true;
                         break;
                     }
                 }
 
-                if (!res)
+                if (!isRecorderInitialized)
                 {
                     Logger.AddLog("Failed to initialize audio recorder", validSampleRate.ToString(), true);
                     return false;

@@ -11,8 +11,8 @@ namespace RenroFen.Droid.Services
         public void ShowToastMessage(ToastMessageConfig toastMessageConfig)
         {
             // A new ToastMessage is created per call, so no state carries between toasts.
-            var toastMessages = new ToastMessage();
-            toastMessages.ShowToast(toastMessageConfig);
+            var toastMessage = new ToastMessage();
+            toastMessage.ShowToast(toastMessageConfig);
         }
     }
 }

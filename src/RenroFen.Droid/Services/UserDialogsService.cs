@@ -19,11 +19,11 @@ namespace RenroFen.Droid.Services
         /// </summary>
         public override IDisposable Alert(AlertConfig config)
         {
-            var activityServeState = TopActivityFunc.Invoke() as IActivityStateService;
-            if (activityServeState != null &&
-                !activityServeState.IsActivityInForeground())
+            var activityStateService = TopActivityFunc.Invoke() as IActivityStateService;
+            if (activityStateService != null &&
+                !activityStateService.IsActivityInForeground())
             {
-                activityServeState.CallOnBackOnForeground(() => base.Alert(config));
+                activityStateService.CallOnBackOnForeground(() => base.Alert(config));
                 return null;
             }
             else
@@ -35,13 +35,13 @@ namespace RenroFen.Droid.Services
 
         public override IDisposable Confirm(ConfirmConfig config)
         {
-            var activityServeState = TopActivityFunc.Invoke() as IActivityStateService;
-            if (activityServeState != null &&
-                !activityServeState.IsActivityInForeground())
+            var activityStateService = TopActivityFunc.Invoke() as IActivityStateService;
+            if (activityStateService != null &&
+                !activityStateService.IsActivityInForeground())
             {
                 // Deferral is the same as for Alert: a backgrounded activity gets null and a later
                 // dialog.
-                activityServeState.CallOnBackOnForeground(() => base.Confirm(config));
+                activityStateService.CallOnBackOnForeground(() => base.Confirm(config));
                 return null;
             }
             else
@@ -52,13 +52,13 @@ namespace RenroFen.Droid.Services
 
         public override IProgressDialog Progress(ProgressDialogConfig config)
         {
-            var activityServeState = TopActivityFunc.Invoke() as IActivityStateService;
-            if (activityServeState != null &&
-                !activityServeState.IsActivityInForeground())
+            var activityStateService = TopActivityFunc.Invoke() as IActivityStateService;
+            if (activityStateService != null &&
+                !activityStateService.IsActivityInForeground())
             {
                 // A deferred progress dialog returns null, so callers must check for null before
                 // using the result.
-                activityServeState.CallOnBackOnForeground(() => base.Progress(config));
+                activityStateService.CallOnBackOnForeground(() => base.Progress(config));
                 return null;
             }
             else
