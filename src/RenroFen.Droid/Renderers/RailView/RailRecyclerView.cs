@@ -50,9 +50,9 @@ namespace RenroFen.Droid.Renderers.RailView
 
         public void ScrollToIndex(int index)
         {
-            var lm = this.GetLayoutManager() as LinearLayoutManager;
-            int start = lm.FindFirstCompletelyVisibleItemPosition();
-            int end = lm.FindLastCompletelyVisibleItemPosition();
+            var layoutManager = this.GetLayoutManager() as LinearLayoutManager;
+            int start = layoutManager.FindFirstCompletelyVisibleItemPosition();
+            int end = layoutManager.FindLastCompletelyVisibleItemPosition();
 
             // Scrolls only when the target is not already fully visible, so a rail the user
             // already sees is left where it is.
