@@ -1,7 +1,7 @@
 #!/bin/sh
 # Regenerates Resources/Resource.designer.cs from Resources and the manifest, as
 # Xamarin's build does: aapt (Debian: apt-get install aapt android-framework-res) gives the ids,
-# values/public.xml pins those that the code uses as numbers. aapt takes file names in lower
+# values/public.xml pins those that the code once wrote as numbers. aapt takes file names in lower
 # case only, so the files are copied lower-cased and the designer keeps their own names.
 set -e
 cd "$(dirname "$0")"
