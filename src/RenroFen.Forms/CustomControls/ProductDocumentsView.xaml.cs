@@ -8,8 +8,8 @@ namespace RenroFen.Forms.CustomControls
     public partial class ProductDocumentsView : ContentView
     {
         /// <summary>
-        /// Builds the XAML tree and gives the list the row template of ProductDocumentsView.cs; all
-        /// data comes from the inherited binding context.
+        /// Builds the XAML tree and gives the list the row template of
+        /// ProductDocumentsView.DocumentTemplate.xaml.cs; all data comes from the inherited binding context.
         /// </summary>
         public ProductDocumentsView()
         {
