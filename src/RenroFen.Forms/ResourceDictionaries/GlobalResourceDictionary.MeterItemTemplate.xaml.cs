@@ -10,7 +10,7 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace RenroFen.Forms.ResourceDictionaries {
     public partial class GlobalResourceDictionary : ResourceDictionary {
-        private sealed partial class g {
+        private sealed partial class MeterItemLoader {
             /// <summary>
             /// Builds one list item. The root grid keeps two 16-unit side gutters; the selection
             /// bar and the content both sit in the middle column, and the bar is added first so it

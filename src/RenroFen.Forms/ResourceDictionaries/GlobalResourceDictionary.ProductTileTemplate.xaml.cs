@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace RenroFen.Forms.ResourceDictionaries {
     public partial class GlobalResourceDictionary : ResourceDictionary {
-        private sealed partial class j {
+        private sealed partial class ProductTileLoader {
             /// <summary>
             /// Builds one product tile; the returned Grid expects a product item as BindingContext,
             /// with Id, ImageUrl, Reference, Description, FlagText and FlagType.

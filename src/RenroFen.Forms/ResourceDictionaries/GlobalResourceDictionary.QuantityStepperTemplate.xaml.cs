@@ -8,7 +8,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 {
 	public partial class GlobalResourceDictionary : ResourceDictionary
 	{
-		private sealed partial class u
+		private sealed partial class QuantityStepperLoader
 		{
 			/// <summary>
 			/// Builds one fresh row view per call, so no control is shared between rows; every

@@ -6,13 +6,13 @@ namespace RenroFen.Forms.ResourceDictionaries
 {
     public partial class GlobalResourceDictionary : ResourceDictionary
     {
-        private sealed class l
+        private sealed class SectionHeaderLoader
         {
             internal object[] parentValues;
 
             internal GlobalResourceDictionary root;
 
-            public l()
+            public SectionHeaderLoader()
             {
             }
 
@@ -31,13 +31,13 @@ namespace RenroFen.Forms.ResourceDictionaries
             }
         }
         
-        private sealed class m
+        private sealed class RadioItemLoader
         {
             internal object[] parentValues;
             
             internal GlobalResourceDictionary root;
             
-            public m()
+            public RadioItemLoader()
             {
             }
             
@@ -64,13 +64,13 @@ namespace RenroFen.Forms.ResourceDictionaries
             }
         }
         
-        private sealed class n
+        private sealed class RadioWithQuantityItemLoader
         {
             internal object[] parentValues;
             
             internal GlobalResourceDictionary root;
             
-            public n()
+            public RadioWithQuantityItemLoader()
             {
             }
             
@@ -101,13 +101,13 @@ namespace RenroFen.Forms.ResourceDictionaries
             }
         }
         
-        private sealed partial class p
+        private sealed partial class EmptyTemplateLoader
         {
             internal object[] parentValues;
             
             internal GlobalResourceDictionary root;
             
-            public p()
+            public EmptyTemplateLoader()
             {
             }
         }

@@ -2,7 +2,7 @@
 
 namespace RenroFen.Forms.ResourceDictionaries {
     public partial class GlobalResourceDictionary : global::Xamarin.Forms.ResourceDictionary {
-        private sealed partial class ab {
+        private sealed partial class ShoppingListItemLoader {
             internal object LoadDataTemplate() {
                 var orderedMainView = new global::Xamarin.Forms.Grid {
                     RowSpacing = 0d,

@@ -6,7 +6,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 {
     public partial class WiringAccessoriesResourceDictionary : ResourceDictionary
     {
-        private sealed partial class an
+        private sealed partial class GenericDetailsWithQuantityLoader
         {
             internal object[] parentValues;
 

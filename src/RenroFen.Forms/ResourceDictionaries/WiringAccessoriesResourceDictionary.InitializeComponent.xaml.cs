@@ -36,12 +36,12 @@ namespace RenroFen.Forms.ResourceDictionaries
             var inventoryAddItemDataTemplate = new DataTemplate(CreateAddItemView);
             Add("InventoryAddItemDataTemplate", inventoryAddItemDataTemplate);
 
-            var inventorySwipeToDeleteLoader = new am {root = this};
+            var inventorySwipeToDeleteLoader = new InventorySwipeToDeleteLoader {root = this};
             var inventorySwipeToDeleteDataTemplate = new DataTemplate(inventorySwipeToDeleteLoader.LoadDataTemplate);
             inventorySwipeToDeleteLoader.parentValues = new object[] {inventorySwipeToDeleteDataTemplate, this};
             Add("InventorySwipeToDeleteDataTemplate", inventorySwipeToDeleteDataTemplate);
 
-            var genericDetailsWithQuantityLoader = new an {root = this};
+            var genericDetailsWithQuantityLoader = new GenericDetailsWithQuantityLoader {root = this};
             var genericDetailsWithQuantityDataTemplate =
                 new DataTemplate(genericDetailsWithQuantityLoader.LoadDataTemplate);
             genericDetailsWithQuantityLoader.parentValues =
@@ -49,7 +49,7 @@ namespace RenroFen.Forms.ResourceDictionaries
             Add("GenericDetailsWithQuantityDataTemplate", genericDetailsWithQuantityDataTemplate);
 
             var inventoryPlateRockerImagesDetailsLoader =
-                new ao {root = this};
+                new InventoryPlateRockerImagesDetailsLoader {root = this};
             var inventoryPlateRockerImagesDetailsDataTemplate =
                 new DataTemplate(inventoryPlateRockerImagesDetailsLoader.LoadDataTemplate);
             inventoryPlateRockerImagesDetailsLoader.parentValues =
@@ -57,7 +57,7 @@ namespace RenroFen.Forms.ResourceDictionaries
             Add("InventoryPlateRockerImagesDetailsDataTemplate", inventoryPlateRockerImagesDetailsDataTemplate);
 
             var selectableNewSinglePlateRadioImageLoader =
-                new ap {root = this};
+                new SelectableNewSinglePlateRadioImageLoader {root = this};
             var selectableNewSinglePlateRadioImageDataTemplate =
                 new DataTemplate(selectableNewSinglePlateRadioImageLoader.LoadDataTemplate);
             selectableNewSinglePlateRadioImageLoader.parentValues =

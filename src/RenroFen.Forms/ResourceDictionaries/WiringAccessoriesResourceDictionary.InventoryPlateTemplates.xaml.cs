@@ -4,7 +4,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 {
 	public partial class WiringAccessoriesResourceDictionary : ResourceDictionary
 	{
-  		private sealed class ao
+  		private sealed class InventoryPlateRockerImagesDetailsLoader
 		{
 			internal object[] parentValues;
 
@@ -34,7 +34,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 			}
 		}
 
-		private sealed class ap
+		private sealed class SelectableNewSinglePlateRadioImageLoader
 		{
 			internal object[] parentValues;
 
@@ -70,7 +70,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 			}
 		}
 
-		private sealed partial class aq
+		private sealed partial class EmptyTemplateLoader
 		{
 			internal object[] parentValues;
 

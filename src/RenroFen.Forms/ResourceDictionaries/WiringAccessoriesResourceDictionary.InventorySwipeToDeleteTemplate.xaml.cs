@@ -8,7 +8,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 {
     public partial class WiringAccessoriesResourceDictionary : ResourceDictionary
     {
-        private sealed partial class am
+        private sealed partial class InventorySwipeToDeleteLoader
         {
             internal object[] parentValues;
 
