@@ -12,23 +12,23 @@ namespace RenroFen.Forms.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Non-int values and unknown numbers give an empty string, not null.
-            string newsSvg = string.Empty;
+            string svgPath = string.Empty;
             if (value is int)
             {
                 switch ((int)value)
                 {
                     case 1:
-                        newsSvg = "resource://RenroFen.Forms.SVG.News.svg?assembly=RenroFen.Forms";
+                        svgPath = "resource://RenroFen.Forms.SVG.News.svg?assembly=RenroFen.Forms";
                         break;
                     case 2:
-                        newsSvg = "resource://RenroFen.Forms.SVG.Norms.svg?assembly=RenroFen.Forms";
+                        svgPath = "resource://RenroFen.Forms.SVG.Norms.svg?assembly=RenroFen.Forms";
                         break;
                     case 3:
-                        newsSvg = "resource://RenroFen.Forms.SVG.Trainings.svg?assembly=RenroFen.Forms";
+                        svgPath = "resource://RenroFen.Forms.SVG.Trainings.svg?assembly=RenroFen.Forms";
                         break;
                 }
             }
-            return newsSvg;
+            return svgPath;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -16,36 +16,36 @@ namespace RenroFen.Forms.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The value must be a List<DocumentType>; any other value, including null, makes res
-            // null and an empty string is returned.
-            var res = value as List<DocumentType>;
-            string value2 = string.Empty;
+            // The value must be a List<DocumentType>; any other value, including null, makes
+            // documentTypes null and an empty string is returned.
+            var documentTypes = value as List<DocumentType>;
+            string text = string.Empty;
 
-            if (res == null)
+            if (documentTypes == null)
             {
-                return value2;
+                return text;
             }
 
-            if (res.Count == 1)
+            if (documentTypes.Count == 1)
             {
-                value2 = TranslateDocumentType(res.FirstOrDefault());
+                text = TranslateDocumentType(documentTypes.FirstOrDefault());
             }
             else
             {
-                foreach (var doc in res)
+                foreach (var documentType in documentTypes)
                 {
-                    if (string.IsNullOrEmpty(value2))
+                    if (string.IsNullOrEmpty(text))
                     {
-                        value2 = TranslateDocumentType(doc);
+                        text = TranslateDocumentType(documentType);
                     }
                     else
                     {
-                        value2 = value2 + " , " + TranslateDocumentType(doc);
+                        text = text + " , " + TranslateDocumentType(documentType);
                     }
                 }
             }
 
-            return value2;
+            return text;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -18,151 +18,151 @@ namespace RenroFen.Forms.CustomControls {
             /// returns a new tree, so no element is shared between rows.
             /// </summary>
             internal object LoadDataTemplate() {
-                var grid0 = new Grid();
+                var rowGrid = new Grid();
                 // A fresh name scope per row keeps named lookups inside one item from clashing
                 // with other rows built from the same template.
-                NameScope.SetNameScope(grid0, new NameScope());
-                grid0.RowSpacing = 0d;
-                grid0.ColumnSpacing = 16d;
+                NameScope.SetNameScope(rowGrid, new NameScope());
+                rowGrid.RowSpacing = 0d;
+                rowGrid.ColumnSpacing = 16d;
                 // The command lives on the collection view's binding context, not the item, so the
                 // source is the element found by name; if no "collectionView" is found, the source
                 // is null and the tap has no command.
-                grid0.SetBinding(TapHelper.CommandProperty, new Binding("BindingContext.OpenDocumentCommand", source: FindReference("collectionView")));
+                rowGrid.SetBinding(TapHelper.CommandProperty, new Binding("BindingContext.OpenDocumentCommand", source: FindReference("collectionView")));
                 // "." passes the whole item as the parameter, so the command receives the document
                 // itself.
-                grid0.SetBinding(TapHelper.CommandParameterProperty, new Binding("."));
-                grid0.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grid0.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grid0.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grid0.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grid0.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grid0.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-                grid0.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                rowGrid.SetBinding(TapHelper.CommandParameterProperty, new Binding("."));
+                rowGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                rowGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                rowGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                rowGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                rowGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
                 // The fixed 36-unit third column holds the arrow; the status row spans into it so
                 // the status text can use that width.
-                grid0.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(36d) });
+                rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(36d) });
 
-                var cachedimage0 = new SvgCachedImage();
-                Grid.SetColumn(cachedimage0, 0);
-                Grid.SetRow(cachedimage0, 0);
+                var documentIcon = new SvgCachedImage();
+                Grid.SetColumn(documentIcon, 0);
+                Grid.SetRow(documentIcon, 0);
                 // Spanning four rows keeps the icon beside name, description, size and status, but
                 // not the separator in row 4.
-                Grid.SetRowSpan(cachedimage0, 4);
-                cachedimage0.Source = LoadImage("DocumentIcon");
-                cachedimage0.Margin = new Thickness(0, 12, 0, 0);
-                cachedimage0.VerticalOptions = LayoutOptions.StartAndExpand;
-                cachedimage0.WidthRequest = 56d;
-                cachedimage0.HeightRequest = 80d;
-                cachedimage0.Aspect = Aspect.AspectFill;
-                cachedimage0.ErrorPlaceholder = LoadImage("NoImageFound");
-                grid0.Children.Add(cachedimage0);
+                Grid.SetRowSpan(documentIcon, 4);
+                documentIcon.Source = LoadImage("DocumentIcon");
+                documentIcon.Margin = new Thickness(0, 12, 0, 0);
+                documentIcon.VerticalOptions = LayoutOptions.StartAndExpand;
+                documentIcon.WidthRequest = 56d;
+                documentIcon.HeightRequest = 80d;
+                documentIcon.Aspect = Aspect.AspectFill;
+                documentIcon.ErrorPlaceholder = LoadImage("NoImageFound");
+                rowGrid.Children.Add(documentIcon);
 
-                var label0 = new Label();
-                Grid.SetRow(label0, 0);
-                Grid.SetColumn(label0, 1);
-                label0.Margin = new Thickness(0, 12, 0, 0);
-                label0.SetBinding(Label.TextProperty, new Binding("Name"));
-                label0.TextColor = (Color)FindResource("DarkGreyColor");
-                label0.FontSize = 16d;
-                label0.FontAttributes = FontAttributes.Bold;
-                grid0.Children.Add(label0);
+                var nameLabel = new Label();
+                Grid.SetRow(nameLabel, 0);
+                Grid.SetColumn(nameLabel, 1);
+                nameLabel.Margin = new Thickness(0, 12, 0, 0);
+                nameLabel.SetBinding(Label.TextProperty, new Binding("Name"));
+                nameLabel.TextColor = (Color)FindResource("DarkGreyColor");
+                nameLabel.FontSize = 16d;
+                nameLabel.FontAttributes = FontAttributes.Bold;
+                rowGrid.Children.Add(nameLabel);
 
-                var label1 = new Label();
+                var descriptionLabel = new Label();
                 // Hides the description row when the value is null; the "true" parameter is passed
                 // to the converter, which decides the visible result.
-                label1.SetBinding(VisualElement.IsVisibleProperty, new Binding("Description", converter: (IValueConverter)FindResource("ObjectNullityToBoolConverter"), converterParameter: "true"));
-                Grid.SetRow(label1, 1);
-                Grid.SetColumn(label1, 1);
-                label1.SetBinding(Label.TextProperty, new Binding("Description"));
-                label1.Margin = new Thickness(0, 6, 0, 0);
-                label1.TextColor = (Color)FindResource("DarkGreyColor");
-                label1.FontSize = 16d;
-                grid0.Children.Add(label1);
+                descriptionLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Description", converter: (IValueConverter)FindResource("ObjectNullityToBoolConverter"), converterParameter: "true"));
+                Grid.SetRow(descriptionLabel, 1);
+                Grid.SetColumn(descriptionLabel, 1);
+                descriptionLabel.SetBinding(Label.TextProperty, new Binding("Description"));
+                descriptionLabel.Margin = new Thickness(0, 6, 0, 0);
+                descriptionLabel.TextColor = (Color)FindResource("DarkGreyColor");
+                descriptionLabel.FontSize = 16d;
+                rowGrid.Children.Add(descriptionLabel);
 
-                var stacklayout0 = new StackLayout();
-                stacklayout0.Margin = new Thickness(0, 6, 0, 0);
-                Grid.SetRow(stacklayout0, 2);
-                Grid.SetColumn(stacklayout0, 1);
-                stacklayout0.Orientation = StackOrientation.Horizontal;
+                var fileInfoLayout = new StackLayout();
+                fileInfoLayout.Margin = new Thickness(0, 6, 0, 0);
+                Grid.SetRow(fileInfoLayout, 2);
+                Grid.SetColumn(fileInfoLayout, 1);
+                fileInfoLayout.Orientation = StackOrientation.Horizontal;
 
-                var label2 = new Label();
+                var fileTypeLabel = new Label();
                 // The file type text is always the translated PDF label, whatever the item holds.
-                label2.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "ReportFileTypePDF" }).ProvideValue(null));
-                label2.TextColor = (Color)FindResource("MediumGreyColor");
-                label2.FontSize = 16d;
-                stacklayout0.Children.Add(label2);
+                fileTypeLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "ReportFileTypePDF" }).ProvideValue(null));
+                fileTypeLabel.TextColor = (Color)FindResource("MediumGreyColor");
+                fileTypeLabel.FontSize = 16d;
+                fileInfoLayout.Children.Add(fileTypeLabel);
 
-                var label3 = new Label();
-                label3.SetBinding(Label.TextProperty, new Binding("FileSize", converter: (IValueConverter)FindResource("ByteSizeValueConverter")));
-                label3.TextColor = (Color)FindResource("MediumGreyColor");
-                label3.FontSize = 16d;
-                stacklayout0.Children.Add(label3);
-                grid0.Children.Add(stacklayout0);
+                var fileSizeLabel = new Label();
+                fileSizeLabel.SetBinding(Label.TextProperty, new Binding("FileSize", converter: (IValueConverter)FindResource("ByteSizeValueConverter")));
+                fileSizeLabel.TextColor = (Color)FindResource("MediumGreyColor");
+                fileSizeLabel.FontSize = 16d;
+                fileInfoLayout.Children.Add(fileSizeLabel);
+                rowGrid.Children.Add(fileInfoLayout);
 
-                var grid1 = new Grid();
-                Grid.SetRow(grid1, 3);
-                Grid.SetColumn(grid1, 1);
-                Grid.SetColumnSpan(grid1, 2);
-                grid1.Margin = new Thickness(0, 4, 0, 12);
-                grid1.ColumnSpacing = 12d;
+                var statusGrid = new Grid();
+                Grid.SetRow(statusGrid, 3);
+                Grid.SetColumn(statusGrid, 1);
+                Grid.SetColumnSpan(statusGrid, 2);
+                statusGrid.Margin = new Thickness(0, 4, 0, 12);
+                statusGrid.ColumnSpacing = 12d;
                 // This inner grid takes its own tap, so a tap on the status row runs the download
                 // command instead of opening the document.
-                grid1.SetBinding(TapHelper.CommandProperty, new Binding("BindingContext.DownloadDocumentCommand", source: FindReference("collectionView")));
-                grid1.SetBinding(TapHelper.CommandParameterProperty, new Binding("."));
-                grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-                grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                statusGrid.SetBinding(TapHelper.CommandProperty, new Binding("BindingContext.DownloadDocumentCommand", source: FindReference("collectionView")));
+                statusGrid.SetBinding(TapHelper.CommandParameterProperty, new Binding("."));
+                statusGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                statusGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
                 // All six indicators share column 0 of the status grid; each is visible only for
                 // its own status, so one is meant to show at a time.
-                grid1.Children.Add(CreateStatusImage("ProjectDownload", "NotDownloaded"));
-                grid1.Children.Add(CreateStatusImage("Stop", "Queued"));
-                grid1.Children.Add(CreateStatusImage("Delete", "Downloaded"));
-                grid1.Children.Add(CreateStatusImage("Retry", "Error"));
-                grid1.Children.Add(CreateStatusAnimation("Pause.json", "Downloading"));
-                grid1.Children.Add(CreateStatusAnimation("Play.json", "Paused"));
+                statusGrid.Children.Add(CreateStatusImage("ProjectDownload", "NotDownloaded"));
+                statusGrid.Children.Add(CreateStatusImage("Stop", "Queued"));
+                statusGrid.Children.Add(CreateStatusImage("Delete", "Downloaded"));
+                statusGrid.Children.Add(CreateStatusImage("Retry", "Error"));
+                statusGrid.Children.Add(CreateStatusAnimation("Pause.json", "Downloading"));
+                statusGrid.Children.Add(CreateStatusAnimation("Play.json", "Paused"));
 
-                var label4 = new Label();
-                Grid.SetColumn(label4, 1);
-                label4.TextColor = (Color)FindResource("DarkOrangeColor");
-                label4.FontSize = 16d;
-                label4.SetBinding(Label.TextProperty, new Binding("StatusLabel"));
+                var statusLabel = new Label();
+                Grid.SetColumn(statusLabel, 1);
+                statusLabel.TextColor = (Color)FindResource("DarkOrangeColor");
+                statusLabel.FontSize = 16d;
+                statusLabel.SetBinding(Label.TextProperty, new Binding("StatusLabel"));
                 // Status text is orange by default and switches to red only while DownloadStatus
                 // equals Error; the trigger resets the colour when the status changes away.
-                var datatrigger0 = new DataTrigger(typeof(Label)) {
+                var errorTrigger = new DataTrigger(typeof(Label)) {
                     Binding = new Binding("DownloadStatus"),
                     Value = DownloadStatus.Error,
                 };
-                datatrigger0.Setters.Add(new Setter {
+                errorTrigger.Setters.Add(new Setter {
                     Property = Label.TextColorProperty,
                     Value = FindResource("DarkRedColor"),
                 });
-                label4.Triggers.Add(datatrigger0);
-                grid1.Children.Add(label4);
-                grid0.Children.Add(grid1);
+                statusLabel.Triggers.Add(errorTrigger);
+                statusGrid.Children.Add(statusLabel);
+                rowGrid.Children.Add(statusGrid);
 
-                var cachedimage5 = new SvgCachedImage();
-                Grid.SetRow(cachedimage5, 0);
+                var arrowImage = new SvgCachedImage();
+                Grid.SetRow(arrowImage, 0);
                 // Spanning all five rows centres the arrow over the whole row, separator included.
-                Grid.SetRowSpan(cachedimage5, 5);
-                Grid.SetColumn(cachedimage5, 2);
-                cachedimage5.Source = LoadImage("ArrowGoRight");
-                cachedimage5.Margin = new Thickness(0, 0, 4, 0);
-                cachedimage5.HorizontalOptions = LayoutOptions.EndAndExpand;
-                cachedimage5.WidthRequest = 9d;
-                cachedimage5.HeightRequest = 15d;
+                Grid.SetRowSpan(arrowImage, 5);
+                Grid.SetColumn(arrowImage, 2);
+                arrowImage.Source = LoadImage("ArrowGoRight");
+                arrowImage.Margin = new Thickness(0, 0, 4, 0);
+                arrowImage.HorizontalOptions = LayoutOptions.EndAndExpand;
+                arrowImage.WidthRequest = 9d;
+                arrowImage.HeightRequest = 15d;
                 // The arrow shows only once the document is downloaded, matching the rows that can
                 // be opened.
-                cachedimage5.SetBinding(VisualElement.IsVisibleProperty, CreateStatusBinding("Downloaded"));
-                grid0.Children.Add(cachedimage5);
+                arrowImage.SetBinding(VisualElement.IsVisibleProperty, CreateStatusBinding("Downloaded"));
+                rowGrid.Children.Add(arrowImage);
 
-                var boxview0 = new BoxView();
-                Grid.SetRow(boxview0, 4);
-                Grid.SetColumn(boxview0, 0);
-                Grid.SetColumnSpan(boxview0, 3);
-                boxview0.Color = (Color)FindResource("SmokeGreyColor");
-                boxview0.HeightRequest = 1d;
-                grid0.Children.Add(boxview0);
-                return grid0;
+                var separator = new BoxView();
+                Grid.SetRow(separator, 4);
+                Grid.SetColumn(separator, 0);
+                Grid.SetColumnSpan(separator, 3);
+                separator.Color = (Color)FindResource("SmokeGreyColor");
+                separator.HeightRequest = 1d;
+                rowGrid.Children.Add(separator);
+                return rowGrid;
             }
 
             private SvgCachedImage CreateStatusImage(string imageName, string status) {

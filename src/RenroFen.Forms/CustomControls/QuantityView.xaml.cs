@@ -147,23 +147,23 @@ namespace RenroFen.Forms.CustomControls
                 }
             }
 
-            int txQuantity;
+            int typedQuantity;
             // TryParse fails on a digit string too long for int, for example "99999999999", so an
             // overflowing entry becomes Maximum rather than zero.
-            if (!int.TryParse(e.NewTextValue, out txQuantity))
+            if (!int.TryParse(e.NewTextValue, out typedQuantity))
             {
-                txQuantity = Maximum;
+                typedQuantity = Maximum;
             }
-            if (txQuantity < Minimum)
+            if (typedQuantity < Minimum)
             {
-                txQuantity = Minimum;
+                typedQuantity = Minimum;
             }
-            if (txQuantity > Maximum)
+            if (typedQuantity > Maximum)
             {
-                txQuantity = Maximum;
+                typedQuantity = Maximum;
             }
 
-            this.Quantity = txQuantity;
+            this.Quantity = typedQuantity;
         }
         private void Entry_Unfocused(object sender, FocusEventArgs e)
         {

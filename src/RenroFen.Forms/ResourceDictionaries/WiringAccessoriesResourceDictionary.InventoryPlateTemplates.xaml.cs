@@ -16,21 +16,21 @@ namespace RenroFen.Forms.ResourceDictionaries
 			/// </summary>
 			internal object LoadDataTemplate()
 			{
-				var o = new global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView();
-				o.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.TitleProperty, new Binding("FirstLabel"));
-				o.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.DescriptionProperty, new Binding("SecondLabel"));
-				o.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.PlateImageProperty, new Binding("FirstImageFilePath"));
-				o.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.RockerImageProperty, new Binding("SecondImageFilePath"));
-				o.SetValue(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.TitleFontAttributesProperty, FontAttributes.Bold);
-				o.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.HasInfoSignProperty, new Binding("HasInfoSign"));
+				var plateRockerView = new global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView();
+				plateRockerView.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.TitleProperty, new Binding("FirstLabel"));
+				plateRockerView.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.DescriptionProperty, new Binding("SecondLabel"));
+				plateRockerView.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.PlateImageProperty, new Binding("FirstImageFilePath"));
+				plateRockerView.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.RockerImageProperty, new Binding("SecondImageFilePath"));
+				plateRockerView.SetValue(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.TitleFontAttributesProperty, FontAttributes.Bold);
+				plateRockerView.SetBinding(global::RenroFen.Forms.CustomControls.PlateRockerImagesDetailsView.HasInfoSignProperty, new Binding("HasInfoSign"));
 				var collectionViewSource = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(global::RenroFen.Forms.CustomControls.CustomCollectionView));
 				// The command is looked up on the nearest ancestor CustomCollectionView through
 				// its SelectedTabViewModel, so the tap follows whichever tab is selected. If there
 				// is no such ancestor or no selected tab, no command is bound and taps do nothing.
-				o.SetBinding(global::RenroFen.Forms.Helpers.TapHelper.CommandProperty, new Binding("BindingContext.SelectedTabViewModel.ItemSelectedCommand", source: collectionViewSource));
+				plateRockerView.SetBinding(global::RenroFen.Forms.Helpers.TapHelper.CommandProperty, new Binding("BindingContext.SelectedTabViewModel.ItemSelectedCommand", source: collectionViewSource));
 				// "." passes the tapped item itself as the command parameter.
-				o.SetBinding(global::RenroFen.Forms.Helpers.TapHelper.CommandParameterProperty, new Binding("."));
-				return o;
+				plateRockerView.SetBinding(global::RenroFen.Forms.Helpers.TapHelper.CommandParameterProperty, new Binding("."));
+				return plateRockerView;
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace RenroFen.Forms.ResourceDictionaries
 			/// </summary>
 			internal object LoadDataTemplate()
 			{
-				var stackLayout2 = new StackLayout();
+				var layout = new StackLayout();
 				var genericRadioImageView = new global::RenroFen.Forms.CustomControls.GenericRadioImageView();
 				genericRadioImageView.SetValue(VisualElement.HeightRequestProperty, 80.0);
 				genericRadioImageView.SetBinding(global::RenroFen.Forms.CustomControls.GenericRadioImageView.IsSelectedProperty, new Binding("IsSelected"));
@@ -65,8 +65,8 @@ namespace RenroFen.Forms.ResourceDictionaries
 				var collectionViewSource = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CollectionView));
 				genericRadioImageView.SetBinding(global::RenroFen.Forms.Helpers.TapHelper.CommandProperty, new Binding("BindingContext.ItemSelectedCommand", source: collectionViewSource));
 				genericRadioImageView.SetBinding(global::RenroFen.Forms.Helpers.TapHelper.CommandParameterProperty, new Binding("."));
-				stackLayout2.Children.Add(genericRadioImageView);
-				return stackLayout2;
+				layout.Children.Add(genericRadioImageView);
+				return layout;
 			}
 		}
 

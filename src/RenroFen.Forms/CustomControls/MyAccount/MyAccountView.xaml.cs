@@ -40,16 +40,16 @@ namespace RenroFen.Forms.CustomControls.MyAccount
 
             // Scroll distance over which the header slides before it pins. Example: header height
             // 260, pinned height 60 plus an iOS top inset of 44 gives a limit of 156.
-            double mapYlimit = headerView.Height - headerViewHeight;
+            double headerScrollLimit = headerView.Height - headerViewHeight;
 
             // Handle the scroll effect
-            if (e.ScrollY < mapYlimit)
+            if (e.ScrollY < headerScrollLimit)
             {
                 // Moving the header up by exactly the scroll offset keeps it visually attached to
                 // the content until the limit.
                 headerView.TranslationY = -e.ScrollY;
 
-                if (e.ScrollY < mapYlimit)
+                if (e.ScrollY < headerScrollLimit)
                 {
                     // Cross moves down by the same amount the header moves up, so it holds its
                     // place on screen while the header slides.
@@ -60,8 +60,8 @@ namespace RenroFen.Forms.CustomControls.MyAccount
             {
                 // Past the limit both are clamped, so the header stops at its pinned height and
                 // Cross stays with it however far the user scrolls.
-                Cross.TranslationY = mapYlimit;
-                headerView.TranslationY = -mapYlimit;
+                Cross.TranslationY = headerScrollLimit;
+                headerView.TranslationY = -headerScrollLimit;
             }
         }
 
