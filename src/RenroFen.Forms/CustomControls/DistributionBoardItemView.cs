@@ -27,7 +27,7 @@ namespace RenroFen.Forms.CustomControls
             layout.Children.Add(BoardItemViews.TranslatedButton("ComplianceReportScreenTitle", "GoToComplianceReportCommand", "IsComplianceVisible"));
             layout.Children.Add(BoardItemViews.TranslatedButton("GlobalMore", "ThreeDotsMenuCommand"));
             var addMeterButton = BoardItemViews.Button(null, "AddBoardCommand");
-            addMeterButton.SetBinding(Button.TextProperty, ((Xamarin.Forms.Xaml.IMarkupExtension<BindingBase>)new MarkupExtensions.TranslateExtension { Text = "BoardsSummaryAdd" }).ProvideValue(null));
+            addMeterButton.SetBinding(Button.TextProperty, new MarkupExtensions.TranslateExtension { Text = "BoardsSummaryAdd" }.ProvideValue(null));
             addMeterButton.SetBinding(IsVisibleProperty, new Binding(nameof(IsAddAnotherMeterVisible), source: this));
             layout.Children.Add(addMeterButton);
             Content = layout;
@@ -62,7 +62,7 @@ namespace RenroFen.Forms.CustomControls
         internal static Button TranslatedButton(string textKey, string commandPath, string visiblePath = null)
         {
             var button = Button(null, commandPath);
-            button.SetBinding(Xamarin.Forms.Button.TextProperty, ((Xamarin.Forms.Xaml.IMarkupExtension<BindingBase>)new MarkupExtensions.TranslateExtension { Text = textKey }).ProvideValue(null));
+            button.SetBinding(Xamarin.Forms.Button.TextProperty, new MarkupExtensions.TranslateExtension { Text = textKey }.ProvideValue(null));
             if (visiblePath != null)
                 button.SetBinding(VisualElement.IsVisibleProperty, visiblePath);
             return button;

@@ -15,7 +15,7 @@ namespace RenroFen.Forms.CustomControls
                 "Title",
                 typeof(string),
                 typeof(ObsoleteProductReplacementView),
-                (string)null);
+                null);
 
         /// <summary>
         /// Uses propertyChanging so the label is rebuilt from the incoming value; null values are
@@ -26,7 +26,7 @@ namespace RenroFen.Forms.CustomControls
                 "Description",
                 typeof(string),
                 typeof(ObsoleteProductReplacementView),
-                (string)null,
+                null,
                 propertyChanging: OnDescriptionPropertyChanging);
 
         public static readonly BindableProperty ReplacementProperty =
@@ -34,7 +34,7 @@ namespace RenroFen.Forms.CustomControls
                 "Replacement",
                 typeof(string),
                 typeof(ObsoleteProductReplacementView),
-                (string)null);
+                null);
 
         /// <summary>
         /// OneWayToSource: the view extracts the link from Description and writes it back, so the
@@ -45,7 +45,7 @@ namespace RenroFen.Forms.CustomControls
                 "ReplacementLink",
                 typeof(string),
                 typeof(ObsoleteProductReplacementView),
-                (string)null,
+                null,
                 BindingMode.OneWayToSource);
 
         public static readonly BindableProperty GoToProductReplacementCommandProperty =
@@ -53,14 +53,14 @@ namespace RenroFen.Forms.CustomControls
                 "GoToProductReplacementCommand",
                 typeof(ICommand),
                 typeof(ObsoleteProductReplacementView),
-                (ICommand)null);
+                null);
 
         public static readonly BindableProperty GoToLinkCommandProperty =
             BindableProperty.Create(
                     "GoToLinkCommand",
                     typeof(ICommand),
                     typeof(ObsoleteProductReplacementView),
-                    (ICommand)null);
+                    null);
 
         private string _replacementLink;
 

@@ -87,7 +87,7 @@ namespace RenroFen.Forms.CustomControls {
 
                 var fileTypeLabel = new Label();
                 // The file type text is always the translated PDF label, whatever the item holds.
-                fileTypeLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "ReportFileTypePDF" }).ProvideValue(null));
+                fileTypeLabel.SetBinding(Label.TextProperty, new TranslateExtension { Text = "ReportFileTypePDF" }.ProvideValue(null));
                 fileTypeLabel.TextColor = (Color)FindResource("MediumGreyColor");
                 fileTypeLabel.FontSize = 16d;
                 fileInfoLayout.Children.Add(fileTypeLabel);

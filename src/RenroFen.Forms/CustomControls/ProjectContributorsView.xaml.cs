@@ -304,7 +304,7 @@ namespace RenroFen.Forms.CustomControls
         /// </summary>
         private static BindingBase Translate(string key)
         {
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+            return new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static ImageSource ImageSourceFor(string imageName)

@@ -103,13 +103,13 @@ namespace RenroFen.Forms.CustomControls
 
         public object SelectedItem
         {
-            get => (object)GetValue(SelectedItemProperty);
+            get => GetValue(SelectedItemProperty);
             set => SetValue(SelectedItemProperty, value);
         }
 
         public object FirstItem
         {
-            get => (object)GetValue(FirstItemProperty);
+            get => GetValue(FirstItemProperty);
             set => SetValue(FirstItemProperty, value);
         }
 

@@ -100,7 +100,7 @@ namespace RenroFen.Forms.ResourceDictionaries
                 // The translate extension gives back a binding rather than a fixed string, so the
                 // text is resolved through the binding system.
                 comingSoonLabel.SetBinding(Label.TextProperty,
-                    ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "ShoppingListExternalPartnerComingSoon" }).ProvideValue(null));
+                    new TranslateExtension { Text = "ShoppingListExternalPartnerComingSoon" }.ProvideValue(null));
                 comingSoonLabel.FontSize = 12;
                 comingSoonLabel.TextColor = (Color)FindResource("MediumGreyColor");
                 // Shown only while IsAvailable is false, the opposite of the open icon, so a row

@@ -112,7 +112,7 @@ namespace RenroFen.Forms.ResourceDictionaries
                 // template is built in code, not parsed from markup.
                 var informationImage = new SvgCachedImage
                 {
-                    Source = (ImageSource)new ImageExtension { ImageName = "BlueInformation" }.ProvideValue(null),
+                    Source = new ImageExtension { ImageName = "BlueInformation" }.ProvideValue(null),
                     HeightRequest = 22.0,
                     WidthRequest = 22.0
                 };

@@ -217,7 +217,7 @@ namespace RenroFen.Forms.CustomControls.MyAccount
 
 		private static BindingBase GetTranslation(string text)
 		{
-			return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = text }).ProvideValue(null);
+			return new TranslateExtension { Text = text }.ProvideValue(null);
 		}
 	}
 }
