@@ -160,18 +160,18 @@ namespace RenroFen.Models
             foreach (var composition in validCompositions)
             {
                 var product = validProducts.FirstOrDefault(p => p.Id == composition.IdProduct);
-                var positionComposition = positionCompositions.Where(pc => pc.IdComposition == composition.IdComposition);
+                var compositionPositions = positionCompositions.Where(pc => pc.IdComposition == composition.IdComposition);
 
                 // A composition can hold several positions; one product group is created for each,
                 // in IndexComposition order.
-                foreach (var positionComposition1 in positionComposition.OrderBy(pc => pc.IndexComposition))
+                foreach (var positionComposition in compositionPositions.OrderBy(pc => pc.IndexComposition))
                 {
                     var railProductGroup = await _railProductGroupFactory.CreateNewAsync(product);
 
                     var railProduct = _productGroupModelFactory.CreateInstance(railProductGroup);
                     railProduct.IsPreequipped = true;
 
-                    var y = yPositions.IndexOf(positionComposition1.Y);
+                    var y = yPositions.IndexOf(positionComposition.Y);
                     // Positions whose row has no rail in this box are skipped; the created group
                     // is then discarded.
                     if (y < Rails.Count)

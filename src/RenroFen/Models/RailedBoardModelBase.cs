@@ -102,9 +102,9 @@ namespace RenroFen.Models
 
                 // Groups are disposed only after removal, so the collection never holds a disposed
                 // group.
-                foreach (RailProductGroupModel railProductGroups1 in railProductGroups)
+                foreach (RailProductGroupModel railProductGroup in railProductGroups)
                 {
-                    railProductGroups1.Dispose();
+                    railProductGroup.Dispose();
                 }
 
                 distributionRail.Dispose();

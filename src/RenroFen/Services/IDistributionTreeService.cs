@@ -115,12 +115,12 @@ namespace RenroFen.Services
         /// </summary>
         Task<bool> SanitizeTreeAsync(TreeNodeModel rootTreeNodeModel);
 
-        Task<bool> MoveNodeToDistributionAsync(TreeNodeModel nodeToMode, TreeNodeModel rootTreeNodeModel);
+        Task<bool> MoveNodeToDistributionAsync(TreeNodeModel nodeToMove, TreeNodeModel rootTreeNodeModel);
 
         /// <summary>
         /// The index sets where the node goes among the nodes under the meter slot.
         /// </summary>
-        Task<bool> MoveNodeUnderMeterSlotAsync(IMeterBoardMeterSlot slot, TreeNodeModel nodeToMode, int index, TreeNodeModel rootTreeNodeModel);
+        Task<bool> MoveNodeUnderMeterSlotAsync(IMeterBoardMeterSlot slot, TreeNodeModel nodeToMove, int index, TreeNodeModel rootTreeNodeModel);
 
         Task<bool> AddRailProductGroupUnderMeterSlotAsync(IMeterBoardMeterSlot slot, IRailProductGroup railProductGroup, TreeNodeModel rootTreeNodeModel);
 

@@ -280,11 +280,11 @@ namespace RenroFen.Algorithms.ConsumerUnit
         {
             for(var index = 0; index < railProductGroups.Count; index++)
             {
-                var obb = railProductGroups[index];
+                var railProductGroup = railProductGroups[index];
 
-                var line = $"[{index,2:N0}]: {obb.MarkingSort}{obb.MarkingNumber} \t-pos:{obb.GetRailPosition()}";
+                var line = $"[{index,2:N0}]: {railProductGroup.MarkingSort}{railProductGroup.MarkingNumber} \t-pos:{railProductGroup.GetRailPosition()}";
 
-                if (obb.IsPreequipped)
+                if (railProductGroup.IsPreequipped)
                 {
                     line += "\t- PreEquipped";
                 }

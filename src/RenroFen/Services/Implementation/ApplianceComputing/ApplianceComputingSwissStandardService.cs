@@ -143,7 +143,7 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                     if (moduleLeft > 0 && moduleLeft < 3 && productsGroupedByNumberPoleAndCategory.Count >= 3)
                     {
                         // 4P products need to be put between to two columns of 2P
-                        var wasAdd3 = productsGroupedByNumberPoleAndCategory.Count == 3;
+                        var hadExactlyThree4PProducts = productsGroupedByNumberPoleAndCategory.Count == 3;
                         var productToAdd = productsGroupedByNumberPoleAndCategory.Dequeue();
                         AddRailProductGroupModel(productToAdd, currentRailIndex, true, true);
 
@@ -161,7 +161,7 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                         for (int i = 0; i < 2; i++)
                         {
                             productToAdd = productsGroupedByNumberPoleAndCategory.Dequeue();
-                            AddRailProductGroupModel(productToAdd, currentRailIndex, true, (!wasAdd3 || i == 0));
+                            AddRailProductGroupModel(productToAdd, currentRailIndex, true, (!hadExactlyThree4PProducts || i == 0));
                         }
 
                         currentRailIndex++;
@@ -188,8 +188,8 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
             }
             else
             {
-                var emptyRails = Rails.FirstOrDefault(item => item.IsEmptyRail);
-                currentRailIndex = emptyRails != null ? Rails.IndexOf(emptyRails) : Rails.Count;
+                var emptyRail = Rails.FirstOrDefault(item => item.IsEmptyRail);
+                currentRailIndex = emptyRail != null ? Rails.IndexOf(emptyRail) : Rails.Count;
                 // A null orientation from the busbar service defaults to the left side; a known
                 // orientation is inverted.
                 isLeftSide = (!await _busbarService.GetLastVerticalBusbarOrientationForRCDAsync(ProjectStateService.DistributionBoardNode).ConfigureAwait(false))

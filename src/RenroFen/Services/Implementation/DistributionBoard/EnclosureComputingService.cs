@@ -836,9 +836,9 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 // depth.
                 var items = input as IList<int> ?? input.ToList();
 
-                foreach (var obj in items)
+                foreach (var value in items)
                 {
-                    item[count] = obj;
+                    item[count] = value;
                     CombineWithRepetitions(output, items, item, count + 1);
                 }
             }

@@ -283,10 +283,10 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 templateTreeNode.OutgoingIndex = 0;
                 for (int j = 1; j < outgoingNodesCount; j++)
                 {
-                    ITreeNode treeNodeModel = new TreeNode() { NodeType = templateTreeNode.NodeType, OutgoingIndex = j, RailProductGroup = railProductGroupModel.RailProductGroup };
-                    var treeNodeModel1 = new TreeNodeModel(project, treeNodeModel, _productRepository, _currentProjectService, _projectService, _marketFeatureService, _projectStateService) { Parent = templateTreeNode.Parent };
-                    _distributionTreeService.AddOrInsertAfterNode(treeNodeModel1, templateTreeNode);
-                    templateTreeNode = treeNodeModel1;
+                    ITreeNode treeNode = new TreeNode() { NodeType = templateTreeNode.NodeType, OutgoingIndex = j, RailProductGroup = railProductGroupModel.RailProductGroup };
+                    var newTreeNodeModel = new TreeNodeModel(project, treeNode, _productRepository, _currentProjectService, _projectService, _marketFeatureService, _projectStateService) { Parent = templateTreeNode.Parent };
+                    _distributionTreeService.AddOrInsertAfterNode(newTreeNodeModel, templateTreeNode);
+                    templateTreeNode = newTreeNodeModel;
                 }
             }
             else if (oldProduct.IsMultiOutgoing && !productToReplaceWith.IsMultiOutgoing)
@@ -346,10 +346,10 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                         templateTreeNode.Parent = parentTreeNode;
                         for (int j = outgoingInfoCount; j < newCount; j++)
                         {
-                            ITreeNode treeNodeModel = new TreeNode() { NodeType = templateTreeNode.NodeType, OutgoingIndex = j, RailProductGroup = railProductGroupModel.RailProductGroup };
-                            var treeNodeModel1 = new TreeNodeModel(project, treeNodeModel, _productRepository, _currentProjectService, _projectService, _marketFeatureService, _projectStateService) { Parent = templateTreeNode.Parent };
-                            _distributionTreeService.AddOrInsertAfterNode(treeNodeModel1, templateTreeNode);
-                            templateTreeNode = treeNodeModel1;
+                            ITreeNode treeNode = new TreeNode() { NodeType = templateTreeNode.NodeType, OutgoingIndex = j, RailProductGroup = railProductGroupModel.RailProductGroup };
+                            var newTreeNodeModel = new TreeNodeModel(project, treeNode, _productRepository, _currentProjectService, _projectService, _marketFeatureService, _projectStateService) { Parent = templateTreeNode.Parent };
+                            _distributionTreeService.AddOrInsertAfterNode(newTreeNodeModel, templateTreeNode);
+                            templateTreeNode = newTreeNodeModel;
                         }
                     }
                     else if (countDifference < 0)

@@ -569,12 +569,12 @@ namespace RenroFen.Services.Implementation.DistributionTree
         }
         #endregion
         #region Meter
-        public virtual Task<bool> MoveNodeToDistributionAsync(TreeNodeModel nodeToMode, TreeNodeModel rootTreeNodeModel)
+        public virtual Task<bool> MoveNodeToDistributionAsync(TreeNodeModel nodeToMove, TreeNodeModel rootTreeNodeModel)
         {
             return Task.FromResult(false);
         }
 
-        public virtual Task<bool> MoveNodeUnderMeterSlotAsync(IMeterBoardMeterSlot slot, TreeNodeModel nodeToMode, int index, TreeNodeModel rootTreeNodeModel)
+        public virtual Task<bool> MoveNodeUnderMeterSlotAsync(IMeterBoardMeterSlot slot, TreeNodeModel nodeToMove, int index, TreeNodeModel rootTreeNodeModel)
         {
             return Task.FromResult(false);
         }

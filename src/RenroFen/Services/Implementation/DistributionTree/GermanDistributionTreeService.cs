@@ -146,10 +146,10 @@ namespace RenroFen.Services.Implementation.DistributionTree
         /// Moves a node out of its meter slot or any other parent into the distribution node and
         /// saves the project. Returns false when the root has no distribution node.
         /// </summary>
-        public override async Task<bool> MoveNodeToDistributionAsync(TreeNodeModel nodeToMode, TreeNodeModel rootTreeNodeModel)
+        public override async Task<bool> MoveNodeToDistributionAsync(TreeNodeModel nodeToMove, TreeNodeModel rootTreeNodeModel)
         {
             // remove node from its currrent parent
-            nodeToMode.Parent.RemoveChild(nodeToMode);
+            nodeToMove.Parent.RemoveChild(nodeToMove);
 
             // add it as child if the "Distributed ProductGroups"
             var newParent = rootTreeNodeModel.Children.FirstOrDefault(node => node.NodeType == NodeType.DistributionNode);
@@ -159,8 +159,8 @@ namespace RenroFen.Services.Implementation.DistributionTree
             }
             // Children of the distribution node sit at depth 1; the moved node's own descendants
             // keep their depths.
-            nodeToMode.Depth = 1;
-            newParent.AddChild(nodeToMode);
+            nodeToMove.Depth = 1;
+            newParent.AddChild(nodeToMove);
 
             // save tree
             await LazyProjectService.Value.SaveProjectAsync(LazyProjectStateService.Value.Project).ConfigureAwait(false); 
@@ -172,7 +172,7 @@ namespace RenroFen.Services.Implementation.DistributionTree
         /// Moves a node under the tree node of a meter slot at a given position and saves the
         /// project. Returns false when the slot has no node.
         /// </summary>
-        public override async Task<bool> MoveNodeUnderMeterSlotAsync(IMeterBoardMeterSlot slot, TreeNodeModel nodeToMode, int index, TreeNodeModel rootTreeNodeModel)
+        public override async Task<bool> MoveNodeUnderMeterSlotAsync(IMeterBoardMeterSlot slot, TreeNodeModel nodeToMove, int index, TreeNodeModel rootTreeNodeModel)
         {
             // get the node for the slot
             //
@@ -184,13 +184,13 @@ namespace RenroFen.Services.Implementation.DistributionTree
 
             // Depth and detaching happen only after the slot node is found, so a failed lookup
             // leaves the node where it was.
-            nodeToMode.Depth = 1;
+            nodeToMove.Depth = 1;
 
-            nodeToMode.Parent.RemoveChild(nodeToMode);
+            nodeToMove.Parent.RemoveChild(nodeToMove);
 
             // add node at this index as child
             // do not remove the insertChild -- slot needs children implicitly (running this function is like running "AddRailProductGroupUnderMeterSlotAsync"
-            slotNodeModel.InsertChild(index, nodeToMode);
+            slotNodeModel.InsertChild(index, nodeToMove);
 
             await LazyProjectService.Value.SaveProjectAsync(LazyProjectStateService.Value.Project).ConfigureAwait(false);
 

@@ -55,7 +55,7 @@ namespace RenroFen.Services.Implementation.MarketingTip
 
         private List<IMarketingTip> ShuffleMarketingTips(IEnumerable<IMarketingTip> marketingTips)
         {
-            List<IMarketingTip> tempList = new List<IMarketingTip>();
+            List<IMarketingTip> shuffledMarketingTips = new List<IMarketingTip>();
 
             // Fisher–Yates algorithm: https://en.wikipedia.org/wiki/Fisher%E2%80%93Yates_shuffle#The_modern_algorithm
             foreach (var marketingTip in marketingTips)
@@ -63,20 +63,20 @@ namespace RenroFen.Services.Implementation.MarketingTip
                 // Inside-out variant: each tip picks a slot among the current items plus one new
                 // slot, moving the displaced item to the end, so every permutation is equally
                 // likely.
-                var index = _random.Next(tempList.Count + 1);
-                if (index == tempList.Count)
+                var index = _random.Next(shuffledMarketingTips.Count + 1);
+                if (index == shuffledMarketingTips.Count)
                 {
-                    tempList.Add(marketingTip);
+                    shuffledMarketingTips.Add(marketingTip);
                 }
                 else
                 {
-                    var temp = tempList[index];
-                    tempList[index] = marketingTip;
-                    tempList.Add(temp);
+                    var temp = shuffledMarketingTips[index];
+                    shuffledMarketingTips[index] = marketingTip;
+                    shuffledMarketingTips.Add(temp);
                 }
             }
 
-            return tempList;
+            return shuffledMarketingTips;
         }
     }
 }

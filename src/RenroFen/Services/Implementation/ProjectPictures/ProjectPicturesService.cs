@@ -143,9 +143,9 @@ namespace RenroFen.Services.Implementation.ProjectPictures
                 {
                     Directory.Delete(projectPicturesPath, true);
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    Logger.AddError(ex2, "Deleting the Project pictures folder failed");
+                    Logger.AddError(ex, "Deleting the Project pictures folder failed");
                 }
             }
         }

@@ -288,11 +288,11 @@ namespace RenroFen.Services.Implementation.Projects
 
                                                 if (meterSlotModel.IdMeterProduct != default(int))
                                                 {
-                                                    var d = _productRepository.FindById(meterSlotModel.IdMeterProduct);
-                                                    if (d != null)
+                                                    var meterProduct = _productRepository.FindById(meterSlotModel.IdMeterProduct);
+                                                    if (meterProduct != null)
                                                     {
-                                                        meterSlotModel.MeterMarkingProduct = new MarkingProduct { Product = d };
-                                                        _currentProjectService.CurrentProjectModel.AddProductToMaterialList(d, -1);
+                                                        meterSlotModel.MeterMarkingProduct = new MarkingProduct { Product = meterProduct };
+                                                        _currentProjectService.CurrentProjectModel.AddProductToMaterialList(meterProduct, -1);
                                                     }
                                                 }
 
@@ -1022,8 +1022,8 @@ namespace RenroFen.Services.Implementation.Projects
 
                             if (rccbForElectricalVehicleChargingStationProduct != null)
                             {
-                                var res = await _railProductGroupFactory.CreateNewAsync(rccbForElectricalVehicleChargingStationProduct).ConfigureAwait(false);
-                                newRccbRailProductGroup = _productGroupModelFactory.CreateInstance(res);
+                                var rccbRailProductGroup = await _railProductGroupFactory.CreateNewAsync(rccbForElectricalVehicleChargingStationProduct).ConfigureAwait(false);
+                                newRccbRailProductGroup = _productGroupModelFactory.CreateInstance(rccbRailProductGroup);
                                 string markingSort;
                                 int markingNumber;
                                 _automaticMarkingService.AutomaticMarkingText(distributionBoardNode, rccbForElectricalVehicleChargingStationProduct.MainBehavior, out markingSort, out markingNumber);

@@ -356,16 +356,16 @@ namespace RenroFen.Services.Implementation.Projects
             var enclosures = new List<IProduct>();
 
             var enclosuresRowsPermutation = distributionBoardNode.EnclosuresRowsPermutation as EnclosuresRowsPermutation;
-            var mbcEncosures = materialsProducts.Where(m => m.Item2.IsEnclosure && !m.Item2.IsCommunicationBox);
+            var enclosureMaterialsProducts = materialsProducts.Where(m => m.Item2.IsEnclosure && !m.Item2.IsCommunicationBox);
             // Without a stored permutation, each enclosure product is repeated once per unit of
             // its material quantity, in material order.
             if (enclosuresRowsPermutation?.RowsPerEnclosureArray?.Any() != true)
             {
-                foreach (var m in mbcEncosures)
+                foreach (var materialProduct in enclosureMaterialsProducts)
                 {
-                    for (var i = 0; i < m.Item1.Quantity; i++)
+                    for (var i = 0; i < materialProduct.Item1.Quantity; i++)
                     {
-                        enclosures.Add(m.Item2);
+                        enclosures.Add(materialProduct.Item2);
                     }
                 }
             }
@@ -376,10 +376,10 @@ namespace RenroFen.Services.Implementation.Projects
                 // reuse the same product.
                 foreach (var rowCount in enclosuresRowsPermutation.RowsPerEnclosureArray)
                 {
-                    var proudct = mbcEncosures.FirstOrDefault(m => m.Item2.NumberRow == rowCount)?.Item2;
-                    if (proudct != null)
+                    var enclosureProduct = enclosureMaterialsProducts.FirstOrDefault(m => m.Item2.NumberRow == rowCount)?.Item2;
+                    if (enclosureProduct != null)
                     {
-                        enclosures.Add(proudct);
+                        enclosures.Add(enclosureProduct);
                     }
                 }
             }

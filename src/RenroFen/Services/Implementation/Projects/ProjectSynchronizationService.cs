@@ -735,12 +735,12 @@ namespace RenroFen.Services.Implementation.Projects
             {
                 // Copies are returned so the stored headers keep their real status; only the
                 // copies are marked CannotBeSynchronized.
-                var h2 = await _projectHeaderRepository.CreateNewAsync();
+                var headerCopy = await _projectHeaderRepository.CreateNewAsync();
 
-                h2.InjectFrom(header);
+                headerCopy.InjectFrom(header);
 
-                h2.CloudStatus = CloudStatusType.CannotBeSynchronized;
-                unresolvableProjects.Add(h2);
+                headerCopy.CloudStatus = CloudStatusType.CannotBeSynchronized;
+                unresolvableProjects.Add(headerCopy);
             }
 
             return unresolvableProjects;

@@ -185,8 +185,8 @@ namespace RenroFen.Services.Implementation.ValvoVan
 
                 var resultOfJson = string.Empty;
                 using (var client = new HttpClient(Mvx.IoCProvider.Resolve<IHttpClientHandlerService>().GetHttpClientHandler()))
-                using (var response2 = client.GetAsync($"{ConstantWebviewDocumentInfosApi}{url}").Result)
-                using (var content = response2.Content)
+                using (var documentInfoResponse = client.GetAsync($"{ConstantWebviewDocumentInfosApi}{url}").Result)
+                using (var content = documentInfoResponse.Content)
                 {
                     resultOfJson = content.ReadAsStringAsync().Result;
                 }

@@ -54,10 +54,10 @@ namespace RenroFen.Services.Implementation.VersionCheck
                         var jsonResult = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
                         return JsonConvert.DeserializeObject<ApplicationVersioningResponse>(jsonResult, VersioningSerializerSettings.Instance);
                     }
-                    catch (Exception ex1)
+                    catch (Exception deserializationException)
                     {
                         // Could not deserialize the result
-                        Logger.AddLog(AppResources.CheckVersionError, ex1.Message,
+                        Logger.AddLog(AppResources.CheckVersionError, deserializationException.Message,
                             false);
                         return null;
                     }
@@ -78,9 +78,9 @@ namespace RenroFen.Services.Implementation.VersionCheck
                         break;
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Logger.AddLog(AppResources.CheckVersionError, ex2.Message, false);
+                Logger.AddLog(AppResources.CheckVersionError, ex.Message, false);
             }
 
             return null;
