@@ -171,7 +171,7 @@ namespace RenroFen.Models
         {
             get
             {
-                var numberRail = ((IRailedBoard)_projectStateService.DistributionBoardNode.DistributionBoard).DistributionRails.Count;
+                var numberRail = _projectStateService.DistributionBoardNode.DistributionBoard.DistributionRails.Count;
                 if (numberRail <= 1)
                 {
                     return false;

@@ -406,14 +406,14 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 var numberOfModulesPerRow = section.NumberOfModulesPerRow;
                 var columnCount = 0;
 
-                if (!CheckEnclosureChanged(totalRows, (int)numberOfModulesPerRow, columnCount, section))
+                if (!CheckEnclosureChanged(totalRows, numberOfModulesPerRow, columnCount, section))
                 {
                     return;
                 }
 
                 // Width of a single-column board: padding, left busbar offset, rail number area
                 // and modules. Example: 10 + 0 + 80 + 18 * 60 = 1170.
-                section.RailProductsWidth = ConstantRailNumberHorizontalPadding + verticalBusbarHorizontalOffset + GetRailNumberContainerWidth(true) + ((int)numberOfModulesPerRow * ConstantEmptyRailProductWidth);
+                section.RailProductsWidth = ConstantRailNumberHorizontalPadding + verticalBusbarHorizontalOffset + GetRailNumberContainerWidth(true) + (numberOfModulesPerRow * ConstantEmptyRailProductWidth);
                 section.RailProductsHeight = totalRows * 346 - 30;
                 if (verticalBusbars.Any(item => !item.Key.IsLeftSide))
                 {
@@ -425,7 +425,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 while (columnCount < totalRows)
                 {
                     translateX = 0;
-                    AddSvgRailNumberElement(section, GetRailNumberOffset(translateX, verticalBusbarHorizontalOffset, (int)numberOfModulesPerRow), translateY + ConstantRailNumberVerticalAnchorPoint + verticalBusbarVerticalOffset, railIndex + 1);
+                    AddSvgRailNumberElement(section, GetRailNumberOffset(translateX, verticalBusbarHorizontalOffset, numberOfModulesPerRow), translateY + ConstantRailNumberVerticalAnchorPoint + verticalBusbarVerticalOffset, railIndex + 1);
                     if (verticalBusbars.Any())
                     {
                         // A horizontal offset of 0 tells the vertical busbar drawing code that

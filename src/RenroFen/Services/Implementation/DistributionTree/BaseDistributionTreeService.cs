@@ -161,7 +161,7 @@ namespace RenroFen.Services.Implementation.DistributionTree
         {
             if (railProductGroupModel == null
             || railProductGroupModel.RailProductGroup == null
-            || (railProductGroupModel.RailProductGroup as IGuidBasedObject).Guid == Guid.Empty)
+            || railProductGroupModel.RailProductGroup.Guid == Guid.Empty)
             {
                 Logger.AddLog("Please make sure you have a valid RailProductGroupModel.", "", false);
                 return false;
@@ -250,7 +250,7 @@ namespace RenroFen.Services.Implementation.DistributionTree
                 if (child != null)
                 {
                     Guid? childGuid = (child.RailProductGroup as IGuidBasedObject)?.Guid;
-                    Guid railProductGroupGuid = (railProductGroupModel.RailProductGroup as IGuidBasedObject).Guid;
+                    Guid railProductGroupGuid = railProductGroupModel.RailProductGroup.Guid;
 
                     if(childGuid == railProductGroupGuid)
                     {
@@ -297,7 +297,7 @@ namespace RenroFen.Services.Implementation.DistributionTree
                 if (child != null)
                 {
                     Guid? childGuid = (child.RailProductGroup as IGuidBasedObject)?.Guid;
-                    Guid railProductGroupGuid = (railProductGroupModel.RailProductGroup as IGuidBasedObject).Guid;
+                    Guid railProductGroupGuid = railProductGroupModel.RailProductGroup.Guid;
 
                     if(childGuid == railProductGroupGuid)
                     {

@@ -168,7 +168,7 @@ namespace RenroFen.Services.Implementation.Projects.Structure
         /// </summary>
         public bool CheckIsDistributionBoardCreated(ProjectDistributionBoardNode distributionBoardNode)
         {
-            if(distributionBoardNode == null || distributionBoardNode.MeterBoardConfiguration != null || (_marketFeatureService.IsUnitedKingdomMarket && !((IRailedBoard)distributionBoardNode.DistributionBoard).DistributionRails.Any()))
+            if(distributionBoardNode == null || distributionBoardNode.MeterBoardConfiguration != null || (_marketFeatureService.IsUnitedKingdomMarket && !distributionBoardNode.DistributionBoard.DistributionRails.Any()))
                 return false;
 
 
@@ -177,7 +177,7 @@ namespace RenroFen.Services.Implementation.Projects.Structure
             if(distributionBoardNode.Materials.Any(material => _productRepository.FindById(material.IdProduct).IsCommunicationBox))
                 return true;
 
-            var distributionRails = ((IRailedBoard)distributionBoardNode.DistributionBoard).DistributionRails;
+            var distributionRails = distributionBoardNode.DistributionBoard.DistributionRails;
 
             var nodeProducts = new List<IProduct>();
             var voltageIndicatorProducts = new List<IProduct>();
