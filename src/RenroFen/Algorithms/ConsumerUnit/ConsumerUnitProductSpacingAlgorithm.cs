@@ -25,8 +25,7 @@ namespace RenroFen.Algorithms.ConsumerUnit
         {
             decimal neededSpaceForNewProduct = newItem.GetProduct().NumberModule * ConstantOnModuleWidth;
 
-            var availablePosition = CheckFreeSpaceForAddingProduct(neededSpaceForNewProduct, railProductGroups);
-            return availablePosition;
+            return CheckFreeSpaceForAddingProduct(neededSpaceForNewProduct, railProductGroups);
         }
 
         /// <summary>

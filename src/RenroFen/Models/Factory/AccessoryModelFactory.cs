@@ -17,9 +17,7 @@ namespace RenroFen.Models.Factory
 
         public AccessoryModel CreateInstance(IAccessory accessory)
         {
-            var accessoryModel = new AccessoryModel(accessory, _productRepository);
-
-            return accessoryModel;
+            return new AccessoryModel(accessory, _productRepository);
         }
     }
 }

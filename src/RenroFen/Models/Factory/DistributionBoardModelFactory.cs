@@ -49,11 +49,10 @@ namespace RenroFen.Models.Factory
         /// </summary>
         public DistributionBoardModel CreateInstance(IDistributionBoard dataLayerInstance)
         {
-            var instance = new DistributionBoardModel(dataLayerInstance, _productRepository, _powerSourceRepository, _cableRepository,
+            return new DistributionBoardModel(dataLayerInstance, _productRepository, _powerSourceRepository, _cableRepository,
                 _enclosureService, _distributionRailModelFactory,
                 _surgeProtectionProductRepository, _mainIncomingDeviceOptionRepository, _marketFeatureService, _projectStateService,
                 _projectBoardNodeService);
-            return instance;
         }
     }
 }

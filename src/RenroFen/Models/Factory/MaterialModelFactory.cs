@@ -24,9 +24,7 @@ namespace RenroFen.Models.Factory
 
         public MaterialModel CreateInstance(IMaterial material)
         {
-            var materialModel = new MaterialModel(material, _productRepository,_accessoryModelFactory, _accessoryFactory);
-
-            return materialModel;
+            return new MaterialModel(material, _productRepository,_accessoryModelFactory, _accessoryFactory);
         }
     }
 }

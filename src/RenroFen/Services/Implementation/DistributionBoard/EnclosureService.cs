@@ -707,8 +707,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                         ? AppResources.DistributionBoardScreenMessageForAddNewRailBellow
                         : AppResources.DistributionBoardScreenMessageForNewRail;
 
-                    bool result = await _userDialogs.ConfirmAsync(message, null, AppResources.GlobalYes, AppResources.GlobalNo).ConfigureAwait(false);
-                    return result;
+                    return await _userDialogs.ConfirmAsync(message, null, AppResources.GlobalYes, AppResources.GlobalNo).ConfigureAwait(false);
                 }
 
                 return true;

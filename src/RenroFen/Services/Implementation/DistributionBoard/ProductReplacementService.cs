@@ -87,8 +87,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
             var isCommunicationBoxUsed = _currentProjectService.IsCommunicationBoxUsed;
 
             // true lets the flow fall back to a new rail when no bigger enclosure fits.
-            var status = await ConfirmBiggerRailAsync(project, railProductGroup, newProduct, true, isCommunicationBoxUsed);
-            return status;
+            return await ConfirmBiggerRailAsync(project, railProductGroup, newProduct, true, isCommunicationBoxUsed);
         }
 
         private async Task ReplaceProductAsync(ProjectModel project, RailProductGroupModel railProductGroupModel, IProduct productToReplaceWith)

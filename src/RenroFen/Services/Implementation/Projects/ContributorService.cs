@@ -63,8 +63,7 @@ namespace RenroFen.Services.Implementation.Projects
                     var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Body parse failures are rethrown with the user-facing message, dropping the
                     // original exception.
-                    var contributors = JsonConvert.DeserializeObject<List<Contributor>>(content);
-                    return contributors;
+                    return JsonConvert.DeserializeObject<List<Contributor>>(content);
                 }
                 catch
                 {
@@ -117,8 +116,7 @@ namespace RenroFen.Services.Implementation.Projects
                 try
                 {
                     var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var contributors = JsonConvert.DeserializeObject<List<Contributor>>(content);
-                    return contributors;
+                    return JsonConvert.DeserializeObject<List<Contributor>>(content);
                 }
                 catch
                 {
@@ -169,8 +167,7 @@ namespace RenroFen.Services.Implementation.Projects
                 try
                 {
                     var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var contributors = JsonConvert.DeserializeObject<List<Contributor>>(content);
-                    return contributors;
+                    return JsonConvert.DeserializeObject<List<Contributor>>(content);
                 }
                 catch
                 {

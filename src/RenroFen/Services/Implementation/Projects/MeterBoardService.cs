@@ -1217,9 +1217,7 @@ namespace RenroFen.Services.Implementation.Projects
             {
                 // The first rail with enough free space at its end is chosen, not the one with the
                 // most space.
-                var rail = rails.FirstOrDefault(rail => rail.AvailableSpaceAtTheEndInModules >= neededSpace);
-
-                return rail;
+                return rails.FirstOrDefault(rail => rail.AvailableSpaceAtTheEndInModules >= neededSpace);
             }
         }
 

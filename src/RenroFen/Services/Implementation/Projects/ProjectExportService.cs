@@ -228,14 +228,12 @@ namespace RenroFen.Services.Implementation.Projects
 
             return materialsInProject.Select((keyValuePair) =>
             {
-                var exportProduct = new ExportProduct()
+                return new ExportProduct()
                 {
                     Reference = keyValuePair.Key,
                     Quantity = keyValuePair.Value.Quantity,
                     Label = keyValuePair.Value.SearchLabel
                 };
-
-                return exportProduct;
             });
         }
 
@@ -246,14 +244,12 @@ namespace RenroFen.Services.Implementation.Projects
 
             return materialsInProject.Select((keyValuePair) =>
             {
-                var exportProduct = new ExportProduct()
+                return new ExportProduct()
                 {
                     Reference = keyValuePair.Key,
                     Quantity = keyValuePair.Value.Quantity,
                     Label = keyValuePair.Value.SearchLabel
                 };
-
-                return exportProduct;
             });
         }
 
@@ -264,14 +260,12 @@ namespace RenroFen.Services.Implementation.Projects
 
             return materialsInProject.Select((keyValuePair) =>
             {
-                var exportProduct = new ExportProduct()
+                return new ExportProduct()
                 {
                     Reference = keyValuePair.Key,
                     Quantity = keyValuePair.Value.Quantity,
                     Label = keyValuePair.Value.SearchLabel
                 };
-
-                return exportProduct;
             });
         }
 
@@ -282,14 +276,12 @@ namespace RenroFen.Services.Implementation.Projects
 
             return materialsInProject.Select((keyValuePair) =>
             {
-                var exportProduct = new ExportProduct()
+                return new ExportProduct()
                 {
                     Reference = keyValuePair.Key,
                     Quantity = keyValuePair.Value.Quantity,
                     Label = keyValuePair.Value.SearchLabel
                 };
-
-                return exportProduct;
             });
         }
 
@@ -300,14 +292,12 @@ namespace RenroFen.Services.Implementation.Projects
 
             return materialsInProject.Select((keyValuePair) =>
             {
-                var exportProduct = new ExportProduct()
+                return new ExportProduct()
                 {
                     Reference = keyValuePair.Key,
                     Quantity = keyValuePair.Value.Quantity,
                     Label = keyValuePair.Value.SearchLabel
                 };
-
-                return exportProduct;
             });
         }
 

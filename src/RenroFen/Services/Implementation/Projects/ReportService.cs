@@ -88,10 +88,9 @@ namespace RenroFen.Services.Implementation.Projects
                 // than the raw JSON exception.
                 try
                 {
-                    var response = JsonConvert.DeserializeObject<ReportGenerationResponse>(
+                    return JsonConvert.DeserializeObject<ReportGenerationResponse>(
                         await httpResponseMessage.Content.ReadAsStringAsync().ConfigureAwait(continueOnCapturedContext: false)
                     );
-                    return response;
                 }
                 catch
                 {

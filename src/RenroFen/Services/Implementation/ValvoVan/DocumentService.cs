@@ -758,9 +758,7 @@ namespace RenroFen.Services.Implementation.ValvoVan
                                 totalRead += read;
                                 if (canReportProgress)
                                 {
-                                    var read1 = totalRead;
-                                    var total1 = total;
-                                    var progress1 = Math.Round((read1 * 1d) / (total1 * 1d), 2);
+                                    var progress1 = Math.Round((totalRead * 1d) / (total * 1d), 2);
                                     _messenger.Publish<DownloadStatusChangedMessage>(new DownloadStatusChangedMessage(this)
                                         {DocumentId = documentId, DownloadStatus = DownloadStatus.Downloading, Progress = progress1});
                                 }

@@ -994,11 +994,9 @@ namespace RenroFen.Services.Implementation.WiringAccessories
                 return null;
             }
 
-            var mechanismRangeProduct =
+            return 
                 _mechanismRangeProductRepository.GetMechanismRangeProducts(mechanismRange.Id, idMechanismTexture,
                     MechanismProductRelationType.Rocker).FirstOrDefault();
-
-            return mechanismRangeProduct;
         }
 
         /// <inheritdoc />
@@ -1024,11 +1022,9 @@ namespace RenroFen.Services.Implementation.WiringAccessories
                 ? MechanismProductRelationType.Complete
                 : MechanismProductRelationType.Standard;
 
-            var mechanismRangeProduct =
+            return 
                 _mechanismRangeProductRepository.GetMechanismRangeProducts(mechanismRange.Id, idMechanismTexture, productRelation)
                     .FirstOrDefault();
-
-            return mechanismRangeProduct;
         }
 
         /// <summary>
@@ -1055,10 +1051,8 @@ namespace RenroFen.Services.Implementation.WiringAccessories
                 return null;
             }
 
-            var mechanismRangeProduct =
+            return 
                 _mechanismRangeProductRepository.GetMechanismRangeProductsByMechanismRange(mechanismRange.Id).FirstOrDefault();
-
-            return mechanismRangeProduct;
         }
 
         /// <inheritdoc />

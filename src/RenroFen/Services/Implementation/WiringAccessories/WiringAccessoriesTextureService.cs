@@ -49,17 +49,13 @@ namespace RenroFen.Services.Implementation.WiringAccessories
         public async Task<IEnumerable<TextureGroupItemViewModel>> GetAllPlateGroupItemsByRangeAsync(int idWiringAccessoryRange)
         {
             var plateTextures = await _plateRangeProductRepository.GetPlateTexturesByIdWiringAccessoryRangeAsync(idWiringAccessoryRange).ConfigureAwait(false);
-            var textureGroupItems = await GetTextureGroupItemsAsync(plateTextures, TextureGroupType.Plate).ConfigureAwait(false);
-
-            return textureGroupItems;
+            return await GetTextureGroupItemsAsync(plateTextures, TextureGroupType.Plate).ConfigureAwait(false);
         }
 
         public async Task<IEnumerable<TextureGroupItemViewModel>> GetAllRockerGroupItemsByRangeAsync(int idWiringAccessoryRange)
         {
             var rockerTextures = await _mechanismRangeProductRepository.GetRockerTexturesByIdWiringAccessoryRange(idWiringAccessoryRange).ConfigureAwait(false);
-            var textureGroupItems = await GetTextureGroupItemsAsync(rockerTextures, TextureGroupType.Rocker).ConfigureAwait(false);
-
-            return textureGroupItems;
+            return await GetTextureGroupItemsAsync(rockerTextures, TextureGroupType.Rocker).ConfigureAwait(false);
         }
 
         public async Task<IEnumerable<TextureGroupItemViewModel>> GetPlateGroupItemsByFiltersAsync(
@@ -83,9 +79,7 @@ namespace RenroFen.Services.Implementation.WiringAccessories
                 .Select(plateRangeProduct => plateRangeProduct.Texture)
                 .Distinct();
 
-            var textureGroupItems = await GetTextureGroupItemsAsync(plateTextures, TextureGroupType.Plate).ConfigureAwait(false);
-
-            return textureGroupItems;
+            return await GetTextureGroupItemsAsync(plateTextures, TextureGroupType.Plate).ConfigureAwait(false);
         }
 
         public async Task<IEnumerable<TextureGroupItemViewModel>> GetRockerGroupItemsByFiltersAsync(
@@ -124,9 +118,7 @@ namespace RenroFen.Services.Implementation.WiringAccessories
                 }
             }
 
-            var textureGroupItems = await GetTextureGroupItemsAsync(rockerTexturesToKeep, TextureGroupType.Rocker).ConfigureAwait(false);
-
-            return textureGroupItems;
+            return await GetTextureGroupItemsAsync(rockerTexturesToKeep, TextureGroupType.Rocker).ConfigureAwait(false);
         }
 
         #region Private methods

@@ -43,8 +43,7 @@ namespace RenroFen.Services.Implementation.ExternalPartnerRequest.Dravanor
             // alternating pairs.
             string productReferenceQuantityString = string.Join("|", productReferenceQuantityStringList);
 
-            string postData = "NumCli=1234567&LstRefQte=" + productReferenceQuantityString + "&FlagLIV=AGE&CampaignName=InterfaceBrarorenReady";
-            return postData;
+            return "NumCli=1234567&LstRefQte=" + productReferenceQuantityString + "&FlagLIV=AGE&CampaignName=InterfaceBrarorenReady";
         }
         #endregion
     }

@@ -37,8 +37,7 @@ namespace RenroFen.Services.Implementation.ExternalPartnerRequest.Elbridge
             string productReferenceQuantityString = GenerateElbridgePayload(_productReferenceQuantityList);
             // The JSON is appended without URL encoding, so characters such as "&" in references
             // would reach the form unescaped.
-            string postData = "version=2.0&country=DE&language=deu&result=" + productReferenceQuantityString;
-            return postData;
+            return "version=2.0&country=DE&language=deu&result=" + productReferenceQuantityString;
         }
 
         private string GenerateElbridgePayload(List<KeyValuePair<string, int>> productReferenceQuantityList)
@@ -51,13 +50,11 @@ namespace RenroFen.Services.Implementation.ExternalPartnerRequest.Elbridge
 
             // Ignoring nulls keeps the unset item fields out of the payload, and
             // FloatFormatHandling.String writes NaN or Infinity as strings.
-            string payload = JsonConvert.SerializeObject(exchangeFormat, new JsonSerializerSettings
+            return JsonConvert.SerializeObject(exchangeFormat, new JsonSerializerSettings
             {
                 NullValueHandling = NullValueHandling.Ignore,
                 FloatFormatHandling = FloatFormatHandling.String
             });
-
-            return payload;
         }
 
         /// <summary>
