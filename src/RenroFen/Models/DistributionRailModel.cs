@@ -172,7 +172,7 @@ namespace RenroFen.Models
             get
             {
                 var numberRail = _projectStateService.DistributionBoardNode.DistributionBoard.DistributionRails.Count;
-                if (numberRail <= 1)
+                if (numberRail <= ConstantOneRail)
                 {
                     return false;
                 }

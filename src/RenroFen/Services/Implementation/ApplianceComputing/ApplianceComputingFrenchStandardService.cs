@@ -344,8 +344,8 @@ namespace RenroFen.Services.Implementation.ApplianceComputing
                 socketQuantity = sockets.Sum(a => a.Quantity);
             }
 
-            double maxLightingOnRail = 7;
-            double maxSocketOnRail = 7;
+            double maxLightingOnRail = ConstantNumberMaximumProductsOnRail;
+            double maxSocketOnRail = ConstantNumberMaximumProductsOnRail;
 
             if (productsNeeded <= 2)
             {

@@ -349,7 +349,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     {
                         // A right-side vertical busbar is drawn past the last module, so 45 extra
                         // units are reserved for it.
-                        section.RailProductsWidth += 45;
+                        section.RailProductsWidth += ConstantVerticalBusbarHorizontalOffset;
                     }
 
                     for (int i = 0; i < columnCount; i++)
@@ -417,7 +417,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                 section.RailProductsHeight = totalRows * 346 - 30;
                 if (verticalBusbars.Any(item => !item.Key.IsLeftSide))
                 {
-                    section.RailProductsWidth += 45;
+                    section.RailProductsWidth += ConstantVerticalBusbarHorizontalOffset;
                 }
 
                 // Here columnCount is used as a rail counter from 0 up to totalRows. This is
@@ -915,11 +915,11 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     {
                         // A right-side busbar is mirrored with scale(-1 1), so its x offset is
                         // negated and measured from the section width.
-                        horizontalTranslation = -horizontalTranslation - (int)section.RailProductsWidth + ConstantRailNumberContainerWidth + 10;
+                        horizontalTranslation = -horizontalTranslation - (int)section.RailProductsWidth + ConstantRailNumberContainerWidth + ConstantRailNumberHorizontalPadding;
                     }
                     else
                     {
-                        horizontalTranslation = -horizontalTranslation - (int)horizontalMultiColumnOffset + ConstantRailNumberContainerWidth + 10 + 15;
+                        horizontalTranslation = -horizontalTranslation - (int)horizontalMultiColumnOffset + ConstantRailNumberContainerWidth + ConstantRailNumberHorizontalPadding + 15;
                     }
                 }
 
@@ -1013,7 +1013,7 @@ namespace RenroFen.Services.Implementation.DistributionBoard
                     }
                     else
                     {
-                        horizontalTranslation = -horizontalTranslation - (int)horizontalMultiColumnOffset + ConstantRailNumberContainerWidth + 10 + 15;
+                        horizontalTranslation = -horizontalTranslation - (int)horizontalMultiColumnOffset + ConstantRailNumberContainerWidth + ConstantRailNumberHorizontalPadding + 15;
                     }
                 }
 

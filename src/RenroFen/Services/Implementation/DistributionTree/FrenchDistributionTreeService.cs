@@ -283,7 +283,7 @@ namespace RenroFen.Services.Implementation.DistributionTree
             // goes beside it under its parent instead. With the power supply at depth 0, children
             // of devices at depths 0 to 3 nest as usual. If the found node has no parent, nothing
             // is added.
-            if (foundNode.Depth < 4)
+            if (foundNode.Depth < TreeNodeModel.ConstantMaximumNodeDepth)
             {
                 AddRailProductGroupToNodeAsChild(railProductGroup, foundNode);
             }
