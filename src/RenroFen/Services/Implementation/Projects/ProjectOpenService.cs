@@ -553,9 +553,9 @@ namespace RenroFen.Services.Implementation.Projects
 		bool CheckProjectApplicationVersion(ProjectModel project)
 		{
 			return
-				Version.TryParse(project.Project.ProjectParameters.ProjectStructureVersion, out var projectStructureVersion1)
-				&& Version.TryParse(_optionService.ProjectStructureVersion, out var projectStructureVersion2) &&
-				projectStructureVersion1 <= projectStructureVersion2;
+				Version.TryParse(project.Project.ProjectParameters.ProjectStructureVersion, out var projectStructureVersion)
+				&& Version.TryParse(_optionService.ProjectStructureVersion, out var applicationStructureVersion) &&
+				projectStructureVersion <= applicationStructureVersion;
 		}
 
 		void PrepareNewGermanProject(ProjectModel newProjectModel)

@@ -758,9 +758,9 @@ namespace RenroFen.Services.Implementation.ValvoVan
                                 totalRead += read;
                                 if (canReportProgress)
                                 {
-                                    var progress1 = Math.Round((totalRead * 1d) / (total * 1d), 2);
+                                    var downloadProgress = Math.Round((totalRead * 1d) / (total * 1d), 2);
                                     _messenger.Publish<DownloadStatusChangedMessage>(new DownloadStatusChangedMessage(this)
-                                        {DocumentId = documentId, DownloadStatus = DownloadStatus.Downloading, Progress = progress1});
+                                        {DocumentId = documentId, DownloadStatus = DownloadStatus.Downloading, Progress = downloadProgress});
                                 }
                             }
                         } while (isMoreToRead);
