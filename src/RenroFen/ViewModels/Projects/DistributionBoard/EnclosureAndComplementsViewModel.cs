@@ -967,7 +967,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             var result = await NavigationService.Navigate<ListPickerViewModel,
                 ListPickerParameter, ListPickerResult>(new ListPickerParameter { AvailableValues = pickerValues, Title = AppResources.EnclosureLockTitle });
 
-            if (result == null || (int)result.Value == idDefaultLock)
+            if (result == null || result.Value == idDefaultLock)
                 return;
 
 
@@ -1036,7 +1036,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                     Title = AppResources.EnclosureControlPanelTitle
                 });
 
-            if (result == null || (int)result.Value == idDefaultControlPanel)
+            if (result == null || result.Value == idDefaultControlPanel)
                 return;
 
             // The existing panel is removed before adding, so the project holds at most one. Value

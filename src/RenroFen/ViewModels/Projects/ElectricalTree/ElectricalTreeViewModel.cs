@@ -214,7 +214,7 @@ namespace RenroFen.ViewModels.Projects.ElectricalTree
                 SetProperty(ref _selectedItem, value);
                 if (value != null)
                 {
-                    var currentItem = (TreeNodeModel)value;
+                    var currentItem = value;
                     // The root has depth -1, so the move arrows stay hidden for it and show for
                     // every real node.
                     if (currentItem.Depth > -1)

@@ -209,7 +209,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
         private void DoOnDragStartedCommand(DragItemViewModel<RoomOrderItemViewModel> dragItemViewModel)
         {
-            var roomItem = dragItemViewModel.DraggingItemViewModel as RoomOrderItemViewModel;
+            var roomItem = dragItemViewModel.DraggingItemViewModel;
             if (roomItem == null)
             {
                 return;

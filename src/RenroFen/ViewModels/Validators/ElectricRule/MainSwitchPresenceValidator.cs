@@ -21,7 +21,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule
             RuleFor(distributionBoardNode => distributionBoardNode)
                 .Must(CheckMainSwitchPresence)
                 .WithMessage(GetErrorMessage)
-                .WithSeverity((Severity)normNameRule.Severity);
+                .WithSeverity(normNameRule.Severity);
 
         }
 
