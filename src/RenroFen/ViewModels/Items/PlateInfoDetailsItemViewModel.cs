@@ -59,9 +59,8 @@ namespace RenroFen.ViewModels.Items
                     return null;
                 }
 
-                var imagePath = _localImageService.GetFileName(PlateRange.ImageFileName,
+                return _localImageService.GetFileName(PlateRange.ImageFileName,
                     _localImageService.WiringAccessoriesPlate);
-                return imagePath;
             }
         }
 

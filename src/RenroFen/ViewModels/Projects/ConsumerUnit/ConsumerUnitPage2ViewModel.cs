@@ -331,9 +331,7 @@ namespace RenroFen.ViewModels.Projects.ConsumerUnit
         private IEnumerable<IConsumerUnitProduct> GetAllSolutions()
         {
             var repository = Mvx.IoCProvider.Resolve<IConsumerUnitProductRepository>();
-            var solutions = repository.GetAllAsync().GetAwaiter().GetResult();
-
-            return solutions;
+            return repository.GetAllAsync().GetAwaiter().GetResult();
         }
     }
 }

@@ -1191,8 +1191,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         private int GetNumberOfProtectedPolesInMainIncomingDevice()
         {
             var swedishMarket = _marketFeatureService.IsSwedishMarket;
-            var nrPolesOfMidToProtect = _currentBoard.PowerSource.PowerNetworkType.NumberOfProtectedPolesInMainIncomingDevice(excludeNeutral: swedishMarket);
-            return nrPolesOfMidToProtect;
+            return _currentBoard.PowerSource.PowerNetworkType.NumberOfProtectedPolesInMainIncomingDevice(excludeNeutral: swedishMarket);
         }
 
         #endregion
