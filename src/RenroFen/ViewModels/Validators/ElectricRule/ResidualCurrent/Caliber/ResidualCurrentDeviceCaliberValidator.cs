@@ -42,7 +42,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 			_defaultCircuitUseFactorSeverity = circuitUseFactorRule.Severity;
 			_useFactorsByNumberCircuits = useFactorsByNumberCircuits;
 
-			//SCHNOW-3244: To warn user immediately after importing multiple branch circuits
+			// To warn user immediately after importing multiple branch circuits
 			RuleFor(treeNodes => treeNodes)
 				.Must(CheckAllCircuits)
 				.WithMessage(GetErrorMessage)

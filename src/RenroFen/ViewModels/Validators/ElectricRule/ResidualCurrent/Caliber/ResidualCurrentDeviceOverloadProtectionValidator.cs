@@ -23,7 +23,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 		{
 			_infringedRuleService = Mvx.IoCProvider.Resolve<IInfringedRuleService>();
 
-			//SCHNOW-3244: To warn user immediately after importing multiple branch circuits
+			// To warn user immediately after importing multiple branch circuits
 			RuleFor(distributionBoardNode => distributionBoardNode)
 				.Must(CheckAllCircuits)
 				.WithMessage(AppResources.ComplianceReportScreenUnitedKingdomOverloadProtection)
