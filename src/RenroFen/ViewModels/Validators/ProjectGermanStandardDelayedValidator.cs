@@ -1,6 +1,7 @@
 using DataLayer.Portable.Installation;
 using FluentValidation;
 using RenroFen.Models;
+using RenroFen.Utils;
 using RenroFen.ViewModels.Validators.ElectricRule;
 using RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent;
 using RenroFen.ViewModels.Validators.MeterBoardRule;
@@ -29,7 +30,7 @@ namespace RenroFen.ViewModels.Validators
             new RuleModel<int>
             {
                 ExpectedValue = ConstantMinimumReserveSpace,
-                Severity = (Severity)4
+                Severity = ExtendedValidationResult.ConstantOkWithInfoMessageSeverity
             };
 
         /// <summary>

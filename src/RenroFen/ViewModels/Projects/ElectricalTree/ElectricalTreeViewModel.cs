@@ -217,7 +217,7 @@ namespace RenroFen.ViewModels.Projects.ElectricalTree
                     var currentItem = value;
                     // The root has depth -1, so the move arrows stay hidden for it and show for
                     // every real node.
-                    if (currentItem.Depth > -1)
+                    if (currentItem.Depth > TreeNodeModel.ConstantNonMoveableItemsDepth)
                     {
                         IsBottomArrowsVisible = true;
                         RaiseBottomArrowsPropertiesChanged();

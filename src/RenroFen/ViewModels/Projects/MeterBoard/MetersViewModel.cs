@@ -183,7 +183,7 @@ namespace RenroFen.ViewModels.Projects.MeterBoard
             var meterProductCount = MeterSlotProductItemHelper.GetMeterSlotProductCount(meterSlot);
             // A null node list counts as zero.
             var nodeCount = (await distributionTreeService.GetTreeNodesForMeterAsync(meterSlot, _currentProjectService.CurrentRootTreeNode))?.Count ?? 0;
-            var maxCount = meterSlot.IsAboveDistributionField ? 3 : 4;
+            var maxCount = meterSlot.IsAboveDistributionField ? MeterSlotProductItemHelper.ConstantMaxMeterAboveDistributionItems : MeterSlotProductItemHelper.ConstantMaxMeterItems;
             return meterProductCount + nodeCount < maxCount;
         }
 

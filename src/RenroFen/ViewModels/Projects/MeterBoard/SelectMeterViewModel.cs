@@ -223,7 +223,7 @@ namespace RenroFen.ViewModels.Projects.MeterBoard
             var meterProductCount = MeterSlotProductItemHelper.GetMeterSlotProductCount(meterSlot);
             // A null node list counts as zero.
             var nodeCount = (await distributionTreeService.GetTreeNodesForMeterAsync(meterSlot, _currentProjectService.CurrentRootTreeNode))?.Count ?? 0;
-            const int maxCount = 3;
+            const int maxCount = MeterSlotProductItemHelper.ConstantMaxMeterAboveDistributionItems;
             return meterProductCount + nodeCount <= maxCount;
         }
     }

@@ -946,7 +946,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
                 // At most 25 rooms can share one location. Reaching the limit only records an
                 // alert, which ViewAppeared shows later.
-                if (room.Count < 25)
+                if (room.Count < Wizard.RoomsViewModel.ConstantMaximumNumberOfRoomsPerType)
                 {
                     var nameNewRoomAdded = string.Empty;
                     var roomIndexes = room.Select(r => r.Index).OrderBy(idx => idx).ToList();
@@ -957,7 +957,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                     // the highest existing index + 1.
                     if (roomIndexes.Any())
                     {
-                        for (int i = 1; i < 25; i++)
+                        for (int i = 1; i < Wizard.RoomsViewModel.ConstantMaximumNumberOfRoomsPerType; i++)
                         {
                             if (roomIndexes.Contains(i) == false)
                             {

@@ -256,8 +256,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             _numberOfPointsItemViewModel = new GenericQuantityItemViewModel(_messenger)
             {
                 Label = AppResources.LightingApplianceDetailsPointCount,
-                MinimumQuantity = _parameter.LightingSpotCount > 0 ? 0 : 1,
-                MaximumQuantity = 99
+                MinimumQuantity = _parameter.LightingSpotCount > 0 ? 0 : ConstantMinimumPointCount,
+                MaximumQuantity = ConstantMaximumPointCount
             };
 
             // The value is set silently so that loading sends no quantity-changed message, which
@@ -267,8 +267,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             _numberOfSpotsItemViewModel = new GenericQuantityItemViewModel(_messenger)
             {
                 Label = AppResources.LightingApplianceDetailsSpotCount,
-                MinimumQuantity = _parameter.LightingPointCount > 0 ? 0 : 1,
-                MaximumQuantity = 99
+                MinimumQuantity = _parameter.LightingPointCount > 0 ? 0 : ConstantMinimumSpotCount,
+                MaximumQuantity = ConstantMaximumSpotCount
             };
 
             _numberOfSpotsItemViewModel.SetQuantitySilently(_parameter.LightingSpotCount);
@@ -360,12 +360,12 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                     _result.LightingPointCount = message.CurrentQuantity;
                     // This keeps the rule that at least one point or spot remains: once points
                     // reach 0, spots must stay at 1 or more.
-                    _numberOfSpotsItemViewModel.MinimumQuantity = message.CurrentQuantity > 0 ? 0 : 1;
+                    _numberOfSpotsItemViewModel.MinimumQuantity = message.CurrentQuantity > 0 ? 0 : ConstantMinimumSpotCount;
                 }
                 else if (genericQuantityItem == _numberOfSpotsItemViewModel)
                 {
                     _result.LightingSpotCount = message.CurrentQuantity;
-                    _numberOfPointsItemViewModel.MinimumQuantity = message.CurrentQuantity > 0 ? 0 : 1;
+                    _numberOfPointsItemViewModel.MinimumQuantity = message.CurrentQuantity > 0 ? 0 : ConstantMinimumPointCount;
                 }
             }
         }

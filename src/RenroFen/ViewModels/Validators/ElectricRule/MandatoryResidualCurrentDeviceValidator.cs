@@ -27,7 +27,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule
         {
             // Protection counts only when the device's residual operating current equals exactly
             // 30; a 10 mA device does not count.
-            _minimalResidualCurrent = 30;
+            _minimalResidualCurrent = ConstantExpectedResidualOperatingCurrent;
             RuleFor(circuits => circuits)
                 .Must(CheckAllCircuits)
                 .WithMessage(GetErrorMessage)

@@ -128,7 +128,7 @@ namespace RenroFen.ViewModels.Validators.Helpers
             switch (delayedValidationResult.Errors.FirstOrDefault()?.ErrorCode + realTimeValidationResult.Errors.FirstOrDefault()?.ErrorCode)
             {
                 case "MinimumEnclosureSpaceReserveValidator":
-                    return string.Format(AppResources.BannerUnitedKingdomMinimumEnclosureReserveSpace, 20);
+                    return string.Format(AppResources.BannerUnitedKingdomMinimumEnclosureReserveSpace, ProjectUnitedKingdomStandardDelayedValidator.ConstantMinimumReserveSpace);
                 case "NoEmptySpaceValidator":
                     return AppResources.BannerUnitedKingdomNoEmptySpace;
                 case "MandatoryResidualCurrentDeviceValidator":

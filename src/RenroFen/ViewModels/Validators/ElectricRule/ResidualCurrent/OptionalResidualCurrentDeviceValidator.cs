@@ -25,7 +25,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent
             RuleFor(circuits => circuits).Must(circuits =>
             {
                 return CheckAllCircuits(circuits);
-            }).WithMessage(circuits => GetErrorMessage(circuits)).WithSeverity((Severity)4);
+            }).WithMessage(circuits => GetErrorMessage(circuits)).WithSeverity(ExtendedValidationResult.ConstantOkWithInfoMessageSeverity);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent
         {
             _brokenRuleCircuitsText = new StringBuilder();
             _infringedRuleService = Mvx.IoCProvider.Resolve<IInfringedRuleService>();
-            _minimalResidualCurrent = 30;
+            _minimalResidualCurrent = ConstantExpectedResidualOperatingCurrent;
             DefaultValidatorOptions.WithSeverity(DefaultValidatorOptions.WithMessage(RuleFor(circuits => circuits).Must(CheckAllCircuits), GetErrorMessage), Severity.Warning);
         }
 

@@ -22,7 +22,7 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent
         public ResidualCurrentDeviceValidator()
         {
             _brokenRuleCircuitsText = new StringBuilder();
-            _minimalResidualCurrent = 30;
+            _minimalResidualCurrent = ConstantExpectedResidualOperatingCurrent;
             DefaultValidatorOptions.WithSeverity(DefaultValidatorOptions.WithMessage(RuleFor(circuits => circuits).Must(CheckAllCircuits), GetErrorMessage), Severity.Error);
         }
 

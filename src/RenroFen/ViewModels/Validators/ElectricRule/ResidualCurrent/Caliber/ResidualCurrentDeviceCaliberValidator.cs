@@ -59,19 +59,19 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 			if (_brokenRule25To40CircuitsText.Length > 0)
 			{
 				errorMsg.AppendLine(
-					string.Format(AppResources.ComplianceReportReplaceRCCBWithBiggerAggregate, 25, 40));
+					string.Format(AppResources.ComplianceReportReplaceRCCBWithBiggerAggregate, ConstantRCCB25Ampers, ConstantRCCB40Ampers));
 				errorMsg.AppendLine(_brokenRule25To40CircuitsText.ToString());
 			}
 			if (_brokenRule40To63CircuitsText.Length > 0)
 			{
 				errorMsg.AppendLine(
-					string.Format(AppResources.ComplianceReportReplaceRCCBWithBiggerAggregate, 40, 63));
+					string.Format(AppResources.ComplianceReportReplaceRCCBWithBiggerAggregate, ConstantRCCB40Ampers, ConstantRCCB63Ampers));
 				errorMsg.AppendLine(_brokenRule40To63CircuitsText.ToString());
 			}
 			if (_brokenRule25To63CircuitsText.Length > 0)
 			{
 				errorMsg.AppendLine(
-					string.Format(AppResources.ComplianceReportReplaceRCCBWithBiggerAggregate, 25, 63));
+					string.Format(AppResources.ComplianceReportReplaceRCCBWithBiggerAggregate, ConstantRCCB25Ampers, ConstantRCCB63Ampers));
 				errorMsg.AppendLine(_brokenRule25To63CircuitsText.ToString());
 			}
 			// The 63A text is only written when the limit is on; checking the flag again keeps the
@@ -123,13 +123,13 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 				var maxCaliberSumAmongPhases = caliberSum.GetCaliberSumPerPhases().Max(cs => cs.Value);
 				// The 63A check replaces the resize checks: a device over 63A is told to drop
 				// circuits, never to grow, so a device gets at most one message.
-				if (_isCaliberSumLimitedTo63A && maxCaliberSumAmongPhases > 63)
+				if (_isCaliberSumLimitedTo63A && maxCaliberSumAmongPhases > ConstantRCCB63Ampers)
 				{
 					//Create error
 					var overLoadMsg = caliberSum.IsThreePhase
 						? string.Format(AppResources.ComplianceReportReduceNumberOfCircuitsThreePhase,
-						   caliberSum.GetOverloadedPhases(63))
-						: string.Format(AppResources.ComplianceReportReduceNumberOfCircuits, 63);
+						   caliberSum.GetOverloadedPhases(ConstantRCCB63Ampers))
+						: string.Format(AppResources.ComplianceReportReduceNumberOfCircuits, ConstantRCCB63Ampers);
 					_infringedRuleService.AddInfringedRuleMessage(protectedRailProductGroup, overLoadMsg, false, _defaultCircuitUseFactorSeverity);
 					_brokenRuleMoreThan63CircuitText.AppendLine(protectedRailProductGroup.GetCircuitName(true));
 					result = false;
@@ -137,14 +137,14 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 				else
 				{
 					//RCCB 25A -> 40A
-					if (maxCaliberSumAmongPhases > 25 &&
-						maxCaliberSumAmongPhases <= 40 &&
-						protectedRailProductGroup.GetProduct().Caliber == 25)
+					if (maxCaliberSumAmongPhases > ConstantRCCB25Ampers &&
+						maxCaliberSumAmongPhases <= ConstantRCCB40Ampers &&
+						protectedRailProductGroup.GetProduct().Caliber == ConstantRCCB25Ampers)
 					{
 						//Create error
 						_infringedRuleService.AddInfringedRuleMessage(
 							protectedRailProductGroup,
-							string.Format(AppResources.ComplianceReportReplaceRCCBWithBigger, 25, 40),
+							string.Format(AppResources.ComplianceReportReplaceRCCBWithBigger, ConstantRCCB25Ampers, ConstantRCCB40Ampers),
 							false,
 							_defaultCircuitUseFactorSeverity);
 						_brokenRule25To40CircuitsText.AppendLine(protectedRailProductGroup.GetCircuitName(true));
@@ -155,13 +155,13 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 					}
 
 					//RCCB 25A -> 63A
-					if (maxCaliberSumAmongPhases > 40 &&
-						protectedRailProductGroup.GetProduct().Caliber == 25)
+					if (maxCaliberSumAmongPhases > ConstantRCCB40Ampers &&
+						protectedRailProductGroup.GetProduct().Caliber == ConstantRCCB25Ampers)
 					{
 						//Create error
 						_infringedRuleService.AddInfringedRuleMessage(
 							protectedRailProductGroup,
-							string.Format(AppResources.ComplianceReportReplaceRCCBWithBigger, 25, 63),
+							string.Format(AppResources.ComplianceReportReplaceRCCBWithBigger, ConstantRCCB25Ampers, ConstantRCCB63Ampers),
 							false,
 							_defaultCircuitUseFactorSeverity);
 						_brokenRule25To63CircuitsText.AppendLine(protectedRailProductGroup.GetCircuitName(true));
@@ -170,13 +170,13 @@ namespace RenroFen.ViewModels.Validators.ElectricRule.ResidualCurrent.Caliber
 					}
 
 					//RCCB 40A -> 63A
-					if (maxCaliberSumAmongPhases > 40 &&
-						protectedRailProductGroup.GetProduct().Caliber == 40)
+					if (maxCaliberSumAmongPhases > ConstantRCCB40Ampers &&
+						protectedRailProductGroup.GetProduct().Caliber == ConstantRCCB40Ampers)
 					{
 						//Create error
 						_infringedRuleService.AddInfringedRuleMessage(
 							protectedRailProductGroup,
-							string.Format(AppResources.ComplianceReportReplaceRCCBWithBigger, 40, 63),
+							string.Format(AppResources.ComplianceReportReplaceRCCBWithBigger, ConstantRCCB40Ampers, ConstantRCCB63Ampers),
 							false,
 							_defaultCircuitUseFactorSeverity);
 						_brokenRule40To63CircuitsText.AppendLine(protectedRailProductGroup.GetCircuitName(true));
