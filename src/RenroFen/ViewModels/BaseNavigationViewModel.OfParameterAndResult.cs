@@ -110,17 +110,17 @@ namespace RenroFen.ViewModels
                 return false;
             }
 
-            bool val = true;
+            bool canExecute = true;
             if (DistinctCommands != null)
             {
-                val = !DistinctCommands.Any(command => command.IsRunning);
+                canExecute = !DistinctCommands.Any(command => command.IsRunning);
             }
             else
             {
-                val = false;
+                canExecute = false;
             }
 
-            return val;
+            return canExecute;
         }
 
         protected bool CanExecute(object obj)

@@ -114,17 +114,17 @@ namespace RenroFen.ViewModels
                 return false;
             }
 
-            var val = true;
+            var canExecute = true;
             if (DistinctCommands != null)
             {
-                val = !DistinctCommands.Any(command => command.IsRunning);
+                canExecute = !DistinctCommands.Any(command => command.IsRunning);
             }
             else
             {
-                val = false;
+                canExecute = false;
             }
 
-            return val;
+            return canExecute;
         }
 
         protected bool CanExecute(object obj)

@@ -72,13 +72,13 @@ namespace RenroFen.ViewModels
                 // The second repository is queried only when the first reports no new documents.
                 try
                 {
-                    var num = await _documentsRepository.CheckForNewDocumentsAsync() > 0;
-                    if (!num)
+                    var hasNewDocuments = await _documentsRepository.CheckForNewDocumentsAsync() > 0;
+                    if (!hasNewDocuments)
                     {
-                        num = await _webViewDocumentsRepository.CheckForNewDocumentsAsync() > 0;
+                        hasNewDocuments = await _webViewDocumentsRepository.CheckForNewDocumentsAsync() > 0;
                     }
 
-                    HasNewDocuments = num;
+                    HasNewDocuments = hasNewDocuments;
                 }
                 catch (Exception)
                 {
