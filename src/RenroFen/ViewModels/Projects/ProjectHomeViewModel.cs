@@ -402,10 +402,10 @@ namespace RenroFen.ViewModels.Projects
                     else if (_projectBoardNodeService.CheckIsDistributionBoardCreated(distributionBoardNode))
                     {
                         var distributionBoardProducts = await _exportService.GetDistributionBoardProductsAsync(distributionBoardNode);
-                        var temp = distributionBoardProducts.Sum(r => r.Quantity);
+                        var boardProductQuantity = distributionBoardProducts.Sum(r => r.Quantity);
                         // decimal.ToInt32 drops the fractional part, so a board total of 2.7 adds
                         // 2. It throws OverflowException if the sum does not fit in an int.
-                        productDistributionBoardForProductList += decimal.ToInt32(temp);
+                        productDistributionBoardForProductList += decimal.ToInt32(boardProductQuantity);
                     }
                 }
             }

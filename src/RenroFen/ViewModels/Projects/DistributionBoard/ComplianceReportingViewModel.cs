@@ -120,14 +120,14 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         private async Task OnOpenLinkAsync(string url)
         {
             // Links open with a left close button and no bottom menu.
-            var ausferParameter = new Parameters.WebBrowserUrlParameter
+            var webBrowserUrlParameter = new Parameters.WebBrowserUrlParameter
             {
                 Url = url,
                 IsLeftCloseVisible = true,
                 IsBottomMenuVisible = false
             };
             await NavigationService.Navigate<WebViewViewModel, Parameters.WebBrowserUrlParameter, EmptyResult>(
-                ausferParameter);
+                webBrowserUrlParameter);
         }
 
         #endregion

@@ -926,8 +926,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 IsMeterBoardProject ? AppResources.DistributionBoardScreenEraseModularProductsMessage : AppResources.DistributionBoardRecreationUpdatedMessage;
 
             // True when the communication box has rails, which adds a line to the warning.
-            var hasCommunicationBoxNoDevice = CurrentProjectService.CurrentProjectModel.CommunicationBox?.Rails?.Any() == true;
-            if (hasCommunicationBoxNoDevice)
+            var hasCommunicationBoxRails = CurrentProjectService.CurrentProjectModel.CommunicationBox?.Rails?.Any() == true;
+            if (hasCommunicationBoxRails)
             {
                 distributionBoardRecreationMessage += " " + AppResources.DistributionBoardRecreationUpdatedCommunicationTooMessage;
             }

@@ -280,8 +280,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 return;
             }
             var currentRailPosition = DistributionRailModel.RailProductsGroups.IndexOf(SelectedRailProductGroupModel);
-            var s = $"i{currentRailPosition}:rp{SelectedRailProductGroupModel.RailPosition:#.#}:{SelectedRailProductGroupModel.Reference}";
-            AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "InterRailMoving", s } });
+            var positionDescription = $"i{currentRailPosition}:rp{SelectedRailProductGroupModel.RailPosition:#.#}:{SelectedRailProductGroupModel.Reference}";
+            AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "InterRailMoving", positionDescription } });
             var interRailProductMovingResult =
                 await NavigationService.Navigate<InterRailProductMovingViewModel, RailProductGroupModel, InterRailProductMovingResult>(SelectedRailProductGroupModel);
             // A result asking to close also closes this screen. A null result is handled like a
@@ -356,13 +356,13 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                 // modules of every group before it plus half its own width. Example: groups of 2
                 // and 3 modules before a 4-module group give 2 + 3 + 4 / 2 = 7, so placeholder 7
                 // is marked.
-                var railProducts = DistributionRailModel.RailProductsGroups.TakeWhile(rpg => rpg != railProductGroupModel).Sum(rpg => rpg.NumberModule) + railProductGroupModel.NumberModule / 2;
+                var middlePlaceholderIndex = DistributionRailModel.RailProductsGroups.TakeWhile(rpg => rpg != railProductGroupModel).Sum(rpg => rpg.NumberModule) + railProductGroupModel.NumberModule / 2;
                 // When the computed index falls outside the placeholder list, the first
                 // placeholder is marked instead, so a placeholder is always marked while a product
                 // is selected, provided the list is not empty.
-                if (railProducts < DistributionRailModel.PlaceholderModules.Count)
+                if (middlePlaceholderIndex < DistributionRailModel.PlaceholderModules.Count)
                 {
-                    DistributionRailModel.PlaceholderModules[(int) railProducts].IsSelected = true;
+                    DistributionRailModel.PlaceholderModules[(int) middlePlaceholderIndex].IsSelected = true;
 
                 }
                 else
@@ -406,8 +406,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         private async Task OnMoveRightCommandAsync()
         {
             var currentRailPosition = DistributionRailModel.RailProductsGroups.IndexOf(SelectedRailProductGroupModel);
-            var s = $"i{currentRailPosition}:rp{SelectedRailProductGroupModel.RailPosition:#.#}:{SelectedRailProductGroupModel.Reference}";
-            AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "MoveRight", s } });
+            var positionDescription = $"i{currentRailPosition}:rp{SelectedRailProductGroupModel.RailPosition:#.#}:{SelectedRailProductGroupModel.Reference}";
+            AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "MoveRight", positionDescription } });
             // When the move succeeds, buttons, view and placeholders are refreshed before saving,
             // so the screen matches the new position even while the save is still running.
             if (_movingAlgorithm.DoMoveRight(SelectedRailProductGroupModel))
@@ -428,8 +428,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         private async Task OnMoveLeftCommandAsync()
         {
             var currentRailPosition = DistributionRailModel.RailProductsGroups.IndexOf(SelectedRailProductGroupModel);
-            var s = $"i{currentRailPosition}:rp{SelectedRailProductGroupModel.RailPosition:#.#}:{SelectedRailProductGroupModel.Reference}";
-            AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "MoveLeft", s } });
+            var positionDescription = $"i{currentRailPosition}:rp{SelectedRailProductGroupModel.RailPosition:#.#}:{SelectedRailProductGroupModel.Reference}";
+            AnalyticsService.TrackEvent("ProductProperties", new Dictionary<string, string> { { "MoveLeft", positionDescription } });
             if (_movingAlgorithm.DoMoveLeft(SelectedRailProductGroupModel))
             {
                 _currentProjectService.UpdateProductsPositionsOnAllRails();
@@ -495,10 +495,10 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
         private void UpdatePlaceholders()
         {
             DistributionRailModel.PlaceholderModules.ForEach(pm => pm.IsSelected = false);
-            var railProducts = DistributionRailModel.RailProductsGroups.TakeWhile(rpg => rpg != SelectedRailProductGroupModel).Sum(rpg => rpg.NumberModule) + SelectedRailProductGroupModel.NumberModule / 2;
-            if (railProducts < DistributionRailModel.PlaceholderModules.Count)
+            var middlePlaceholderIndex = DistributionRailModel.RailProductsGroups.TakeWhile(rpg => rpg != SelectedRailProductGroupModel).Sum(rpg => rpg.NumberModule) + SelectedRailProductGroupModel.NumberModule / 2;
+            if (middlePlaceholderIndex < DistributionRailModel.PlaceholderModules.Count)
             {
-                DistributionRailModel.PlaceholderModules[(int) railProducts].IsSelected = true;
+                DistributionRailModel.PlaceholderModules[(int) middlePlaceholderIndex].IsSelected = true;
             }
             else
             {

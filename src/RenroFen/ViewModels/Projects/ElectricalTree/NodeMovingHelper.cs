@@ -194,11 +194,11 @@ namespace RenroFen.ViewModels.Projects.ElectricalTree
                     parentIndex = levelList.IndexOf(selectedItem.Parent);
                     if (parentIndex < levelList.Count - 1)
                     {
-                        var bellow = levelList[parentIndex + 1].GetGroup();
+                        var belowGroup = levelList[parentIndex + 1].GetGroup();
                         // Devices that can link to any outgoing go into the first node of the next
                         // parent's group, at their own outgoing index (0 when unset). Other
                         // devices are appended to the last node of that group.
-                        var destination = selectedItem.CanBeLinkedToAnyNodeOfMultipleOutgoingProduct ? bellow.First() : bellow.Last();
+                        var destination = selectedItem.CanBeLinkedToAnyNodeOfMultipleOutgoingProduct ? belowGroup.First() : belowGroup.Last();
                         foreach (var child in selectedItem.GetGroup())
                         {
                             parentNode.RemoveChild(child);
@@ -336,18 +336,18 @@ namespace RenroFen.ViewModels.Projects.ElectricalTree
             return switchedLevel;
         }
 
-        void SwapGroup(TreeNodeModel above, TreeNodeModel bellow)
+        void SwapGroup(TreeNodeModel above, TreeNodeModel below)
         {
             var aboveGroupFirstIndex = above.GetGroupFirstIndexInParentListOfChildren();
             var aboveGroupLastIndex = above.GetGroupLastIndexInParentListOfChildren();
-            var belowGroupFirstIndex = bellow.GetGroupFirstIndexInParentListOfChildren();
-            var belowGroupLastIndex = bellow.GetGroupLastIndexInParentListOfChildren();
+            var belowGroupFirstIndex = below.GetGroupFirstIndexInParentListOfChildren();
+            var belowGroupLastIndex = below.GetGroupLastIndexInParentListOfChildren();
             var belowGroupSize = belowGroupLastIndex - belowGroupFirstIndex + 1;
             for (var i = 0; i < belowGroupSize; i++)
             {
                 for (var j = aboveGroupLastIndex + i; j >= aboveGroupFirstIndex + i; j--)
                 {
-                    bellow.Parent.SwapChildrens(j, j + 1);
+                    below.Parent.SwapChildrens(j, j + 1);
                 }
             }
         }

@@ -492,8 +492,8 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
                     var typeToSelect = TypeOfRCCB1List.FirstOrDefault(item => item.IsEnabled);
                     if (typeToSelect != null)
                     {
-                        var isTypeOfRCCB1SomeSelected = TypeOfRCCB1List.FirstOrDefault(item => item.IsSelected);
-                        if (isTypeOfRCCB1SomeSelected == null)
+                        var selectedTypeOfRCCB1 = TypeOfRCCB1List.FirstOrDefault(item => item.IsSelected);
+                        if (selectedTypeOfRCCB1 == null)
                         {
                             hadSelectedAndDisabledItem = true;
                             typeToSelect.IsSelected = true;
@@ -518,8 +518,8 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
                     var typeToSelect = TypeOfRCCB2List.FirstOrDefault(item => item.IsEnabled);
                     if (typeToSelect != null)
                     {
-                        var isTypeOfRCCB2SomeSelected = TypeOfRCCB2List.FirstOrDefault(item => item.IsSelected);
-                        if (isTypeOfRCCB2SomeSelected == null)
+                        var selectedTypeOfRCCB2 = TypeOfRCCB2List.FirstOrDefault(item => item.IsSelected);
+                        if (selectedTypeOfRCCB2 == null)
                         {
                             hadSelectedAndDisabledItem = true;
                             typeToSelect.IsSelected = true;
@@ -542,8 +542,8 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
                     var typeToSelect = TypeOfRCCB3List.FirstOrDefault(item => item.IsEnabled);
                     if (typeToSelect != null)
                     {
-                        var isTypeOfRCCB3SomeSelected = TypeOfRCCB3List.FirstOrDefault(item => item.IsSelected);
-                        if (isTypeOfRCCB3SomeSelected == null)
+                        var selectedTypeOfRCCB3 = TypeOfRCCB3List.FirstOrDefault(item => item.IsSelected);
+                        if (selectedTypeOfRCCB3 == null)
                         {
                             hadSelectedAndDisabledItem = true;
                             typeToSelect.IsSelected = true;

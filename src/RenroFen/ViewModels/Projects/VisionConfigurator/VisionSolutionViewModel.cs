@@ -190,13 +190,13 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
 
         private async Task OpenImageAsync()
         {
-            var p = new FullscreenCarouselParameter()
+            var carouselParameter = new FullscreenCarouselParameter()
             {
                 Title = Name,
                 ImageFileNames = new List<string>() { ImageSource }
             };
 
-            await _navigationService.Navigate<FullscreenCarouselViewModel, FullscreenCarouselParameter, SelectedImageResult>(p);
+            await _navigationService.Navigate<FullscreenCarouselViewModel, FullscreenCarouselParameter, SelectedImageResult>(carouselParameter);
         }
     }
 }
