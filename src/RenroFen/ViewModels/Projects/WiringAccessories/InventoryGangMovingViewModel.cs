@@ -400,7 +400,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             // A range that offers both mounting types and both product types labels its colour
             // from the room's mounting and product type plus the rocker colour, not from the plate
             // colour.
-            var mechFix = currentWiringAccessoriesRange != null && currentWiringAccessoriesRange.AvailableMountingTypes.HasFlag(
+            var hasBothMountingAndProductTypes = currentWiringAccessoriesRange != null && currentWiringAccessoriesRange.AvailableMountingTypes.HasFlag(
                               MountingType.Fixation)
                           && currentWiringAccessoriesRange.AvailableMountingTypes.HasFlag(
                               MountingType.Flush)
@@ -413,7 +413,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             if (currentWiringAccessoriesRange != null && currentWiringAccessoriesPlateTexture != null && currentWiringAccessoriesRockerTexture != null)
             {
                 rangeName = currentWiringAccessoriesRange.Label;
-                colorName = mechFix
+                colorName = hasBothMountingAndProductTypes
                     ? room.MountingType.ToText() + " / " + room.ProductType.ToText() + " / " +
                       currentWiringAccessoriesRockerTexture.Label
                     : currentWiringAccessoriesPlateTexture.Label + " / " +
@@ -559,14 +559,14 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             if (multipleMechanisms && _wiringAccessoriesService.DoesPlateContainMechanismsReplaceableByMultipleMechanisms(currentPlateItem))
             {
-                var tempItem = _wiringAccessoriesService.TryComputePlateForMultipleMechanisms(currentPlateItem, multipleMechanisms, false);
+                var computedPlateItem = _wiringAccessoriesService.TryComputePlateForMultipleMechanisms(currentPlateItem, multipleMechanisms, false);
 
-                if (tempItem != null)
+                if (computedPlateItem != null)
                 {
-                    newPlateFunction = _plateFunctionRepository.FindById(tempItem.IdPlateFunction);
+                    newPlateFunction = _plateFunctionRepository.FindById(computedPlateItem.IdPlateFunction);
                     // The computed layout can regroup the associations, so its list replaces the
                     // plate's own list wholesale.
-                    currentPlateItem.WiringAccessoriesItemMechanismAssociations = tempItem.WiringAccessoriesItemMechanismAssociations;
+                    currentPlateItem.WiringAccessoriesItemMechanismAssociations = computedPlateItem.WiringAccessoriesItemMechanismAssociations;
                 }
             }
             else
@@ -574,9 +574,9 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                 // With no multi-gang grouping, the plate function is picked from the total
                 // mechanism size, keeping the current orientation and layout within the plate's
                 // range.
-                var numberOfMechanisms2 = _wiringAccessoriesService.GetMechanismsSizeFromPlate(currentPlateItem);
-                var currentPlateFunction2 = GetPlateFunction(currentPlateItem);
-                newPlateFunction = _wiringAccessoriesService.GetPlateFunctionAvailable(numberOfMechanisms2, currentPlateFunction2.PlateOrientationType, currentPlateFunction2.PlateLayoutType, currentPlateItem.IdWiringAccessoriesRange);
+                var numberOfMechanisms = _wiringAccessoriesService.GetMechanismsSizeFromPlate(currentPlateItem);
+                var currentPlateFunction = GetPlateFunction(currentPlateItem);
+                newPlateFunction = _wiringAccessoriesService.GetPlateFunctionAvailable(numberOfMechanisms, currentPlateFunction.PlateOrientationType, currentPlateFunction.PlateLayoutType, currentPlateItem.IdWiringAccessoriesRange);
             }
 
             if (newPlateFunction == null)
@@ -750,11 +750,11 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
 
             if (multipleMechanisms && _wiringAccessoriesService.DoesPlateContainMechanismsReplaceableByMultipleMechanisms(plateFunctionItem))
             {
-                var tempItem = _wiringAccessoriesService.TryComputePlateForMultipleMechanisms(plateFunctionItem, multipleMechanisms, false);
-                if (tempItem != null)
+                var computedPlateItem = _wiringAccessoriesService.TryComputePlateForMultipleMechanisms(plateFunctionItem, multipleMechanisms, false);
+                if (computedPlateItem != null)
                 {
-                    newPlateFunction = _plateFunctionRepository.FindById(tempItem.IdPlateFunction);
-                    plateFunctionItem.WiringAccessoriesItemMechanismAssociations = tempItem.WiringAccessoriesItemMechanismAssociations;
+                    newPlateFunction = _plateFunctionRepository.FindById(computedPlateItem.IdPlateFunction);
+                    plateFunctionItem.WiringAccessoriesItemMechanismAssociations = computedPlateItem.WiringAccessoriesItemMechanismAssociations;
                 }
             }
             else

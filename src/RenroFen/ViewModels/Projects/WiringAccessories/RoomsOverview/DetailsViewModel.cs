@@ -1247,11 +1247,11 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
 
             foreach (var guidToRemove in plateToRemove.Select(pfi => pfi.IdPlateFunctionItem))
             {
-                var piv = Items.OfType<PlateItemViewModel>()
+                var plateItemViewModel = Items.OfType<PlateItemViewModel>()
                     .FirstOrDefault(piv => piv.PlateFunctionItem.IdPlateFunctionItem == guidToRemove);
-                if (piv != null)
+                if (plateItemViewModel != null)
                 {
-                    Items.Remove(piv);
+                    Items.Remove(plateItemViewModel);
                 }
             }
         }

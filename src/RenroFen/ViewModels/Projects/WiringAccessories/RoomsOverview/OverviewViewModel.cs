@@ -101,8 +101,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
             var items = GetChildItemsFromRoom(child);
             foreach (var item in items)
             {
-                var install = item as LightingAreaWiringAccessoriesItem;
-                var vm = new LightingAreaDetailsItemViewModel(install);
+                var lightingArea = item as LightingAreaWiringAccessoriesItem;
+                var vm = new LightingAreaDetailsItemViewModel(lightingArea);
                 Items.Add(new GenericDetailsWithQuantityItemViewModel()
                 {
                     Label = vm.Label,
@@ -111,7 +111,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
                     FourthLabel = vm.FourthLabel,
                     FifthLabel = vm.FifthLabel,
                     Quantity = 1,
-                    IsInformationVisible = install.WiringAccessoriesItem.WiringAccessoriesState == WiringAccessoriesState.WithDifferences
+                    IsInformationVisible = lightingArea.WiringAccessoriesItem.WiringAccessoriesState == WiringAccessoriesState.WithDifferences
                 });
             }
         }
@@ -169,14 +169,14 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
             var items = GetChildItemsFromRoom(child);
             foreach (var item in items)
             {
-                var instal = item as IHeatingWiringAccessoriesItem;
+                var heatingItem = item as IHeatingWiringAccessoriesItem;
 
                 Items.Add(new GenericDetailsWithQuantityItemViewModel()
                 {
-                    Label = instal.WiringAccessoriesItem.Label,
-                    SecondLabel = instal.Power.ToString() + Message.Portable.Resources.AppResources.WattAbbreviation,
+                    Label = heatingItem.WiringAccessoriesItem.Label,
+                    SecondLabel = heatingItem.Power.ToString() + Message.Portable.Resources.AppResources.WattAbbreviation,
                     Quantity = 1,
-                    IsInformationVisible = instal.WiringAccessoriesItem.WiringAccessoriesState == WiringAccessoriesState.WithDifferences,
+                    IsInformationVisible = heatingItem.WiringAccessoriesItem.WiringAccessoriesState == WiringAccessoriesState.WithDifferences,
                 });
             }
         }
