@@ -288,14 +288,14 @@ namespace RenroFen.ViewModels
 
             if (message.DownloadStatus == DownloadStatus.Error)
             {
-                var message1= AppResources.ProductDocumentsScreenDownloadFailed;
-                var  message2 = AppResources.ProductDocumentsScreenDownloadOnMyDevice;
+                var toastMessage= AppResources.ProductDocumentsScreenDownloadFailed;
+                var  toastTitle = AppResources.ProductDocumentsScreenDownloadOnMyDevice;
 
                 _toastMessageService.ShowToastMessage(new ToastMessageConfig
                 {
                     Icon = string.Empty,
-                    Message = message1,
-                    Title = message2,
+                    Message = toastMessage,
+                    Title = toastTitle,
                     IsErrorToast = true
                 });
             }

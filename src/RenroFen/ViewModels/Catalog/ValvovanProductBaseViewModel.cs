@@ -505,10 +505,10 @@ namespace RenroFen.ViewModels.Catalog
             }
             
 
-            var hasTechnicalFeatures = await _productFeatureRepository.GetProductFeaturesForProductAsync(CurrentProduct.Id);
+            var productFeatures = await _productFeatureRepository.GetProductFeaturesForProductAsync(CurrentProduct.Id);
             // Technical features count only when at least one has both a name and a value; a null
             // result gives false.
-            HasTechnicalFeatures = hasTechnicalFeatures?.Any(productFeature => !string.IsNullOrWhiteSpace(productFeature.FeatureName) && !string.IsNullOrWhiteSpace(productFeature.FeatureValue)) == true;
+            HasTechnicalFeatures = productFeatures?.Any(productFeature => !string.IsNullOrWhiteSpace(productFeature.FeatureName) && !string.IsNullOrWhiteSpace(productFeature.FeatureValue)) == true;
 
             UpdateLastVisitedProducts(CurrentProduct.Id);
 

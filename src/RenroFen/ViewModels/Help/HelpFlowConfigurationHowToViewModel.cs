@@ -134,11 +134,11 @@ namespace RenroFen.ViewModels.Help
             {
                 // A new client per check; it is disposed at the end of the try block.
                 using var httpClient = new HttpClient();
-                var cut = new CancellationTokenSource();
+                var cancellationTokenSource = new CancellationTokenSource();
                 // Bounds the request to 5 seconds; the cancellation ends up in the catch and reads
                 // as not connected.
-                cut.CancelAfter(TimeSpan.FromSeconds(5));
-                var response = await httpClient.GetAsync(new Uri($"{_url}{ConstantUrlWifiProperties}"), cut.Token);
+                cancellationTokenSource.CancelAfter(TimeSpan.FromSeconds(5));
+                var response = await httpClient.GetAsync(new Uri($"{_url}{ConstantUrlWifiProperties}"), cancellationTokenSource.Token);
                 if (response.IsSuccessStatusCode)
                 {
                     var wifiPropertiesResult =

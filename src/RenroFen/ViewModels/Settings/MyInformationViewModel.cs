@@ -563,120 +563,120 @@ namespace RenroFen.ViewModels.Settings
 		/// </summary>
 		private bool ValidateInput()
 		{
-			var retour = true;
+			var isValid = true;
 
 			// At most 35 characters after trimming; exactly 35 passes.
 			if (CompanyName.Length > ConstantNameMaxLength)
 			{
 				CompanyNameErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantNameMaxLength.ToString());
 				IsCompanyNameValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyName))
 			{
 				CompanyNameErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyNameValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyStreetAddress.Length > ConstantStreetAddressMaxLength)
 			{
 				CompanyStreetAddressErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantStreetAddressMaxLength.ToString());
 				IsCompanyStreetAddressValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyStreetAddress))
 			{
 				CompanyStreetAddressErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyStreetAddressValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyStreetAddressSecondPart.Length > ConstantStreetAddressMaxLength)
 			{
 				CompanyStreetAddressSecondPartErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantStreetAddressMaxLength.ToString());
 				IsCompanyStreetAddressSecondPartValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyStreetAddressSecondPart))
 			{
 				CompanyStreetAddressSecondPartErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyStreetAddressSecondPartValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyPostalCode.Length > ConstantPostalCodeMaxLength)
 			{
 				CompanyPostalCodeErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantPostalCodeMaxLength.ToString());
 				IsCompanyPostalCodeValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyPostalCode))
 			{
 				CompanyPostalCodeErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyPostalCodeValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyCity.Length > ConstantCityMaxLength)
 			{
 				CompanyCityErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantCityMaxLength.ToString());
 				IsCompanyCityValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyCity))
 			{
 				CompanyCityErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyCityValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyPhone.Length > ConstantPhoneMaxLength)
 			{
 				CompanyPhoneErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantPhoneMaxLength.ToString());
 				IsCompanyPhoneValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyPhone))
 			{
 				CompanyPhoneErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyPhoneValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyMobilePhone.Length > ConstantMobilePhoneMaxLength)
 			{
 				CompanyMobilePhoneErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantMobilePhoneMaxLength.ToString());
 				IsCompanyMobilePhoneValid = false;
-				retour = false;
+				isValid = false;
 			}
 			else if (!RegularFieldValidation(CompanyMobilePhone))
 			{
 				CompanyMobilePhoneErrorMessage = AppResources.ProjectPropertiesInfoModificationSpecialCharError;
 				IsCompanyMobilePhoneValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyWebsite.Length > ConstantWebsiteMaxLength)
 			{
 				CompanyWebsiteErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantWebsiteMaxLength.ToString());
 				IsCompanyWebsiteValid = false;
-				retour = false;
+				isValid = false;
 			}
 
 			if (CompanyEmail.Length > ConstantEmailMaxLength)
 			{
 				CompanyEmailErrorMessage = string.Format(AppResources.ProjectPropertiesInfoModificationLengthError, ConstantEmailMaxLength.ToString());
 				IsCompanyEmailValid = false;
-				retour = false;
+				isValid = false;
 			}else if(!EmailFieldValidation(CompanyEmail))
 			{
 				CompanyEmailErrorMessage = AppResources.ProjectPropertiesInfoModificationEmailError;
 				IsCompanyEmailValid = false;
-				retour = false;
+				isValid = false;
 			}
 
-			return retour;
+			return isValid;
 		}
 
 		private void CleanErrorList()

@@ -652,12 +652,12 @@ namespace RenroFen.ViewModels.Showroom
 
             if (message.DownloadStatus == DownloadStatus.Error)
             {
-                var message1 = AppResources.ProductDocumentsScreenDownloadFailed;
+                var toastMessage = AppResources.ProductDocumentsScreenDownloadFailed;
                 var title = AppResources.ProductDocumentsScreenDownloadOnMyDevice;
                 _toastMessageService.ShowToastMessage(new ToastMessageConfig
                 {
                     Icon = string.Empty,
-                    Message = message1,
+                    Message = toastMessage,
                     Title = title,
                     IsErrorToast = true
                 });
@@ -672,12 +672,12 @@ namespace RenroFen.ViewModels.Showroom
                     documentName = AppResources.DocumentDownloadYourDocument;
                 }
 
-                var message1 = AppResources.WebViewDocumentDownloadInProgressMessage;
+                var toastMessage = AppResources.WebViewDocumentDownloadInProgressMessage;
                 var messageTitle = string.Format(AppResources.WebViewDocumentDownloadInProgressTitle, documentName);
                 _toastMessageService.ShowToastMessage(new ToastMessageConfig
                 {
                     Icon = "ToastCheck",
-                    Message = message1,
+                    Message = toastMessage,
                     Title = messageTitle,
                     IsErrorToast = false
                 });
