@@ -95,14 +95,14 @@ namespace RenroFen.ViewModels.Catalog
 
                 // Progress values are expected in the range 0..100, and each step fills half the
                 // bar: for example, 40 gives 0.2 here and 0.7 in step two.
-                var stepOneProgress = new Progress<double>(lo =>
+                var stepOneProgress = new Progress<double>(progressValue =>
                 {
-                    ProgressValue = lo * 0.005;
+                    ProgressValue = progressValue * 0.005;
                 });
 
-                var stepTwoProgress = new Progress<double>(lo =>
+                var stepTwoProgress = new Progress<double>(progressValue =>
                 {
-                    ProgressValue = 0.5 + (lo * 0.005);
+                    ProgressValue = 0.5 + (progressValue * 0.005);
                 });
 
                 try
