@@ -38,7 +38,7 @@ namespace RenroFen.Forms.Pages.Home
 
                 var imageGrid = new Grid
                 {
-                    WidthRequest = CoreConstants.MINIMUM_HEIGHT,
+                    WidthRequest = CoreConstants.TILE_PICTURE_WIDTH,
                     HeightRequest = 170,
                 };
                 Grid.SetRow(imageGrid, 0);
@@ -48,7 +48,7 @@ namespace RenroFen.Forms.Pages.Home
                 {
                     Source = ResolveImage("DocumentIcon"),
                     HeightRequest = 160,
-                    WidthRequest = CoreConstants.MINIMUM_HEIGHT,
+                    WidthRequest = CoreConstants.TILE_PICTURE_WIDTH,
                     Aspect = Aspect.AspectFill,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -58,7 +58,7 @@ namespace RenroFen.Forms.Pages.Home
                 var documentImage = new SvgCachedImage
                 {
                     HeightRequest = 160,
-                    WidthRequest = CoreConstants.MINIMUM_HEIGHT,
+                    WidthRequest = CoreConstants.TILE_PICTURE_WIDTH,
                     Aspect = Aspect.AspectFill,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,

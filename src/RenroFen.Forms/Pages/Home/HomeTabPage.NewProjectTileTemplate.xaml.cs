@@ -38,7 +38,7 @@ namespace RenroFen.Forms.Pages.Home
 
             var imageGrid = new Grid
             {
-                WidthRequest = ConstantMinimumHeight,
+                WidthRequest = ConstantTilePictureWidth,
                 HeightRequest = 160d,
             };
             Grid.SetRow(imageGrid, 0);

@@ -10,7 +10,7 @@ namespace RenroFen.Forms.Pages.Home
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeTabPage : BasePage<HomeTabViewModel>
     {
-        private const double ConstantMinimumHeight = CoreConstants.MINIMUM_HEIGHT;
+        private const double ConstantTilePictureWidth = CoreConstants.TILE_PICTURE_WIDTH;
 
         public HomeTabPage()
         {
