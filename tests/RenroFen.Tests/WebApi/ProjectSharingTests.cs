@@ -167,6 +167,8 @@ namespace RenroFen.Tests.WebApi
             Assert.Equal("bob@example.test", (await Resolve<IContributorService>().GetContributorsForProjectAsync(guid)).Single().Email);
             Assert.Equal("Bob", screen.Contributors.Single().NickName);
             Assert.Contains(Directory.GetFiles(Path.Combine(_server.Folder, "mails")).Select(File.ReadAllText), mail => mail.Contains("bob@example.test") && mail.Contains("Barn"));
+            // Sent with the app's own key, which stays out of the process environment.
+            Assert.Null(Environment.GetEnvironmentVariable("BrarorenReadyKey"));
         }
 
         [Fact]

@@ -100,13 +100,11 @@ namespace RenroFen.Services.Implementation.Mail
 
         public async Task SendEmailToContributorAsync(IUserProfile userProfile, string contributorEmail, string projectName)
         {
-            // The environment variable takes precedence; the constant is written into the process
-            // environment only when the variable is unset, so later calls read it from there.
+            // The environment variable takes precedence; when it is unset the constant is used.
             var apiKey = Environment.GetEnvironmentVariable(ConstantSendGridAPkeyName);
             if (apiKey == null)
             {
-                Environment.SetEnvironmentVariable(ConstantSendGridAPkeyName, ConstantSendGridAPIkey);
-                apiKey = Environment.GetEnvironmentVariable(ConstantSendGridAPkeyName);
+                apiKey = ConstantSendGridAPIkey;
             }
 
             var client = new SendGridClient(apiKey, _optionRepository.MailBaseUri);
@@ -155,8 +153,7 @@ namespace RenroFen.Services.Implementation.Mail
             var apiKey = Environment.GetEnvironmentVariable(ConstantSendGridAPkeyName);
             if (apiKey == null)
             {
-                Environment.SetEnvironmentVariable(ConstantSendGridAPkeyName, ConstantSendGridAPIkey);
-                apiKey = Environment.GetEnvironmentVariable(ConstantSendGridAPkeyName);
+                apiKey = ConstantSendGridAPIkey;
             }
 
             var client = new SendGridClient(apiKey, _optionRepository.MailBaseUri);
