@@ -65,9 +65,8 @@ namespace DataLayer.Storage.Installation
             // new project holds no references shared with the source.
             var serialized = JsonConvert.SerializeObject(project, _jsonSettingsLocal);
             var newProject = JsonConvert.DeserializeObject<Project>(serialized, _jsonSettingsLocal);
-            // Id is the current count plus one; after a delete this can equal the Id of a project
-            // that still exists, so Guid, not Id, is the stable key.
-            newProject.Id = projects.Count + 1;
+            // Id is one more than the highest Id of the stored projects, so no other project has it.
+            newProject.Id = projects.Select(stored => stored.Id).DefaultIfEmpty().Max() + 1;
             newProject.Guid = Guid.NewGuid();
             // A copy starts as a local-only project: cloud state is reset and the signed-in user
             // becomes creator and owner.

@@ -61,6 +61,32 @@ namespace RenroFen.Tests.DataLayer
             Assert.Empty(storage.Errors);
         }
 
+        private static Project NewProject(string name) => new Project
+        {
+            Name = name,
+            Guid = Guid.NewGuid(),
+            ProjectParameters = new ProjectParameters { DataTwoLetterISOLanguageCode = "fr", DataTwoLetterISOCountryCode = "FR" }
+        };
+
+        [Fact]
+        public async Task ACopyMadeAfterADeleteGetsAnIdNoOtherProjectHas()
+        {
+            using var storage = new TestStorage();
+            var (connection, headers) = await OpenHeadersAsync(storage);
+            var repository = CreateRepository(storage, headers);
+            var source = NewProject("Kitchen");
+            await repository.SaveProjectAsync(source, new SharingInfo { IsOwner = true });
+            var firstCopy = await repository.CopyProjectAsync(source);
+            var secondCopy = await repository.CopyProjectAsync(source);
+
+            await repository.DeleteAsync(firstCopy);
+            var thirdCopy = await repository.CopyProjectAsync(source);
+
+            Assert.NotEqual(secondCopy.Id, thirdCopy.Id);
+            Assert.Equal(thirdCopy.Guid, (await repository.FindByIdAsync(thirdCopy.Id)).Guid);
+            await connection.CloseAsync();
+        }
+
         [Fact]
         public async Task NewProjectNameFollowsTheHighestNumberOfTheDataCulture()
         {
