@@ -128,9 +128,9 @@ namespace DataLayer.Storage.Installation
 
         /// <summary>
         /// Reads every project.json under the projects folder. Folders without a file, and files
-        /// that deserialize to null, are skipped. On any exception the error is logged and the
-        /// projects read so far are returned, so a single bad file cuts the list short instead of
-        /// failing the call.
+        /// that deserialize to null, are skipped. A file that cannot be read is logged and skipped,
+        /// so the other projects are still listed; any other exception is logged and the projects
+        /// read so far are returned.
         /// </summary>
         public async Task<List<IProject>> LoadProjectsAsync()
         {
@@ -147,10 +147,17 @@ namespace DataLayer.Storage.Installation
                         string projectFilePath = Path.Combine(projectFolderInfo.FullName, ConstantProjectFileName);
                         if (File.Exists(projectFilePath))
                         {
-                            var project = JsonConvert.DeserializeObject<Project>(File.ReadAllText(projectFilePath), _jsonSettingsLocal);
-                            if (project != null)
+                            try
                             {
-                                projects.Add(project);
+                                var project = JsonConvert.DeserializeObject<Project>(File.ReadAllText(projectFilePath), _jsonSettingsLocal);
+                                if (project != null)
+                                {
+                                    projects.Add(project);
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                _logger.AddError(ex, "LoadProjectsAsync failed");
                             }
                         }
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DataLayer.Portable;
@@ -84,6 +85,22 @@ namespace RenroFen.Tests.DataLayer
 
             Assert.NotEqual(secondCopy.Id, thirdCopy.Id);
             Assert.Equal(thirdCopy.Guid, (await repository.FindByIdAsync(thirdCopy.Id)).Guid);
+            await connection.CloseAsync();
+        }
+
+        [Fact]
+        public async Task ACorruptProjectFileLeavesTheOtherProjectsListed()
+        {
+            using var storage = new TestStorage();
+            var (connection, headers) = await OpenHeadersAsync(storage);
+            var repository = CreateRepository(storage, headers);
+            var names = new[] { "Attic", "Barn", "Cellar", "Den" };
+            var projects = names.Select(NewProject).ToList();
+            foreach (var project in projects)
+                await repository.SaveProjectAsync(project, new SharingInfo { IsOwner = true });
+            File.WriteAllText(Path.Combine(storage.Root, "projects", projects[1].Guid.ToString(), "project.json"), "{ \"Name\": ");
+
+            Assert.Equal(new[] { "Attic", "Cellar", "Den" }, (await repository.LoadProjectsAsync()).Select(project => project.Name).OrderBy(name => name));
             await connection.CloseAsync();
         }
 
