@@ -675,6 +675,31 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void ABoardIsNotRenamedToTheNameOfTheProjectsOtherBoard()
+        {
+            ADutchProject().GoToBoardsSummaryCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            Top<DistributionBoardMainView>().OnBackPressed();
+            var summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+            summary.AddBoardCommand.Execute(null);
+            ((BoardCreationModeViewModel)Top<BoardCreationModeView>().ViewModel).ManualCommand.Execute(null);
+            Top<DistributionBoardMainView>().OnBackPressed();
+            Until(() => ((BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel).Boards.Count == 2);
+            summary = (BoardsSummaryViewModel)Top<BoardsSummaryView>().ViewModel;
+            var boards = summary.Boards;
+
+            summary.ThreeDotsMenuCommand.Execute(boards[1]);
+            summary.RenameBoardCommand.Execute(null);
+            var dialog = ActivityThread.Dialogs.Last();
+            dialog.ContentView.FindViewById<Android.Widget.EditText>(Resource.Id.popupInput_Et_Input).Text = boards[0].Name;
+            dialog.ContentView.FindViewById<Android.Widget.Button>(Resource.Id.popupInput_Bt_Ok).PerformClick();
+
+            Until(() => dialog.ContentView.FindViewById<Android.Widget.TextView>(Resource.Id.popupInput_Tv_SubTitle).Text == AppResources.DistributionBoardRenameDontUseExistingName);
+            Assert.True(dialog.IsShowing);
+            Assert.NotEqual(boards[0].Name, boards[1].Name);
+        }
+
+        [Fact]
         public void AProductsDataSheetIsDownloadedByATapOnItsRowAndOpenedByTheNext()
         {
             PassTheFirstScreens();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
  using DataLayer.Portable.Installation;
 using MvvmCross.Navigation;
@@ -17,12 +18,14 @@ namespace RenroFen.ViewModels.Controls.Popups
         private const int ConstantBoardNameMaxLength = 50;
 
         private readonly IProjectService _projectService;
+        private readonly IProjectBoardService _projectBoardService;
         private IProject _project;
         private BaseBoardItemViewModel _boardItemViewModel;
 
-        public BoardRenameViewModel(IMvxNavigationService navigationService, IProjectService projectService) : base(navigationService)
+        public BoardRenameViewModel(IMvxNavigationService navigationService, IProjectService projectService, IProjectBoardService projectBoardService) : base(navigationService)
         {
             _projectService = projectService;
+            _projectBoardService = projectBoardService;
 
             // This hint is set once in the constructor and is replaced by any validation error
             // later.
@@ -69,6 +72,12 @@ namespace RenroFen.ViewModels.Controls.Popups
             {
                 return string.Format(AppResources.
                    DistributionBoardRenameError, ConstantBoardNameMinLength.ToString(), ConstantBoardNameMaxLength.ToString());
+            }
+
+            // Exact, case-sensitive match against the project's other boards.
+            if (_projectBoardService.GetBoards(_project).Any(node => node != _boardItemViewModel.DistributionBoardNode && node.DistributionBoard.Name == newName))
+            {
+                return AppResources.DistributionBoardRenameDontUseExistingName;
             }
 
             // The item is renamed before the save, so it keeps the new name even if
