@@ -29,6 +29,7 @@ using RenroFen.Forms.Pages.Projects.WiringAccessories;
 using RenroFen.Tests.Forms;
 using RenroFen.Host;
 using RenroFen.Models;
+using RenroFen.Parameters;
 using RenroFen.Services;
 using RenroFen.ViewModels;
 using RenroFen.ViewModels.Account;
@@ -36,11 +37,13 @@ using RenroFen.ViewModels.Catalog;
 using RenroFen.ViewModels.Help;
 using RenroFen.ViewModels.Home;
 using RenroFen.ViewModels.Items;
+using RenroFen.ViewModels.Items.ProjectShoppingList;
 using RenroFen.ViewModels.Options;
 using RenroFen.ViewModels.Projects;
 using RenroFen.ViewModels.Projects.ConsumerUnit;
 using RenroFen.ViewModels.Projects.DistributionBoard;
 using RenroFen.ViewModels.Projects.MeterBoard;
+using RenroFen.ViewModels.Projects.ShoppingList;
 using RenroFen.ViewModels.Projects.VisionConfigurator;
 using RenroFen.ViewModels.Projects.WiringAccessories;
 using RenroFen.WebApi;
@@ -779,6 +782,33 @@ namespace RenroFen.Tests.Droid
 
             PageControlTests.TapText(PageControlTests.Shown<ValvovanProductPage>(), "MB116");
             Until(() => PageControlTests.Shown<ValvovanProductPage>().ViewModel.ProductReference == "MB116");
+        }
+
+        [Fact]
+        public void TheShoppingListsManuallyAddedProductsCostTheirPricesLessThoseShownOnDemand()
+        {
+            ADutchProject();
+            // A priced breaker, then the phased-out one whose price the Dutch market shows on demand.
+            foreach (var (reference, id) in new[] { ("MB116", 101), ("MB016", 120) })
+            {
+                Searched(reference).ViewModel.AddToProjectCommand.Execute(null);
+                var projects = (CatalogProjectsListViewModel)Top<CatalogProjectsListView>().ViewModel;
+                Until(() => projects.ProjectsList?.Any() == true);
+                projects.AddToProjectCommand.Execute(projects.ProjectsList[0]);
+                Until(() => ProjectFile("NL").Contains($"\"IdProduct\":{id}"));
+                Top<MainView>().OnBackPressed();
+                Top<MainView>().OnBackPressed();
+            }
+            // A catalogue that still sells the phased-out status: the product is no longer obsolete, and so selected.
+            using (var catalogue = new SQLite.SQLiteConnection(Path.Combine(_appFolder, "Documents", "Valvovan", "NL", "valvovan-data.db")))
+                catalogue.Execute("UPDATE StatusRules SET SearchOnly = ?", "7A");
+            Tab<ProjectHomeViewModel>(TabType.Projects).GoToShoppingListCommand.Execute(null);
+
+            var list = (ProjectShoppingListViewModel)Top<ProjectShoppingListView>().ViewModel;
+            Until(() => list.Items?.OfType<ProjectShoppingListMainItemViewModel>().Any(item => item.ProductType == ShoppingListProductType.ManuallyAdded) == true);
+            var added = list.Items.OfType<ProjectShoppingListMainItemViewModel>().Single(item => item.ProductType == ShoppingListProductType.ManuallyAdded);
+            Assert.Equal(2, added.Products.Count(product => product.IsSelected));
+            Assert.Equal(12.50m, added.SelectedProductsPrice);
         }
 
         [Fact]

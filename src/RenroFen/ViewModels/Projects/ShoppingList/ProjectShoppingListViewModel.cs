@@ -1296,10 +1296,9 @@ namespace RenroFen.ViewModels.Projects.ShoppingList
                         List<string> hidePriceStatusRules = await _valvovanProductRepository.GetHidePriceStatusRulesAsync();
                         if (hidePriceStatusRules.Any() && hidePriceStatusRules.Contains(valvovanProduct.MarketStatus))
                         {
-                            // A product whose market status is in the hide-price rules resets the
-                            // running total to zero, which drops the prices of products already
-                            // summed before it; products after it still add to the total.
-                            totalPrice = 0;
+                            // A product whose market status is in the hide-price rules has its
+                            // price shown on demand, so it adds nothing to the total.
+                            continue;
                         }
                         else if (valvovanProduct.Price > 0)
                         {
