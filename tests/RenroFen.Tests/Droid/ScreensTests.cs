@@ -812,6 +812,20 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void TappingAGreyedOrderPartnerInTheShoppingListLeavesNoLoadingOnScreen()
+        {
+            AProjectIn(null).GoToShoppingListCommand.Execute(null);
+            var list = (ProjectShoppingListViewModel)Top<ProjectShoppingListView>().ViewModel;
+            Until(() => list.Items != null);
+            int Showing() => DialogDriver.Records.Count(dialog => dialog.Kind == DialogKind.ProgressShown) - DialogDriver.Records.Count(dialog => dialog.Kind == DialogKind.ProgressHidden);
+            Until(() => Showing() == 0);
+
+            // A partner without an address, as some markets list them.
+            list.GoToExternalPartnerCommand.Execute(new ExternalPartnerItemViewModel { PartnerType = ExternalPartnerType.Ahlsell, IsAvailable = false });
+            Assert.Equal(0, Showing());
+        }
+
+        [Fact]
         public void TheHelpTabsProductSupportLinkOpensInTheWebView()
         {
             PassTheFirstScreens();

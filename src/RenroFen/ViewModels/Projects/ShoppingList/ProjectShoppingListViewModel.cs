@@ -620,8 +620,7 @@ namespace RenroFen.ViewModels.Projects.ShoppingList
 
         private async Task OnGoToExternalPartnerCommandAsync(ExternalPartnerItemViewModel externalPartnerItem)
         {
-            // The dialog is hidden on every exit path except when the partner is unavailable or
-            // the factory returns null. In those cases it stays on screen.
+            // The dialog is hidden before navigating or alerting, and on any other way out.
             IProgressDialog loading = UserDialogs.Loading(string.Empty, null, null, true, null);
             try
             {
@@ -695,6 +694,11 @@ namespace RenroFen.ViewModels.Projects.ShoppingList
                 loading.Dispose();
 
                 await UserDialogs.AlertAsync(AppResources.ShoppingListExternalPartnerOpeningError);
+            }
+            finally
+            {
+                loading.Hide();
+                loading.Dispose();
             }
         }
 
