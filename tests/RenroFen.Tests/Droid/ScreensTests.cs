@@ -610,6 +610,9 @@ namespace RenroFen.Tests.Droid
             var list = (Xamarin.Forms.CollectionView)PageControlTests.Shown<WizardPage>().FindByName("collectionView");
             Until(() => wizard.Items?.OfType<NetworkTypeItemViewModel>().Count() == 2);
             TapRow(list, wizard.Items.OfType<NetworkTypeItemViewModel>().Single(item => item.NetworkType == NetworkType.ThreePhaseWithNeutral));
+            TapRow(list, wizard.Items.OfType<GenericKeyValueCommandItemViewModel>().Single(item => item.KeyLabel == AppResources.BoardWizardConnections));
+            Pick("10");
+            Top<WizardView>();
             wizard.GoNextCommand.Execute(null);
             Until(() => wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Any());
             TapRow(list, wizard.Items.OfType<ConstructionSiteTypeItemViewModel>().Single(item => item.ConstructionSiteType == ConstructionSiteType.Flat));
@@ -620,10 +623,11 @@ namespace RenroFen.Tests.Droid
             computing.GroupedAppliances.SelectMany(group => group).OfType<ApplianceComputingItemViewModel>().First().Quantity = 2;
             computing.ValidateCommand.Execute(null);
 
-            // The sample's three-phase power source is the second; the flat is the building's. The
-            // sample's only surge protection device is single-phase, so the wizard adds none.
+            // The sample's three-phase power source is the second, its 10 mm² cable of five wires the
+            // fourth; the flat is the building's. The sample's only surge protection device is
+            // single-phase, so the wizard adds none.
             var board = (DistributionBoardMainViewModel)Top<DistributionBoardMainView>().ViewModel;
-            Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
+            Until(() => ProjectFile("PL").Contains("\"IdPowerSource\":2") && ProjectFile("PL").Contains("\"IdCable\":4") && ProjectFile("PL").Contains("\"ConstructionSiteType\":2"));
             Until(() => RailReferences(board) == "SB463 | CE440 | MB116 MB116 MB120");
         }
 

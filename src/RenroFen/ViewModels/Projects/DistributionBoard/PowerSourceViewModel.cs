@@ -631,7 +631,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                     BoardTools.SelectBoardSectionsAsync(
                         NavigationService,
                         _currentProjectService,
-                        _cableRepository);
+                        _cableRepository,
+                        _currentBoard.PowerSource.PowerNetworkType);
             if (result != null && result.Value != previouslySelectedValue)
             {
                 _currentBoard.Cable = await _cableRepository.FindByIdAsync(

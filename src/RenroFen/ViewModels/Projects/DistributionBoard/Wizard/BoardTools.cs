@@ -20,13 +20,13 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Wizard
         public const int ConstantNumberWireSinglePhase = 3;
         public const int ConstantNumberWireThreePhaseWithNeutral = 5;
 
-        public static async Task<ListPickerResult> SelectBoardSectionsAsync(IMvxNavigationService navigationService, ICurrentProjectService currentProjectService, ICableRepository cableRepository)
+        public static async Task<ListPickerResult> SelectBoardSectionsAsync(IMvxNavigationService navigationService, ICurrentProjectService currentProjectService, ICableRepository cableRepository, PowerNetworkType powerNetworkType)
         {
             // currentSection is not used below.
             var currentSection = currentProjectService.CurrentBoard.Cable.CrossSectionLine;
             var previouslySelectedValue = currentProjectService.CurrentBoard.Cable.Id;
             // Any network type other than single phase is treated as three phase with neutral.
-            var numberOfWiresPerNetworkType = (currentProjectService.CurrentBoard.PowerSource.PowerNetworkType == PowerNetworkType.SinglePhase) ? ConstantNumberWireSinglePhase : ConstantNumberWireThreePhaseWithNeutral;
+            var numberOfWiresPerNetworkType = (powerNetworkType == PowerNetworkType.SinglePhase) ? ConstantNumberWireSinglePhase : ConstantNumberWireThreePhaseWithNeutral;
 
             var availableValues = (await cableRepository.GetAllAsync())
                     .Where(cable => cable.NumberWire == numberOfWiresPerNetworkType)

@@ -237,7 +237,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard.Wizard
             var previouslySelectedValue = BoardWizardLogic.Cable.Id;
             // A null result means the picker was dismissed. Choosing the wizard's current cable
             // again leaves it untouched.
-            var selectedValue = await BoardTools.SelectBoardSectionsAsync(NavigationService, _currentProjectService, _cableRepository);
+            var selectedValue = await BoardTools.SelectBoardSectionsAsync(NavigationService, _currentProjectService, _cableRepository, BoardWizardLogic.NetworkType == NetworkType.PN3 ? PowerNetworkType.ThreeP_N_NoNeutral : PowerNetworkType.OneP_N);
 
             if (selectedValue != null && selectedValue.Value != previouslySelectedValue)
             {
