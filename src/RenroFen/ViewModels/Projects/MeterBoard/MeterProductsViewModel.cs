@@ -481,7 +481,7 @@ namespace RenroFen.ViewModels.Projects.MeterBoard
 			}
 
 			MeterProductItems.ForEach(product => product.IsSelected = false);
-			UnderMeterNodes.ForEach(node => node.IsSelected = false);
+			UnderMeterNodes?.ForEach(node => node.IsSelected = false);
 
 			SelectedMeterProductItem = null;
 			SelectedNodeItem = null;
