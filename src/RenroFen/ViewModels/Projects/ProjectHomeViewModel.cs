@@ -343,10 +343,11 @@ namespace RenroFen.ViewModels.Projects
 
             if (_shouldGoToContributorsPage)
             {
-                await OnGoToProjectContributorsCommandAsync();
-                // The flag is cleared only after navigation finishes, so the contributors page
-                // opens once per request coming from Prepare.
+                // The flag is cleared before navigating, so the contributors page opens once per
+                // request coming from Prepare, even when this page appears again before the
+                // navigation's result arrives.
                 _shouldGoToContributorsPage = false;
+                await OnGoToProjectContributorsCommandAsync();
             }
         }
 
