@@ -97,6 +97,7 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
 
             _currentBoard = _currentProjectService.CurrentBoard;
             _currentProject = _currentProjectService.CurrentProjectModel;
+            _currentRail = _currentProjectService.CurrentRail;
             _powerSourceRepository = powerSourceRepository;
             _cableRepository = cableRepository;
             _productRepository = productRepository;
