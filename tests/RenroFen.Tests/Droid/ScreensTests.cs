@@ -361,6 +361,24 @@ namespace RenroFen.Tests.Droid
             Until(() => Enumerable.Range(0, rooms.GetAdapter().ItemCount).Count(i => rooms.FindViewHolderForAdapterPosition(i) is RoomOrderViewHolder) == 2);
         }
 
+        [Fact]
+        public void ARoomWhoseLevelIsNoneOfTheProjectsIsListedAndKeptWhenTheListOfRoomsIsValidated()
+        {
+            var overview = TheRoomsOverviewOfANewFlat(1, 1);
+            var project = Mvx.IoCProvider.Resolve<IProjectStateService>().Project;
+            var rooms = Mvx.IoCProvider.Resolve<IProjectRoomService>().GetRooms(project).ToList();
+            // The project has the ground floor, given to Kitchen only; Living room has no level.
+            Mvx.IoCProvider.Resolve<IProjectStructureTreeService>().GetProjectBuildingUnitNode(project).BuildingLevelIds = new System.Collections.Generic.List<int> { 1 };
+            rooms[0].IdBuildingLevel = 1;
+            overview.ListOfRoomCommand.Execute(null);
+            var list = (InventoryRoomsListViewModel)Top<InventoryRoomsListView>().ViewModel;
+            Assert.Equal(2, list.Items.OfType<RoomOrderItemViewModel>().Count());
+            list.ValidateCommand.Execute(null);
+
+            Top<InventoryRoomsOverviewView>();
+            Until(() => overview.Rooms.Count == 2 && ProjectFile("GB").Contains(rooms[1].Name));
+        }
+
         /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>
         private static Func<MvvmCross.DroidX.RecyclerView.MvxRecyclerViewHolder[]> TheDetailsTabsRows()
         {

@@ -130,7 +130,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                 {
                     var buildingLevel = _buildingLevelRepository.FindById(buildingLevelId);
                     items.Add(new BuildingLevelItemViewModel { Title = buildingLevel.Label, Tag = buildingLevel, OnDragChangedCommand = OnDragChangedCommand, OnDragEndedCommand = OnDragEndedCommand });
-                    AddRoomsForBuildingLevel(items, rooms, buildingLevelId);
+                    AddRoomsForBuildingLevel(items, rooms, buildingLevelId, buildingLevelIds);
                 }
             }
             else
@@ -160,11 +160,11 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
             }
         }
 
-        private void AddRoomsForBuildingLevel(ObservableCollection<MvxNotifyPropertyChanged> items, IList<IRoom> rooms, int idBuildingLevel)
+        private void AddRoomsForBuildingLevel(ObservableCollection<MvxNotifyPropertyChanged> items, IList<IRoom> rooms, int idBuildingLevel, IList<int> buildingLevelIds)
         {
-            // Rooms with no matching level id are not listed, and SetRooms then saves only the
-            // rooms shown.
-            var roomsForBuildingLevel = rooms.Where(room => room.IdBuildingLevel == idBuildingLevel).ToList();
+            // Rooms whose level id is none of the project's levels are listed under the first
+            // level, so SetRooms, which saves only the rooms shown, keeps them with that level.
+            var roomsForBuildingLevel = rooms.Where(room => room.IdBuildingLevel == idBuildingLevel || idBuildingLevel == buildingLevelIds.First() && buildingLevelIds.All(id => id != room.IdBuildingLevel)).ToList();
             if (roomsForBuildingLevel.Any())
             {
                 AddRooms(items, roomsForBuildingLevel);
