@@ -317,6 +317,27 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void AGangDroppedOnTheOtherRoomTargetIsMovedToTheRoomPickedOnTheMovingScreen()
+        {
+            var overview = TheRoomsOverviewOfANewFlat(1, 1);
+            var rows = TheDetailsTabsRows();
+            Until(() => rows().Count(row => row.DataContext is GangItemViewModel) == 4);
+            var details = overview.DetailsViewModel;
+            var light = details.Items.OfType<GangItemViewModel>().First(gang => gang.CanBeMovedToOtherRoom);
+            details.OnDragStartedCommand.Execute(new DragGangItemViewModel { DraggingRowIndex = details.Items.IndexOf(light), DraggingGangItemViewModel = light });
+            details.OnDragToOtherRoomCommand.Execute(null);
+
+            var moving = (InventoryGangMovingViewModel)Top<InventoryGangMovingView>().ViewModel;
+            var livingRoom = overview.Rooms[1];
+            var plates = livingRoom.PlateFunctionItems.Count;
+            moving.NextRoomCommand.Execute(null);
+            moving.ValidateCommand.Execute(null);
+            Top<InventoryRoomsOverviewView>();
+            Until(() => rows().Count(row => row.DataContext is GangItemViewModel) == 3);
+            Assert.Equal(plates + 1, livingRoom.PlateFunctionItems.Count);
+        }
+
+        [Fact]
         public void KitchensPlateColourIsChosenInTheCustomisationOpenedFromTheDetailsTabAndAppliedUpToTheProjectsProducts()
         {
             var overview = TheRoomsOverviewOfANewFlat(1, 1, 2);

@@ -202,8 +202,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
         public bool DraggingToOtherPlateByMoving { get; set; }
 
         /// <summary>
-        /// Not reset by CleanDraggingParameters and not read in the code shown, so after it is set
-        /// it stays true.
+        /// When set, the drop goes through InventoryGangMovingViewModel, where another room is
+        /// picked. CleanDraggingParameters resets it.
         /// </summary>
         public bool DraggingToOtherRoom { get; set; }
 
@@ -726,7 +726,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
 
             IPlateFunctionItem plateFunctionItem = null;
             var destinationPlateIndex = default(int);
-            if (DraggingToOtherPlateByMoving)
+            if (DraggingToOtherPlateByMoving || DraggingToOtherRoom)
             {
                 if (gangItem.MechanismFunction.MechanismFunctionType == MechanismFunctionType.Alone)
                 {
@@ -829,6 +829,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories.RoomsOverview
         {
             DraggingToOtherPlateByMoving = false;
             DraggingToNewPlate = false;
+            DraggingToOtherRoom = false;
             IsAddingNewPlateEnabled = false;
             IsMovingToOtherPlateEnabled = false;
             IsMovingToOtherRoomEnabled = false;
