@@ -136,12 +136,12 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                 // is no plate capacity or texture to check.
                 if (_plateFunctionItem == null)
                 {
-                    // The result holds the id from before the change.
-                    MechanismOptionsResult result = new MechanismOptionsResult { IdMechanismFunction = _wiringAccessoriesItemMechanismAssociation.IdMechanismFunction };
-
                     // Throws when nothing is selected; the exception is caught and logged below
                     // and the screen stays open.
                     _wiringAccessoriesItemMechanismAssociation.IdMechanismFunction = newMechanismFunction.Id;
+
+                    // The result holds the chosen id.
+                    MechanismOptionsResult result = new MechanismOptionsResult { IdMechanismFunction = _wiringAccessoriesItemMechanismAssociation.IdMechanismFunction };
 
                     await NavigationService.Close(this, result);
                     await _projectService.SaveProjectAsync(_projectStateService.Project);
