@@ -625,10 +625,6 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
         /// </summary>
         private void UpdateItems()
         {
-            // This count uses the selections as they are before any item below is disabled and
-            // deselected.
-            UpdateSolutions(FilteredSolutions.Count(Filter()));
-
             if (IsNumberRCBOs1PNVisible)
             {
                 // The possible values for a category are taken from cabinets that match every
@@ -689,6 +685,10 @@ namespace RenroFen.ViewModels.Projects.VisionConfigurator
                 var posibleNumberModularSockets2PT = FilteredSolutions.Where(Filter(true, true, true, true, true, true, true, true, true, false)).Select(item => item.ExtraModularSocket).Distinct();
                 NumberModularSockets2PTList.ForEach(item => DisableItemIfNeeded(item, posibleNumberModularSockets2PT));
             }
+
+            // This count uses the selections as they are after any item above was disabled and
+            // deselected.
+            UpdateSolutions(FilteredSolutions.Count(Filter()));
         }
 
         /// <summary>
