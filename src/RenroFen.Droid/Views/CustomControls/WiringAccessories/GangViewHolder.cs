@@ -70,7 +70,6 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
         {
             // Handlers are detached only while the Java peer is alive; touching a view whose
             // handle is zero would throw.
-            base.Dispose(disposing);
             if (disposing)
             {
                 if (ItemView != null && ItemView.Handle != IntPtr.Zero)
@@ -83,6 +82,7 @@ namespace RenroFen.Droid.Views.CustomControls.WiringAccessories
                 _dragImage.SafeDispose();
                 _infoImage.SafeDispose();
             }
+            base.Dispose(disposing);
         }
 
         private void CreateControls()
