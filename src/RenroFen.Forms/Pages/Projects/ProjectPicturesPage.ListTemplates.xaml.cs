@@ -16,27 +16,9 @@ namespace RenroFen.Forms.Pages.Projects
 
         protected override void _defineResources()
         {
-            // Item and header templates are built in code and assigned here, so they replace any
-            // templates declared in XAML.
-            ProjectPicturesListView.ItemTemplate = new DataTemplate(() =>
-            {
-                var grid = new Grid
-                {
-                    Padding = new Thickness(1),
-                    RowSpacing = 0,
-                    ColumnSpacing = 0,
-                };
-
-                grid.Children.Add(new CachedImage
-                {
-                    VerticalOptions = LayoutOptions.Center,
-                    WidthRequest = 121,
-                    HeightRequest = 121,
-                    Aspect = Aspect.AspectFill,
-                });
-
-                return grid;
-            });
+            // Item and header templates are assigned here, so they replace any templates declared
+            // in XAML. Pictures take the page's full picture cell and placeholders stay empty.
+            ProjectPicturesListView.ItemTemplate = (DataTemplate)Resources["ProjectPictureDataTemplateSelector"];
 
             ProjectPicturesListView.GroupHeaderTemplate= new DataTemplate(() =>
             {
