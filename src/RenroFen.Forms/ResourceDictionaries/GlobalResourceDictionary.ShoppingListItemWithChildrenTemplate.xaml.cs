@@ -67,15 +67,15 @@ namespace RenroFen.Forms.ResourceDictionaries
             uncheckedTrigger.Conditions.Add(new BindingCondition { Binding = new Binding("IsEnabled"), Value = "True" });
             uncheckedTrigger.Conditions.Add(new BindingCondition { Binding = new Binding("IsChecked"), Value = "False" });
             uncheckedTrigger.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.White });
-            checkBoxBackground.Triggers.Add(uncheckedTrigger);
 
-            // Both IsEnabled triggers are added after the unchecked MultiTrigger, so when two
+            // Both IsEnabled triggers are added before the unchecked MultiTrigger, so when two
             // triggers set BackgroundColor the later one applies. An enabled, unchecked row
-            // therefore shows LightBlueColor, not white.
+            // therefore shows white, not LightBlueColor.
             checkBoxBackground.Triggers.Add(CreateDataTrigger(typeof(BoxView), "IsEnabled", "False",
                 new Setter { Property = VisualElement.BackgroundColorProperty, Value = GetResource("SmokeGreyColor") }));
             checkBoxBackground.Triggers.Add(CreateDataTrigger(typeof(BoxView), "IsEnabled", "True",
                 new Setter { Property = VisualElement.BackgroundColorProperty, Value = GetResource("LightBlueColor") }));
+            checkBoxBackground.Triggers.Add(uncheckedTrigger);
             checkBoxGrid.Children.Add(checkBoxBackground);
 
             var checkMark = new SvgCachedImage
