@@ -383,7 +383,7 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
-        public void ARoomWhoseLevelIsNoneOfTheProjectsIsListedAndKeptWhenTheListOfRoomsIsValidated()
+        public void ARoomWhoseLevelIsNoneOfTheProjectsIsKeptWhenARoomIsAddedOnALevelAndWhenTheListOfRoomsIsValidated()
         {
             var overview = TheRoomsOverviewOfANewFlat(1, 1);
             var project = Mvx.IoCProvider.Resolve<IProjectStateService>().Project;
@@ -391,13 +391,20 @@ namespace RenroFen.Tests.Droid
             // The project has the ground floor, given to Kitchen only; Living room has no level.
             Mvx.IoCProvider.Resolve<IProjectStructureTreeService>().GetProjectBuildingUnitNode(project).BuildingLevelIds = new System.Collections.Generic.List<int> { 1 };
             rooms[0].IdBuildingLevel = 1;
+            // A bedroom added on the ground floor keeps Living room as well.
+            overview.NewRoomCommand.Execute(null);
+            var locations = (GroupedListPickerViewModel)Top<GroupedListPickerView>().ViewModel;
+            locations.ItemSelectedCommand.Execute(locations.AvailableValues.SelectMany(group => group).First(value => value.Label == "Bedroom"));
+            Pick("Ground floor");
+            Until(() => overview.Rooms.Count == 3 && ProjectFile("GB").Contains("Bedroom"));
+            Assert.Contains(rooms[1].Name, ProjectFile("GB"));
             overview.ListOfRoomCommand.Execute(null);
             var list = (InventoryRoomsListViewModel)Top<InventoryRoomsListView>().ViewModel;
-            Assert.Equal(2, list.Items.OfType<RoomOrderItemViewModel>().Count());
+            Assert.Equal(3, list.Items.OfType<RoomOrderItemViewModel>().Count());
             list.ValidateCommand.Execute(null);
 
             Top<InventoryRoomsOverviewView>();
-            Until(() => overview.Rooms.Count == 2 && ProjectFile("GB").Contains(rooms[1].Name));
+            Until(() => overview.Rooms.Count == 3 && ProjectFile("GB").Contains(rooms[1].Name));
         }
 
         /// <summary>The rooms overview's Details tab: the rows its list makes for the room's items.</summary>

@@ -1258,7 +1258,8 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                     
                     // The room is added here, and then all rooms are regrouped floor by floor
                     // following BuildingLevelIds. Rooms whose level id is not in that list,
-                    // including rooms with no level, are dropped by SetRooms.
+                    // including rooms with no level, go with the first level, as the list of
+                    // rooms shows them, so SetRooms keeps them.
                     _projectRoomService.AddRoom(_projectStateService.Project, newRoom);
 
                     var rooms = new List<IRoom>();
@@ -1266,7 +1267,7 @@ namespace RenroFen.ViewModels.Projects.WiringAccessories
                     {
                         IEnumerable<IRoom> roomsInFloor =
                             _projectRoomService.GetRooms(_projectStateService.Project)
-                                .Where(room => room.IdBuildingLevel == idBuildingLevel);
+                                .Where(room => room.IdBuildingLevel == idBuildingLevel || idBuildingLevel == projectBuildingUnitNode.BuildingLevelIds.First() && projectBuildingUnitNode.BuildingLevelIds.All(id => id != room.IdBuildingLevel));
                         rooms.AddRange(roomsInFloor);
                     }
                     
