@@ -1,5 +1,4 @@
 using DataLayer.Valvovan.Device;
-using FFImageLoading.Forms;
 using RenroFen.Forms.Effects;
 using RenroFen.Forms.Helpers;
 using RenroFen.Forms.Messages.Navigation;
