@@ -876,6 +876,26 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void AnApplianceSaidWithAModuleSizeInAMarketWithoutABoardAddsOneOfItsOwnProducts()
+        {
+            PassTheFirstScreens();
+            using (var catalog = new SQLite.SQLiteConnection(Path.Combine(_appFolder, "Documents", "GB", "ProductCatalog.db")))
+                catalog.Execute("UPDATE ClientProduct SET HasDistributionBoardFeature = 0");
+            Start();
+            Tap(Top<InitializationLoginCarouselView>(), Resource.Id.sign_skip_btn);
+            Top<MainView>();
+            AddProduct added = null;
+            using var token = Mvx.IoCProvider.Resolve<MvvmCross.Plugin.Messenger.IMvxMessenger>().Subscribe<RenroFen.Messages.DistributionBoardAddProductMessage>(message => added = message.ProductToAdd, MvvmCross.Plugin.Messenger.MvxReference.Strong);
+            _ = Mvx.IoCProvider.Resolve<MvvmCross.Navigation.IMvxNavigationService>().Navigate<VoiceControlViewModel, RenroFen.Results.EmptyResult>();
+            Top<VoiceControlView>();
+
+            // Lighting's breaker has no 12 module variant: the breaker itself, not the 12 module enclosure.
+            Until(() => Android.Speech.SpeechRecognizer.Speak("lighting 12"));
+            Until(() => added != null);
+            Assert.Equal(12, added.ProductId);
+        }
+
+        [Fact]
         public void TheHelpTabsProductSupportLinkOpensInTheWebView()
         {
             PassTheFirstScreens();

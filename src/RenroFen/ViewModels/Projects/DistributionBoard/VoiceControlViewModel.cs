@@ -399,9 +399,8 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                     if (HasDistributionBoard == false && phrase.IdSize != null)
                     {
                         size = decimal.Parse(phrase.IdSize);
-                        // This picks the first product of the whole catalog with that module
-                        // count, not a variation of the matched product.
-                        productWithMatchingSize = (await _productRepository.GetAllAsync()).FirstOrDefault(item=> item.NumberModule == size);
+                        // The appliance's product of that module count, the matched one first.
+                        productWithMatchingSize = matchedAppliance.Products.OrderBy(item => item.Id != productId).FirstOrDefault(item=> item.NumberModule == size);
                     }
 
                     var addProductParameter = new AddProduct
