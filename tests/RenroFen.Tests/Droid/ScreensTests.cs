@@ -838,8 +838,9 @@ namespace RenroFen.Tests.Droid
         public void TheShoppingListsManuallyAddedProductsCostTheirPricesLessThoseShownOnDemand()
         {
             ADutchProject();
-            // A priced breaker, then the phased-out one whose price the Dutch market shows on demand.
-            foreach (var (reference, id) in new[] { ("MB116", 101), ("MB016", 120) })
+            // A priced breaker, then the phased-out one whose price the Dutch market shows on demand,
+            // then one that a later catalogue no longer holds.
+            foreach (var (reference, id) in new[] { ("MB116", 101), ("MB016", 120), ("MB120", 102) })
             {
                 Searched(reference).ViewModel.AddToProjectCommand.Execute(null);
                 var projects = (CatalogProjectsListViewModel)Top<CatalogProjectsListView>().ViewModel;
@@ -849,9 +850,13 @@ namespace RenroFen.Tests.Droid
                 Top<MainView>().OnBackPressed();
                 Top<MainView>().OnBackPressed();
             }
-            // A catalogue that still sells the phased-out status: the product is no longer obsolete, and so selected.
+            // A catalogue that still sells the phased-out status (the product is no longer obsolete, and so selected)
+            // and no longer holds MB120.
             using (var catalogue = new SQLite.SQLiteConnection(Path.Combine(_appFolder, "Documents", "Valvovan", "NL", "valvovan-data.db")))
+            {
                 catalogue.Execute("UPDATE StatusRules SET SearchOnly = ?", "7A");
+                catalogue.Execute("DELETE FROM Products WHERE Id = ?", 102);
+            }
             Tab<ProjectHomeViewModel>(TabType.Projects).GoToShoppingListCommand.Execute(null);
 
             var list = (ProjectShoppingListViewModel)Top<ProjectShoppingListView>().ViewModel;

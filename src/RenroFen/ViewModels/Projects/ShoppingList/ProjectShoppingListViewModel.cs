@@ -1204,9 +1204,14 @@ namespace RenroFen.ViewModels.Projects.ShoppingList
 
             foreach (MaterialModel material in manuallyAddedProducts)
             {
-                // An id missing from the catalog gives a null product, and reading its Reference
-                // then throws.
+                // An id missing from the catalog gives a null product, which has no reference to
+                // list, price or export, so it is left out.
                 ValvovanProduct product = await _valvovanProductRepository.FindByIdAsync(material.IdProduct);
+                if (product == null)
+                {
+                    continue;
+                }
+
                 manuallyAddedItemViewModel.Products.Add(new ShoppingListItemViewModel
                 {
                     Reference = product.Reference,
