@@ -864,6 +864,17 @@ namespace RenroFen.Tests.Droid
             var added = list.Items.OfType<ProjectShoppingListMainItemViewModel>().Single(item => item.ProductType == ShoppingListProductType.ManuallyAdded);
             Assert.Equal(2, added.Products.Count(product => product.IsSelected));
             Assert.Equal(12.50m, added.SelectedProductsPrice);
+
+            // Its page lists all three: all selected there, back, and the list exported.
+            added.SelectedCommand.Execute(added);
+            var products = (ShoppingListProductsViewModel)Top<ShoppingListProductsView>().ViewModel;
+            Until(() => products.Products?.Count == 3);
+            products.SelectionCommand.Execute(null);
+            products.SelectionCommand.Execute(null);
+            products.CloseCommand.Execute(null);
+            Top<ProjectShoppingListView>();
+            list.ExportCsvWithPricesCommand.Execute(null);
+            Until(() => Directory.GetFiles(_appFolder, "*.csv", SearchOption.AllDirectories).SingleOrDefault() is string csv && File.ReadAllText(csv).Contains("MB016"));
         }
 
         [Fact]

@@ -1397,7 +1397,8 @@ namespace RenroFen.ViewModels.Projects.ShoppingList
                 return;
             }
 
-            foreach (ShoppingListItemViewModel product in selectedProducts.Where(product => product.IsSelected && !product.IsObsolete))
+            // A product that the catalogue no longer holds has no reference to export.
+            foreach (ShoppingListItemViewModel product in selectedProducts.Where(product => product.IsSelected && !product.IsObsolete && product.Reference != null))
             {
                 if (!totalProducts.ContainsKey(product.Reference))
                 {
