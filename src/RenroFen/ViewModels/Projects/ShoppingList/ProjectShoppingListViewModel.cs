@@ -880,33 +880,43 @@ namespace RenroFen.ViewModels.Projects.ShoppingList
 
                 IProgressDialog dialog = UserDialogs.Loading(string.Empty, null, null, true, null);
 
-                // Assigns the field without notifying, so the view does not see a half-filled
-                // list. The single notification comes after all groups are added.
-                _items = new ObservableCollection<MvxNotifyPropertyChanged>();
-
-                // The add order here sets the display order: inventory, then boards, then manually
-                // added.
-                if (_hasWiringAccessory)
+                try
                 {
-                    await LoadInventoryProductsAndPricesAsync();
-                }
+                    // Assigns the field without notifying, so the view does not see a half-filled
+                    // list. The single notification comes after all groups are added.
+                    _items = new ObservableCollection<MvxNotifyPropertyChanged>();
 
-                if (_hasDistributionBoardFeature)
+                    // The add order here sets the display order: inventory, then boards, then
+                    // manually added.
+                    if (_hasWiringAccessory)
+                    {
+                        await LoadInventoryProductsAndPricesAsync();
+                    }
+
+                    if (_hasDistributionBoardFeature)
+                    {
+                        await LoadDistributionBoardsProductsAndPricesAsync();
+                    }
+
+                    if (_hasManuallyAdded)
+                    {
+                        await LoadManuallyAddedProductsAndPrices();
+                    }
+
+                    await RaisePropertyChanged(() => Items);
+                }
+                catch
                 {
-                    await LoadDistributionBoardsProductsAndPricesAsync();
+                    // A list whose loading failed is built again on the next appearance.
+                    _isLoaded = false;
+                    throw;
                 }
-
-                if (_hasManuallyAdded)
+                finally
                 {
-                    await LoadManuallyAddedProductsAndPrices();
+                    // Hidden also when a loader throws.
+                    dialog.Hide();
+                    dialog.Dispose();
                 }
-
-                await RaisePropertyChanged(() => Items);
-
-                // The dialog is not hidden if a loader throws, because there is no try/finally and
-                // the caller is async void.
-                dialog.Hide();
-                dialog.Dispose();
             }
 
             await RaiseTotalChangedAsync();
