@@ -172,9 +172,8 @@ namespace DataLayer.Storage.Installation
         }
 
         /// <summary>
-        /// Writes the header first and the JSON file second. If the file write throws, the header
-        /// already reflects the new name and date; the error is only logged and the header is still
-        /// returned. The header is null only when the header update itself failed.
+        /// Writes the JSON file first and the header second, so a failed file write leaves the
+        /// header as it was. Any failure is only logged, and the header is then null.
         /// </summary>
         public async Task<IProjectHeader> SaveProjectAsync(IProject project, SharingInfo sharingInfo)
         {
@@ -182,9 +181,6 @@ namespace DataLayer.Storage.Installation
 
             try
             {
-                // Update header project
-                projectHeader = await UpdateProjectHeaderAsync(project, sharingInfo);
-
                 // Create folder path if not exist
                 var folderProjectPath = Path.Combine(_folderPath.DataPackageFolderPath, ConstantProjectFolder, project.Guid.ToString());
                 Directory.CreateDirectory(folderProjectPath);
@@ -193,6 +189,9 @@ namespace DataLayer.Storage.Installation
                 string filePath = Path.Combine(folderProjectPath, ConstantProjectFileName);
                 string serializedRequest = JsonConvert.SerializeObject(project, _jsonSettingsLocal);
                 File.WriteAllText(filePath, serializedRequest);
+
+                // Update header project
+                projectHeader = await UpdateProjectHeaderAsync(project, sharingInfo);
             }
             catch (Exception e)
             {

@@ -105,6 +105,19 @@ namespace RenroFen.Tests.DataLayer
         }
 
         [Fact]
+        public async Task AFailedProjectFileWriteIsNotReportedAsSaved()
+        {
+            using var storage = new TestStorage();
+            var (connection, headers) = await OpenHeadersAsync(storage);
+            var project = NewProject("Kitchen");
+            Directory.CreateDirectory(Path.Combine(storage.Root, "projects", project.Guid.ToString(), "project.json"));
+
+            Assert.Null(await CreateRepository(storage, headers).SaveProjectAsync(project, null));
+            Assert.Null(await headers.FindProjectHeaderByGuidAsync(project.Guid));
+            await connection.CloseAsync();
+        }
+
+        [Fact]
         public async Task NewProjectNameFollowsTheHighestNumberOfTheDataCulture()
         {
             using var storage = new TestStorage();
