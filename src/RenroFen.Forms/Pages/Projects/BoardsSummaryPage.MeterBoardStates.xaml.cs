@@ -243,8 +243,8 @@ namespace RenroFen.Forms.Pages.Projects
         }
 
         /// <summary>
-        /// An index of 0 or more selects the tenant at that position. Any other value uses the sub
-        /// main board's command text.
+        /// An index of 0 or more selects the tenant at that position. Any other value uses the main
+        /// board's command text in the meter board frame and the sub main board's elsewhere.
         /// </summary>
         private void HandleMorePhotoCommand(ref Frame containerFrame, int index = -1)
         {
@@ -256,7 +256,7 @@ namespace RenroFen.Forms.Pages.Projects
                     if (index >= 0)
                         label.Text = string.Concat(ViewModel.FirstTenantViewModel[index].MorePhotoCommand.Split(ImagesModule.Separator));
                     else
-                        label.Text = string.Concat(ViewModel.SubMainBoardViewModel.MorePhotoCommand.Split(ImagesModule.Separator));
+                        label.Text = string.Concat((containerFrame == MeterBoardFrame ? ViewModel.MainBoardViewModel : ViewModel.SubMainBoardViewModel).MorePhotoCommand.Split(ImagesModule.Separator));
                     break;
                 }
             }
@@ -264,7 +264,8 @@ namespace RenroFen.Forms.Pages.Projects
 
         /// <summary>
         /// Only the first button whose text contains the "not added" marker gets the command. Any
-        /// later matches keep theirs.
+        /// later matches keep theirs. Without an index, the board is the main one in the meter board
+        /// frame and the sub main one elsewhere.
         /// </summary>
         private void HandleSmartMeterCategory(ref Frame containerFrame, ref Label errorLabel, int index = -1)
         {
@@ -275,7 +276,7 @@ namespace RenroFen.Forms.Pages.Projects
                     if (index >= 0)
                         item.Command = ViewModel.FirstTenantViewModel[index].SmartMeterCategoryCommand;
                     else
-                        item.Command = ViewModel.SubMainBoardViewModel.SmartMeterCategoryCommand;
+                        item.Command = (containerFrame == MeterBoardFrame ? ViewModel.MainBoardViewModel : ViewModel.SubMainBoardViewModel).SmartMeterCategoryCommand;
 
                     break;
                 }
