@@ -108,6 +108,19 @@ namespace RenroFen.Tests.WebApi
 
         private static async Task<string> LocalNameAsync(Guid guid) => (await Resolve<IProjectRepository>().FindProjectByGuidAsync(guid)).Name;
 
+        /// <summary>A project file that cannot be written as the project comes down: the pull ends, the project stays unsaved, and the download then says so.</summary>
+        [Fact]
+        public async Task AProjectWhoseFileCannotBeWrittenOnItsWayDownIsLeftUnsavedAndThePullEnds()
+        {
+            WebApiTests.SignIn(_server.App, "hal@example.test");
+            var header = await WebApiTests.UploadAsync("Barn");
+            var folder = Directory.GetDirectories(_server.AppFolder, header.Guid.ToString(), SearchOption.AllDirectories).Single();
+            Directory.Delete(folder, true);
+            Directory.CreateDirectory(Path.Combine(folder, "project.json"));
+            await Resolve<IProjectSynchronizationService>().PullProjectFromCloudAsync(await Resolve<IProjectHeaderRepository>().FindProjectHeaderByGuidAsync(header.Guid), null);
+            Assert.Null(await Resolve<IProjectRepository>().FindProjectByGuidAsync(header.Guid));
+        }
+
         [Fact]
         public async Task AProjectChangedOnTheServerComesDown()
         {

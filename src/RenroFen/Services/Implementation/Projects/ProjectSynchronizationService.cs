@@ -446,8 +446,12 @@ namespace RenroFen.Services.Implementation.Projects
             // this assignment.
             headerLocal = await _projectRepository.SaveProjectAsync(projectFromCloud, sharingInfo);
 
-            headerLocal.CloudStatus = CloudStatusType.InSync;
-            headerLocal.ModificationDate = projectFromCloud.ModificationDate;
+            // A failed save returns no header; the project then stays as it was.
+            if (headerLocal != null)
+            {
+                headerLocal.CloudStatus = CloudStatusType.InSync;
+                headerLocal.ModificationDate = projectFromCloud.ModificationDate;
+            }
         }
 
         public async Task<IProjectHeader> PushProjectToCloudAsync(IProjectHeader headerLocal, IProject localProject)
