@@ -678,6 +678,46 @@ namespace RenroFen.Tests.Droid
         }
 
         [Fact]
+        public void AThreePhaseNetworkRefusedForWantOfRoomOnTheRailLeavesTheBoardItsSinglePhaseCable()
+        {
+            var board = AManualBoardWithTheGuidesFirstProduct(AProjectIn("Polsk"));
+            // Four copies more of the guide's 2-module switch, then the board's own main switch deleted: 2 of 12 modules stay free.
+            for (var added = " SB240 SB240"; added.Length <= 30; added += " SB240")
+            {
+                Until(() => board.DuplicateProductCommand.CanExecute(null));
+                board.DuplicateProductCommand.Execute(null);
+                Until(() => RailReferences(board) == "SB263" + added);
+            }
+            var main = board.Rails[0].RailProductsGroups.First(group => group.Reference == "SB263");
+            Until(() => board.OnProductSelectedCommand.CanExecute(main));
+            board.OnProductSelectedCommand.Execute(main);
+            Until(() => board.ProductPropertiesViewModel.CurrentRailProductGroupModel == main);
+            DialogDriver.Answers.Enqueue(true);
+            board.ProductPropertiesViewModel.DeleteProductCommand.Execute(null);
+            Until(() => RailReferences(board) == "SB240 SB240 SB240 SB240 SB240");
+            // A catalogue whose default device option is the breaker: the board's device follows a new network type.
+            foreach (var option in Mvx.IoCProvider.Resolve<IMainIncomingDeviceOptionRepository>().GetAllAsync().Result)
+                option.IsDefault = option.Name == "Breaker";
+            board.SelectTreeTabCommand.Execute(null);
+            Until(() => board.ElectricalTreeViewModel?.GoToPowerSourceScreenCommand != null);
+            board.ElectricalTreeViewModel.GoToPowerSourceScreenCommand.Execute(null);
+            var power = (PowerSourceViewModel)Top<PowerSourceView>().ViewModel;
+
+            // Three phases need the 4-module main switch; the new rail it asks for is declined.
+            power.ChangePowerSystemCommand.Execute(null);
+            Pick(AppResources.GlobalThreePhaseWithNeutral);
+            Until(() => DialogDriver.Records.Any(dialog => dialog.Message == AppResources.DistributionBoardScreenMessageForNewRail));
+            Top<ListPickerView>().OnBackPressed();
+            Top<PowerSourceView>();
+            power.ChangeConnectionsCommand.Execute(null);
+            var cable = ((ListPickerViewModel)Top<ListPickerView>().ViewModel).AvailableValues.SingleOrDefault(value => value.IsSelected)?.Label;
+            Top<ListPickerView>().OnBackPressed();
+            Top<PowerSourceView>().OnBackPressed();
+            Top<DistributionBoardMainView>();
+            Assert.Equal("16 mm²", cable);
+        }
+
+        [Fact]
         public void AGermanMeterBoardIsMadeFromItsConfiguratorProjectCodeAfterAWrongCode()
         {
             AProjectIn("Deutschland").GoToBoardsSummaryCommand.Execute(null);

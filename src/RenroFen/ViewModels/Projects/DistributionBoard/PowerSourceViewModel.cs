@@ -876,12 +876,12 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                         else
                         {
                             // Not enough room: the user is asked to enlarge the enclosure or add a
-                            // rail. If they decline, the change is undone; the cable is not
-                            // restored on this path.
+                            // rail. If they decline, the change is undone.
                             var biggerRailObtainedOrAdded = await AskForBiggerRailOrNewRailAsync(newMainIncomingDevice);
                             if (!biggerRailObtainedOrAdded)
                             {
                                 _currentBoard.PowerSource = oldPowerSource;
+                                _currentBoard.Cable = oldCable;
                                 _currentBoard.MainIncomingDevice = oldMainIncomingDevice;
                                 return false;
                             }
