@@ -538,13 +538,13 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
             var result = await NavigationService.SelectFromAsync(parameter);
             if (result != null && result.Value != previouslySelectedValue)
             {
-                // Keeps network type, current and power; becomes null if the catalog has no entry
-                // matching all of them.
+                // Keeps network type, current and power; the board keeps its power source if the
+                // catalog has no entry matching all of them.
                 _currentBoard.PowerSource = allPowerSources.FirstOrDefault(powerSource => (int)powerSource.PowerSourceType == result.Value &&
                                                                                           powerSource.PowerNetworkType == _currentBoard.PowerSource.PowerNetworkType &&
                                                                                           powerSource.NominalCurrent == _currentBoard.PowerSource.NominalCurrent &&
                                                                                           powerSource.ApparentPower == _currentBoard.PowerSource.ApparentPower)
-                    ;
+                    ?? _currentBoard.PowerSource;
 
                 PowerSupplyDescription = GetPowerSupplyLabel();
 
