@@ -364,10 +364,10 @@ namespace RenroFen.ViewModels.Projects.DistributionBoard
                     typeFilter = product => product.IsMainIncomingRotarySwitch;
                     break;
                 default:
-                    // Unknown type leaves the filter null; the Where below then throws rather than
-                    // listing every device.
+                    // Any other type, such as a main RCCB, has no caliber list: nothing is listed
+                    // rather than every device.
                     Logger.AddLog("Power Source ViewModel", $"Could not identify main incoming device type for product reference: {mainIncomingDevice.Reference}", true);
-                    break;
+                    return;
             }
             var incomingDevices = await _productRepository.GetAllIncomingDevicesAsync();
             if (incomingDevices == null)
