@@ -108,7 +108,7 @@ namespace RenroFen.Tests.WebApi
 
         private static async Task<string> LocalNameAsync(Guid guid) => (await Resolve<IProjectRepository>().FindProjectByGuidAsync(guid)).Name;
 
-        /// <summary>A project file that cannot be written as the project comes down: the pull ends, the project stays unsaved, and the download then says so.</summary>
+        /// <summary>A project file that cannot be written as the project comes down: the pull ends and leaves no project, the case in which the download says it cannot download.</summary>
         [Fact]
         public async Task AProjectWhoseFileCannotBeWrittenOnItsWayDownIsLeftUnsavedAndThePullEnds()
         {
